@@ -90,7 +90,6 @@ public enum eBattleCalc
 	/// </summary>
 	MaxNum = Ver1_3
 };
-public delegate bool CondExecFunc( BattleChara Fgt );
 public enum eMonsterBaseType
 {
 	WV=0,	// 獣型.

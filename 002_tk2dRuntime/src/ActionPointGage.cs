@@ -71,7 +71,7 @@ public class ActionPointGage : MonoBehaviour
 	
 	// 初期化(Horizontal)
 	public bool SetUpH( GameObject layoutInst, string mainGageName, string addGageName, string subGageName, string lightName
-				  , string textMeshName, string textMeshSubName )
+				  , string textMeshName = null, string textMeshSubName = null )
 	{
 		if( layoutInst == null )
 		{

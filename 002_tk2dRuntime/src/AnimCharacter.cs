@@ -286,7 +286,7 @@ public class AnimCharacter : MonoBehaviour
 	//	戻り値：なし
 	//  関　数：アニメーション再生
 	//----------------------------------------------------------------------
-	public void		PlayAnim( int AnimNo, bool Loop, bool CrossFade)
+	public void		PlayAnim( int AnimNo, bool Loop, bool CrossFade = true)
 	{
 		if( AnimList == null)
 		{

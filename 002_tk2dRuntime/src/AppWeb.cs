@@ -47,9 +47,9 @@ public class AppWeb : AppWebBase
 		"http://localhost/",				// server_name
 		"appli/bm/php/",					// SCRIPT_DIR_NAME
 		"WEB_USER:WEB_PASSWORD",			// WEB_AuthCode
-		"http://203.0.113.10/",				// DL_server
+		"http://localhost/",				// DL_server
 		"WEB_USER:WEB_PASSWORD",			// DL_AuthCode
-		"http://203.0.113.10/appli/bm/html/" // PUB_server
+		"http://localhost/appli/bm/html/" // PUB_server
 		),
 		new ServerSetting(
 		"http://203.0.113.10/",				// server_name

@@ -173,8 +173,8 @@ public abstract class AppWebBase : MonoBehaviour
 
 	// 処理結果の通知はこの関数の戻り値ではなく、callbackSuccess、callbackErrorで行う
 	public bool ExecRequest(
-		CallbackSuccessBase callback_success,
-		CallbackErrorBase callback_error,
+		CallbackSuccessBase callback_success = null,
+		CallbackErrorBase callback_error = null,
 		bool auto_done = true )
 	{
 		m_UserCallback = true;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using NET.Mobage;
 using LitJson;
 
 /// <summary>

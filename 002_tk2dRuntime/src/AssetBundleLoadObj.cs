@@ -106,7 +106,7 @@ public class AssetBundleLoadObj : MonoBehaviour
 		// Waits until the dialog has a result, and the timeout clock does not advance meanwhile.
 		if( s_DialogOpenFlag )
 		{
-			if( SystemDialog.DialogResult.None != SystemDialog.GetResult() )
+			if( SystemDialog.RESULT.NONE != SystemDialog.GetResult() )
 			{
 				s_DialogOpenFlag = false;
 			}

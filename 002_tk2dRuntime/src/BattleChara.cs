@@ -190,10 +190,10 @@ public class BattleChara : MonoBehaviour
 		// 単一アニメーションの属性だったら
 		switch(GetMonsterBaseType())
 		{
-		case (int)eMonsterBase.FUNC_SKY:
-		case (int)eMonsterBase.TREE_SKY:
-		case (int)eMonsterBase.EVOLVE_SKY :
-		case (int)eMonsterBase.SPIRIT_SKY :
+		case (int)eMonsterBaseType.WV:
+		case (int)eMonsterBaseType.BD:
+		case (int)eMonsterBaseType.BOSS_WV :
+		case (int)eMonsterBaseType.BOSS_BD :
 			// ストップモーションの入った配列を使う
 			m_BuddyChara.Create(MonsterType, PlayerType, PlayerIsMale , null , BattleCharaAnimSky);
 			break;

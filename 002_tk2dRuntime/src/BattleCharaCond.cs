@@ -211,7 +211,7 @@ public class BattleCharaCond
         m_OneTimeAtkReserve = false;
         // While paralysis is still active, no condition change goes through and the caller gets
         // false.
-        if (m_Cond == (int)eCond.eCond_Paralysis && m_Fgt.GetStatus().isParalysis)
+        if (m_Cond == (int)eBattleCharaCond.Paralysis && m_Fgt.GetStatus().isParalysis)
             return false;
 
         // During a chained attack with both fighters still alive, the condition is kept and the
@@ -236,10 +236,10 @@ public class BattleCharaCond
         switch (Cond)
         {
             
-            case (int)eCond.eCond_MoveStart:
-            case (int)eCond.eCond_Move:
-            case (int)eCond.eCond_MoveEnd:
-            case (int)eCond.eCond_Turn:
+            case (int)eBattleCharaCond.MoveStart:
+            case (int)eBattleCharaCond.Move:
+            case (int)eBattleCharaCond.MoveEnd:
+            case (int)eBattleCharaCond.Turn:
                 break;
             default:
                 m_Fgt.GetMove().MoveDir = eMoveDir.eMoveDir_Non;
@@ -274,9 +274,9 @@ public class BattleCharaCond
 
     public bool CondIsAtk()
     {
-        // This relies on the attack conditions being numbered in one block from eCond_DirectAtk to
-        // eCond_SpellShield.
-        if(m_Cond < (int)eCond.eCond_DirectAtk || m_Cond > (int)eCond.eCond_SpellShield)
+        // This relies on the attack conditions being numbered in one block from DirectAtk to
+        // ShieldAtk.
+        if(m_Cond < (int)eBattleCharaCond.DirectAtk || m_Cond > (int)eBattleCharaCond.ShieldAtk)
         {
             return false;
         }
@@ -287,8 +287,8 @@ public class BattleCharaCond
     {
         switch(m_Cond)
         {
-            case (int)eCond.eCond_Dmg00:
-            case (int)eCond.eCond_Paralysis:
+            case (int)eBattleCharaCond.Dmg00:
+            case (int)eBattleCharaCond.Paralysis:
                 return true;
             default:
                 return false;
@@ -297,18 +297,18 @@ public class BattleCharaCond
 
     public bool IsLose()
     {
-        return (m_Cond == (int)eCond.eCond_Lose);
+        return (m_Cond == (int)eBattleCharaCond.Lose);
     }
 
        public bool CondIsHeadRot()
     {
         switch(m_Cond)
         {
-            case (int)eCond.eCond_Wait:
-            case (int)eCond.eCond_MoveStart:            
-            case (int)eCond.eCond_Move:
-            case (int)eCond.eCond_MoveEnd:
-            case (int)eCond.eCond_Turn:
+            case (int)eBattleCharaCond.Wait:
+            case (int)eBattleCharaCond.MoveStart:            
+            case (int)eBattleCharaCond.Move:
+            case (int)eBattleCharaCond.MoveEnd:
+            case (int)eBattleCharaCond.Turn:
                 return true;
             default:
                 return false;
@@ -331,8 +331,8 @@ public class BattleCharaCond
         // own HP is not checked.
         switch(Enemy.GetCond().Cond)
         {
-            case (int)eCond.eCond_Lose:
-            case (int)eCond.eCond_Dead:
+            case (int)eBattleCharaCond.Lose:
+            case (int)eBattleCharaCond.Dead:
                 return false;
 
             default:
@@ -342,7 +342,7 @@ public class BattleCharaCond
                 {
                     m_Fgt.ClearRotIsPC();
                     m_Fgt.GetStatus().ClearStateTimer();
-                    m_Fgt.GetCond().ChangeCond((int)eCond.eCond_Dead);//死亡
+                    m_Fgt.GetCond().ChangeCond((int)eBattleCharaCond.Dead);//死亡
                     return false;
                 }
                 

@@ -199,14 +199,14 @@ public class BattleCharaStatus : MonoBehaviour
 		m_TailOPName	= BattleSetting.GetBattleData(m_Side).m_TailOPName;
 
 		// 装備品によるパッシブスキル効果追加
-		var	Data	= BattleSetting.GetBattleData(m_Side);
+		var	OwnData	= BattleSetting.GetBattleData(m_Side);
 		// The main fighter's own equipment skills are added without the EnableSubChara check,
 		// which only gates support contributions.
-		if ( Data.m_EquipItemID != null )
+		if ( OwnData.m_EquipItemID != null )
 		{
-			for ( var i = 0; i < Data.m_EquipItemID.Length; i++ )
+			for ( var i = 0; i < OwnData.m_EquipItemID.Length; i++ )
 			{
-				var	ItemDt	= ItemTbl.GetData( Data.m_EquipItemID[i] );
+				var	ItemDt	= ItemTbl.GetData( OwnData.m_EquipItemID[i] );
 				if ( ItemDt == null )
 				{
 					continue;
@@ -384,7 +384,7 @@ public class BattleCharaStatus : MonoBehaviour
 			BattleCommon.Instance.GetBattleEffectManage().LoadEffectPrefab( SklData.HitEffectID );
 			BattleCommon.Instance.GetBattleEffectManage().LoadEffectPrefab( SklData.SubHitEffectID );
 
-			// Each skill has three effect slots. Only SkillUse slots name another skill, whose ID
+			// Each skill has three effect slots. Only ChangeSkill slots name another skill, whose ID
 			// sits at Opt[1]; that skill's four effects are preloaded too.
 			for ( var j = 0; j < 3; j++ )
 			{
@@ -406,7 +406,7 @@ public class BattleCharaStatus : MonoBehaviour
 					break;
 				}
 
-				if ( i_Type != (int)eSkillEffectType.SkillUse )
+				if ( i_Type != (int)eSkillEffect.ChangeSkill )
 				{
 					continue;
 				}

@@ -27,7 +27,7 @@ public class BattleEffectBreath : MonoBehaviour {
 		BattleChara Fgt = BattleCommon.Instance.GetFgt(m_Owner);
 		bool end = false;
 		// 放射中止判定
-		if( Fgt.GetStatus().GetStateTimer(BattleCharaStatus.eStateTimerType.Paralysis).IsEnable() ){
+		if( Fgt.GetStatus().GetStateTimer(eStateTimerType.Paralysis).IsEnable() ){
 			end = true;
 		}
 		
@@ -37,7 +37,7 @@ public class BattleEffectBreath : MonoBehaviour {
 		}
 		
 		if( !BattleCommon.Instance.GetFgt(m_Owner).GetCond().CondIsAtk() 
-		&& BattleCommon.Instance.GetFgt(m_Owner).GetCond().Cond != BattleCharaCond.eCond.BulletAtk ){
+		&& BattleCommon.Instance.GetFgt(m_Owner).GetCond().Cond != (int)eBattleCharaCond.BulletAtk ){
 			end = true;
 		}
 

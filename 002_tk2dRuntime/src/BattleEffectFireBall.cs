@@ -60,7 +60,7 @@ public class BattleEffectFireBall : MonoBehaviour {
 		BattleChara Fgt = BattleCommon.Instance.GetFgt(m_Owner);
 		bool end = false;
 		// 放射中止判定
-		if( Fgt.GetStatus().GetStateTimer(BattleCharaStatus.eStateTimerType.Paralysis).IsEnable() ){
+		if( Fgt.GetStatus().GetStateTimer(eStateTimerType.Paralysis).IsEnable() ){
 			end = true;
 			m_DmgEnd = true;
 		}
@@ -198,7 +198,7 @@ public class BattleEffectFireBall : MonoBehaviour {
 		
 		SSkillData Skill = Fgt.GetNowAtkData();
 		// 当たり判定が角度でないならなにもしない
-		if( Skill.EnemyHitCheckType != BattleParam.eHitCheckType.RotRange ){
+		if( Skill.EnemyHitCheckType != eHitCheckType.RotRange ){
 			return;
 		}
 		// プレイヤー目線での敵の向き

@@ -55,7 +55,7 @@ public class BattleEffectShield : MonoBehaviour {
 		BattleChara Fgt = BattleCommon.Instance.GetFgt(m_Owner);
 		bool end = false;
 		// 放射中止判定
-		if( Fgt.GetStatus().GetStateTimer(BattleCharaStatus.eStateTimerType.Paralysis).IsEnable() ){
+		if( Fgt.GetStatus().GetStateTimer(eStateTimerType.Paralysis).IsEnable() ){
 			end = true;
 		}
 		
@@ -65,7 +65,7 @@ public class BattleEffectShield : MonoBehaviour {
 		}
 		
 		if( !BattleCommon.Instance.GetFgt(m_Owner).GetCond().CondIsAtk() 
-		&& BattleCommon.Instance.GetFgt(m_Owner).GetCond().Cond != BattleCharaCond.eCond.BulletAtk ){
+		&& BattleCommon.Instance.GetFgt(m_Owner).GetCond().Cond != (int)eBattleCharaCond.BulletAtk ){
 			end = true;
 		}
 		

@@ -62,7 +62,7 @@ public class BattleEffectThunder : MonoBehaviour {
 		BattleChara Fgt = BattleCommon.Instance.GetFgt(m_Owner);
 		bool end = false;
 		// 放射中止判定
-		if( Fgt.GetStatus().GetStateTimer(BattleCharaStatus.eStateTimerType.Paralysis).IsEnable() ){
+		if( Fgt.GetStatus().GetStateTimer(eStateTimerType.Paralysis).IsEnable() ){
 			end = true;
 			m_DmgEnd = true;			
 		}

@@ -302,7 +302,7 @@ public abstract class BattleInput : MonoBehaviour
                     }
 
                     // スキル変化効果
-                    if( (eSkillEffectType)eff_type != eSkillEffectType.ChangeSkill ){ continue; }
+                    if( (eSkillEffect)eff_type != eSkillEffect.ChangeSkill ){ continue; }
                     // Every roll consumes BattleRand, so adding or removing a roll here changes
                     // every random result that follows in the battle.
                     if( eff_opt_a <= (int)(GameDefine.BattleRand%10000) ){ continue; }

@@ -71,9 +71,9 @@ public class BattleInputAI : BattleInput
             m_Key[i] = false;
         }
 
-        // Keys are cleared before this check, so an enemy in any condition other than NONE sends
+        // Keys are cleared before this check, so an enemy in any condition other than Wait sends
         // no input for that update.
-        if( m_Fgt.GetCond().Cond != BattleCharaCondition.eType.NONE ){ return; }
+        if( m_Fgt.GetCond().Cond != (int)eBattleCharaCond.Wait ){ return; }
 
         //----------------------------------------
         // マヒで行動不能になっている

@@ -1,8 +1,6 @@
 using UnityEngine;
-using MobageUnity;
 using System.Collections;
 using System.Collections.Generic;
-using Tk2dUtil = CommonFunc.Tk2dUtil;
 
 
 /// <summary>
@@ -772,10 +770,10 @@ public class BattleMain : StateBehaviour {
         // カットイン執行中はバトルの動作止める
         bool Cutin = m_BattleCutIn.Exec();
 
-        // The enemy (index 1) is checked before the player. If both reach DeadInit in the same
+        // The enemy (index 1) is checked before the player. If both reach Lose in the same
         // frame, the battle counts as a win.
         for( int loop = 1; loop >= 0; loop-- ){
-            if( m_Fgt[ loop ].GetCond().Cond == (int)BattleCharaCondition.eCond.DeadInit ){
+            if( m_Fgt[ loop ].GetCond().Cond == (int)eBattleCharaCond.Lose ){
                 if( loop == 0 ){
                     BattleLog.AddLog( eBattleLogType.PlayerDead, eBattleLogOwner.System, -1 );
                     ChangeState( (int)eState.GameOver );
@@ -802,7 +800,7 @@ public class BattleMain : StateBehaviour {
         for( int loop = 0; loop < 2; loop++ ){
             // A fighter flagged this frame for an attack runs the normal skill calculation, with
             // sub number -1.
-            if( m_Fgt[ loop ].GetCond().ChkOneTimeFlag( BattleCharaCondition.eCondOTFlag.Atk ) ){
+            if( m_Fgt[ loop ].GetCond().ChkOneTimeFlag( eCondOTFlag.Atk ) ){
                 BattleSkillCalc.SkillCalcMain( loop,  -1 );
             }
             else if( loop == 0 && Cutin ){
@@ -810,14 +808,14 @@ public class BattleMain : StateBehaviour {
                 // スキル計算も結果も次のフレームに来てからする
                 BattleSkillCalc.SkillCalcMain( loop,  m_Fgt[ loop ].GetBattleInput().lastSkillSubNo );
 
-                m_Fgt[ loop ].GetEnemy().GetStatus().SetStopFgt( BattleCharaStatus.eBattleCharaStopType.EnemyAtk, false );
+                m_Fgt[ loop ].GetEnemy().GetStatus().SetStopFgt( eBattleCharaStopType.EnemyAtk, false );
             }
 
             // 攻撃の文字
             if( m_Fgt[ loop ].GetCond().CondIsAtk() ){
                 // カメラ特殊演出
                 if( m_Fgt[ loop ].GetNowAtkData().CameraNo != 0 &&
-                    m_Fgt[ loop ].GetEnemy().GetStatus().StopFlag( BattleCharaStatus.eBattleCharaStopType.EnemyAtk ) ){
+                    m_Fgt[ loop ].GetEnemy().GetStatus().StopFlag( eBattleCharaStopType.EnemyAtk ) ){
                     m_BattleCamera.SetCamera( m_Fgt[ loop ].GetNowAtkData().CameraNo, loop );
                 }
 
@@ -1006,7 +1004,7 @@ public class BattleMain : StateBehaviour {
                 // Main.
                 m_Fgt[ 0 ].GetStatus().HalfRecover();
 
-                m_Fgt[ 0 ].GetCond().ChangeCond( (int)BattleCharaCondition.eCond.DefaultStand );
+                m_Fgt[ 0 ].GetCond().ChangeCond( (int)eBattleCharaCond.Wait );
                 ((BattleInputAI)m_Fgt[ 1 ].GetBattleInput()).SetDefaultCoolTime();
                 
                 m_Fgt[ 0 ].GetBattleInput().Create( m_Fgt[ 0 ] );

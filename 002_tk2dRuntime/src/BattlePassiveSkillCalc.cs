@@ -172,7 +172,7 @@ public class BattlePassiveSkillCalc
     }
 
     // 指定したタイプのステートを所持スキルを使用して変化させて返す
-    public int ChangeState( ePassiveBtlSkillEffect Type, int Base, bool IsInBattle )
+    public int ChangeState( ePassiveBtlSkillEffect Type, int Base, bool IsInBattle = false )
     {
         // ステータス変化じゃなければ0を返す
         if(IsStateChangeSkill(Type) == false)
@@ -267,8 +267,8 @@ public class BattlePassiveSkillCalc
             }
         }
 
-        // Side 0, or a calc version before BattleCalcVer3, caps the rate at 8000, which is 80%.
-        if( 0 == m_Side || (int)BattleSetting.battleCalcVer < (int)BattleCalcVer.BattleCalcVer3 )
+        // Side 0, or a calc version before Ver1_3, caps the rate at 8000, which is 80%.
+        if( 0 == m_Side || (int)BattleSetting.battleCalcVer < (int)eBattleCalc.Ver1_3 )
         {
             // いしせん（旧計算式）は、Max80%
             switch (Type)
@@ -333,7 +333,7 @@ public class BattlePassiveSkillCalc
 			for( int j = 0; j < 3; j++ )
 			{
 				PassiveBtlSkillData Data = PassiveBtlTbl.GetData( m_SkillID[ i ] );
-				if( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.DodgeUp ) { continue; }
+				if( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.Dodge ) { continue; }
 
 				if( Data.Opt[ j ].OptValue[ 1 ] == 0 && IsMissile ) { continue; }
 				if( Data.Opt[ j ].OptValue[ 1 ] == 1 && !IsMissile ) { continue; }
@@ -392,7 +392,7 @@ public class BattlePassiveSkillCalc
             for( int j = 0; j < 3; j++ )
             {
                 PassiveBtlSkillData Data = PassiveBtlTbl.GetData( m_SkillID[ i ] );
-                if( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.CounterAtkMissileCalcEffect ) { continue; }
+                if( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.AutoCounter ) { continue; }
 
                 // For this effect the missile filter is in OptValue[2], not OptValue[1].
                 // OptValue[3] holds the attack-power rate.
@@ -428,7 +428,7 @@ public class BattlePassiveSkillCalc
             for ( int j = 0 ; j < 3 ; ++j )
             {
                 PassiveBtlSkillData Data = PassiveBtlTbl.GetData( m_SkillID[ i ] );
-                if ( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.IgnoreTerrainBonus ) {  continue; }
+                if ( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.AtkPenetration ) {  continue; }
 
                 // OptValue[0] equal to the category, or equal to 3, ignores the terrain bonus for
                 // every category.
@@ -450,7 +450,7 @@ public class BattlePassiveSkillCalc
             for(int j=0;j<3;j++)
             {
                 PassiveBtlSkillData Data = PassiveBtlTbl.GetData(m_SkillID[i]);
-                if( Data.Opt[j].Type != (int)ePassiveBtlSkillEffect.CriticalAtkUP ) { continue; }
+                if( Data.Opt[j].Type != (int)ePassiveBtlSkillEffect.CriticalDmgScaleUp ) { continue; }
                 Per += ( Data.Opt[j].OptValue[0] + Data.Opt[j].OptLvUP[0] * ( m_Level[i] - 1 ) ) / ((float)10000);
             }
         }
@@ -561,11 +561,11 @@ public class BattlePassiveSkillCalc
         float Per = GetSkillTypeAddDMGRate(SkillType, EnemyMonster, EnemyGroup);
 
         // 防御力低下
-        if(SkillType == (int)ePassiveBtlSkillEffect.MonsterTypeAddDmgDbfu)
+        if(SkillType == (int)ePassiveBtlSkillEffect.EventBattleDmgUP)
         {
-            // The enemy's DefenceEffectRateDown reduces this bonus proportionally. A value of 1.0
+            // The enemy's AntiEventBattleDmgUP reduces this bonus proportionally. A value of 1.0
             // or more cancels it entirely.
-            float DownRate = BattleCommon.Instance.GetFgt(m_Side).GetEnemy().GetStatus().passiveSkillCalc.GetSkillTypeAddDMGRate((int)ePassiveBtlSkillEffect.DefenceEffectRateDown, -1, -1);
+            float DownRate = BattleCommon.Instance.GetFgt(m_Side).GetEnemy().GetStatus().passiveSkillCalc.GetSkillTypeAddDMGRate((int)ePassiveBtlSkillEffect.AntiEventBattleDmgUP, -1, -1);
             
             if(1.0f <= DownRate)
             {
@@ -597,7 +597,7 @@ public class BattlePassiveSkillCalc
         {
             if(Fgt.side == (int)eBattleSide.Left)
             {
-                ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.MonsterTypeSmallMonstar,-1,-1f,-1);
+                ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.EventBattleDmgUP,-1,-1f,-1);
             }
         }
 
@@ -609,13 +609,13 @@ public class BattlePassiveSkillCalc
         ValueSum += GetSkillTypeAddDMG(BaseDMG, Types[Fgt.GetEnemy().GetMonsterBaseType()], -1, -1f, -1);
 
         // 特定モンスターダメージ増加
-        ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.MonsterTypeAddDmg, Fgt.GetEnemy().GetMonsterType(),-1f,-1);
+        ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.AtkDmgUpIndividual, Fgt.GetEnemy().GetMonsterType(),-1f,-1);
 
         // グループダメージ増加
-        ValueSum += GetSkillTypeAddDMG(BaseDMG, (int)ePassiveBtlSkillEffect.GroupTypeAddDmg, -1, -1f, Fgt.GetEnemy().GetMonsterGroup());
+        ValueSum += GetSkillTypeAddDMG(BaseDMG, (int)ePassiveBtlSkillEffect.AtkDmgUpGroup, -1, -1f, Fgt.GetEnemy().GetMonsterGroup());
 
         // 包囲職次第の攻撃力UP（ダメージ変数を増やす）
-        ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.SameWeaponAtkUpRate,-1,-1f,-1);
+        ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.AtkDmgScaleUp,-1,-1f,-1);
 
         // 悪態つくと攻撃力アップ
         ValueSum += GetBadStateAddDMG(BaseDMG, Fgt, FgtDmg);
@@ -634,13 +634,13 @@ public class BattlePassiveSkillCalc
         ValueSum += GetSkillTypeAddDMG(BaseDMG, Types[ Fgt.GetEnemy().GetMonsterBaseType()], -1, 1f, -1);
 
         // 特定モンスターダメージ減少
-        ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.MonsterTypeDecDmg, Fgt.GetEnemy().GetMonsterType(),-1f,-1);
+        ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.GrdDmgDownIndividual, Fgt.GetEnemy().GetMonsterType(),-1f,-1);
 
         // 特定モンスターグループダメージ減少
-        ValueSum += GetSkillTypeAddDMG(BaseDMG, (int)ePassiveBtlSkillEffect.GroupTypeDecDmg, -1, -1f, Fgt.GetEnemy().GetMonsterGroup());
+        ValueSum += GetSkillTypeAddDMG(BaseDMG, (int)ePassiveBtlSkillEffect.GrdDmgDowmGroup, -1, -1f, Fgt.GetEnemy().GetMonsterGroup());
 
         // 散兵（ダメージ減らす）
-        ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.SameMonsterShortAttack,-1,0.67f,-1);
+        ValueSum += GetSkillTypeAddDMG(BaseDMG,(int)ePassiveBtlSkillEffect.GrdDmgScaleDown,-1,0.67f,-1);
 
         // 悪態つくとダメージ減少
         ValueSum += GetBadStateAddDMG(BaseDMG, Fgt, FgtAtk, false);
@@ -663,7 +663,7 @@ public class BattlePassiveSkillCalc
             for( int j = 0; j < 3; ++j )
             {
                 PassiveBtlSkillData Data = PassiveBtlTbl.GetData( m_SkillID[ i ] );
-                if( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.ContinueDamageExtraDmg ) { continue; }
+                if( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.DmgOfTimeDmgAdd ) { continue; }
 
                 PerSum += (Data.Opt[j].OptValue[0] + Data.Opt[j].OptLvUP[0] * (m_Level[i] - 1)) / ((float)10000);
                 // OptValue[0] is a rate and OptValue[1] is flat, which is the reverse of the order
@@ -688,7 +688,7 @@ public class BattlePassiveSkillCalc
             for( int j = 0; j < 3; ++j )
             {
                 PassiveBtlSkillData Data = PassiveBtlTbl.GetData( m_SkillID[ i ] );
-                if( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.ShieldDOTDmgFlat ) { continue; }
+                if( Data.Opt[ j ].Type != (int)ePassiveBtlSkillEffect.ShieldDmgOfTime ) { continue; }
 
                 Per += ( Data.Opt[ j ].OptValue[ 0 ] + Data.Opt[ j ].OptLvUP[ 0 ] * ( m_Level[ i ] - 1 ) ) / ((float)10000);
             }
@@ -696,7 +696,7 @@ public class BattlePassiveSkillCalc
 
         // The old formula caps the reduction at 80%. The newer one allows up to 100%, where the
         // whole DOT is cancelled.
-        if( m_Side == 0 || (int)BattleSetting.battleCalcVer < (int)BattleCalcVer.BattleCalcVer3 )
+        if( m_Side == 0 || (int)BattleSetting.battleCalcVer < (int)eBattleCalc.Ver1_3 )
         {
             // 80%をMaxに補正する(旧計算式)
             Per = CommonFunc.ReturnSmall( Per, (float)0.8f );
@@ -747,7 +747,7 @@ public class BattlePassiveSkillCalc
     }
     public float CalcSkillDmgUP( int SkillCategory, float Dmg, bool TargetIsEnemy )
     {
-        int[] Types = { (int)ePassiveBtlSkillEffect.StanceDmgUp, (int)ePassiveBtlSkillEffect.PartsDmgUp, (int)ePassiveBtlSkillEffect.SkillDmgUp };
+        int[] Types = { (int)ePassiveBtlSkillEffect.AtkSkillDmgUP, (int)ePassiveBtlSkillEffect.SubSkillDmgUP, (int)ePassiveBtlSkillEffect.SplSkillDmgUP };
         // SkillCategory must be 0, 1 or 2, in the order stance, parts, skill. Any other value goes
         // past the end of Types.
         int SkillType = Types[ SkillCategory ];
@@ -779,8 +779,8 @@ public class BattlePassiveSkillCalc
     // バフ・デバフ時間増減計算
     public int CalcFrame(SkillEffectCalcData SkillData, eStatusEffectTimeChangeType ChangeType, bool isActive)
     {
-        int Type = (int)ePassiveBtlSkillEffect.BuffDeBuffTimeDown;
-        if (isActive == false) { Type = (int)ePassiveBtlSkillEffect.BuffDeBuffPassiveTimeDown; }
+        int Type = (int)ePassiveBtlSkillEffect.ActiveStatusEffectTimeChange;
+        if (isActive == false) { Type = (int)ePassiveBtlSkillEffect.PassiveStatusEffectTimeChange; }
 
         bool IsAttack = false;
         // The same-side case counts as an attack. OptValue[1] of 0 keeps only that case and 1
@@ -833,7 +833,7 @@ public class BattlePassiveSkillCalc
             for (int j = 0; j < 3; ++j)
             {
                 PassiveBtlSkillData Data = PassiveBtlTbl.GetData(m_SkillID[i]);
-                if (Data.Opt[j].Type != (int)ePassiveBtlSkillEffect.DefenceEffectDmg) { continue; }
+                if (Data.Opt[j].Type != (int)ePassiveBtlSkillEffect.PenetrationIsDmgAdd) { continue; }
 
                 PerSum += (Data.Opt[j].OptValue[0] + Data.Opt[j].OptLvUP[0] * (m_Level[i] - 1)) / ((float)10000);
                 ValueSum += Data.Opt[j].OptValue[1] + Data.Opt[j].OptLvUP[1] * (m_Level[i] - 1);

@@ -12,40 +12,40 @@ public class BattleSkillCalc : BattleSkillCalcBase
 	{
 		s_Fgt = BattleCommon.Instance.GetFgtArray();
 
-		// The size 30 must cover every eSkillType value used as an index. SkillEffectCalc rejects
+		// The size 30 must cover every eSkillEffect value used as an index. SkillEffectCalc rejects
 		// types outside 0..29, so a new type at 30 or above would be ignored silently.
 		s_SkillEffectCalcFunc = new SkillEffectCalcFunc[30];
 		// A null entry means the effect type does nothing here: SkillEffectCalc skips it without
 		// error.
-		s_SkillEffectCalcFunc[(int)eSkillType.None] = null;
-		s_SkillEffectCalcFunc[(int)eSkillType.Attack] = BattleSkillCalcAttack.Attack;
-		s_SkillEffectCalcFunc[(int)eSkillType.Heal] = Heal;
-		s_SkillEffectCalcFunc[(int)eSkillType.DirectDmg] = BattleSkillCalcAttack.DirectDmg;
-		s_SkillEffectCalcFunc[(int)eSkillType.RecoverState] = BattleSkillCalcStatus.RecoverState;
-		s_SkillEffectCalcFunc[(int)eSkillType.Paralysis] = BattleSkillCalcStatus.Paralysis;
-		s_SkillEffectCalcFunc[(int)eSkillType.Blindness] = BattleSkillCalcStatus.Blindness;
-		s_SkillEffectCalcFunc[(int)eSkillType.Hold] = BattleSkillCalcStatus.Hold;
-		s_SkillEffectCalcFunc[(int)eSkillType.DmgOfTime] = BattleSkillCalcStatus.DmgOfTime;
-		s_SkillEffectCalcFunc[(int)eSkillType.Regenerate] = BattleSkillCalcStatus.Regenerate;
-		s_SkillEffectCalcFunc[(int)eSkillType.AtkUp] = BattleSkillCalcParameter.AtkUp;
-		s_SkillEffectCalcFunc[(int)eSkillType.GrdUp] = BattleSkillCalcParameter.GrdUp;
-		s_SkillEffectCalcFunc[(int)eSkillType.SpdUp] = BattleSkillCalcParameter.SpdUp;
-		s_SkillEffectCalcFunc[(int)eSkillType.CriUp] = BattleSkillCalcParameter.CriUp;
-		s_SkillEffectCalcFunc[(int)eSkillType.AllUp] = BattleSkillCalcParameter.AllUp;
-		s_SkillEffectCalcFunc[(int)eSkillType.AtkDown] = BattleSkillCalcParameter.AtkDown;
-		s_SkillEffectCalcFunc[(int)eSkillType.GrdDown] = BattleSkillCalcParameter.GrdDown;
-		s_SkillEffectCalcFunc[(int)eSkillType.SpdDown] = BattleSkillCalcParameter.SpdDown;
-		s_SkillEffectCalcFunc[(int)eSkillType.CriDown] = BattleSkillCalcParameter.CriDown;
-		s_SkillEffectCalcFunc[(int)eSkillType.AllDown] = BattleSkillCalcParameter.AllDown;
-		s_SkillEffectCalcFunc[(int)eSkillType.Shield] = BattleSkillCalcStatus.Shield;
-		s_SkillEffectCalcFunc[(int)eSkillType.FixState] = BattleSkillCalcStatus.FixState;
-		s_SkillEffectCalcFunc[(int)eSkillType.Counter] = BattleSkillCalcStatus.Counter;
-		s_SkillEffectCalcFunc[(int)eSkillType.Dodge] = BattleSkillCalcStatus.Dodge;
-		s_SkillEffectCalcFunc[(int)eSkillType.ComboHit] = BattleSkillCalcAttack.ComboHit;
-		s_SkillEffectCalcFunc[(int)eSkillType.ContinuumAttack] = BattleSkillCalcAttack.ContinuumAttack;
-		s_SkillEffectCalcFunc[(int)eSkillType.RemoveDebuff] = null;
-		s_SkillEffectCalcFunc[(int)eSkillType.Arise] = null;
-		s_SkillEffectCalcFunc[(int)eSkillType.HitEffect] = CreateHitEffect;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.None] = null;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.Attack] = BattleSkillCalcAttack.Attack;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.Heal] = Heal;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.DirectDMG] = BattleSkillCalcAttack.DirectDmg;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.RecoverState] = BattleSkillCalcStatus.RecoverState;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.Paralyze] = BattleSkillCalcStatus.Paralysis;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.Blindness] = BattleSkillCalcStatus.Blindness;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.Hold] = BattleSkillCalcStatus.Hold;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.DmgOfTime] = BattleSkillCalcStatus.DmgOfTime;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.Regenerate] = BattleSkillCalcStatus.Regenerate;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.AtkUP] = BattleSkillCalcParameter.AtkUp;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.GrdUP] = BattleSkillCalcParameter.GrdUp;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.SpdUP] = BattleSkillCalcParameter.SpdUp;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.CriUP] = BattleSkillCalcParameter.CriUp;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.AllUP] = BattleSkillCalcParameter.AllUp;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.AtkDown] = BattleSkillCalcParameter.AtkDown;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.GrdDown] = BattleSkillCalcParameter.GrdDown;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.SpdDown] = BattleSkillCalcParameter.SpdDown;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.CriDown] = BattleSkillCalcParameter.CriDown;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.AllDown] = BattleSkillCalcParameter.AllDown;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.Shield] = BattleSkillCalcStatus.Shield;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.FixState] = BattleSkillCalcStatus.FixState;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.Counter] = BattleSkillCalcStatus.Counter;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.Dodge] = BattleSkillCalcStatus.Dodge;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.ComboHit] = BattleSkillCalcAttack.ComboHit;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.ContinuumAttack] = BattleSkillCalcAttack.ContinuumAttack;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.ExpUP] = null;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.GoldUP] = null;
+		s_SkillEffectCalcFunc[(int)eSkillEffect.CreateHitEffect] = CreateHitEffect;
 	}
 
 	// 解放
@@ -149,14 +149,14 @@ public class BattleSkillCalc : BattleSkillCalcBase
 
 		switch (skillData.Type)
 		{
-			case (int)eSkillType.DmgOfTime:
+			case (int)eSkillEffect.DmgOfTime:
 				BattleSkillCalcAttack.DirectDmg(skillData, true,false);
 				break;
 
-			case (int)eSkillType.Regenerate:
+			case (int)eSkillEffect.Regenerate:
 				Heal(skillData, true);
 				break;
-			case (int)eSkillType.ComboHit:
+			case (int)eSkillEffect.ComboHit:
 				// The bonus grows by Opt[3]/10000 on each loop. For example, Opt[3]=500 at
 				// loopCount 1 gives a rate of 1 + 2*0.05 = 1.1. The dodge check is skipped for
 				// these follow-up hits.

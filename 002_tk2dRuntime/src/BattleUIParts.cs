@@ -465,6 +465,14 @@ public class BattleUIGameOver : StateBehaviour
 		End,
 	}
 
+	// ゲームオーバー演出のアニメ番号
+	private enum GameOverAnim
+	{
+		In,
+		Loop,
+		Out,
+	}
+
 	/// <summary>
 	/// The shop entry for the continue item, looked up in the shop table by id.
 	/// </summary>

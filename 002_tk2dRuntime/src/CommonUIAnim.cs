@@ -3,6 +3,11 @@ using System.Collections;
 
 public class CommonUIAnim : MonoBehaviour
 {
+	public enum ANIM_NAME
+	{
+		AN_FLASH,
+	}
+
 	private string[]		m_AnimName;
 	private Animation		m_Anim = null;
 	private bool 			m_OneShotEnd = false;
@@ -46,7 +51,7 @@ public class CommonUIAnim : MonoBehaviour
 	/// <summary>
 	/// アニメ開始
 	/// </summary>
-	public void PlayAnim( int AnimNo, bool Loop )
+	public void PlayAnim( int AnimNo, bool Loop = false )
 	{
 		// An index past the end is ignored; a negative index is not checked.
 		if( m_AnimName.Length <= AnimNo )return;

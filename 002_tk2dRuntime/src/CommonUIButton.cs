@@ -12,6 +12,12 @@ public class CommonUIButton
 		FlipFlop,
 		Simple,
 	};
+
+	// GetJDGObj の番号
+	public enum eJDG
+	{
+		Button = 0,
+	};
 	
 	private eType	m_Type;
 	private GameObject	m_Main;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using JsonParser = Mobage.MiniJSON.JsonParser;
-using JsonSerializer = Mobage.MiniJSON.JsonSerializer;
 
 /// <summary>鍛冶素材選択ウィンドウ.</summary>
 public class CraftAddItemWindow : MonoBehaviour

@@ -215,6 +215,9 @@ public enum eBattleInputKey
 	Atk = Skill_0,
 	Sub = Skill_1,
 	Spl = Skill_2,
+	Move_Left = Left,
+	Move_Right = Right,
+	Skill01 = Skill_0,
 }
 public enum eBattleSubChara
 {
@@ -279,6 +282,8 @@ public enum eBattleCharaStopType
 {
 	EnemyAtk = 0,
 	Max,
+	Num = Max,
+	ID_Util = EnemyAtk,	// 停止中はタイマーも止める
 };
 internal enum eDeformMonsterAnim
 {
@@ -300,6 +305,13 @@ internal enum eDeformMonsterAnim
 	Angry1,			// ドキドキするたびに平常、怒って、戻る
 	Angry2,			// 2に戻る
 	Max,
+	// DeformMonsterBaseAnimList has no clip for these, so DeformMonster.PlayAnim ignores them.
+	Tired_Start,
+	Tired_Walk,
+	Surprise_R1,
+	Surprise_R2,
+	Jump,
+	Stretch,
 }
 public enum eMonsterType
 {
@@ -570,6 +582,7 @@ public enum eDmgDispFontType
 	Critical,
 	State_0,
 	Recover,	// HP回復.
+	Recoil,		// 反動ダメージ.
 };
 public enum eDmgDispFontType2
 {
@@ -663,6 +676,9 @@ public enum eBattleLogOwner
 	/// </summary>
 	MonsterInfoMax = System-1,
 	StateLogMax = System,
+	Sub01 = Sub0,
+	Sub2 = Firend0,
+	Sub3 = Friend1,
 };
 public enum eBattleType
 {

@@ -77,7 +77,7 @@ public class DisconnectDialog : MonoBehaviour {
     void Update () {
         if( ! flag_open) return;
 
-        if(SystemDialog.eRes.None != SystemDialog.GetResult()) {
+        if(SystemDialog.RESULT.NONE != SystemDialog.GetResult()) {
             // The interval restarts when the dialog closes, so the next dialog cannot appear
             // within 5 seconds of a dismissal.
             prev_disp_time = CommonFunc.UnixEpochTimeNow();

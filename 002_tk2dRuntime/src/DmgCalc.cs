@@ -122,8 +122,8 @@ public class DmgCalc
 		}
 		
 		float CriticalAdj = CheckCap( Dmg.GetStatus().passiveSkillCalc.GetSkillTypeAddDMGRate(
-			BattleParam.ePassiveSkillType.CounterCriticalAdj,-1,-1), 0.8f);
-		// CounterCriticalAdj is capped at 0.8, so a defender can cut crit chance by at most 80%.
+			(int)ePassiveBtlSkillEffect.CriticalGrd,-1,-1), 0.8f);
+		// CriticalGrd is capped at 0.8, so a defender can cut crit chance by at most 80%.
 		Critical *= (1.0f - CriticalAdj);
 		
 		// Each BattleRand read is taken modulo a range and scaled into [0,1); the number of reads
@@ -180,7 +180,7 @@ public class DmgCalc
 		// ボスの場合は敵の最大HPの1/4
 		if( SkillEffectData.SubMonster >= 2 ){
 			float BossDmgCap = 1.0f;
-			if( SkillEffectData.Type == BattleParam.eBattleSkillType.BossDmgCap ){
+			if( SkillEffectData.Type == (int)eSkillEffect.ComboHit ){
 				BossDmgCap /= SkillEffectData.Opt[2];
 			}
 			if( Dmg.GetStatus().BaseHP*0.25f * BossDmgCap < CalcAtkDmg ){

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Master;
 
 public class EquipBaseWindow : MonoBehaviour
 {

@@ -562,10 +562,10 @@ public class EquipChangeMain : StateBehaviour
 		charaObj.transform.parent = this.transform;
 		m_Monster = charaObj.GetComponent<BuddyChara>();
 
-		int[] stateIdx = new int[]{(int)BuddyChara.State.Stand,
-							(int)BuddyChara.State.Attack_A,
-							(int)BuddyChara.State.Attack_B,
-							(int)BuddyChara.State.Attack_C};
+		int[] stateIdx = new int[]{(int)eBuddyCharaAnim.Wait,
+							(int)eBuddyCharaAnim.Atk_0,
+							(int)eBuddyCharaAnim.Atk_1,
+							(int)eBuddyCharaAnim.Atk_2};
 		// Without touch animation, only the first state index (0) is requested. The attack
 		// animations then cannot be played.
 		if (!m_UseTouchAnimation)
@@ -584,7 +584,7 @@ public class EquipChangeMain : StateBehaviour
 		{
 			yield return 0;
 		}
-		m_Monster.PlayAnim((int)BuddyChara.State.Stand, true);
+		m_Monster.PlayAnim((int)eBuddyCharaAnim.Wait, true);
 		m_Monster.transform.localScale = m_Monster.transform.localScale * Scale;
 
 		//装備取得
@@ -627,7 +627,7 @@ public class EquipChangeMain : StateBehaviour
 			if (m_Monster.IsMonsterAnimEnd())
 			{
 				m_MonsterOneshotAnim = false;
-				m_Monster.PlayAnim((int)BuddyChara.State.Stand, true);
+				m_Monster.PlayAnim((int)eBuddyCharaAnim.Wait, true);
 			}
 			return;
 		}
@@ -670,16 +670,16 @@ public class EquipChangeMain : StateBehaviour
 			switch (num)
 			{
 			case 0:
-				animNo = (int)BuddyChara.State.Attack_A;
+				animNo = (int)eBuddyCharaAnim.Atk_0;
 				break;
 			case 1:
-				animNo = (int)BuddyChara.State.Attack_B;
+				animNo = (int)eBuddyCharaAnim.Atk_1;
 				break;
 			case 2:
-				animNo = (int)BuddyChara.State.Attack_C;
+				animNo = (int)eBuddyCharaAnim.Atk_2;
 				break;
 			case 3:
-				animNo = (int)BuddyChara.State.Skill;
+				animNo = (int)eBuddyCharaAnim.Atk_2;
 				break;
 			}
 			
@@ -728,12 +728,12 @@ public class EquipChangeMain : StateBehaviour
 		{
 			m_StatusWindow.InputCheck();
 			// Only the first two status buttons are checked. Pressing either one consumes the
-			// input, but only ViewInfo changes the state.
+			// input, but only ViewSkillInfo changes the state.
 			for (int i=0;i<2;i++)
 			{
 				if (m_StatusWindow.IsButtonDown((EquipChangeStatusWindow.eButton)i))
 				{
-					if (i == (int)EquipChangeStatusWindow.eButton.ViewInfo)
+					if (i == (int)EquipChangeStatusWindow.eButton.ViewSkillInfo)
 					{
 						ChangeState((int)eState.ViewSkillData);
 					}
@@ -764,7 +764,7 @@ public class EquipChangeMain : StateBehaviour
 			}
 
 			m_EquipList.InputCheck();
-			// Nine list buttons are checked. Any button other than the skill list and remove-all
+			// Nine list buttons are checked. Any button other than the tab and remove-all
 			// is used directly as the equipment area index.
 			for (int i = 0; i < 9; i++)
 			{
@@ -772,9 +772,9 @@ public class EquipChangeMain : StateBehaviour
 				{
 					switch (i)
 					{
-					case (int)EquipChangeEquipList.eButton.OpenSkilList:
+					case (int)EquipChangeEquipList.eButton.Tab:
 						break;
-					case (int)EquipChangeEquipList.eButton.RemoveAll:
+					case (int)EquipChangeEquipList.eButton.AllRemove:
 						if (CanEquipChange())
 						{
 							CallCommonWindow(AllText.GetString(AllText.EquipAllRemoveMes), new string[]{AllText.GetString(AllText.CommonYes), AllText.GetString(AllText.CommonNo)}, (int)eState.RemoveAllEquip);

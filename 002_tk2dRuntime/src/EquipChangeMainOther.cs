@@ -457,13 +457,13 @@ public class EquipChangeMainOther : StateBehaviour
 
 		//装備一覧/////////////////////////////////
 		m_StatusWindow.InputCheck();
-		// Any status button press ends this frame's input handling. Only Skill2 opens the skill
+		// Any status button press ends this frame's input handling. Only ViewSkillInfo opens the skill
 		// list.
 		for (int i = 0; i < (int)EquipChangeStatusWindow.eButton.Max; i++)
 		{
 			if (m_StatusWindow.IsButtonDown((EquipChangeStatusWindow.eButton)i))
 			{
-				if (i == (int)EquipChangeStatusWindow.eButton.Skill2)
+				if (i == (int)EquipChangeStatusWindow.eButton.ViewSkillInfo)
 				{
 					ChangeState((int)eState.ViewSkillData);
 				}

@@ -41,14 +41,14 @@ public class EquipChangeStatusWindow : MonoBehaviour
 			m_StatusTopWindow = Instantiate(StatusTopPrefab) as GameObject;
 			m_StatusTopWindow.transform.parent = gameObject.transform;	//	親
 
-			GameObject	exp_logo	= CommonFunc.SearchChild( m_StatusTopWindow, "exp_logo ");
-			GameObject	gauge		= CommonFunc.SearchChild( exp_logo, "exp_bar03" );
+			GameObject	exp_logo_obj	= CommonFunc.SearchChild( m_StatusTopWindow, "exp_logo ");
+			GameObject	gauge_obj		= CommonFunc.SearchChild( exp_logo_obj, "exp_bar03" );
 			
 			// The base position and scale are captured only once, on first creation. Later calls
 			// resize from these values, not from the already shrunk gauge, so repeated refreshes
 			// do not compound.
-			m_GaugeBasePos		= gauge.transform.localPosition;
-			m_GaugeBaseScale	= gauge.transform.localScale;
+			m_GaugeBasePos		= gauge_obj.transform.localPosition;
+			m_GaugeBaseScale	= gauge_obj.transform.localScale;
 		}
 		
 		

@@ -1,5 +1,13 @@
 public class EventBattleData
 {
+	// Unique.State の値 (EventBattleUniqueData.eState)
+	public static class eState
+	{
+		public const int Battle	= (int)EventBattleUniqueData.eState.Battle;
+		public const int Win	= (int)EventBattleUniqueData.eState.Win;
+		public const int Result	= (int)EventBattleUniqueData.eState.Lose;	// ボスが去った
+	}
+
 	public EventBattleBaseData		Base;
 	public EventBattleUniqueData	Unique;
 	public EventBattleEntryData[]	Entry;

@@ -145,7 +145,7 @@ public class EventBattleMain : StateBehaviour
 					if(m_Snd){
 						m_Snd.Init();
 						m_Snd.LoadAll();
-						m_Snd.PlayBGM(SoundBGM.ID.EventBattle_Lobby);
+						m_Snd.PlayBGM(0, 0);
 					}
 				}
 				m_SoundManagerLoadID = -1;

@@ -139,7 +139,7 @@ public class EventBattleParty : StateBehaviour
 					{
 						m_Snd.Init();
 						m_Snd.LoadAll();
-						m_Snd.PlayBGM(SoundManager.eBGM.EventBattleParty);
+						m_Snd.PlayBGM(0, 0);
 					}
 				}
 

@@ -653,7 +653,7 @@ public class EventBattleSortie : StateBehaviour
                 // Turns the remaining seconds until the event ends into a local M/d HH:mm text for
                 // the push message. If the end time has already passed, endTime is negative and
                 // the date shown falls before now.
-                int             endTime     = EventBattleMain.eventBattleManager.eventBattleData.Unique.EndTime - CommonFunc.UnixEpochTimeNow();
+                long            endTime     = EventBattleMain.eventBattleManager.eventBattleData.Unique.EndTime - CommonFunc.UnixEpochTimeNow();
                 System.DateTime endDateTime = System.DateTime.Now.AddSeconds(endTime);
                 string          endDateStr  = endDateTime.Month.ToString() + "/" + endDateTime.Day.ToString() + " " + endDateTime.Hour.ToString("d2") + ":" + endDateTime.Minute.ToString("d2");
                 EventBattleAddGuestData[]    guests        = EventBattleMain.eventBattleManager.addGuestData;

@@ -1337,7 +1337,7 @@ public class FusionMain : StateBehaviour
 			// The model is shown and the fade-in starts only after the equipment has loaded, so it
 			// does not appear without equipment.
 			if( ! m_RTMonster.GetMonster().isEquipLoadExec ){
-				m_RTMonster.PlayAnim( (int)BuddyChara.BuddyMotionTypeA.MOT_SHRN_WAIT, true );
+				m_RTMonster.PlayAnim( (int)eBuddyCharaAnim.Wait, true );
 				// The scale is applied once per model, since this step runs only once.
 				m_RTMonster.transform.localScale = m_RTMonster.transform.localScale * RT_ANIME_MONSTER_SCALE;
 				StartFadeIn();
@@ -1706,7 +1706,7 @@ public class FusionMain : StateBehaviour
 
 	private bool IsFeedOkMonster( MonsterInfo Info )
 	{                                              
-		if( Info.is_lock       != (int)ePossStatusType.Normal ){ return false; }
+		if( Info.is_lock       != 0 ){ return false; }
 		if( Info.home_flag     != 0 ){ return false; }
 		if( Info.friend_supporter != 0 ){ return false; }
 		if( Info.ev_battle_party  != 0 ){ return false; }

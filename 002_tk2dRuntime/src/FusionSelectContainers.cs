@@ -227,13 +227,13 @@ public class FusionSelectContainers : MonoBehaviour
 			for( int i = 0; i < Data.Length; i++ )
 			{
 				MonsterData monster_data = MonsterTbl.Instance.GetData( Data[i].MonsterInfo.type );
-				// Rarity categories map to 0..4; Base leaves rarity at -1 so only the base-type
+				// Rarity categories map to 0..4; SameType leaves rarity at -1 so only the base-type
 				// test can add an item, and one item is never added twice.
 				if( 0 <= rarity && monster_data.Rarity == rarity )
 				{
 					list.Add( Data[i] );
 				}
-				if( Category == FusionMonsterGousei.eCategory.Base )
+				if( Category == FusionMonsterGousei.eCategory.SameType )
 				{
 					if( monster_data.BaseType == m_BaseType )
 					{

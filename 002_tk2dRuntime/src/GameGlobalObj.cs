@@ -213,9 +213,9 @@ public class GameGlobalObj : MonoBehaviour
   /// </summary>
   public static void PlayCommonSE( eCommonSE SE )
   {
-    // Values below SE_1 or at or past Max are ignored, as is a call made before the sound bundle
+    // Values below Close or at or past Max are ignored, as is a call made before the sound bundle
     // has loaded.
-    if( null == g_GlobalSound || SE < eCommonSE.SE_1 || eCommonSE.Max <= SE )
+    if( null == g_GlobalSound || SE < eCommonSE.Close || eCommonSE.Max <= SE )
     {
       return;
     }

@@ -94,8 +94,8 @@ public class HomeLoginInfoUI : LoginBonusUIBase
                 
                 var itemData = ItemTbl.GetData(in_Data.item_id);
                 // Tickets get their own icon; every other item keeps the generic item sprite.
-                if ( itemData.Base.ItemType == (int)ItemData.ItemType.FUNCTIONAL
-                            && itemData.Other.Type == (int)ItemData.OtherType.TICKET
+                if ( itemData.Base.ItemType == (int)eItemType.Other
+                            && itemData.Other.Type == (int)ItemOther.eType.SummonTicket
                            ) {
         
                     string[] TicketSpriteTable =

@@ -230,7 +230,7 @@ public class HomeMainButtonMenu : MonoBehaviour {
 	}
 	
 	// １ボタンだけの表示に切り替え
-	public void	EnableOneButton( BtnType btn, bool is_new, bool enable_arrow ){
+	public void	EnableOneButton( BtnType btn, bool is_new, bool enable_arrow = false ){
 		if (null == m_UIObj) {			// 初期化前
 			return;
 		}

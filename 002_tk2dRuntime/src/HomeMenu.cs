@@ -310,7 +310,7 @@ public class HomeMenu : StateBehaviour
 		BMeeLine.CPA("4","0");
 	}
 	
-	public void CreateMonsterThumnail( int idx, MonsterInfo info, GameObject prefab )
+	public void CreateMonsterThumnail( int idx, MonsterInfo info, GameObject prefab = null )
 	{
 		if ( null == m_StatueMenu )
 		{

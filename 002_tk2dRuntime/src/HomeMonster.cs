@@ -118,7 +118,7 @@ public class HomeMonster : MonoBehaviour
         // Equipment loads in its own coroutine, so isCreate can be true before isCreateEquips.
         StartCoroutine(this.CreateEquips(Equips));
 
-        m_Monster.PlayAnim((int)XAnimKey.idle, true);
+        m_Monster.PlayAnim((int)eDeformMonsterAnim.Wait, true);
 
         m_Monster.transform.parent = this.transform;
         this.transform.localScale = scl;

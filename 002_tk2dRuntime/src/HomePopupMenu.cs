@@ -1,5 +1,4 @@
 using UnityEngine;
-using Message;
 
 public class HomePopupMenu : MonoBehaviour
 {
@@ -194,7 +193,7 @@ public class HomePopupMenu : MonoBehaviour
 				spr.spriteId	= spr.GetSpriteIdByName("kokuchi_YouseiGet");
 			}
 			break;
-		case Tutorial.PopupIcon.Non:
+		case Tutorial.PopupIcon.None:
 		default:
 			CommonFunc.SetActiveRecursively(target_obj,false);
 			break;

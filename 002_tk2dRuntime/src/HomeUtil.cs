@@ -80,7 +80,7 @@ public class HomeUtil : MonoBehaviour
 	}
 	
 	/// ホームでデカいモンスター
-	public static HomeMonster CreateHomeMonsterOne(int index, MonsterInfo Info, Vector3 pos, Quaternion rot, HomeMonster prefab, GameObject mdl_prefab)
+	public static HomeMonster CreateHomeMonsterOne(int index, MonsterInfo Info, Vector3 pos, Quaternion rot, HomeMonster prefab, GameObject mdl_prefab = null)
 	{
 		// 生成
 		HomeMonster mod = Instantiate(prefab, pos, rot) as HomeMonster;

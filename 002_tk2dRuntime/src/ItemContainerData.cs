@@ -27,7 +27,7 @@ public class ItemContainerData
 	{
 	}
 	
-	public ItemContainerData(ItemData itemData , MonsterInfo monsterInfo , bool chk , int idx)
+	public ItemContainerData(ItemData itemData , MonsterInfo monsterInfo , bool chk = false , int idx = -1)
 	{
 		Data = itemData;
 		Check = chk;
@@ -98,7 +98,7 @@ public class ItemContainerData
 		eType type = eType.SpecialMaterial;
 		
 		// Any item that is not a material is SpecialMaterial.
-		if ((int)ItemData.eType.Material != itemData.Base.ItemType)  { return type; }
+		if ((int)eItemType.Material != itemData.Base.ItemType)  { return type; }
 		
 		// The type follows the strictly largest of Mat1 to Mat3. For example, 5, 2, 1 gives Leaf.
 		// A tie for the top value, such as 3, 3, 1, matches none of these rules and stays

@@ -8,6 +8,12 @@ using System.Collections;
 /// </summary>
 public class ItemList : MonoBehaviour 
 {
+	// ItemBase.ItemType の値
+	public const int ITEM_TYPE_KIT		= (int)eItemType.Equip;
+	public const int ITEM_TYPE_MATERIAL	= (int)eItemType.Material;
+	public const int ITEM_TYPE_OTHER	= (int)eItemType.Other;
+	public const int ITEM_TYPE_STACK	= (int)eItemType.Food;
+
 	private ItemData[] m_Data = null;
 	
 	public ItemList ()
@@ -198,7 +204,7 @@ public class ItemList : MonoBehaviour
 		{
 			if ( m_Data[i] == null ) { continue; }
 			
-			if ( m_Data[i].Base.ItemType != ( int )ItemData.eType.EquipBase ) 
+			if ( m_Data[i].Base.ItemType != ( int )eItemType.Equip ) 
 			{ 
 				continue; 
 			}
@@ -237,7 +243,7 @@ public class ItemList : MonoBehaviour
 		for(int i = 0; i < m_Data.Length ; i++)
 		{
 			if(m_Data[i] == null) { continue;}
-			if(m_Data[i].Base.ItemType != (int)ItemData.eType.Other) { continue;}
+			if(m_Data[i].Base.ItemType != (int)eItemType.Other) { continue;}
 			if(m_Data[i].Other == null) { continue;}
 			
 			if(m_Data[i].Other.Type == OtherItemType)
@@ -322,7 +328,7 @@ public class ItemList : MonoBehaviour
 		
 		for (int i = 0; i < m_Data.Length; i++)
 		{
-			if (m_Data[i].Base.ItemType == (int)ItemData.eType.Material && m_Data[i].UserData.CheckFlag(UserItemData.eFlag.ItemLock) == false)
+			if (m_Data[i].Base.ItemType == (int)eItemType.Material && m_Data[i].UserData.CheckFlag(UserItemData.eFlag.ItemLock) == false)
 			{
 				num[m_Data[i].Material.type]++;
 			}

@@ -106,12 +106,12 @@ public class EquipBase
 	public bool[] CanEquipArray{
 		get{
 			bool[]	Check = new bool[12];
-			Check[(int)eMonsterBaseTypeIdx.WingVertical] = (0<=WVPartsID);			
-			Check[(int)eMonsterBaseTypeIdx.WingOblique] = (0<=WOPartsID);			
-			Check[(int)eMonsterBaseTypeIdx.HoverRemote] = (0<=HRPartsID);			
-			Check[(int)eMonsterBaseTypeIdx.BladeDouble] = (0<=BDPartsID);			
-			Check[(int)eMonsterBaseTypeIdx.DrillRotate] = (0<=DRPartsID);			
-			Check[(int)eMonsterBaseTypeIdx.BladeFang] = (0<=BFPartsID);			
+			Check[(int)eMonsterBaseType.WV] = (0<=WVPartsID);			
+			Check[(int)eMonsterBaseType.WO] = (0<=WOPartsID);			
+			Check[(int)eMonsterBaseType.HR] = (0<=HRPartsID);			
+			Check[(int)eMonsterBaseType.BD] = (0<=BDPartsID);			
+			Check[(int)eMonsterBaseType.DR] = (0<=DRPartsID);			
+			Check[(int)eMonsterBaseType.BF] = (0<=BFPartsID);			
 
 			return Check;
 		}
@@ -125,17 +125,17 @@ public class EquipBase
 	{
 		switch(MonsterBaseType)
 		{
-		case (int)eMonsterBaseTypeIdx.WingVertical:
+		case (int)eMonsterBaseType.WV:
 		case (int)eMonsterBaseType.BOSS_WV:          return WVPartsID;
-		case (int)eMonsterBaseTypeIdx.WingOblique:
+		case (int)eMonsterBaseType.WO:
 		case (int)eMonsterBaseType.BOSS_WO:          return WOPartsID;
-		case (int)eMonsterBaseTypeIdx.HoverRemote:
+		case (int)eMonsterBaseType.HR:
 		case (int)eMonsterBaseType.BOSS_HR:          return HRPartsID;
-		case (int)eMonsterBaseTypeIdx.BladeDouble:
+		case (int)eMonsterBaseType.BD:
 		case (int)eMonsterBaseType.BOSS_BD:          return BDPartsID;
-		case (int)eMonsterBaseTypeIdx.BladeFang:
+		case (int)eMonsterBaseType.BF:
 		case (int)eMonsterBaseType.BOSS_BF:          return BFPartsID;
-		case (int)eMonsterBaseTypeIdx.DrillRotate:
+		case (int)eMonsterBaseType.DR:
 		case (int)eMonsterBaseType.BOSS_DR:          return DRPartsID;
 		}
 		return -1;
@@ -357,6 +357,18 @@ public class ItemOther
 		ExDig,
 		
 		DigEventItem,	// 掘り起こしイベントで使う必要なくなったドーピングの実_系
+		// The kinds below are sorted and drawn apart, but no item of this game's table has them.
+		PureOtherItem,
+		SpriteItem,
+		GrowthMaterial,
+	}
+
+	// OtherItemID of the items whose icon differs within their kind.
+	public enum eHornType{
+		SuperBig = 2,
+	}
+	public enum eRecoverSortiePointType{
+		Alter = 4,
 	}
 	
 	
@@ -471,7 +483,7 @@ public class ItemTbl
 		{
 			for(int cj=0; cj<EquipData.Length; cj++)
 			{
-				if(s_BaseData[ci].ItemType == (int)eItemType.ItemTypeEquipment)
+				if(s_BaseData[ci].ItemType == (int)eItemType.Equip)
 				{
 					if(s_BaseData[ci].ItemTypeID == EquipData[cj].Base.EquipID)
 					{
@@ -489,7 +501,7 @@ public class ItemTbl
 		{
 			for(int cj=0; cj<MaterialData.Length; cj++)
 			{
-				if(s_BaseData[ci].ItemType == (int)eItemType.ItemTypeMaterial)
+				if(s_BaseData[ci].ItemType == (int)eItemType.Material)
 				{
 					if(s_BaseData[ci].ItemTypeID == MaterialData[cj].MaterialID)
 					{
@@ -508,7 +520,7 @@ public class ItemTbl
 		{
 			for(int cj=0; cj<OtherData.Length; cj++)
 			{
-				if(s_BaseData[ci].ItemType == (int)eItemType.ItemTypeOther)
+				if(s_BaseData[ci].ItemType == (int)eItemType.Other)
 				{
 					if(s_BaseData[ci].ItemTypeID == OtherData[cj].OtherItemID)
 					{
@@ -527,7 +539,7 @@ public class ItemTbl
 		{
 			for(int cj=0; cj<FoodData.Length; cj++)
 			{
-				if(s_BaseData[ci].ItemType == (int)eItemType.ItemTypeFood)
+				if(s_BaseData[ci].ItemType == (int)eItemType.Food)
 				{
 					if(s_BaseData[ci].ItemTypeID == FoodData[cj].FoodID)
 					{

@@ -120,7 +120,7 @@ public class KeijibanHone : MonoBehaviour
 		CircleIndicator.SetEnable( true );
 		
 		// 掲示板情報を請求
-		MobageMessageBox.GetEntries( owner_id, (int)MobageMessageBox.MessageBoxType.BULLETIN_BOARD, 2, CallbackGetEntriesEnd );
+		MobageMessageBox.GetEntries( owner_id, 0, 2, CallbackGetEntriesEnd );
 		m_WaitCallback = true;
 	}
 	

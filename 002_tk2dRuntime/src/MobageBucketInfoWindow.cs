@@ -116,7 +116,7 @@ public class MobageBucketInfoWindow : MonoBehaviour
 	}
 	void Update() 
 	{
-		if(m_ItemInfoDisp && SystemDialog.GetResult() != SystemDialog.eResult.NONE)
+		if(m_ItemInfoDisp && SystemDialog.GetResult() != SystemDialog.RESULT.NONE)
 		{
 			m_ItemInfoDisp = false;
 		}

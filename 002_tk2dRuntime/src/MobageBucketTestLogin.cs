@@ -80,7 +80,7 @@ public class MobageBucketTestLogin : StateBehaviour
 	}
 	private void ExecState_Confirm()
 	{
-		if(SystemDialog.GetResult() != SystemDialog.eResult.NONE)
+		if(SystemDialog.GetResult() != SystemDialog.RESULT.NONE)
 		{
 			ChangeState((int)State.DispWindow);
 		}

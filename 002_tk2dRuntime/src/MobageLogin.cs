@@ -223,7 +223,7 @@ public class MobageLogin : StateBehaviour
 		else if( PlatformAccountManager.isLoginError())
 		{
 			if (m_OpenDialog) {
-				if (SystemDialog.GetResult() != SystemDialog.Result.NEUTRAL) {
+				if (SystemDialog.GetResult() != SystemDialog.RESULT.NONE) {
 					PlatformAccountManager.Initialize();
 					PlatformAccountManager.PauseLoginDlg(true);
 					

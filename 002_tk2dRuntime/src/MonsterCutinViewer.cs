@@ -162,7 +162,7 @@ public class MonsterCutinViewer : MonoBehaviour
             yield return 0;
         }
 
-        m_BuddyChara.PlayAnim((int)AnimID.WIN0, true, false);
+        m_BuddyChara.PlayAnim((int)eBuddyCharaAnim.Atk_0, true, false);
 
         switch (GetMonsterDataFromCurrentIndex().BaseType)
         {

@@ -55,7 +55,7 @@ public class MonsterSlotDebug : MonoBehaviour
 		m_ItemList = this.gameObject.AddComponent<ItemList>();
 		m_ItemList.SetList();
 
-		m_SkillBookIndexList = m_ItemList.GetOtherItemIndexArray((int)ItemBaseData.OtherItem_Category.SkillBook);
+		m_SkillBookIndexList = m_ItemList.GetOtherItemIndexArray((int)ItemOther.eType.SkillBook);
 	}
 
 

@@ -663,19 +663,19 @@ public class MonsterSlotMain : MonoBehaviour
 		MonsterData data = MonsterTbl.Instance.GetData(m_LotData.ID);
 		switch(data.BaseType)
 		{
-		case (int)CommonDefine.Attribute.FIRE	:
+		case (int)eMonsterBaseType.DR	:
 			this.m_Monster.transform.position 	= new Vector3(0.0f , 1.5f - 7.8f * (1.0f - Rate) , 0.0f );
 			this.m_Monster.transform.localScale	= new Vector3(0.75f,0.75f,0.75f);
 			break;
-		case (int)CommonDefine.Attribute.WIND	:
+		case (int)eMonsterBaseType.WV	:
 			this.m_Monster.transform.position 	= new Vector3(0.0f , -3.3f * (1.0f - Rate) , 0.0f );
 			this.m_Monster.transform.localScale	= new Vector3(0.5f,0.5f,0.5f);
 			break;
-		case (int)CommonDefine.Attribute.WATER	:
+		case (int)eMonsterBaseType.WO	:
 			this.m_Monster.transform.position 	= new Vector3(0.0f , 1.5f - 6.0f * (1.0f - Rate) , 0.0f );
 			this.m_Monster.transform.localScale	= new Vector3(0.75f,0.75f,0.75f);
 			break;
-		case (int)CommonDefine.Attribute.EARTH	:
+		case (int)eMonsterBaseType.BD	:
 			this.m_Monster.transform.position 	= new Vector3(0.0f , -3.8f * (1.0f - Rate) , 0.0f );
 			this.m_Monster.transform.localScale	= new Vector3(1.0f,1.0f,1.0f);
 			break;

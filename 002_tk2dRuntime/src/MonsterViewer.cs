@@ -480,8 +480,8 @@ public class MonsterViewer : MonoBehaviour {
 		
 		// Lifted by 1 unit for these two base types so their feet stay above the ground.
 		switch (GetMonsterDataFromCurrentIndex().BaseType) {
-		case (int)eMonsterBaseType.TYPE_DRAGON:
-		case (int)eMonsterBaseType.TYPE_HEAL:
+		case (int)eMonsterBaseType.DR:
+		case (int)eMonsterBaseType.HR:
 			//ドラゴンとヒーラーは足がちょっと地中に埋まるから上げておく
 			m_BuddyChara.transform.position += new Vector3(0,1,0);
 			break;

@@ -145,7 +145,7 @@ public class ObjConnectLoginIDUUID : StateBehaviour
 	private void ExecState_InvalidConnect()
 	{
 		var result = SystemDialog.GetResult();
-		if (result != SystemDialog.RESULT.ACTIVE)
+		if (result != SystemDialog.RESULT.NONE)
 		{
 			Application.Quit();
 		}

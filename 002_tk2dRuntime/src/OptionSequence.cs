@@ -1,6 +1,4 @@
 using UnityEngine;
-using SpriteParameterAssets;
-using JsonSolution;
 
 public class OptionSequence : StateBehaviour
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using SpriteParameterAssets;
-using JsonSolution;
 
 public class OptionSequence_Help : MonoBehaviour
 {

@@ -12,10 +12,10 @@ public class OtherItemComparer : IComparer
 		StorageItemContainer.Data data_y = (StorageItemContainer.Data) y;
 
 		//item_dataがnullなら最後に並んでもらう
-		if(data_y.m_ItemData == null || data_y.m_ItemData.Base.ItemType != (int)ItemBaseData.eItemType.Other){
+		if(data_y.m_ItemData == null || data_y.m_ItemData.Base.ItemType != (int)eItemType.Other){
 			return 1;
 		}
-		if(data_x.m_ItemData == null || data_x.m_ItemData.Base.ItemType != (int)ItemBaseData.eItemType.Other){
+		if(data_x.m_ItemData == null || data_x.m_ItemData.Base.ItemType != (int)eItemType.Other){
 			return -1;
 		}
 

@@ -81,7 +81,7 @@ public class PassiveAdvSkillData
 	{
 		var eff = GetEffectIDArray();
 		for(int i=0; i<eff.Length; i++) {
-			if(eff[i]==(int)PassiveAdvSkillEffectID.FusionExp)  { return true; }
+			if(eff[i]==(int)ePassiveAdvSkillEffect.FusionExp_Set)  { return true; }
 		}
 		return false;
 	}
@@ -89,12 +89,12 @@ public class PassiveAdvSkillData
 	// レアリティに紐づく合成経験値を返す
 	public int GetFusionExp(int rarity)
 	{
-		if(rarity<0 || (int)eMonsterRarity.L<rarity) { return 0; }
+		if(rarity<0 || (int)CraftManager.eRarityType.L<rarity) { return 0; }
 		int exp = 0;
 		var eff = GetEffectIDArray();
 		var opt = GetOptArray();
 		for(int i=0; i<eff.Length; i++) {
-			if(eff[i]==(int)PassiveAdvSkillEffectID.FusionExp) { exp += opt[i][rarity]; }
+			if(eff[i]==(int)ePassiveAdvSkillEffect.FusionExp_Set) { exp += opt[i][rarity]; }
 		}
 		return exp;
 	}
@@ -104,7 +104,7 @@ public class PassiveAdvSkillData
 	{
 		var eff = GetEffectIDArray();
 		for(int i=0; i<eff.Length; i++) {
-			if(eff[i]==(int)PassiveAdvSkillEffectID.MaxLVUps) { return true; }
+			if(eff[i]==(int)ePassiveAdvSkillEffect.FusionMaxLvUp) { return true; }
 		}
 		return false;
 	}

@@ -33,7 +33,7 @@ public class PassiveBtlSkillData
 	public bool IsTerrainBonusSkill()
 	{
 		for(int i=0; i<Opt.Length; i++) {
-			if(Opt[i].Type==(int)PassiveBtlSkillEffectID.BonusTerrain) { return true; }
+			if(Opt[i].Type==(int)ePassiveBtlSkillEffect.TerrainBonus) { return true; }
 		}
 		return false;
 	}
@@ -42,7 +42,7 @@ public class PassiveBtlSkillData
 	public bool	CheckTerrainBonus(int MotifID)
 	{
 		for(int i=0; i<Opt.Length; i++) {
-			if(Opt[i].Type==(int)PassiveBtlSkillEffectID.BonusTerrain) {
+			if(Opt[i].Type==(int)ePassiveBtlSkillEffect.TerrainBonus) {
 				if(Opt[i].OptValue[0]==MotifID) { return true; }
 				return false;
 			}
@@ -54,7 +54,7 @@ public class PassiveBtlSkillData
 	public bool IsLevelDmgUpSkill()
 	{
 		for(int i=0; i<Opt.Length; i++) {
-			if(Opt[i].Type==(int)PassiveBtlSkillEffectID.LvDmgUP) { return true; }
+			if(Opt[i].Type==(int)ePassiveBtlSkillEffect.LevelDmgUp) { return true; }
 		}
 		return false;
 	}
@@ -66,7 +66,7 @@ public class PassiveBtlSkillData
 		int LvType = -1;
 		
 		for(int i=0; i<Opt.Length; i++) {
-			if(Opt[i].Type==(int)PassiveBtlSkillEffectID.LvDmgUP) {
+			if(Opt[i].Type==(int)ePassiveBtlSkillEffect.LevelDmgUp) {
 				Lv = Opt[i].OptValue[0];
 				LvType = Opt[i].OptValue[1];
 				break;

@@ -65,7 +65,7 @@ public class QuestClearSeq : StateBehaviour
 	};
 
 	// MentorWindow 準備.
-	public void Init(Type type, Camera in_GuiCamera, MentorWindow MentorWindowPrefab)
+	public void Init(Type type, Camera in_GuiCamera, MentorWindow MentorWindowPrefab = null)
 	{
 		// Init runs only once per instance, so the state table is registered a single time and the
 		// sequence always starts in WaitWeb.

@@ -361,14 +361,14 @@ public class QuestClear_Complete : StateBehaviour
 			// previous "send" message.
 			switch( m_FriendInfo.GetAwardType() ){
 			case 0:		// アイテム.
-				Data.ItemData itemData = ItemTbl.GetData( m_FriendInfo.GetAwardId() );
+				ItemData itemData = ItemTbl.GetData( m_FriendInfo.GetAwardId() );
 				Text = string.Format( AllText.GetString(AllText.QuestCompleteFriendRewardMes_Get),itemData.Base.Name, m_FriendInfo.GetAwardNum() ) ;
 				break;
 			case 1:		// コイン.
 				Text = string.Format( AllText.GetString(AllText.QuestCompleteFriendRewardMes_GetPoint), m_FriendInfo.GetAwardNum() , AllText.GetString(AllText.CommonMoneyName) );
 				break;
 			case 2:		// モンスター.
-				Data.MonsterData mstData = MonsterTbl.Instance.GetData( m_FriendInfo.GetAwardId() );
+				MonsterData mstData = MonsterTbl.Instance.GetData( m_FriendInfo.GetAwardId() );
 				Text = string.Format( AllText.GetString(AllText.QuestCompleteFriendRewardMes_Get),mstData.Name , m_FriendInfo.GetAwardNum() );
 				break;
 			case 3:		// 召喚ポイント.		

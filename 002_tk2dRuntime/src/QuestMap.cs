@@ -413,7 +413,7 @@ public class QuestMap : MonoBehaviour
 			}
 
 			// ピンの座標
-			Vector3 position	= new Vector3(pinData.PosX,pinData.PosY,15f);
+			Vector3 position	= new Vector3((float)pinData.PosX,(float)pinData.PosY,15f);
 
 			// 不正なデータは飛ばす
 			if( placeId < 0 || questId < 0 || position.z == 0 ) 

@@ -1110,10 +1110,10 @@ public class QuestMapManage : StateBehaviour {
 	}
 
 	void Exec_WebError() {
-		SystemDialog.Result result = SystemDialog.GetResult();
+		SystemDialog.RESULT result = SystemDialog.GetResult();
 
 		// Any result other than still-open is treated as OK, and the screen returns home.
-		if (SystemDialog.Result.PLAING != result) {
+		if (SystemDialog.RESULT.NONE != result) {
 			// OK
 			ChangeState( (int)eState.BackToHome );
 		}

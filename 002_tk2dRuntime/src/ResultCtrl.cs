@@ -79,7 +79,7 @@ public class ResultCtrl : StateBehaviour
 	private float						m_CntFlt = 0f;
 
 	private static int[]				AnimList = new int[] { 0, 1, 10, 4, 11, 2, 3, 9 };
-	private eMonsterBaseType			m_MonsterBaseType = eMonsterBaseType.NONE;
+	private eMonsterBaseType			m_MonsterBaseType = eMonsterBaseType.Max;
 	private float						m_EatCntFlt = 0f;
 	private int							m_EatAnimStep = 0;
 	private int							m_EatStep = 0;
@@ -457,10 +457,10 @@ public class ResultCtrl : StateBehaviour
 			return;
 		}
 		switch( m_FoodSelect.CheckEnd() ) {
-		case (int)ResultWindow_FoodSelect.eSelectResult.On_NoSelect:
+		case (int)ResultWindow_FoodSelect.eBtn.Back:
 			ChangeState( (int)eState.PraiseSelect );
 			break;
-		case (int)ResultWindow_FoodSelect.eSelectResult.On_Selected:
+		case (int)ResultWindow_FoodSelect.eBtn.Go:
 			m_FoodItemId = m_FoodSelect.GetLastSelectFoodItemId();
 			ChangeState( (int)eState.Food );
 			break;
@@ -766,7 +766,7 @@ public class ResultCtrl : StateBehaviour
 			if( m_EatCntFlt <= 0f || CheckMonsterAnimEnd( 1 ) ) {
 				ResultSound.PlayVo( ResultSound.Vo.Hate );
 				m_Monster.PlayAnim( 2, false, false );
-				if( m_MonsterBaseType == eMonsterBaseType.ZK ||
+				if( m_MonsterBaseType == eMonsterBaseType.BF ||
 					m_MonsterBaseType == eMonsterBaseType.WO ) {
 					// This timer is set but not read again in this method. Step 2 waits only for
 					// clip 2 to end.

@@ -379,7 +379,7 @@ public class ResultLayout : MonoBehaviour
 			if ( user == null )
 			{
 				// 戦闘を生き残ったのみのため、BattleData内の名前を参照する
-				BattleCharaData charaData = BattleSetting.GetBattleData( BattleSetting.BattleCharaIndex.Player1 );
+				BattleCharaData charaData = BattleSetting.GetBattleData( eBattleSide.eBattleSide_Player );
 				monsterName = MonsterTbl.Instance.GetMonsterName( charaData.m_MonsterID, charaData.m_HeadOPName, charaData.m_TailOPName ) + charaData.m_FusionOPName;
 			}
 			else
@@ -657,11 +657,11 @@ public class ResultLayout : MonoBehaviour
 		{
 			GameObject layer = new GameObject("RenderTex");
 			if (layer == null) return false;
-			Vector3 pos = Vector3.zero; // position
-			pos.z = 1.1f;
-			layer.layer = (int)Layers.RENDER_TO_TEXTURE_HD;
+			Vector3 layer_pos = Vector3.zero; // position
+			layer_pos.z = 1.1f;
+			layer.layer = LayerMask.NameToLayer("RENDER_TO_TEXTURE_HD");
 			layer.transform.parent = this.transform;
-			layer.transform.localPosition = pos;
+			layer.transform.localPosition = layer_pos;
 			RenderTex = layer.AddComponent<Render2DTex>();
 			if (RenderTex == null) return false;
 		}

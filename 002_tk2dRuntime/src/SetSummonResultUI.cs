@@ -1,5 +1,4 @@
 using UnityEngine;
-using JsonSolution;
 
 /*
  * 召喚結果リスト表示クラス.

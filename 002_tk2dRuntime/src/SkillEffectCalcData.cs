@@ -81,11 +81,11 @@ public class SkillEffectCalcData
     	{
     		switch(Type)
     		{
-    		case (int)eSkillType.DOT_Buff:
+    		case (int)eSkillEffect.DmgOfTime:
     			// Rates are out of 10000, so Opt[4] = 2500 fires for roll values 0..2499, a 25%
-    			// chance; DOT_Buff keeps its chance in Opt[4], other types in Opt[0].
+    			// chance; DmgOfTime keeps its chance in Opt[4], other types in Opt[0].
     			return (GameDefine.BattleRand % 10000) < (Opt[4]);
-    		case (int)eSkillType.SplSureHit:
+    		case (int)eSkillEffect.Dodge:
     			return (GameDefine.BattleRand % 10000) < (Opt[0]);
     		default:
     			return (GameDefine.BattleRand % 10000) < (Opt[0]);
@@ -137,11 +137,11 @@ public class SkillEffectCalcData
 
 		switch(Type)
 		{
-		case (int)eSkillType.DOT_Buff:
-		case (int)eSkillType.Regenerate_Buff:
+		case (int)eSkillEffect.DmgOfTime:
+		case (int)eSkillEffect.Regenerate:
 			return CheckDotAndRegenerateLoop(Count);
 
-		case (int)eSkillType.SplLInkedCombo:
+		case (int)eSkillEffect.ComboHit:
 			return ComboAttackLoopCheck(Count);
 		}
 

@@ -21,7 +21,7 @@ public class StageRenderSettings : MonoBehaviour {
 	 * 設定テキストを読み込み、用意している設定項目に値を反映させる
 	 * 
 	 */ 
-	public static bool		ReadSettings( StageDefine.Type type, int stage_no, int variation_no, string additional_prefix = "" )
+	public static bool		ReadSettings( StageDefine.Type type, int stage_no = 1, int variation_no = 1, string additional_prefix = "" )
 	{
 		// A missing resource returns false so the caller keeps the current render settings.
 		TextAsset			text_asset = GetSettingsTextAsset( type, stage_no, variation_no, additional_prefix );

@@ -11,7 +11,7 @@ public class StateBehaviour : MonoBehaviour {
 	protected delegate void ExitFunc();
 	protected class StateFuncs
 	{
-		public StateFuncs( int _state_no, InitFunc _init, ExecFunc _exec, ExitFunc _exit )
+		public StateFuncs( int _state_no, InitFunc _init, ExecFunc _exec, ExitFunc _exit = null )
 		{
 			state_no = _state_no;
 			init = _init;
@@ -30,6 +30,12 @@ public class StateBehaviour : MonoBehaviour {
 	/// </summary>
 	protected void SetStateFuncs( StateFuncs[] d, int def_state )
 	{
+		SetStateFuncs( d );
+		InitStateMachine( def_state );
+	}
+
+	protected void SetStateFuncs( params StateFuncs[] d )
+	{
 		m_Hashtable = new System.Collections.Hashtable();
 		
 		m_Hashtable.Clear();
@@ -37,7 +43,10 @@ public class StateBehaviour : MonoBehaviour {
 		{
 			m_Hashtable.Add( d[i].state_no, d[i] );
 		}
-		
+	}
+
+	protected void InitStateMachine( int def_state )
+	{
 		if( IsValidStateNo( def_state ) == true )
 		{
 			m_State = m_ChangeState = def_state;

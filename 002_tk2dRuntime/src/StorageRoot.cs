@@ -4,8 +4,6 @@ using System.IO;
 using System.Text;
 using System.Collections;
 using System.Collections.Generic;
-using MobageUnityApi;
-using solrano.Network;
 using LitJson;
 
 /// <summary>
@@ -44,10 +42,10 @@ public class StorageRoot : StateBehaviour {
 	/// </summary>
 	static int[] s_ItemTypeTbl = {
 		/* StorageRoot.eCategory.Monster      */ (-1),       /* マスターの Type フィールドは使用しない。 */
-		/* StorageRoot.eCategory.Kit          */ (int)Constant.eItem.Kit,
-		/* StorageRoot.eCategory.MaterialItem */ (int)Constant.eItem.MaterialItem,
-		/* StorageRoot.eCategory.Food         */ (int)Constant.eItem.Food,
-		/* StorageRoot.eCategory.Item         */ (int)Constant.eItem.Other,
+		/* StorageRoot.eCategory.Kit          */ (int)eItemType.Equip,
+		/* StorageRoot.eCategory.MaterialItem */ (int)eItemType.Material,
+		/* StorageRoot.eCategory.Food         */ (int)eItemType.Food,
+		/* StorageRoot.eCategory.Item         */ (int)eItemType.Other,
 	};
 	
 	public enum eMonsterSubCategory : int {
@@ -67,12 +65,12 @@ public class StorageRoot : StateBehaviour {
 	/// </summary>
 	static int[][] s_MonsterSubCategoryTbl = {
 		/* StorageRoot.eMonsterSubCategory.All */ new int[] { (-1) },      /* 常に全てが一致と判定する */
-		/* StorageRoot.eMonsterSubCategory.DR  */ new int[] { (int)MonsterData.eType.FIRE },
-		/* StorageRoot.eMonsterSubCategory.WV  */ new int[] { (int)MonsterData.eType.WIND },
-		/* StorageRoot.eMonsterSubCategory.BD  */ new int[] { (int)MonsterData.eType.EARTH },
-		/* StorageRoot.eMonsterSubCategory.BF  */ new int[] { (int)MonsterData.eType.LEVEL },
-		/* StorageRoot.eMonsterSubCategory.HR  */ new int[] { (int)MonsterData.eType.HEAL },
-		/* StorageRoot.eMonsterSubCategory.WO  */ new int[] { (int)MonsterData.eType.WATER },
+		/* StorageRoot.eMonsterSubCategory.DR  */ new int[] { (int)eMonsterBaseType.DR },
+		/* StorageRoot.eMonsterSubCategory.WV  */ new int[] { (int)eMonsterBaseType.WV },
+		/* StorageRoot.eMonsterSubCategory.BD  */ new int[] { (int)eMonsterBaseType.BD },
+		/* StorageRoot.eMonsterSubCategory.BF  */ new int[] { (int)eMonsterBaseType.BF },
+		/* StorageRoot.eMonsterSubCategory.HR  */ new int[] { (int)eMonsterBaseType.HR },
+		/* StorageRoot.eMonsterSubCategory.WO  */ new int[] { (int)eMonsterBaseType.WO },
 	};
 	
 	public enum eKitSubCategory : int {
@@ -87,11 +85,11 @@ public class StorageRoot : StateBehaviour {
 	}
 	static int[][] s_EquipSubCategoryTbl = {
 		/* StorageRoot.eKitSubCategory.All      */ new int[] { (-1) },      /* 常に全てが一致と判定する */
-		/* StorageRoot.eKitSubCategory.Head     */ new int[] { (int)Constant.eKitType.HEAD },
-		/* StorageRoot.eKitSubCategory.Hand     */ new int[] { (int)Constant.eKitType.HAND },
-		/* StorageRoot.eKitSubCategory.Leg      */ new int[] { (int)Constant.eKitType.LEG },
-		/* StorageRoot.eKitSubCategory.Shoulder */ new int[] { (int)Constant.eKitType.SHOULDER },
-		/* StorageRoot.eKitSubCategory.Body     */ new int[] { (int)Constant.eKitType.BODY },
+		/* StorageRoot.eKitSubCategory.Head     */ new int[] { (int)eEquipArea.Head },
+		/* StorageRoot.eKitSubCategory.Hand     */ new int[] { (int)eEquipArea.Hand },
+		/* StorageRoot.eKitSubCategory.Leg      */ new int[] { (int)eEquipArea.Leg },
+		/* StorageRoot.eKitSubCategory.Shoulder */ new int[] { (int)eEquipArea.Shoulder },
+		/* StorageRoot.eKitSubCategory.Body     */ new int[] { (int)eEquipArea.Body },
 	};
 	
 	public enum eMaterialItemSubCategory : int {
@@ -103,14 +101,13 @@ public class StorageRoot : StateBehaviour {
 		Max,
 	}
 	/// <summary>
-	/// The sub-category names here do not follow the values: this category is filtered by rarity,
-	/// not by a material kind.
+	/// Filtered by the material kind that ItemMaterial.type gives.
 	/// </summary>
 	static int[][] s_MaterialSubCategoryTbl = {
 		/* StorageRoot.eMaterialItemSubCategory.All     */ new int[] { (-1) },      /* 常に全てが一致と判定する */
-		/* StorageRoot.eMaterialItemSubCategory.Leaf    */ new int[] { (int)Constant.eRarity.Common },
-		/* StorageRoot.eMaterialItemSubCategory.Leather */ new int[] { (int)Constant.eRarity.Rare },
-		/* StorageRoot.eMaterialItemSubCategory.Stone   */ new int[] { (int)Constant.eRarity.Unique },
+		/* StorageRoot.eMaterialItemSubCategory.Leaf    */ new int[] { (int)ItemMaterial.eType.Leaf },
+		/* StorageRoot.eMaterialItemSubCategory.Leather */ new int[] { (int)ItemMaterial.eType.Leather },
+		/* StorageRoot.eMaterialItemSubCategory.Stone   */ new int[] { (int)ItemMaterial.eType.Stone },
 	};
 	
 	public enum eFoodSubCategory : int {
@@ -124,10 +121,10 @@ public class StorageRoot : StateBehaviour {
 	}
 	static int[][] s_FoodSubCategoryTbl = {
 		/* StorageRoot.eFoodSubCategory.All       */ new int[] { (-1) },      /* 常に全てが一致と判定する */
-		/* StorageRoot.eFoodSubCategory.Vegetable */ new int[] { (int)FoodData.eType.Veg },
-		/* StorageRoot.eFoodSubCategory.Fruit     */ new int[] { (int)FoodData.eType.Fruit },
-		/* StorageRoot.eFoodSubCategory.Meat      */ new int[] { (int)FoodData.eType.Meat },
-		/* StorageRoot.eFoodSubCategory.Spl       */ new int[] { (int)FoodData.eType.Spl },
+		/* StorageRoot.eFoodSubCategory.Vegetable */ new int[] { (int)ItemFood.eType.Vegetable },
+		/* StorageRoot.eFoodSubCategory.Fruit     */ new int[] { (int)ItemFood.eType.Fruit },
+		/* StorageRoot.eFoodSubCategory.Meat      */ new int[] { (int)ItemFood.eType.Meat },
+		/* StorageRoot.eFoodSubCategory.Spl       */ new int[] { (int)ItemFood.eType.Spl },
 	};
 	
 	public enum eItemSubCategory : int {
@@ -140,9 +137,9 @@ public class StorageRoot : StateBehaviour {
 	}
 	static int[][] s_OtherSubCategoryTbl = {
 		/* StorageRoot.eItemSubCategory.All          */ new int[] { (-1) },      /* 常に全てが一致と判定する */
-		/* StorageRoot.eItemSubCategory.SkillBook    */ new int[] { (int)OtherItemData.eType.SkillBook },
-		/* StorageRoot.eItemSubCategory.Other        */ new int[] { (int)OtherItemData.eType.Heal, (int)OtherItemData.eType.Inpaired,(int)OtherItemData.eType.Hunger,(int)OtherItemData.eType.Revive,(int)OtherItemData.eType.StaminaHeal,(int)OtherItemData.eType.StaminaRecoverAll,(int)OtherItemData.eType.FameRecover,(int)OtherItemData.eType.FatigueClear,(int)OtherItemData.eType.FatigueLowerClear, (int)OtherItemData.eType.FriendshipRecover },
-		/* StorageRoot.eItemSubCategory.SummonTicket */ new int[] { (int)OtherItemData.eType.MonsterTicket },
+		/* StorageRoot.eItemSubCategory.SkillBook    */ new int[] { (int)ItemOther.eType.SkillBook },
+		/* StorageRoot.eItemSubCategory.Other        */ new int[] { (int)ItemOther.eType.Horn, (int)ItemOther.eType.RecoverSortiePoint,(int)ItemOther.eType.RecoverMonsterHP,(int)ItemOther.eType.RecoverActPoint,(int)ItemOther.eType.ContinueStone,(int)ItemOther.eType.ExStorage,(int)ItemOther.eType.ExFriend,(int)ItemOther.eType.ExCost,(int)ItemOther.eType.ExDig, (int)ItemOther.eType.DigEventItem },
+		/* StorageRoot.eItemSubCategory.SummonTicket */ new int[] { (int)ItemOther.eType.SummonTicket },
 	};
 	
 	/// <summary>

@@ -184,8 +184,8 @@ public class StorageUtil
 		if(item_data.Base == null){return false;}
 
 		int type = item_data.Base.ItemType;
-		// Other and Craft items take no storage space; all other types and only non-null data do.
-		if(type == (int)ItemBaseData.eItemType.Other || type == (int)ItemBaseData.eItemType.Craft){return false;}
+		// Other and Food items take no storage space; all other types and only non-null data do.
+		if(type == (int)eItemType.Other || type == (int)eItemType.Food){return false;}
 
 		return true;
 	}

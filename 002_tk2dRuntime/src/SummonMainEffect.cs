@@ -1,4 +1,3 @@
-using JsonSolution;
 using UnityEngine;
 /*
  * メイン召喚の画像描画クラス.

@@ -210,7 +210,7 @@ public class TansakuComplete : StateBehaviour
         m_AppWeb = gameObject.AddComponent<AppWeb>();
         if (null == m_AppWeb)
         {
-            m_WebErrorNo = (int)AppDefs.WEBAPI_ERROR.APPWEB_CREATE_ERROR;
+            m_WebErrorNo = 0;
             return;
         }
 
@@ -235,7 +235,7 @@ public class TansakuComplete : StateBehaviour
         // -1 tells the server that no enemy HP applies. Real HP is sent only from a non-event
         // battle in the BattleMain scene.
         if( !enemy_HP_use ) form.AddField( "quest_monster_hp", -1);
-        else                form.AddField( "quest_monster_hp", BattleCommon.Instance.GetFgt(BattleDefines.FIGHTER_INDEX.ENEMY_A).GetStatus().HP );
+        else                form.AddField( "quest_monster_hp", BattleCommon.Instance.GetFgt((int)eFgt.Com).GetStatus().HP );
         m_AppWeb.SetWWWForm(form);
 
         // リクエスト
@@ -327,7 +327,7 @@ public class TansakuComplete : StateBehaviour
 
         // The HP here is read again from the battle fighter. This state is reached only when
         // LvUpNum_Main is not negative.
-        int hp = (int)BattleCommon.Instance.GetFgt(BattleDefines.FIGHTER_INDEX.ENEMY_A).GetStatus().HP;
+        int hp = (int)BattleCommon.Instance.GetFgt((int)eFgt.Com).GetStatus().HP;
         ResultManage.ReqOpen(
             hp
             ,m_ResultInfo.battle_result
@@ -385,7 +385,7 @@ public class TansakuComplete : StateBehaviour
         
         if (m_Snd)
         {
-            m_Snd.PlaySE((int)SE.Complete);
+            m_Snd.PlaySE(0, (int)SE.Complete);
         }
 
         StartCoroutine(FadeBgm());
@@ -596,7 +596,7 @@ public class TansakuComplete : StateBehaviour
 		{
             if (m_Snd)
             {
-                m_Snd.PlaySE((int)SE.RankUp);
+                m_Snd.PlaySE(0, (int)SE.RankUp);
             }
 			GameObject ResultRankupObj = Instantiate( ResultRankupPrefab ) as GameObject;
 			m_ResultRankup = ResultRankupObj.GetComponent<Animation>();
@@ -796,7 +796,7 @@ public class TansakuComplete : StateBehaviour
         m_AppWeb = gameObject.AddComponent<AppWeb>();
         if (null == m_AppWeb)
         {
-            m_WebErrorNo = (int)AppDefs.WEBAPI_ERROR.APPWEB_CREATE_ERROR;
+            m_WebErrorNo = 0;
             return;
         }
         

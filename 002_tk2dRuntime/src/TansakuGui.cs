@@ -530,7 +530,7 @@ public class TansakuGui : MonoBehaviour
 						m_CloudObj.transform.localScale = new Vector3 (20.0f, 20.0f, 1.0f);
 				// For the poison-gas motif, the cloud is tinted black. Only RGB is zeroed, so the
 				// sprite's alpha is kept.
-				if ( QuestDataTbl.Instance.GetMotifID(QuestMapManage.QuestNo) == (int)QuestMotifType.TYPE_DOKUGAS ) {
+				if ( QuestDataTbl.Instance.GetMotifID(QuestMapManage.QuestNo) == (int)eMapMotif.Volcano ) {
 					var sprite = m_CloudObj.GetComponent<tk2dSprite>();
 					if ( sprite ) {
 						var c = sprite.color;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using LitJson;
-using CircleLib;
 
 /// <summary>
 /// 8番迷宮.TansakuManege統括クラス
@@ -837,7 +836,7 @@ public class TansakuManage : MonoBehaviour
 
 		case 1:
 			// ウィンドウの結果が取得されるまで戻らない
-			if( SystemDialog.GetResult() != SystemDialog.ResultNone )
+			if( SystemDialog.GetResult() != SystemDialog.RESULT.NONE )
 			{
 				// ほかのエラーになる場合があるので、再送は行わない
 				SetState( eState.End );

@@ -256,7 +256,7 @@ public  class TansakuMap_ArrowMarkManage : MonoBehaviour
 
     string spriteName     = "ArrowSprite_" + idx.ToString();
   
-    tk2dSprite sprite = TansakuUtil.CreateSprite( m_SpriteData , "map_pc_line" , spriteName , (int)Constants.Layer.UIRenderTexture );
+    tk2dSprite sprite = TansakuUtil.CreateSprite( m_SpriteData , "map_pc_line" , spriteName , LayerMask.NameToLayer( "UIRenderTexture" ) );
 
     if( null == sprite ){
       return null;

@@ -205,7 +205,7 @@ public class TansakuMap_MapChipManage : MonoBehaviour
   {
     string name         = "field01";
 
-    tk2dSprite          ss  = TansakuUtil.CreateSprite( data , name , "MapChip_Field" , (int)Constants.Layer.UIRenderTexture );
+    tk2dSprite          ss  = TansakuUtil.CreateSprite( data , name , "MapChip_Field" , LayerMask.NameToLayer( "UIRenderTexture" ) );
     if( null == ss ) return false;
 
     ss.transform.parent = transform;
@@ -360,7 +360,7 @@ public class TansakuMap_MapChipManage : MonoBehaviour
   {
     string       name     = "MapChip" + spriteName+ "_" + chipIdx;
 
-    tk2dSprite       ss = TansakuUtil.CreateSprite( data , spriteName , name , (int)Constants.Layer.UIRenderTexture );
+    tk2dSprite       ss = TansakuUtil.CreateSprite( data , spriteName , name , LayerMask.NameToLayer( "UIRenderTexture" ) );
     if( null == ss ) return false;
       
     ss.transform.parent   = parentTrans;

@@ -42,7 +42,7 @@ public class TansakuMap_Point : MonoBehaviour
     {
       return false;
     }
-    gameObject.layer = (int)Constants.Layer.UIRenderTexture;
+    gameObject.layer = LayerMask.NameToLayer( "UIRenderTexture" );
 
 	int spriteID;
     // Only a Boss point on a quest with a nonzero clear condition picks one of two random sprites;

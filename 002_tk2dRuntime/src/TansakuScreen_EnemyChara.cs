@@ -124,9 +124,9 @@ public class TansakuScreen_EnemyChara : MonoBehaviour {
 
         m_Dead = false;
         m_TransNode = null;
-		// Picks the motion list by base type. FLY and BD need the extra motion 17.
+		// Picks the motion list by base type. WV and BD need the extra motion 17.
 		eMonsterBaseType BaseType = (eMonsterBaseType)MonsterTbl.Instance.GetData( monster_id ).BaseType;
-        if (BaseType == eMonsterBaseType.FLY || BaseType ==  eMonsterBaseType.BD ) {
+        if (BaseType == eMonsterBaseType.WV || BaseType ==  eMonsterBaseType.BD ) {
 			m_BuddyChara.Create(monster_id, -1, true, null, AnimListFly);
         }
         else {
@@ -152,7 +152,7 @@ public class TansakuScreen_EnemyChara : MonoBehaviour {
 
 		// Flying types are raised by POS_Y_CORRECT and track a head or root node for the landing
 		// check in Update.
-		if ( base_type == eMonsterBaseType.FLY || base_type == eMonsterBaseType.BD ) {
+		if ( base_type == eMonsterBaseType.WV || base_type == eMonsterBaseType.BD ) {
 			temp_pos.y += POS_Y_CORRECT;
 
 			string node_name = "T ";

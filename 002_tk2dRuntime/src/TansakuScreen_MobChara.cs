@@ -49,7 +49,7 @@ public class TansakuScreen_MobChara : MonoBehaviour
 		m_PathMove.SetMove();
 
 		if (m_BuddyChara) {
-			m_BuddyChara.PlayAnim(BuddyChara.eBuddyMotionType.e5_WAIT, true);
+			m_BuddyChara.PlayAnim((int)eBuddyCharaAnim.AdventureWait, true);
 		}
 	}
 
@@ -68,7 +68,7 @@ public class TansakuScreen_MobChara : MonoBehaviour
 
 		m_BuddyChara.transform.parent = transform;
 		m_BuddyChara.Create((int)monsterType, 0, true, null);
-		m_BuddyChara.PlayAnim(BuddyChara.eBuddyMotionType.e5_WAIT, true);
+		m_BuddyChara.PlayAnim((int)eBuddyCharaAnim.AdventureWait, true);
 
 		return true;
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Native;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Native;
 
 /// <summary>
 /// Shows one item, trap or spring event card and waits for a tap. CheckEnd stays false until the

@@ -279,7 +279,7 @@ public class TutorialDetailWindow : MonoBehaviour {
 	private string GetTicketItemIconName( int item_id ) {
 		string pStrIconName = "Icon_Ticket";
 		ItemData pData = ItemTbl.GetData( item_id );
-		if( pData.Base.ItemType == (int)eItemType.Other && pData.Other.Type == (int)eOtherType.Ticket ) {
+		if( pData.Base.ItemType == (int)eItemType.Other && pData.Other.Type == (int)ItemOther.eType.SummonTicket ) {
 			string[] pStrSpriteNameTbl = {
 				"Icon_Ticket",				// デフォルト
 				"Icon_TicketS",				// ショップ
@@ -380,9 +380,9 @@ public class TutorialDetailWindow : MonoBehaviour {
 			}
 			if( pIsEnd ) {
 				// 強制家帰しを無効にする
-				GameObject	pObjWindowManage = GameObject.Find("WindowManage");
-				if( pObjWindowManage ) {
-					pObjWindowManage.transform.position = new Vector3( 0, 0, 0 );
+				GameObject	pObjWindowMng = GameObject.Find("WindowManage");
+				if( pObjWindowMng ) {
+					pObjWindowMng.transform.position = new Vector3( 0, 0, 0 );
 				}
 				WindowManage.ReqClose();
 

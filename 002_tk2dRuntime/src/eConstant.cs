@@ -26,6 +26,7 @@ public enum ePointEventType
 	EventBattle = 6,
 	HealDig,
 	None,
+	Start,	// 帰投ポイント (ConvertEventIDToType に該当IDなし)
 }
 
 public enum ePointType
@@ -155,6 +156,8 @@ public enum eSkillEffectOpt
 	HoldType = 1,
 	ChangeSkillRate = 0,
 	ChangeSkillID = 1,
+	A = ChangeSkillRate,
+	B = ChangeSkillID,
 }
 
 public enum eSkillEffectTarget
@@ -202,6 +205,9 @@ public enum eStateTimerType
 	Dodge,
 	ComboHit,
 	Max,
+	Num = Max,
+	GuardUP = GrdUP,
+	GuardDown = GrdDown,
 }
 
 public enum eStatusEffectTimeChangeType

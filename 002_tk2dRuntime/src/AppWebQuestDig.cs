@@ -1,0 +1,4 @@
+//【 探索の発掘 】
+public class AppWebQuestDig : AppWeb
+{
+}

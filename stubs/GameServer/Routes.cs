@@ -1,0 +1,897 @@
+// Stand-in for the game's server: the route table. Each script path the game posts to gets the plainest
+// reply of the shape its caller parses; fixed replies are files under Data/replies/ (served as they are),
+// the handlers below fill in or keep what the user's requests set.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	static class Routes
+	{
+		static readonly Dictionary<string, Func<Request, object>> s_Table = new Dictionary<string, Func<Request, object>>
+		{
+			// login and start (no login key yet)
+			["login.php"] = Login,
+			["TemporaryUser/GetLoginID.php"] = r => new { user_id = r.Store.FindUser(r.Int("user_id", -1)) != null ? r.Int("user_id") : -1, status = 0 },
+			["TemporaryUser/MakeLoginID.php"] = r => r.Store.LoginIdForUuid(r.Str("uuid"), true),
+			["TemporaryUser/GetLoginIDFromUUID.php"] = r => r.Store.LoginIdForUuid(r.Str("uuid"), false),
+			["TemporaryUser/ConnectLoginIDUUID.php"] = r => { r.Store.ConnectUuid(r.Str("uuid"), r.Int("req_login_id")); return r.Int("req_login_id"); },
+			["Mobage/request_temporary_credential.php"] = r => new { oauth_token = "tmp" + r.Store.NewId(), oauth_token_secret = "secret" },
+			["Mobage/request_token.php"] = r => new { oauth2_token = "token-" + r.Str("verifier") },
+			["Test/MailTest.php"] = r => "ok",
+			// status and home
+			["GetGameStatus.php"] = r => new { gold = r.User.Gold, SummonPoint = r.User.SummonPoint, BuddyCoin = 0, home_capacity = r.User.HomeCapacity },
+			["UpdateActPoint.php"] = r => new { ActPoint = r.User.ActPoint, ActPointMax = r.User.ActPointMax },
+			["EventBattle/GetBattlePoint.php"] = r => new { user_id = r.User.Id, point = 3, max = 3, last_recover_time = 0 },
+			["Home/SetIntroSelectMonster.php"] = SelectStarter,
+			["Home/GetHomeMainInfo.php"] = HomeInfo,
+			["Home/GetURLJumpCode.php"] = r => new { UserID = r.User.Id.ToString(), Code = "code" + r.User.Id },
+			["Home/SetNewsReadFlag.php"] = r => 1,
+			["Home/GetOtherHomeInfo.php"] = OtherHomeInfo,
+			["Home/GetOtherMonsterList.php"] = r => Other(r, "user_id").Monsters.Where(m => (int)m["home_flag"] == 1),
+			["Storage/GetItemNum.php"] = r => r.Store.ItemNum(r.User),
+			// own monsters (AppWebUserOwnMonster)
+			["UserOwnMonster/GetUserOwnMonsterList.php"] = r => new { own_monster = r.User.Monsters },
+			["UserOwnMonster/ChangeMonsterLock.php"] = r => Set(Mon(r, "ID"), "is_lock", r.Int("Lock")),
+			["UserOwnMonster/ChangeHomeAsign.php"] = r => Set(Mon(r, "ID"), "home_flag", r.Int("InOut") == 1 ? 1 : 0),
+			["UserOwnMonster/SetFriendSupporter.php"] = SetSupporter,
+			["UserOwnMonster/ChangeEquips.php"] = ChangeEquips,
+			["UserOwnMonster/RemoveEquip.php"] = r => RemoveEquips(r, r.Int("Area")),
+			["UserOwnMonster/RemoveAllEquip.php"] = r => RemoveEquips(r, -1),
+			["UserOwnMonster/FusionExpUp.php"] = r => Fusion(r, false),
+			["UserOwnMonster/FusionMaxLevelUp.php"] = r => Fusion(r, true),
+			// items and storage
+			["Item/GetUserItemList2.php"] = r => new { a = r.User.Items.Select(i => i.Id), b = r.User.Items.Select(i => i.ItemId), c = r.User.Items.Select(i => i.Flag) },
+			["Item/ChangeUserItemLock.php"] = ItemLock,
+			["Item/GetUserItemList_Act.php"] = r => ItemCounts(r, 2, 3),
+			["Item/GetUserItemList_HP.php"] = r => ItemCounts(r, 2, 2),
+			["Item/GetUserItemList_Continue.php"] = r => ItemCounts(r, 2, 6),
+			["Item/GetUserItemList_Summon.php"] = r => ItemCounts(r, 2, 5),
+			["Item/GetUserItemList_Food.php"] = r => ItemCounts(r, 3, -1),
+			["Item/GetUserItemList_EventBattle.php"] = r => ItemCounts(r, 2, 0).Concat(ItemCounts(r, 2, 1)),
+			["Storage/SellItem.php"] = SellItems,
+			["Storage/SellMonster.php"] = SellMonsters,
+			["Storage/UseItem.php"] = r => UseItem(r, false),
+			["Storage/UseSkillbook.php"] = r => UseItem(r, true),
+			["Shop/BuyShopContents.php"] = BuyShopContents,
+			["ItemExchange/RequestItemExchange.php"] = ItemExchange,
+			// friends, profiles, other players
+			["Friend/GetFriendList.php"] = r => FriendPairs(r.User),
+			["Friend/AddFriend.php"] = AddFriend,
+			["Friend/RemoveFriend.php"] = r => { int o = r.Int("friend_user_id"); r.User.Friends.Remove(o); r.Store.FindUser(o)?.Friends.Remove(r.User.Id); return 1; },
+			["FriendRequest/SendFriendRequest.php"] = r => { User o = Other(r, "to"); if (!o.Friends.Contains(r.User.Id)) o.Requests.Add(r.User.Id); return 1; },
+			["FriendRequest/DeleteFriendRequest.php"] = r => { r.User.Requests.Remove(r.Int("friend_user_id")); return 1; },
+			["Profile/GetProfile.php"] = r => Profile(r.Store, Other(r, "user_id")),
+			["Profile/GetProfileArray.php"] = r => r.Ints("id_array[]").Select(r.Store.FindUser).Where(u => u != null).Select(u => Profile(r.Store, u)),
+			["Profile/GetOtherProfileArray.php"] = r => r.Store.Users.Where(u => u != r.User).Take(r.Int("num", 10)).Select(u => Profile(r.Store, u)),
+			["Profile/GetByName.php"] = r => r.Store.Users.Where(u => u != r.User && u.Name.Contains(r.Str("name"), StringComparison.OrdinalIgnoreCase)).Select(u => Profile(r.Store, u)),
+			["Profile/ChangeProfileName.php"] = r => { r.User.Name = r.Str("name"); r.User.Gender = r.Int("gender"); return Profile(r.Store, r.User); },
+			["HappyBell/SendHappyBell.php"] = HappyBell,
+			["Mobage/blacklist_check.php"] = r => 404,		// 404: not on the black list
+			["Mobage/textdata_get_ownerid.php"] = BoardEntries,
+			["Mobage/textdata_create_entry.php"] = BoardPost,	// for the platform's text-data stand-in
+			["Yale/SendYale.php"] = r => 1,
+			["Invite/InviteFromID.php"] = r => r.Store.FindUser(r.Int("user_id", -1)) != null ? new { error = 0, msg = "" } : new { error = 1, msg = "No such user." },
+			["Invite/EntryInvite.php"] = r => 1,
+			["Invite/InviteSelect.php"] = r => new { invite_msg = "Thank you for joining through an invitation." },
+			["ReviewBonus/SendReviewBonus.php"] = r => 1,
+			// info box
+			["Present/GetPresentListPage.php"] = r => r.User.Presents,
+			["Present/ReceivePresentPage.php"] = ReceivePresent,
+			["Present/ReceivePresentAll.php"] = ReceiveAllPresents,
+			["Tutorial/ReceiveBonus.php"] = TutorialBonus,
+			// quests, exploration, battle
+			["Quest/GetQuestDataTbl.php"] = r => Part(r, "QuestData"),
+			["Quest/GetQuestAreaTbl.php"] = r => Part(r, "AreaData"),
+			["Quest/GetQuestEnemyLvTbl.php"] = r => Part(r, "EnemyLvTbl"),
+			["Quest/GetQuestStaminaTbl.php"] = r => Part(r, "StaminaTbl"),
+			["Quest/GetTrapTbl.php"] = r => Part(r, "TrapData"),
+			["Quest/GetQuestMonsterOwnIDTbl.php"] = r => OwnIds(r.User),
+			["Quest/QuestSelectInitData.php"] = QuestSelectInit,
+			["Quest/SetPartyDataFromQuestSetting.php"] = SetParty,
+			["Quest/SetQuestFriendMonster.php"] = SetFriendMonsters,
+			["Quest/GetSupporterMonsInfo.php"] = r => Supporters(r, false),
+			["Quest/GetQuestFriendOwnMainMonsterInfo.php"] = r => Supporters(r, true),
+			["ListQuestUser.php"] = QuestUsers,
+			["Quest/StartQuest2.php"] = StartQuest,
+			["Quest/RestartQuest.php"] = StartQuest,
+			["Quest/GetQuestResumeData.php"] = r => r.User.QuestPlace < 0 ? "null" : Resume(r.User),
+			["Quest/ClearQuestResumeData.php"] = r => { r.User.QuestPlace = -1; return PlayerStatus(r); },
+			["Quest/UseQuestItemHP.php"] = r => { UseFirst(r, 2, 2); return PartyState(r.User); },
+			["Quest/GetEventBattleReqNum.php"] = r => 0,
+			["Quest/GetUserQuestGetItem.php"] = r => r.User.QuestItems.GroupBy(i => i).Select(g => new { item_id = g.Key, num = g.Count() }),
+			["Quest/SetQuestComplete.php"] = r => QuestComplete(r, false),
+			["Quest/AchieveQuest.php"] = r => QuestComplete(r, true),
+			["Quest/PraiseMonster.php"] = Praise,
+			["Tansaku/Start.php"] = r => Step(r, null),
+			["Tansaku/GetNext.php"] = r => Step(r, Point(r)),
+			["Tansaku/TansakuGetNextPointType.php"] = r => new { event_id = Point(r) == null ? 100 : (int)Point(r)["event"], val_0 = 0, val_1 = 1, val_2 = 0 },
+			["Tansaku/Continue.php"] = r => new { resume_data = Resume(r.User), status_now = PartyState(r.User), check = 0 },
+			["Battle/GetMonsterData.php"] = BattleMonsters,
+			["Battle/GetEventBattleMonster.php"] = BattleMonsters,
+			["Battle/CheckContinue.php"] = r => new { IsContinue = 0 },
+			["Battle/GetBattleKey.php"] = r => new { SaveKey = r.User.Id, LoadKey = r.User.Id },
+			["Battle/DeleteBattleKey.php"] = r => 1,
+			["SaveBattleLog.php"] = r => "ok",
+			// craft
+			["Craft/GetCraftInfo.php"] = CraftInfo,
+			["Craft/GetCraftTime.php"] = r => CraftTime(r.User),
+			["Craft/StartCraftEquip.php"] = StartCraft,
+			["Craft/CraftAddMaterialArray.php"] = CraftAddMaterials,
+			["Craft/CancelCraftEquip.php"] = r => { r.User.Craft = null; return 1; },
+			["Craft/ForceComplete.php"] = r => { if (r.User.Craft == null || !Paid(r)) return 0; r.User.Craft["End"] = Now(); return 1; },
+			// summons
+			["MonsterSlot/GetSummonInfo.php"] = SummonInfo,
+			["MonsterSlot/GetStorageData.php"] = r => Storage(r),
+			["MonsterSlot/CallMonsterSlot.php"] = Summon,
+			["MonsterSlot/CallBoxSummon.php"] = r => "err no box summon is held",
+			["MonsterSlot/CallBoxSummonReset.php"] = r => "err no box summon is held",
+			["MonsterSlot/CheckSummonLog.php"] = r => 1,
+			["MonsterSlot/CheckSetSummonLog.php"] = r => 1,
+			// event battle, rankings
+			["EventBattle/GetNowEventID.php"] = r => -1,
+			["EventBattle/GetEventData.php"] = r => r.Int("DataID", -1) < 0 ? "null" : Fixed(r),
+			["EventBattle/GetUserList.php"] = r => Guests(r, false),
+			["EventBattle/GetUserListFromFriend_Select.php"] = r => Guests(r, true),
+			["EventBattle/AddGuest.php"] = r => 1,
+			["EventBattle/AddGuest_Select.php"] = r => 1,
+			["EventBattle/ChangeOwnerPlan.php"] = r => 1,
+			["EventBattle/ChangeGuestPlan.php"] = r => 1,
+			["EventBattle/UseHorn.php"] = r => 1,
+			["EventBattle/UseBattlePot.php"] = r => 1,
+			["EventBattle/ReportEventBattle.php"] = r => 1,
+			["EventBattle/RequestBattleStartFullPower.php"] = r => r.Store.Table("EventBattle/RequestBattleStart.php"),
+			["EventBattle/GetParty.php"] = r => EventParty(r.User),
+			["EventBattle/SetParty.php"] = SetEventParty,
+			["EventBattle/AutoCreateParty.php"] = AutoEventParty,
+			["Ranking/GetRanking.php"] = Ranking,
+			["Ranking/GetRankingInfo.php"] = r => Fill(r, n => n["MyRank"] = RankOf(r)),
+			["Ranking/GetTargetAward.php"] = r => TargetAwards(r),
+			["Ranking/ReceiptTargetAward.php"] = ReceiptAward,
+		};
+
+		/// <summary>Scripts called before login, or by the platform (its purchase steps, its text data), with no login key.</summary>
+		public static bool WithoutLogin(string path)
+		{
+			return path == "login.php" || path == "GetParamVersion.php" || path.StartsWith("TemporaryUser/") || path.StartsWith("AssetBundleResourceInfo/")
+				|| path.StartsWith("Mobage/request_") || path == "Mobage/textdata_create_entry.php" || path.StartsWith("Test/");
+		}
+
+		/// <summary>The reply text, or null for a path the server does not hold.</summary>
+		public static string Answer(Request r)
+		{
+			if (!s_Table.TryGetValue(r.Path, out Func<Request, object> handler)) return r.Store.Fixed(r.Path);
+			object o = handler(r);
+			return o as string ?? JsonSerializer.Serialize(o);
+		}
+
+		// ---- helpers
+		static string Fixed(Request r) { return r.Store.Fixed(r.Path); }
+		static JsonNode Part(Request r, string name) { return r.Store.Table("Quest/GetQuestData.php")[name]; }
+		static JsonNode Fill(Request r, Action<JsonNode> fill) { JsonNode n = r.Store.Table(r.Path); fill(n); return n; }
+		static int Now() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+		static bool Paid(Request r) { string t = r.Str("transactionId", null); return t != null && Server.IsPaidTransaction(t); }
+
+		static User Other(Request r, string field)
+		{
+			return r.Store.FindUser(r.Int(field, -1)) ?? throw new ArgumentException("no user " + r.Str(field));
+		}
+
+		static JsonObject Mon(Request r, string field)
+		{
+			return r.User.Monster(r.Int(field, -1)) ?? throw new ArgumentException("no own monster " + r.Str(field));
+		}
+
+		static int Set(JsonObject m, string key, int value) { m[key] = value; return 1; }
+
+		static JsonObject Main(User u) { return u.Monster(u.Party[0]) ?? u.Monsters.FirstOrDefault(); }
+
+		static object Profile(Store s, User u)
+		{
+			JsonObject m = Main(u);
+			JsonObject md = m == null ? null : s.MonsterData((int)m["type"]);
+			return new { user_id = u.Id, platform_id = u.Id, is_temp = 0, name = u.Name, gender = u.Gender, rank = u.Rank,
+				monster_name = (string)md?["Name"] ?? "", monster_rank = (int?)md?["Rarity"] ?? 0, monster_info = m };
+		}
+
+		static object OwnIds(User u)
+		{
+			return new { main = u.Party[0], suba = u.Party[1], subb = u.Party[2], frienda = u.Party[3], friendb = u.Party[4] };
+		}
+
+		record Status(int HP, int Attack, int Guard, int Critical, int Speed, int BaddyPower);
+
+		/// <summary>The party's totals (QuestUserStatus), from the max stats of its own monsters.</summary>
+		static Status PartyState(User u)
+		{
+			var ms = u.Party.Take(3).Select(u.Monster).Where(m => m != null).Select(m => m["state_max"]).ToList();
+			int Sum(string k) { return ms.Sum(s => (int)s[k]); }
+			return new Status(Sum("HP"), Sum("Attack"), Sum("Guard"), Sum("Critical"), Sum("Speed"), 0);
+		}
+
+		static object Resume(User u)
+		{
+			return new { place_id = u.QuestPlace, quest_id = u.QuestPlace, quest_difficulty = u.QuestDifficulty, game_over = 0, last_pos_idx = 0,
+				get_gold = 0, pass_flag = "", start_target = false };
+		}
+
+		static object PlayerStatus(Request r)
+		{
+			int hp = PartyState(r.User).HP;
+			return new { info = new[] { hp, hp, 10, 300, 300 } };
+		}
+
+		static object Storage(Request r)
+		{
+			return new { storage_size = r.User.StorageSize, item_num = r.Store.ItemNum(r.User), summon_exec_limit = 999 };
+		}
+
+		// ---- login and home
+		static object Login(Request r)
+		{
+			if (r.Int("user_id", -1) < 0) return "err no user id";
+			User u = r.Store.Login(r.Int("user_id"), r.Str("nickname"), r.Int("gender"));
+			return new { login_key = u.Key, intro_seq_state = u.IntroSeqState, own_monster = u.Monsters };
+		}
+
+		static object SelectStarter(Request r)
+		{
+			User u = r.User;
+			if (u.IntroSeqState == 0)
+			{
+				JsonArray starters = r.Store.Setting("starters").AsArray();
+				JsonObject m = r.Store.AddMonster(u, (int)starters[Math.Clamp(r.Int("select_idx"), 0, starters.Count - 1)], 1);
+				m["home_flag"] = 1;
+				u.Party[0] = (int)m["id"];
+				u.IntroSeqState = 1;
+				u.IntroSeq = (int)r.Store.Setting("intro_seq_after_select");
+			}
+			return 1;
+		}
+
+		static object HomeInfo(Request r)
+		{
+			User u = r.User;
+			JsonObject h = r.Store.Table(r.Path).AsObject();
+			int hp = PartyState(u).HP;
+			JsonNode ev = r.Store.Table("GetEvent.php").AsArray().FirstOrDefault();
+			var fields = new Dictionary<string, object>
+			{
+				["name"] = u.Name, ["rank"] = u.Rank, ["exp"] = 0, ["for_next_rank_exp"] = 100, ["rank_need_exp"] = 100,
+				["act_point"] = u.ActPoint, ["act_point_max"] = u.ActPointMax, ["total_hp"] = hp, ["total_hp_max"] = hp, ["gold"] = u.Gold,
+				["home_capacity"] = u.Monsters.Where(m => (int)m["home_flag"] == 1).Sum(m => (int)m["home_cost"]), ["home_capacity_max"] = u.HomeCapacity,
+				["friend_num"] = u.Friends.Count, ["friend_max"] = u.FriendMax, ["happy_bell"] = u.BellPoint,
+				["item_num"] = r.Store.ItemNum(u), ["storage_size"] = u.StorageSize, ["friend_request"] = u.Requests.ToArray(),
+				["ev_battle_event_data"] = ev, ["tutorial"] = u.Tutorial, ["intro_seq"] = u.IntroSeq,
+				["present_num"] = u.Presents.Count, ["present_page_no"] = 0, ["present"] = u.Presents,
+				["quest_resume_data"] = Resume(u), ["quset_monster_own_id"] = OwnIds(u),
+			};
+			if (u.Craft != null) fields["craft_timer"] = CraftTime(u);
+			foreach (var f in fields) h[f.Key] = JsonSerializer.SerializeToNode(f.Value);
+			return h;
+		}
+
+		static object OtherHomeInfo(Request r)
+		{
+			User o = Other(r, "user_id"), me = r.User;
+			return new { name = o.Name, platform_id = o.Id, rank = o.Rank, friend_num = o.Friends.Count, friend_max = 20, gold = o.Gold, my_gold = me.Gold,
+				isfriend = me.Friends.Contains(o.Id), isFriendReq = o.Requests.Contains(me.Id), ev_battle_team = -1,
+				ev_battle_ranking = new { MyRank = -1, EntryNum = 0, Point = 0, UnitName = "pt" },
+				bell_info = Bells(o, me) };
+		}
+
+		static object Bells(User o, User me)
+		{
+			return new { point = o.BellPoint, from_you = o.Bells.Any(b => (int)b["user_id"] == me.Id) ? 1 : 0, recent_list = o.Bells };
+		}
+
+		static object HappyBell(Request r)
+		{
+			User o = Other(r, "to"), me = r.User;
+			o.BellPoint += 100;
+			o.Bells.Insert(0, new JsonObject { ["user_id"] = me.Id, ["user_name"] = me.Name, ["time_text"] = "now", ["total_cnt"] = o.Bells.Count + 1 });
+			return new { other_gold = o.Gold, my_gold = me.Gold, bell_info = Bells(o, me) };
+		}
+
+		// ---- own monsters
+		static object SetSupporter(Request r)
+		{
+			foreach (JsonObject m in r.User.Monsters) m["friend_supporter"] = (int)m["id"] == r.Int("own_id") ? 1 : 0;
+			return 1;
+		}
+
+		static readonly string[] s_Areas = { "Head", "Hand", "Leg", "Shoulder", "Body", "Opt1", "Opt2" };
+
+		static object ChangeEquips(Request r)
+		{
+			JsonObject m = Mon(r, "ID");
+			int n = Math.Min(r.Int("EquipNum"), s_Areas.Length);
+			int[] changed = new int[n];
+			for (int a = 0; a < n; a++)
+			{
+				Item it = r.User.Items.FirstOrDefault(i => i.Id == r.Int("Equip" + (a + 1), -1));
+				int itemId = it?.ItemId ?? -1;
+				if ((int)m["equip"][s_Areas[a]] == itemId) continue;
+				Unequip(r.User, m, a);
+				if (it != null) { it.Flag |= 1u << 16; m["equip"][s_Areas[a]] = itemId; }
+				changed[a] = 1;
+			}
+			return new { EquipChangeState = changed, ItemNum = r.Store.ItemNum(r.User), StorageSize = r.User.StorageSize };
+		}
+
+		static object RemoveEquips(Request r, int area)
+		{
+			JsonObject m = Mon(r, "ID");
+			for (int a = 0; a < s_Areas.Length; a++) if (area < 0 || a == area) Unequip(r.User, m, a);
+			return new { RemoveEquip = 1, ItemNum = r.Store.ItemNum(r.User), StorageSize = r.User.StorageSize };
+		}
+
+		static void Unequip(User u, JsonObject m, int a)
+		{
+			int old = (int)m["equip"][s_Areas[a]];
+			Item it = u.Items.FirstOrDefault(i => i.ItemId == old && (i.Flag & (1u << 16)) != 0);
+			if (it != null) it.Flag &= ~(1u << 16);
+			m["equip"][s_Areas[a]] = -1;
+		}
+
+		/// <summary>The feed monsters go; the base gains a level (or a max level) per feed.</summary>
+		static object Fusion(Request r, bool maxLevel)
+		{
+			JsonObject b = Mon(r, "BaseID");
+			int feeds = 0;
+			for (int i = 1; i <= r.Int("FeedNum"); i++)
+				if (r.User.Monsters.Remove(r.User.Monster(r.Int("FeedID" + i, -1)))) feeds++;
+			int oldLv = (int)b["level"], oldMax = (int)b["MaxLV"];
+			if (maxLevel) { b["MaxLV"] = oldMax + feeds; b["AddMaxLV"] = (int)b["AddMaxLV"] + feeds; b["FusionMaxLV"] = (int)b["FusionMaxLV"] + feeds; }
+			b["FusionCount"] = (int)b["FusionCount"] + 1;
+			r.Store.SetLevel(b, maxLevel ? oldLv : oldLv + feeds);
+			JsonNode s = b["state_max"];
+			return new { Success = feeds > 0, Check = true, Code = 0, Level = (int)b["level"], LevelUp = (int)b["level"] - oldLv, MaxLevel = (int)b["MaxLV"],
+				MaxLevelUp = (int)b["MaxLV"] - oldMax, HP = (int)s["HP"], Attack = (int)s["Attack"], Guard = (int)s["Guard"], Critical = (int)s["Critical"], Speed = (int)s["Speed"] };
+		}
+
+		// ---- items
+		static object ItemLock(Request r)
+		{
+			Item it = r.User.Items.FirstOrDefault(i => i.Id == r.Int("ID")) ?? throw new ArgumentException("no item");
+			if (r.Int("Lock") == 1) it.Flag |= 1; else it.Flag &= ~1u;
+			return r.Int("Lock");
+		}
+
+		/// <summary>[item id, count, ...] of the user's items of one type (2 other, 3 food) and Other sub-type (-1: any).</summary>
+		static IEnumerable<int> ItemCounts(Request r, int itemType, int otherType)
+		{
+			return r.User.Items.GroupBy(i => i.ItemId).Where(g =>
+			{
+				JsonObject b = r.Store.ItemBase(g.Key);
+				return b != null && (int)b["ItemType"] == itemType && (otherType < 0 || (int)r.Store.ItemDetail(g.Key)["Type"] == otherType);
+			}).SelectMany(g => new[] { g.Key, g.Count() }).ToList();
+		}
+
+		static Item UseFirst(Request r, int itemType, int otherType)
+		{
+			List<int> counts = ItemCounts(r, itemType, otherType).ToList();
+			if (counts.Count == 0) throw new ArgumentException("no such item");
+			Item it = r.User.Items.First(i => i.ItemId == counts[0]);
+			r.User.Items.Remove(it);
+			return it;
+		}
+
+		static object SellItems(Request r)
+		{
+			foreach (int id in r.Ints("ids[]"))
+			{
+				Item it = r.User.Items.FirstOrDefault(i => i.Id == id && (i.Flag & 1) == 0);
+				if (it == null) continue;
+				r.User.Items.Remove(it);
+				r.User.Gold += (int)r.Store.ItemBase(it.ItemId)["SalePrice"];
+			}
+			return 1;
+		}
+
+		static object SellMonsters(Request r)
+		{
+			int[] ids = r.Ints("own_ids[]").Concat(r.Ints("own_id")).ToArray();
+			foreach (int id in ids)
+			{
+				JsonObject m = r.User.Monster(id);
+				if (m == null || (int)m["is_lock"] == 1 || r.User.Party.Contains(id)) continue;
+				r.User.Monsters.Remove(m);
+				r.User.Gold += (int)r.Store.MonsterData((int)m["type"])["SalePrice"];
+			}
+			return 1;
+		}
+
+		/// <summary>Uses one item (a skill book on a monster); the reply is the message the storage shows.</summary>
+		static object UseItem(Request r, bool skillBook)
+		{
+			Item it = r.User.Items.FirstOrDefault(i => i.Id == r.Int("id")) ?? throw new ArgumentException("no item");
+			JsonObject o = r.Store.ItemDetail(it.ItemId);
+			string name = (string)r.Store.ItemBase(it.ItemId)["Name"];
+			r.User.Items.Remove(it);
+			if (skillBook) return name + " was used.";
+			if (o != null && (int)o["Type"] == 3) r.User.ActPoint = r.User.ActPointMax;
+			if (o != null && (int)o["Type"] == 7) r.User.StorageSize += 10;
+			if (o != null && (int)o["Type"] == 8) r.User.FriendMax += 5;
+			if (o != null && (int)o["Type"] == 9) r.User.HomeCapacity += 5;
+			return name + " was used.";
+		}
+
+		/// <summary>A paid purchase: granted only when the platform bank says the transaction is paid (-100: purchase error).</summary>
+		static object BuyShopContents(Request r)
+		{
+			if (!Paid(r)) return -100;
+			JsonNode c = r.Store.Table("Shop/GetShopContentsVer2.php")["Contents"].AsArray().FirstOrDefault(x => (int)x["id"] == r.Int("contents_id"));
+			if (c == null) return -101;
+			for (int n = 0; n < Math.Max(1, r.Int("num")); n++)
+				foreach (JsonNode id in c["item_tbl"].AsArray()) r.Store.AddItem(r.User, (int)id);
+			return 0;
+		}
+
+		static object ItemExchange(Request r)
+		{
+			JsonNode ex = r.Store.Table("ItemExchange/GetItemExchangeInfo.php")["data"].AsArray().FirstOrDefault(x => (int)x["id"] == r.Int("id"));
+			if (ex == null) return "NG";
+			int[] pay = ex["pay"].AsArray().Select(p => (int)p).ToArray();
+			User u = r.User;
+			for (int i = 0; i + 2 < pay.Length; i += 3)		// (type, id, num): 0 item, 1 gold, 3 summon points; id < 0: unused
+			{
+				if (pay[i + 1] < 0) continue;
+				bool ok = pay[i] == 0 ? u.Items.Count(x => x.ItemId == pay[i + 1] && (x.Flag & 1) == 0) >= pay[i + 2]
+					: pay[i] == 1 ? u.Gold >= pay[i + 2] : pay[i] != 3 || u.SummonPoint >= pay[i + 2];
+				if (!ok) return "ERROR";
+			}
+			for (int i = 0; i + 2 < pay.Length; i += 3)
+			{
+				if (pay[i + 1] < 0) continue;
+				if (pay[i] == 0)
+					foreach (Item x in u.Items.Where(x => x.ItemId == pay[i + 1] && (x.Flag & 1) == 0).Take(pay[i + 2]).ToList()) u.Items.Remove(x);
+				if (pay[i] == 1) u.Gold -= pay[i + 2];
+				if (pay[i] == 3) u.SummonPoint -= pay[i + 2];
+			}
+			r.Store.Grant(u, (int)ex["get_item_type"], (int)ex["get_item_id"], (int)ex["get_item_num"]);
+			return "OK";
+		}
+
+		// ---- friends and the bulletin board
+		static object FriendPairs(User u) { return u.Friends.Select(f => new { user_id_a = u.Id, user_id_b = f }); }
+
+		static object AddFriend(Request r)
+		{
+			int other = r.Int("friend_user_id");
+			if (r.Store.FindUser(other) == null || r.User.Friends.Count >= r.User.FriendMax) return new object[0];
+			r.Store.MakeFriends(r.User, other);
+			return FriendPairs(r.User);
+		}
+
+		static object BoardEntries(Request r)
+		{
+			User owner = Other(r, "owner_id");
+			return owner.Posts.Skip(Math.Max(0, r.Int("startIndex", 1) - 1)).Take(r.Int("count", 15)).Select(p => new
+			{
+				text = (string)p["text"], writerId = (int)p["writer"], writerName = (string)p["name"], ud = (string)p["date"],
+				isfriend = r.User.Friends.Contains((int)p["writer"]) ? 1 : 0,
+			});
+		}
+
+		static object BoardPost(Request r)
+		{
+			User owner = Other(r, "owner_id");
+			User writer = Other(r, "writer_id");
+			owner.Posts.Insert(0, new JsonObject { ["text"] = r.Str("data"), ["writer"] = writer.Id, ["name"] = writer.Name, ["date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm") });
+			return "ok";
+		}
+
+		// ---- presents and tutorial bonuses
+		static object ReceivePresent(Request r)
+		{
+			JsonObject p = r.User.Presents.FirstOrDefault(x => (int)x["id"] == r.Int("id"));
+			if (p != null)
+			{
+				r.User.Presents.Remove(p);
+				r.Store.Grant(r.User, (int)p["type"], (int)p["item_id"], (int)p["num"]);
+			}
+			return new { present = r.User.Presents, present_num = r.User.Presents.Count, page_no = 0 };
+		}
+
+		static object ReceiveAllPresents(Request r)
+		{
+			List<JsonObject> all = r.User.Presents.ToList();
+			r.User.Presents.Clear();
+			foreach (JsonObject p in all) r.Store.Grant(r.User, (int)p["type"], (int)p["item_id"], (int)p["num"]);
+			return new { gold = all.Where(p => (int)p["type"] == 1).Sum(p => (int)p["num"]), item_num = all.Where(p => (int)p["type"] == 0).Sum(p => (int)p["num"]),
+				monster = all.Any(p => (int)p["type"] == 2) ? 1 : 0, present = new object[0], present_num = 0, page_no = 0 };
+		}
+
+		static object TutorialBonus(Request r)
+		{
+			int id = r.Int("tutorial_id", -1);
+			JsonNode t = r.Store.Table("Tutorial/TutorialData.php").AsArray().FirstOrDefault(x => (int)x["id"] == id);
+			User u = r.User;
+			if (t != null && id < u.Tutorial.Length && u.Tutorial[id] != '2')
+			{
+				int[] presentType = { -1, 2, 1, 3, 0 };		// TutorialData.Bonus -> PresentData.Type
+				int bt = (int)t["bonus_type"];
+				if (bt > 0 && bt < presentType.Length) r.Store.AddPresent(u, presentType[bt], (int)t["bonus_id"], (int)t["bonus_num"], (string)t["title_text"]);
+				u.Tutorial = u.Tutorial.Substring(0, id) + "2" + u.Tutorial.Substring(id + 1);
+			}
+			return new { present = u.Presents, present_num = u.Presents.Count };
+		}
+
+		// ---- quests
+		static object QuestSelectInit(Request r)
+		{
+			User u = r.User;
+			JsonArray quests = r.Store.Table("Quest/GetQuestData.php")["QuestData"].AsArray();
+			return new
+			{
+				act_point = new { ActPoint = u.ActPoint, ActPointMax = u.ActPointMax },
+				game_status = new { gold = u.Gold, SummonPoint = u.SummonPoint, BuddyCoin = 0, home_capacity = u.HomeCapacity },
+				own_monster_list = u.Monsters,
+				quest_clear_info = quests.Select(q => new { quest_id = (int)q["ID"], open_lv = 1 }),
+				quest_open_info = new[] { new { AreaId = 1, Normal = 1, SP = 0 } },
+				quest_play_num_info = new object[0],
+				map_pin_data = quests.Select((q, i) => new { PlaceID = (int)q["ID"], QuestID = (int)q["ID"], PosX = 0.2 + 0.2 * i, PosY = 0.5 }),
+				lv_cap = quests.Select(q => new { data = new[] { (int)q["ID"], 3 } }),		// [quest id, difficulty cap]
+				status_now = PartyState(u), status_max = PartyState(u),
+				recv_timer_info = r.Store.Setting("recv_timer"),
+				act_point_remain_sec = 0, act_point_recv_interval = 300, open_review = 0,
+			};
+		}
+
+		static object SetParty(Request r)
+		{
+			User u = r.User;
+			int[] ids = { r.Int("main_own_id", -1), r.Int("sub_own_id_a", -1), r.Int("sub_own_id_b", -1) };
+			if (ids.Any(id => id >= 0 && u.Monster(id) == null) || ids.Where(id => id >= 0).Distinct().Count() != ids.Count(id => id >= 0))
+				return new { result = 0, tutorial = -1, status_now = PartyState(u), status_max = PartyState(u), recv_timer_info = r.Store.Setting("recv_timer") };
+			Array.Copy(ids, u.Party, 3);
+			if (r.Int("supporter", -1) >= 0) foreach (JsonObject m in u.Monsters) m["friend_supporter"] = (int)m["id"] == r.Int("supporter") ? 1 : 0;
+			if (r.Int("equip_remove") == 1) foreach (JsonObject m in u.Monsters.Where(m => !u.Party.Contains((int)m["id"])))
+					for (int a = 0; a < s_Areas.Length; a++) Unequip(u, m, a);
+			return new { result = 1, tutorial = -1, status_now = PartyState(u), status_max = PartyState(u), recv_timer_info = r.Store.Setting("recv_timer") };
+		}
+
+		static object SetFriendMonsters(Request r)
+		{
+			r.User.Party[3] = r.Int("friend_own_id_a", -1);
+			r.User.Party[4] = r.Int("friend_own_id_b", -1);
+			return new { idx = -1, result = true, status_now = PartyState(r.User), status_max = PartyState(r.User), recv_timer_info = r.Store.Setting("recv_timer") };
+		}
+
+		/// <summary>Other players' main monsters offered as supporters (friends first, or only friends).</summary>
+		static object Supporters(Request r, bool friendsOnly)
+		{
+			var list = r.Store.Users.Where(o => o != r.User && Main(o) != null && (!friendsOnly || r.User.Friends.Contains(o.Id)))
+				.OrderByDescending(o => r.User.Friends.Contains(o.Id))
+				.Select(o => new { info = Main(o), name = o.Name, rank = o.Rank, cool_time = 0, is_friend = r.User.Friends.Contains(o.Id) ? 1 : 0 }).ToList();
+			return list.Count == 0 ? "null" : (object)list;
+		}
+
+		static object QuestUsers(Request r)
+		{
+			User u = r.User;
+			return new
+			{
+				act_point = u.ActPoint, yale_rest = 5,
+				list_data = r.Store.Users.Where(o => o != u && Main(o) != null).Take(r.Int("max", 10)).Select(o => new
+				{
+					user_id = o.Id, name = o.Name, level = o.Rank, friend_state = u.Friends.Contains(o.Id) ? 2 : o.Requests.Contains(u.Id) ? 1 : 0,
+					yale_done = 0, monster_name = (string)r.Store.MonsterData((int)Main(o)["type"])["Name"], monster_rank = 0, monster_info = Main(o),
+				}),
+			};
+		}
+
+		static object StartQuest(Request r)
+		{
+			User u = r.User;
+			if (r.Path == "Quest/StartQuest2.php")
+			{
+				u.QuestPlace = r.Int("quest_id");
+				u.QuestItems.Clear();
+				u.QuestDifficulty = r.Int("quest_difficulty");
+				int[] ids = { r.Int("main_own_id", u.Party[0]), r.Int("sub_own_id_a", u.Party[1]), r.Int("sub_own_id_b", u.Party[2]), r.Int("friend_own_id_a", -1), r.Int("friend_own_id_b", -1) };
+				if (u.Monster(ids[0]) != null) u.Party = ids;
+			}
+			JsonObject t = r.Store.Table("Quest/StartQuest2.php").AsObject();
+			t.Remove("Points");
+			t["PartyStatus"] = JsonSerializer.SerializeToNode(new { max = PartyState(u), now = PartyState(u), buddy_exp = 0, next_level_exp = 100 });
+			return t;
+		}
+
+		/// <summary>The quest map's point at PointIdx: its event (TansakuUtil.ConvertEventIDToType) and the event's options.</summary>
+		static JsonNode Point(Request r)
+		{
+			JsonArray points = r.Store.Table("Quest/StartQuest2.php")["Points"].AsArray();
+			int i = r.Int("PointIdx", -1);
+			return i >= 0 && i < points.Count ? points[i] : null;
+		}
+
+		/// <summary>An exploration step (TansakuManage.EventData): the point's event; an item point's item is the user's.</summary>
+		static object Step(Request r, JsonNode point)
+		{
+			int eventId = point == null ? 100 : (int)point["event"];
+			int[] opt = point == null ? new int[0] : point["opt"].AsArray().Select(o => (int)o).ToArray();
+			if (eventId == 103) for (int i = 0; i < opt[1]; i++) { r.Store.AddItem(r.User, opt[0]); r.User.QuestItems.Add(opt[0]); }
+			return new
+			{
+				Opt = opt, MapType = 0, EventID = eventId, BuddyExp = 0, NextLevelExp = 100,
+				StatusNow = PartyState(r.User), StatusMax = PartyState(r.User),
+				LevelUpInfo = new { AddVal_Main = new { HP = 0, Attack = 0, Guard = 0, Speed = 0, Critical = 0 }, LvUpNum_Main = 0, LvUpNum_Sub_0 = 0, LvUpNum_Sub_1 = 0, Gold = 0 },
+				RecvTimerInfo = r.Store.Setting("recv_timer"), Yale = new { ItemId = -1, ItemNum = 0, Name = "" }, Check = -1,
+			};
+		}
+
+		/// <summary>The quest's end: fixed rewards, the resume data cleared; the supporters come back as friend or guest.</summary>
+		static object QuestComplete(Request r, bool achieve)
+		{
+			User u = r.User;
+			string place = "";
+			JsonNode q = r.Store.Table("Quest/GetQuestData.php")["QuestData"].AsArray().FirstOrDefault(x => (int)x["ID"] == u.QuestPlace);
+			if (q != null) place = (string)q["Name"];
+			u.QuestPlace = -1;
+			u.Gold += 100;
+			u.SummonPoint += 5;
+			var battle = new { AddVal_Main = new { HP = 0, Attack = 0, Guard = 0, Speed = 0, Critical = 0 }, LvUpNum_Main = 0, LvUpNum_Sub_0 = 0, LvUpNum_Sub_1 = 0, Gold = 100 };
+			if (achieve)
+				return new { error = 0, chapter_id = 1, chapter_id_old = 1, bonus_exp = 10, bonus_summon_pt = 5, bonus_gold = 100, rank = u.Rank, exp = 0, for_next_rank_exp = 100,
+					rank_need_exp = 100, old_rank = u.Rank, old_exp = 0, old_for_next_rank_exp = 100, old_rank_need_exp = 100, act_point_gain = 0, act_point_max = u.ActPointMax,
+					home_capacity_gain = 0, home_capacity_max = u.HomeCapacity, storage_gain = 0, storage_max = u.StorageSize, friend_gain = 0, friend_max = u.FriendMax,
+					place_name = place, invite_friend_list = new int[0], invite_msg = "", battle_result = battle, status_now = PartyState(u), status_max = PartyState(u) };
+			List<User> helpers = u.Party.Skip(3).Where(id => id >= 0).Select(id => r.Store.Users.FirstOrDefault(o => o.Monster(id) != null)).Where(o => o != null && o != u).ToList();
+			List<User> friends = helpers.Where(o => u.Friends.Contains(o.Id)).ToList(), guests = helpers.Except(friends).ToList();
+			return new
+			{
+				error = 0, battle_result = battle, status_now = PartyState(u), status_max = PartyState(u),
+				result = new { bonus_gold = 100, bonus_exp = 10, bonus_summon_pt = 5, rank = u.Rank, for_next_rank_exp = 100, rank_need_exp = 100, old_rank = u.Rank,
+					old_for_next_rank_exp = 100, old_rank_need_exp = 100, act_point_gain = 0, act_point_max = u.ActPointMax, home_capacity_gain = 0,
+					home_capacity_max = u.HomeCapacity, storage_gain = 0, storage_max = u.StorageSize, friend_gain = 0, friend_max = u.FriendMax },
+				supporter = new
+				{
+					friend = friends.Count == 0 ? null : new { name = friends.Select(f => f.Name), info = new[] { 1, 0, 50 } },
+					guest = guests.Count == 0 ? null : new { name = guests.Select(g => g.Name),
+						info = guests.SelectMany(g => new[] { g.Id, g.Rank, (int)Main(g)["level"], (int)Main(g)["type"], -1, -1, 0 }) },
+				},
+			};
+		}
+
+		static object Praise(Request r)
+		{
+			User u = r.User;
+			Item food = u.Items.FirstOrDefault(i => i.ItemId == r.Int("item_id"));
+			if (food != null) u.Items.Remove(food);
+			JsonObject m = Main(u);
+			return new { status = PartyState(u), level_max = (int)m["level"] >= (int)m["MaxLV"], next_level_exp = 100, exp_old = (int)m["exp"], exp_new = (int)m["exp"],
+				cost_old = (int)m["home_cost"], cost_new = (int)m["home_cost"], recv_per = 10, favorite_rank = 0, exp_list = new[] { 0, 0, 0 } };
+		}
+
+		/// <summary>The party by position (main, sub a, sub b, friend a, friend b); an empty position has own id -1.</summary>
+		static object BattleMonsters(Request r)
+		{
+			User u = r.User;
+			List<JsonObject> ms = new List<JsonObject>();
+			List<string> owners = new List<string>();
+			foreach (int id in u.Party)
+			{
+				User owner = r.Store.Users.FirstOrDefault(o => o.Monster(id) != null);
+				ms.Add(owner?.Monster(id) ?? new JsonObject { ["id"] = -1, ["type"] = -1, ["level"] = -1,
+					["equip"] = new JsonObject { ["OwnID"] = -1, ["Head"] = -1, ["Hand"] = -1, ["Leg"] = -1, ["Shoulder"] = -1, ["Body"] = -1, ["Opt1"] = -1, ["Opt2"] = -1 } });
+				owners.Add(owner?.Name ?? "");
+			}
+			JsonObject t = r.Store.Table("Battle/GetMonsterData.php").AsObject();
+			t["NowState"] = JsonSerializer.SerializeToNode(PartyState(u));
+			t["Monster"] = JsonSerializer.SerializeToNode(ms);
+			t["Owner"] = JsonSerializer.SerializeToNode(owners);
+			t["SkillData"] = r.Store.Table("Skill/GetSkillTbl.php");
+			t["PassiveSkillData"] = r.Store.Table("Skill/GetPassiveBtlSkillTbl.php");
+			return t;
+		}
+
+		// ---- craft
+		static object CraftTime(User u)
+		{
+			JsonObject c = u.Craft;
+			if (c == null) return new { UserID = u.Id, ItemID = -1, Enable = 0, StartTime = 0, EndTime = 0, Complete = 0, RemainingTime = 0, ForceCompleteCost = 0, ForceCompleteItemCode = "" };
+			int left = Math.Max(0, (int)c["End"] - Now());
+			return new { UserID = u.Id, ItemID = (int)c["ItemID"], Enable = 1, StartTime = (int)c["Start"], EndTime = (int)c["End"], Complete = left == 0 ? 1 : 0,
+				RemainingTime = left, ForceCompleteCost = 100, ForceCompleteItemCode = "craft_force_complete" };
+		}
+
+		/// <summary>A finished craft is handed over (the item added) when the info is next read.</summary>
+		static object CraftInfo(Request r)
+		{
+			User u = r.User;
+			JsonObject t = r.Store.Table(r.Path).AsObject();
+			t["TimeData"] = JsonSerializer.SerializeToNode(CraftTime(u));
+			if (u.Craft != null && (int)u.Craft["End"] <= Now())
+			{
+				r.Store.AddItem(u, (int)u.Craft["ItemID"]);
+				u.CraftDone.Add((int)u.Craft["ItemID"]);
+				u.Craft = null;
+			}
+			t["Equip"] = u.Craft == null ? new JsonArray() : new JsonArray(new JsonObject
+			{
+				["UserID"] = u.Id, ["EquipArea"] = (int)u.Craft["EquipArea"], ["ItemID"] = (int)u.Craft["ItemID"], ["Mat1"] = (int)u.Craft["Mat1"], ["Mat2"] = (int)u.Craft["Mat2"], ["Mat3"] = (int)u.Craft["Mat3"],
+				["SplItemNum1"] = 0, ["SplItemNum2"] = 0, ["SplItemNum3"] = 0, ["SplItemNum4"] = 0, ["SplItemNum5"] = 0,
+				["SplMonsterNum1"] = 0, ["SplMonsterNum2"] = 0, ["SplMonsterNum3"] = 0, ["SplMonsterNum4"] = 0, ["SplMonsterNum5"] = 0,
+			});
+			t["DoneList"] = JsonSerializer.SerializeToNode(u.CraftDone);
+			t["Jewelry"] = u.Gold;
+			return t;
+		}
+
+		/// <summary>Replies AppWebCraft.eCraftStart: 0 started, 1 not enough gold, 5 a craft is already running.</summary>
+		static object StartCraft(Request r)
+		{
+			User u = r.User;
+			int id = r.Int("EquipID");
+			JsonObject b = r.Store.ItemBase(id);
+			JsonObject e = b != null && (int)b["ItemType"] == 0 ? r.Store.ItemDetail(id) : null;
+			if (e == null) return "err no such equipment";
+			if (u.Craft != null) return 5;
+			if (u.Gold < (int)e["Gold"]) return 1;
+			u.Gold -= (int)e["Gold"];
+			u.Craft = new JsonObject { ["ItemID"] = id, ["EquipArea"] = (int)e["EquipArea"], ["Start"] = Now(), ["End"] = Now() + (int)e["RequiredTime"], ["Mat1"] = 0, ["Mat2"] = 0, ["Mat3"] = 0 };
+			return 0;
+		}
+
+		static object CraftAddMaterials(Request r)
+		{
+			User u = r.User;
+			if (u.Craft == null) return "null";
+			List<object> results = new List<object>();
+			foreach (JsonNode add in JsonNode.Parse(r.Str("UserItemIDList", "[]")).AsArray())
+			{
+				int id = (int)add["ID"], isItem = (int)add["isItem"];
+				if (isItem == 1)
+				{
+					Item it = u.Items.FirstOrDefault(i => i.Id == id && (i.Flag & 1) == 0);
+					JsonObject mat = it == null ? null : r.Store.ItemDetail(it.ItemId);
+					if (mat == null || !mat.ContainsKey("MaterialID")) { results.Add(new { Result = 2, ID = id, isItem, AddNum = 0 }); continue; }
+					u.Items.Remove(it);
+					for (int k = 1; k <= 3; k++) u.Craft["Mat" + k] = (int)u.Craft["Mat" + k] + (int)mat["Mat" + k];
+				}
+				else if (!u.Monsters.Remove(u.Monster(id))) { results.Add(new { Result = 2, ID = id, isItem, AddNum = 0 }); continue; }
+				results.Add(new { Result = 0, ID = id, isItem, AddNum = 1 });
+			}
+			return results;
+		}
+
+		// ---- summons
+		static JsonArray Lots(Request r) { return r.Store.Table("MonsterSlot/GetSummonInfo.php")["EnableSummonData"].AsArray(); }
+
+		static object SummonInfo(Request r)
+		{
+			return Fill(r, n => { n["SummonPoint"] = r.User.SummonPoint; n["StorageData"] = JsonSerializer.SerializeToNode(Storage(r)); });
+		}
+
+		/// <summary>Summon points or tickets are spent here; a coin summon needs the bank's paid transaction.</summary>
+		static object Summon(Request r)
+		{
+			User u = r.User;
+			JsonNode lot = Lots(r).FirstOrDefault(l => (int)l["ID"] == r.Int("SlotType", -1));
+			if (lot == null) return "err no such summon";
+			int cost = (int)lot["Cost"], costNum = (int)lot["CostNum"];
+			switch ((int)lot["CostType"])
+			{
+			case 0:
+				if (u.SummonPoint < cost) return "err not enough summon points";
+				u.SummonPoint -= cost;
+				break;
+			case 1:
+				if (!Paid(r)) return "err unpaid";
+				break;
+			default:
+				List<Item> tickets = u.Items.Where(i => i.ItemId == cost).Take(costNum).ToList();
+				if (tickets.Count < costNum) return "err not enough tickets";
+				foreach (Item t in tickets) u.Items.Remove(t);
+				break;
+			}
+			JsonArray results = r.Store.Setting("summon_results").AsArray();
+			List<object> got = new List<object>();
+			for (int i = 0; i < (int)lot["SummonNum"]; i++)
+			{
+				JsonObject m = r.Store.AddMonster(u, (int)results[u.Summons++ % results.Count], 1);
+				got.Add(new { isMonster = true, ID = (int)m["type"], MonsterData = m, ItemType = 2, Num = 1 });
+			}
+			return got;
+		}
+
+		// ---- event battle and rankings
+		static object Guests(Request r, bool select)
+		{
+			IEnumerable<User> others = r.Store.Users.Where(o => o != r.User && Main(o) != null);
+			if (select)
+				return others.Where(o => r.User.Friends.Contains(o.Id)).Select(o => new { UserID = o.Id, MobageID = o.Id, MonsterID = (int)Main(o)["type"],
+					MonsterLevel = (int)Main(o)["level"], BattlePoint = 3, BattlePointMax = 3, UserName = o.Name, UserRank = o.Rank, Ranking = -1 });
+			return others.Select(o => new { UserID = o.Id, MobageID = o.Id, MonsterID = (int)Main(o)["type"], MonsterOPNameHead = -1, MonsterOPNameTail = -1,
+				MonsterEquipArray = new[] { -1, -1, -1, -1, -1, -1, -1 }, MonsterLevel = (int)Main(o)["level"], UserName = o.Name });
+		}
+
+		static JsonObject EventParty(User u)
+		{
+			if (u.EventParty == null)
+			{
+				JsonArray parties = new JsonArray();
+				for (int p = 0; p < 3; p++)
+					parties.Add(new JsonObject { ["Member"] = new JsonArray(Enumerable.Range(0, 10).Select(i => (JsonNode)(p == 0 && i < 3 ? u.Party[i] : -1)).ToArray()) });
+				u.EventParty = new JsonObject { ["ErrorCode"] = 0, ["PosName"] = new JsonArray("Main", "Sub", "Sub", "", "", "", "", "", "", ""),
+					["StateIcon"] = new JsonArray(-1, -1, -1, -1, -1, -1, -1), ["PartyList"] = parties, ["SelectPartyID"] = 0 };
+			}
+			JsonArray members = u.EventParty["PartyList"][(int)u.EventParty["SelectPartyID"]]["Member"].AsArray();
+			List<JsonObject> ms = members.Take(3).Select(id => u.Monster((int)id)).Where(m => m != null).ToList();
+			u.EventParty["State"] = new JsonObject { ["HP"] = ms.Sum(m => (int)m["state_max"]["HP"]), ["Attack"] = ms.Sum(m => (int)m["state_max"]["Attack"]),
+				["Guard"] = ms.Sum(m => (int)m["state_max"]["Guard"]), ["Critical"] = ms.Sum(m => (int)m["state_max"]["Critical"]),
+				["Speed"] = ms.Sum(m => (int)m["state_max"]["Speed"]), ["BaddyPower"] = 0 };
+			u.EventParty["Cost"] = ms.Sum(m => (int)m["home_cost"]);
+			return u.EventParty;
+		}
+
+		static object SetEventParty(Request r)
+		{
+			JsonObject p = EventParty(r.User);
+			p["PartyList"] = JsonNode.Parse(r.Str("Party"));
+			p["SelectPartyID"] = r.Int("SelectPartyID");
+			return EventParty(r.User);
+		}
+
+		static object AutoEventParty(Request r)
+		{
+			User u = r.User;
+			JsonObject p = EventParty(u);
+			int sel = Math.Clamp(r.Int("SelectPartyID"), 0, p["PartyList"].AsArray().Count - 1);
+			int[] best = u.Monsters.OrderByDescending(m => (int)m["level"]).Take(3).Select(m => (int)m["id"]).ToArray();
+			JsonArray members = p["PartyList"][sel]["Member"].AsArray();
+			for (int i = 0; i < 3; i++) members[i] = i < best.Length ? best[i] : -1;
+			p["SelectPartyID"] = sel;
+			return EventParty(u);
+		}
+
+		/// <summary>Scores: the other players' fixed scores and the user's own (0), ranked.</summary>
+		static List<(User u, int score)> Scores(Request r)
+		{
+			return r.Store.Users.Select(o => (o, o == r.User ? 0 : o.Rank * 100)).OrderByDescending(s => s.Item2).ToList();
+		}
+
+		static int RankOf(Request r) { return Scores(r).FindIndex(s => s.u == r.User) + 1; }
+
+		static object Ranking(Request r)
+		{
+			var scores = Scores(r);
+			int len = r.Int("DataLen", 4), head = r.Int("DataHead", 0);
+			if (head < 0) head = Math.Max(0, RankOf(r) - 1 - len / 2);
+			return scores.Skip(head).Take(len).Select((s, i) =>
+			{
+				JsonObject m = Main(s.u);
+				return new { Rank = head + i + 1, UserID = s.u.Id, Score = s.score, PlayerName = s.u.Name, PlayerRank = s.u.Rank, MonsterType = m == null ? 0 : (int)m["type"],
+					MonsterOPHead = -1, MonsterOPTail = -1, MonsterEquip0 = -1, MonsterEquip1 = -1, MonsterEquip2 = -1, MonsterEquip3 = -1, MonsterEquip4 = -1,
+					MonsterEquip5 = -1, MonsterEquip6 = -1, MobageID = s.u.Id, Team = -1 };
+			});
+		}
+
+		/// <summary>Award states (RankingManager.TargetAwardData.eState): 0 not reached, 1 can be taken, 2 taken.</summary>
+		static JsonNode TargetAwards(Request r)
+		{
+			JsonNode t = r.Store.Table("Ranking/GetTargetAward.php");
+			int score = (int)t["RankingScore"];
+			foreach (JsonNode a in t["AwardData"].AsArray())
+				a["State"] = r.User.AwardsTaken.Contains((int)a["ID"]) ? 2 : score >= (int)a["TargetNum"] ? 1 : 0;
+			return t;
+		}
+
+		static object ReceiptAward(Request r)
+		{
+			JsonNode a = TargetAwards(r)["AwardData"].AsArray().FirstOrDefault(x => (int)x["ID"] == r.Int("AwardID"));
+			int state = a == null ? 0 : (int)a["State"];
+			if (state == 1)
+			{
+				r.User.AwardsTaken.Add((int)a["ID"]);
+				r.Store.Grant(r.User, (int)a["AwardType"], (int)a["AwardID"], (int)a["AwardNum"]);
+			}
+			return new { State = state, ExMes = "" };
+		}
+	}
+}

@@ -1,0 +1,232 @@
+// Stand-in for the game's server: its data (fixed replies and master tables read from Data/) and the
+// per-user state the requests set, kept in memory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	/// <summary>A player: what login.php created and everything later requests set.</summary>
+	sealed class User
+	{
+		public int Id;
+		public string Name = "guest";
+		public int Gender;
+		public string Key;
+		public int IntroSeqState;		// 0 until the starter monster is chosen
+		public int IntroSeq;
+		public int Rank = 1, Gold, SummonPoint, ActPoint, ActPointMax, HomeCapacity, StorageSize, FriendMax;
+		public readonly List<JsonObject> Monsters = new List<JsonObject>();
+		public int[] Party = { -1, -1, -1, -1, -1 };	// main, sub a, sub b, friend a, friend b (own ids)
+		public readonly List<Item> Items = new List<Item>();
+		public readonly HashSet<int> Friends = new HashSet<int>();
+		public readonly HashSet<int> Requests = new HashSet<int>();	// friend requests received
+		public readonly List<JsonObject> Presents = new List<JsonObject>();
+		public string Tutorial = new string('0', 128);
+		public int BellPoint;
+		public readonly List<JsonObject> Bells = new List<JsonObject>();
+		public readonly List<JsonObject> Posts = new List<JsonObject>();	// bulletin board entries on this user's board
+		public JsonObject Craft;				// the craft in progress, or null
+		public readonly HashSet<int> CraftDone = new HashSet<int>();
+		public JsonObject EventParty;
+		public readonly HashSet<int> AwardsTaken = new HashSet<int>();
+		public int QuestPlace = -1, QuestDifficulty;
+		public readonly List<int> QuestItems = new List<int>();	// items found on the current quest
+		public int Summons;					// summons drawn so far (picks the next result)
+
+		public JsonObject Monster(int ownId) { return Monsters.FirstOrDefault(m => (int)m["id"] == ownId); }
+	}
+
+	sealed class Item
+	{
+		public int Id, ItemId;
+		public uint Flag;		// bit 0 lock, bit 1 in a craft, bit 16 equipped
+	}
+
+	sealed class Store
+	{
+		readonly string m_Dir;
+		readonly Dictionary<string, string> m_Text = new Dictionary<string, string>();
+		readonly Dictionary<int, User> m_Users = new Dictionary<int, User>();
+		readonly Dictionary<string, int> m_Uuids = new Dictionary<string, int>();
+		readonly JsonObject m_Settings;
+		public int NextLoginId = 100000;
+		int m_NextId = 1000;		// own ids, user item ids and present ids: unique over all users
+		public int NewId() { return m_NextId++; }
+
+		public Store(string dir)
+		{
+			m_Dir = dir;
+			m_Settings = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "settings.json")));
+			foreach (JsonNode n in m_Settings["users"].AsArray())
+			{
+				User u = new User { Id = (int)n["id"], Name = (string)n["name"], Gender = (int)n["gender"], Rank = (int)n["rank"], IntroSeqState = 1, IntroSeq = 20000 };
+				foreach (JsonNode m in n["monsters"].AsArray()) AddMonster(u, (int)m[0], (int)m[1]);
+				u.Party[0] = (int)u.Monsters[0]["id"];
+				m_Users[u.Id] = u;
+			}
+		}
+
+		// ---- data files
+		/// <summary>The fixed reply for a script path ("Item/GetItemBaseTbl.php"), or null.</summary>
+		public string Fixed(string path)
+		{
+			string key = path.Substring(0, path.Length - 4);
+			if (!m_Text.TryGetValue(key, out string text))
+			{
+				string file = Path.Combine(m_Dir, "replies", key + ".json");
+				m_Text[key] = text = File.Exists(file) ? File.ReadAllText(file) : null;
+			}
+			return text;
+		}
+
+		/// <summary>A fresh copy of a fixed reply to fill in.</summary>
+		public JsonNode Table(string path) { return JsonNode.Parse(Fixed(path)); }
+		public JsonNode Setting(string name) { return m_Settings[name].DeepClone(); }
+
+		public JsonObject MonsterData(int type)
+		{
+			return Table("Monster/GetMonsterTbl.php").AsArray().Cast<JsonObject>().FirstOrDefault(m => (int)m["ID"] == type);
+		}
+
+		public JsonObject ItemBase(int itemId)
+		{
+			return Table("Item/GetItemBaseTbl.php").AsArray().Cast<JsonObject>().FirstOrDefault(m => (int)m["ItemID"] == itemId);
+		}
+
+		/// <summary>The sub-table row of an item (equip, material, other or food), or null.</summary>
+		public JsonObject ItemDetail(int itemId)
+		{
+			JsonObject b = ItemBase(itemId);
+			if (b == null) return null;
+			int tid = (int)b["ItemTypeID"];
+			switch ((int)b["ItemType"])
+			{
+			case 0: return Table("Item/GetItemEquipTbl.php").AsArray().Cast<JsonObject>().FirstOrDefault(e => (int)e["Base"]["EquipID"] == tid)?["Base"].AsObject();
+			case 1: return Table("Item/GetItemMaterialTbl.php").AsArray().Cast<JsonObject>().FirstOrDefault(e => (int)e["MaterialID"] == tid);
+			case 2: return Table("Item/GetItemOtherTbl.php").AsArray().Cast<JsonObject>().FirstOrDefault(e => (int)e["OtherItemID"] == tid);
+			default: return Table("Item/GetItemFoodTbl.php").AsArray().Cast<JsonObject>().FirstOrDefault(e => (int)e["FoodID"] == tid);
+			}
+		}
+
+		/// <summary>Files the game downloads: version lists from www/, blank placeholders for bundles, textures and pages.</summary>
+		public byte[] Download(string path, out string type)
+		{
+			type = "application/octet-stream";
+			string file = Path.Combine(m_Dir, "www", path);
+			if (!path.Contains("..") && File.Exists(file)) { type = "text/plain; charset=utf-8"; return File.ReadAllBytes(file); }
+			if (path.StartsWith("appli/bm/unity47/") || path.StartsWith("appli/bm/Texture/")) return new byte[0];
+			if (path.StartsWith("appli/bm/html/")) { type = "text/html; charset=utf-8"; return Encoding.UTF8.GetBytes("<html><body></body></html>"); }
+			return null;
+		}
+
+		// ---- users
+		public User FindUser(int id) { return m_Users.TryGetValue(id, out User u) ? u : null; }
+		public IEnumerable<User> Users { get { return m_Users.Values; } }
+
+		/// <summary>login.php: the user with this id (created on first login) with a fresh login key.</summary>
+		public User Login(int id, string name, int gender)
+		{
+			if (!m_Users.TryGetValue(id, out User u))
+			{
+				JsonNode d = m_Settings["new_user"];
+				u = new User { Id = id, Gold = (int)d["gold"], SummonPoint = (int)d["summon_point"], ActPoint = (int)d["act_point"], ActPointMax = (int)d["act_point_max"],
+					HomeCapacity = (int)d["home_capacity"], StorageSize = (int)d["storage_size"], FriendMax = (int)d["friend_max"], Rank = (int)d["rank"] };
+				foreach (JsonNode i in d["items"].AsArray()) AddItem(u, (int)i);
+				foreach (JsonNode f in d["friends"].AsArray()) MakeFriends(u, (int)f);
+				foreach (JsonNode f in d["friend_requests"].AsArray()) u.Requests.Add((int)f);
+				foreach (JsonNode p in d["presents"].AsArray()) AddPresent(u, (int)p["type"], (int)p["item_id"], (int)p["num"], (string)p["comment"]);
+				m_Users[id] = u;
+			}
+			u.Name = string.IsNullOrEmpty(name) ? u.Name : name;
+			u.Gender = gender;
+			u.Key = Guid.NewGuid().ToString("N");
+			return u;
+		}
+
+		public int LoginIdForUuid(string uuid, bool make)
+		{
+			if (!m_Uuids.TryGetValue(uuid, out int id))
+			{
+				if (!make) return -1;
+				m_Uuids[uuid] = id = NextLoginId++;
+			}
+			return id;
+		}
+
+		public void ConnectUuid(string uuid, int id) { m_Uuids[uuid] = id; }
+
+		public void MakeFriends(User u, int other)
+		{
+			User o = FindUser(other);
+			if (o == null || o == u) return;
+			u.Friends.Add(other); o.Friends.Add(u.Id);
+			u.Requests.Remove(other); o.Requests.Remove(u.Id);
+		}
+
+		public Item AddItem(User u, int itemId)
+		{
+			Item i = new Item { Id = NewId(), ItemId = itemId };
+			u.Items.Add(i);
+			return i;
+		}
+
+		public void AddPresent(User u, int type, int itemId, int num, string comment)
+		{
+			u.Presents.Add(new JsonObject { ["id"] = NewId(), ["user_id"] = u.Id, ["type"] = type, ["item_id"] = itemId, ["num"] = num,
+				["comment"] = comment, ["limit_date"] = "2099-12-31 23:59" });
+		}
+
+		/// <summary>Gives a present's contents (PresentData.Type: 0 item, 1 gold, 2 monster, 3 summon points).</summary>
+		public void Grant(User u, int type, int itemId, int num)
+		{
+			switch (type)
+			{
+			case 0: for (int i = 0; i < num; i++) AddItem(u, itemId); break;
+			case 1: u.Gold += num; break;
+			case 2: for (int i = 0; i < Math.Max(1, num); i++) AddMonster(u, itemId, 1); break;
+			case 3: u.SummonPoint += num; break;
+			}
+		}
+
+		/// <summary>A new own monster of the type, its stats read from the monster table at the level.</summary>
+		public JsonObject AddMonster(User u, int type, int level)
+		{
+			JsonObject md = MonsterData(type) ?? MonsterData(0);
+			int ownId = NewId();
+			JsonObject m = new JsonObject
+			{
+				["id"] = ownId, ["type"] = (int)md["ID"], ["level"] = level, ["exp"] = 0, ["home_cost"] = (int)md["BaseCost"], ["home_flag"] = 0, ["is_lock"] = 0,
+				["user_id"] = u.Id, ["op_name_head"] = -1, ["op_name_tail"] = -1, ["friend_supporter"] = 0, ["ev_battle_party"] = 0,
+				["equip"] = new JsonObject { ["OwnID"] = ownId, ["Head"] = -1, ["Hand"] = -1, ["Leg"] = -1, ["Shoulder"] = -1, ["Body"] = -1, ["Opt1"] = -1, ["Opt2"] = -1 },
+				["skill"] = new JsonObject { ["OwnID"] = ownId, ["Normal"] = (int)md["AtkSkill"], ["Subserve"] = (int)md["SubSkill"], ["Special"] = (int)md["SplSkill"] },
+				["passive_adv"] = new JsonArray(md["AdvPassiveSkill"].AsArray().Select(s => (JsonNode)new JsonObject { ["SkillID"] = (int)s, ["Level"] = 1 }).ToArray()),
+				["passive_btl"] = new JsonArray(md["BtlPassiveSkill"].AsArray().Select(s => (JsonNode)new JsonObject { ["SkillID"] = (int)s, ["Level"] = 1 }).ToArray()),
+				["FusionCount"] = 0, ["FusionPoint"] = 0, ["MaxLV"] = (int)md["MaxLV"], ["AddMaxLV"] = 0, ["BaseMaxLV"] = (int)md["MaxLV"], ["FusionMaxLV"] = 0,
+			};
+			SetLevel(m, level);
+			u.Monsters.Add(m);
+			return m;
+		}
+
+		/// <summary>Sets the level and the stats that go with it (table values at level 1 up to the Max values at MaxLV).</summary>
+		public void SetLevel(JsonObject m, int level)
+		{
+			JsonObject md = MonsterData((int)m["type"]);
+			int max = (int)m["MaxLV"];
+			level = Math.Max(1, Math.Min(level, max));
+			double t = max > 1 ? (level - 1) / (double)(max - 1) : 1;
+			int At(string a, string b) { return (int)Math.Round((double)md[a] + ((double)md[b] - (double)md[a]) * t); }
+			JsonObject State() => new JsonObject { ["OwnID"] = (int)m["id"], ["HP"] = At("HP", "MaxHP"), ["Attack"] = At("AtkBase", "MaxAtkBase"), ["Guard"] = At("GrdBase", "MaxGrdBase"),
+				["Critical"] = At("Critical", "MaxCritical"), ["Speed"] = At("Speed", "MaxSpeed"), ["Power"] = 0 };
+			m["level"] = level;
+			m["state_base"] = State(); m["state_now"] = State(); m["state_max"] = State();
+		}
+
+		/// <summary>What fills the storage: items and monsters.</summary>
+		public int ItemNum(User u) { return u.Items.Count + u.Monsters.Count; }
+	}
+}

@@ -1,0 +1,69 @@
+// Values chosen where two names of one thing were joined: the skill effect types the battle
+// calculation switches on, and the StateBehaviour state machine in its new shape.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class EnumJoinTests : IDisposable
+{
+	public EnumJoinTests() { EngineLoop.Reset(); }
+	public void Dispose() { EngineLoop.Reset(); }
+
+	static SkillEffectCalcData Effect(eSkillEffect type, int[] opt)
+	{
+		return new SkillEffectCalcData(1, 0, 0, (int)type, 1, 100, opt, 0, -1);
+	}
+
+	[Fact]
+	public void DamageOverTimeRollsOnItsOwnChanceSlotAndTicksItsCount()
+	{
+		// Opt[0] = 0 never hits, Opt[4] = 10000 always hits; Opt[3] = 3 ticks.
+		int[] opt = { 0, 0, 0, 3, 10000 };
+		Assert.True(Effect(eSkillEffect.DmgOfTime, opt).CheckExecSplEffect());
+		Assert.False(Effect(eSkillEffect.Paralyze, opt).CheckExecSplEffect());
+
+		SkillEffectCalcData dot = Effect(eSkillEffect.DmgOfTime, opt);
+		Assert.True(dot.CheckLoop(2, false));
+		Assert.False(dot.CheckLoop(3, false));
+		Assert.True(Effect(eSkillEffect.Regenerate, opt).CheckLoop(2, false));
+		Assert.False(Effect(eSkillEffect.Attack, opt).CheckLoop(0, false));
+	}
+
+	[Fact]
+	public void ComboHitRepeatsUntilItsTotalHitCount()
+	{
+		// Opt[2] = 4 hits in all: the first two come outside the loop.
+		SkillEffectCalcData combo = Effect(eSkillEffect.ComboHit, new[] { 100, 0, 4, 0, 0 });
+		Assert.True(combo.CheckLoop(1, false));
+		Assert.False(combo.CheckLoop(2, false));
+	}
+
+	class Machine : StateBehaviour
+	{
+		public List<string> Log = new List<string>();
+		public void Setup()
+		{
+			SetStateFuncs(
+				new StateFuncs(0, () => Log.Add("init0"), () => Log.Add("exec0")),
+				new StateFuncs(1, () => Log.Add("init1"), () => Log.Add("exec1")));
+			InitStateMachine(0);
+		}
+		public void Go(int state) { ChangeState(state); }
+		void Update() { UpdateState(); }
+	}
+
+	[Fact]
+	public void StateMachineStartsInItsFirstStateAndChangesAtTheEndOfTheFrame()
+	{
+		Machine m = new GameObject("Machine").AddComponent<Machine>();
+		m.Setup();
+		Assert.Equal(new[] { "init0" }, m.Log);
+
+		EngineLoop.Frame();
+		m.Go(1);
+		EngineLoop.Frame();
+		EngineLoop.Frame();
+		Assert.Equal(new[] { "init0", "exec0", "exec0", "init1", "exec1" }, m.Log);
+	}
+}

@@ -58,6 +58,7 @@ namespace Host
 		public static GameGlobalObj Boot(string scene = "MobageLogin")
 		{
 			EngineLoop.Reset();
+			GameGlobalObj.CancelLoadRequest();		// a new start holds no scene request (a static of the last run's global object)
 			if (s_Server == null)
 			{
 				try { s_Server = GameServer.Server.Start(); }
@@ -74,6 +75,7 @@ namespace Host
 			game.m_ServerVersion = GameServer.Server.Version;
 			game.LoadingObjPrefab = EngineLoop.NewPrefab("BMLoadingObj").AddComponent<BMLoadingObj>();
 			global.AddComponent<MobageGlobalObj>();
+			global.AddComponent<EscapeButton>();		// the back key, heard on every screen
 			global.SetActive(true);
 			if (scene != null) EngineLoop.LoadFirstScene(scene);
 			return game;
@@ -125,6 +127,11 @@ namespace Host
 					if (!EngineLoop.RunUntil(() => !EngineLoop.IsTyping, 1800))
 						Debug.LogWarning("no text field was drawn");
 					break;
+				case "key":
+					KeyCode key;
+					if (Enum.TryParse(arg, true, out key)) { EngineLoop.PressKey(key); EngineLoop.Frame(); }
+					else Debug.LogWarning("no key '" + arg + "'");
+					break;
 				case "frames":
 					int n;
 					EngineLoop.RunFrames(int.TryParse(arg, out n) ? n : 1);
@@ -136,7 +143,7 @@ namespace Host
 				case "":
 					break;
 				default:
-					Debug.LogWarning("commands: press LABEL | type TEXT | frames N | scene NAME | quit");
+					Debug.LogWarning("commands: press LABEL | type TEXT | key KEY | frames N | scene NAME | quit");
 					break;
 			}
 			return true;

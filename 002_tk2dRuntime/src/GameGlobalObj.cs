@@ -314,6 +314,7 @@ public class GameGlobalObj : MonoBehaviour
 
 		// ダイアログの初期化
 		SystemDialog.Initialize();
+		LanguageSetting.RefreshLanguage();
     // ヘルプデータの初期化
     LoadingHelp.Init();
 		// インジケータの初期化

@@ -9,7 +9,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-	static class Routes
+	static partial class Routes
 	{
 		static readonly Dictionary<string, Func<Request, object>> s_Table = new Dictionary<string, Func<Request, object>>
 		{
@@ -25,7 +25,7 @@ namespace GameServer
 			// status and home
 			["GetGameStatus.php"] = r => new { gold = r.User.Gold, SummonPoint = r.User.SummonPoint, BuddyCoin = 0, home_capacity = r.User.HomeCapacity },
 			["UpdateActPoint.php"] = r => new { ActPoint = r.User.ActPoint, ActPointMax = r.User.ActPointMax },
-			["EventBattle/GetBattlePoint.php"] = r => new { user_id = r.User.Id, point = 3, max = 3, last_recover_time = 0 },
+			["EventBattle/GetBattlePoint.php"] = BattlePointReply,
 			["Home/SetIntroSelectMonster.php"] = SelectStarter,
 			["Home/GetHomeMainInfo.php"] = HomeInfo,
 			["Home/GetURLJumpCode.php"] = r => new { UserID = r.User.Id.ToString(), Code = "code" + r.User.Id },
@@ -70,16 +70,17 @@ namespace GameServer
 			["Profile/GetByName.php"] = r => r.Store.Users.Where(u => u != r.User && u.Name.Contains(r.Str("name"), StringComparison.OrdinalIgnoreCase)).Select(u => Profile(r.Store, u)),
 			["Profile/ChangeProfileName.php"] = r => { r.User.Name = r.Str("name"); r.User.Gender = r.Int("gender"); return Profile(r.Store, r.User); },
 			["HappyBell/SendHappyBell.php"] = HappyBell,
-			["Mobage/blacklist_check.php"] = r => 404,		// 404: not on the black list
+			["Mobage/blacklist_check.php"] = r => r.Store.FindUser(r.Int("user_id", -1))?.Blocks.Contains(r.Int("target_id", -1)) == true ? 999 : 404,	// 999: user_id has blocked target_id, 404: not on the black list
 			["Mobage/textdata_get_ownerid.php"] = BoardEntries,
 			["Mobage/textdata_create_entry.php"] = BoardPost,	// for the platform's text-data stand-in
-			["Yale/SendYale.php"] = r => 1,
+			["Yale/SendYale.php"] = r => { if (r.User.Yells.Count >= 5) return "err no yells left"; r.User.Yells.Add(r.Int("to_user_id")); return 1; },
 			["Invite/InviteFromID.php"] = r => r.Store.FindUser(r.Int("user_id", -1)) != null ? new { error = 0, msg = "" } : new { error = 1, msg = "No such user." },
-			["Invite/EntryInvite.php"] = r => 1,
-			["Invite/InviteSelect.php"] = r => new { invite_msg = "Thank you for joining through an invitation." },
+			["Invite/EntryInvite.php"] = EntryInvite,
+			["Invite/InviteSelect.php"] = r => new { invite_msg = "Thank you for joining through " + Other(r, "from_user_id").Name + "'s invitation." },
 			["ReviewBonus/SendReviewBonus.php"] = r => 1,
 			// info box
-			["Present/GetPresentListPage.php"] = r => r.User.Presents,
+			["Present/GetPresentListPage.php"] = r => PresentPage(r.User, r.Int("page")),
+			["Home/GetCommunityNewsList.php"] = r => r.User.History,
 			["Present/ReceivePresentPage.php"] = ReceivePresent,
 			["Present/ReceivePresentAll.php"] = ReceiveAllPresents,
 			["Tutorial/ReceiveBonus.php"] = TutorialBonus,
@@ -101,7 +102,7 @@ namespace GameServer
 			["Quest/GetQuestResumeData.php"] = r => r.User.QuestPlace < 0 ? "null" : Resume(r.User),
 			["Quest/ClearQuestResumeData.php"] = r => { r.User.QuestPlace = -1; return PlayerStatus(r); },
 			["Quest/UseQuestItemHP.php"] = r => { UseFirst(r, 2, 2); return PartyState(r.User); },
-			["Quest/GetEventBattleReqNum.php"] = r => 0,
+			["Quest/GetEventBattleReqNum.php"] = r => Offers(r).Count(x => x.OwnerId != r.User.Id && x.State == 0),	// raids asking the user for help
 			["Quest/GetUserQuestGetItem.php"] = r => r.User.QuestItems.GroupBy(i => i).Select(g => new { item_id = g.Key, num = g.Count() }),
 			["Quest/SetQuestComplete.php"] = r => QuestComplete(r, false),
 			["Quest/AchieveQuest.php"] = r => QuestComplete(r, true),
@@ -111,7 +112,7 @@ namespace GameServer
 			["Tansaku/TansakuGetNextPointType.php"] = r => new { event_id = Point(r) == null ? 100 : (int)Point(r)["event"], val_0 = 0, val_1 = 1, val_2 = 0 },
 			["Tansaku/Continue.php"] = r => new { resume_data = Resume(r.User), status_now = PartyState(r.User), check = 0 },
 			["Battle/GetMonsterData.php"] = BattleMonsters,
-			["Battle/GetEventBattleMonster.php"] = BattleMonsters,
+			["Battle/GetEventBattleMonster.php"] = r => BattleMonsters(r, EventMembers(r.User)),
 			["Battle/CheckContinue.php"] = r => new { IsContinue = 0 },
 			["Battle/GetBattleKey.php"] = r => new { SaveKey = r.User.Id, LoadKey = r.User.Id },
 			["Battle/DeleteBattleKey.php"] = r => 1,
@@ -127,28 +128,31 @@ namespace GameServer
 			["MonsterSlot/GetSummonInfo.php"] = SummonInfo,
 			["MonsterSlot/GetStorageData.php"] = r => Storage(r),
 			["MonsterSlot/CallMonsterSlot.php"] = Summon,
-			["MonsterSlot/CallBoxSummon.php"] = r => "err no box summon is held",
-			["MonsterSlot/CallBoxSummonReset.php"] = r => "err no box summon is held",
+			["MonsterSlot/CallBoxSummon.php"] = BoxSummon,
+			["MonsterSlot/CallBoxSummonReset.php"] = BoxSummonReset,
 			["MonsterSlot/CheckSummonLog.php"] = r => 1,
 			["MonsterSlot/CheckSetSummonLog.php"] = r => 1,
 			// event battle, rankings
-			["EventBattle/GetNowEventID.php"] = r => -1,
-			["EventBattle/GetEventData.php"] = r => r.Int("DataID", -1) < 0 ? "null" : Fixed(r),
+			["EventBattle/GetNowEventID.php"] = NowEventId,
+			["EventBattle/GetEventData.php"] = EventData,
+			["EventBattle/GetOfferList.php"] = OfferList,
+			["EventBattle/GetEventInfo.php"] = EventInfo,
 			["EventBattle/GetUserList.php"] = r => Guests(r, false),
 			["EventBattle/GetUserListFromFriend_Select.php"] = r => Guests(r, true),
-			["EventBattle/AddGuest.php"] = r => 1,
-			["EventBattle/AddGuest_Select.php"] = r => 1,
-			["EventBattle/ChangeOwnerPlan.php"] = r => 1,
-			["EventBattle/ChangeGuestPlan.php"] = r => 1,
-			["EventBattle/UseHorn.php"] = r => 1,
-			["EventBattle/UseBattlePot.php"] = r => 1,
-			["EventBattle/ReportEventBattle.php"] = r => 1,
-			["EventBattle/RequestBattleStartFullPower.php"] = r => r.Store.Table("EventBattle/RequestBattleStart.php"),
+			["EventBattle/AddGuest.php"] = r => AddGuests(r, false),
+			["EventBattle/AddGuest_Select.php"] = r => AddGuests(r, true),
+			["EventBattle/ChangeOwnerPlan.php"] = r => { OwnRaid(r).Plan = r.Int("Plan"); return 1; },
+			["EventBattle/ChangeGuestPlan.php"] = GuestPlan,
+			["EventBattle/UseHorn.php"] = UseHorn,
+			["EventBattle/UseBattlePot.php"] = UseBattlePot,
+			["EventBattle/ReportEventBattle.php"] = Report,
+			["EventBattle/RequestBattleStart.php"] = r => BattleStart(r, false),
+			["EventBattle/RequestBattleStartFullPower.php"] = r => BattleStart(r, true),
 			["EventBattle/GetParty.php"] = r => EventParty(r.User),
 			["EventBattle/SetParty.php"] = SetEventParty,
 			["EventBattle/AutoCreateParty.php"] = AutoEventParty,
 			["Ranking/GetRanking.php"] = Ranking,
-			["Ranking/GetRankingInfo.php"] = r => Fill(r, n => n["MyRank"] = RankOf(r)),
+			["Ranking/GetRankingInfo.php"] = RankingInfo,
 			["Ranking/GetTargetAward.php"] = r => TargetAwards(r),
 			["Ranking/ReceiptTargetAward.php"] = ReceiptAward,
 		};
@@ -256,6 +260,7 @@ namespace GameServer
 		{
 			User u = r.User;
 			JsonObject h = r.Store.Table(r.Path).AsObject();
+			LoginBonus(r, h);
 			int hp = PartyState(u).HP;
 			JsonNode ev = r.Store.Table("GetEvent.php").AsArray().FirstOrDefault();
 			var fields = new Dictionary<string, object>
@@ -266,12 +271,45 @@ namespace GameServer
 				["friend_num"] = u.Friends.Count, ["friend_max"] = u.FriendMax, ["happy_bell"] = u.BellPoint,
 				["item_num"] = r.Store.ItemNum(u), ["storage_size"] = u.StorageSize, ["friend_request"] = u.Requests.ToArray(),
 				["ev_battle_event_data"] = ev, ["tutorial"] = u.Tutorial, ["intro_seq"] = u.IntroSeq,
-				["present_num"] = u.Presents.Count, ["present_page_no"] = 0, ["present"] = u.Presents,
+				["present_num"] = u.Presents.Count, ["present_page_no"] = 0, ["present"] = PresentPage(u, 0),
+				["invite_list"] = u.InvitedBy.ToArray(), ["invite_msg"] = u.InvitedBy.Count == 0 ? "" : string.Join(", ", u.InvitedBy.Select(i => r.Store.FindUser(i)?.Name)) + " invited you.",
 				["quest_resume_data"] = Resume(u), ["quset_monster_own_id"] = OwnIds(u),
 			};
 			if (u.Craft != null) fields["craft_timer"] = CraftTime(u);
 			foreach (var f in fields) h[f.Key] = JsonSerializer.SerializeToNode(f.Value);
+			u.InvitedBy.Clear();		// told once
 			return h;
+		}
+
+		/// <summary>The first home of a new day (not the account's first day) gives the day's gifts and stamp into the
+		/// present box and tells of them (login_present, stamp.new_day 1); the sheet shows again with new_day 0 that day.</summary>
+		static void LoginBonus(Request r, JsonObject h)
+		{
+			User u = r.User;
+			int today = Store.Today();
+			bool newDay = u.BonusDay < today;
+			if (newDay)
+			{
+				u.BonusRun = u.BonusDay == today - 1 ? u.BonusRun + 1 : 1;
+				u.BonusDays++;
+				u.BonusDay = today;
+			}
+			if (u.BonusDays == 0) return;
+			JsonNode bonus = r.Store.Setting("login_bonus");
+			JsonObject sheet = bonus["stamp_sheet"].DeepClone().AsObject();
+			int day = (u.BonusDays - 1) % (int)sheet["sht_day_max"] + 1;
+			sheet["sht_day"] = day;
+			sheet["day_sum"] = u.BonusDays;
+			if (newDay)
+			{
+				JsonArray gifts = bonus["normal"].AsArray();
+				foreach (JsonNode g in gifts.Append(sheet["bonus_list"][day - 1]))
+					r.Store.AddPresent(u, (int)g["type"], (int)g["item_id"], (int)g["num"], "Login bonus");
+				h["login_present"] = new JsonObject { ["day_cont"] = u.BonusRun, ["day_sum"] = u.BonusDays, ["present_normal"] = gifts.DeepClone(),
+					["present_cont"] = new JsonArray(), ["present_sum"] = new JsonArray(), ["limit_date"] = "2099-12-31 23:59",
+					["day_cont_trg"] = 0, ["item_id_cont"] = -1, ["bonus_type_cont"] = 0, ["day_sum_trg"] = 0 };
+			}
+			h["stamp"] = new JsonObject { ["new_day"] = newDay ? 1 : 0, ["stamp_data"] = sheet, ["next"] = null };
 		}
 
 		static object OtherHomeInfo(Request r)
@@ -291,8 +329,12 @@ namespace GameServer
 		static object HappyBell(Request r)
 		{
 			User o = Other(r, "to"), me = r.User;
+			if (me.Gold < 100) return "err not enough gold for the bell";
+			me.Gold -= 100; o.Gold += 100;		// a ring costs the sender 100 and gives the owner 100
 			o.BellPoint += 100;
-			o.Bells.Insert(0, new JsonObject { ["user_id"] = me.Id, ["user_name"] = me.Name, ["time_text"] = "now", ["total_cnt"] = o.Bells.Count + 1 });
+			int count = o.Bells.Count(b => (int)b["user_id"] == me.Id) + 1;
+			o.Bells.Insert(0, new JsonObject { ["user_id"] = me.Id, ["user_name"] = me.Name, ["time_text"] = "now", ["total_cnt"] = count });
+			r.Store.AddHistory(me, 3, o.Name); r.Store.AddHistory(o, 4, me.Name);
 			return new { other_gold = o.Gold, my_gold = me.Gold, bell_info = Bells(o, me) };
 		}
 
@@ -314,7 +356,7 @@ namespace GameServer
 			{
 				Item it = r.User.Items.FirstOrDefault(i => i.Id == r.Int("Equip" + (a + 1), -1));
 				int itemId = it?.ItemId ?? -1;
-				if ((int)m["equip"][s_Areas[a]] == itemId) continue;
+				if (it == null || (int)m["equip"][s_Areas[a]] == itemId) continue;	// -1: the slot is left as it is
 				Unequip(r.User, m, a);
 				if (it != null) { it.Flag |= 1u << 16; m["equip"][s_Areas[a]] = itemId; }
 				changed[a] = 1;
@@ -433,8 +475,8 @@ namespace GameServer
 
 		static object ItemExchange(Request r)
 		{
-			JsonNode ex = r.Store.Table("ItemExchange/GetItemExchangeInfo.php")["data"].AsArray().FirstOrDefault(x => (int)x["id"] == r.Int("id"));
-			if (ex == null) return "NG";
+			JsonNode ex = r.Store.Table("ItemExchange/GetItemExchangeInfo.php")["data"].AsArray().FirstOrDefault(x => (int)x["id"] == r.Int("id") && (int)x["event_id"] == r.Int("event_id"));
+			if (ex == null) return "NG";		// not an exchange of the running event
 			int[] pay = ex["pay"].AsArray().Select(p => (int)p).ToArray();
 			User u = r.User;
 			for (int i = 0; i + 2 < pay.Length; i += 3)		// (type, id, num): 0 item, 1 gold, 3 summon points; id < 0: unused
@@ -464,13 +506,15 @@ namespace GameServer
 			int other = r.Int("friend_user_id");
 			if (r.Store.FindUser(other) == null || r.User.Friends.Count >= r.User.FriendMax) return new object[0];
 			r.Store.MakeFriends(r.User, other);
+			r.Store.AddHistory(r.User, 0, r.Store.FindUser(other).Name); r.Store.AddHistory(r.Store.FindUser(other), 0, r.User.Name);
 			return FriendPairs(r.User);
 		}
 
 		static object BoardEntries(Request r)
 		{
 			User owner = Other(r, "owner_id");
-			return owner.Posts.Skip(Math.Max(0, r.Int("startIndex", 1) - 1)).Take(r.Int("count", 15)).Select(p => new
+			if (r.Int("startIndex") < 1) return "error";		// the platform's entry index starts at 1
+			return owner.Posts.Skip(r.Int("startIndex") - 1).Take(r.Int("count", 15)).Select(p => new
 			{
 				text = (string)p["text"], writerId = (int)p["writer"], writerName = (string)p["name"], ud = (string)p["date"],
 				isfriend = r.User.Friends.Contains((int)p["writer"]) ? 1 : 0,
@@ -486,6 +530,9 @@ namespace GameServer
 		}
 
 		// ---- presents and tutorial bonuses
+		/// <summary>One page of the present box (InfoBoxPresentPage.BY_PAGE_NUM a page).</summary>
+		static List<JsonObject> PresentPage(User u, int page) { return u.Presents.Skip(Math.Max(0, page) * 6).Take(6).ToList(); }
+
 		static object ReceivePresent(Request r)
 		{
 			JsonObject p = r.User.Presents.FirstOrDefault(x => (int)x["id"] == r.Int("id"));
@@ -494,7 +541,8 @@ namespace GameServer
 				r.User.Presents.Remove(p);
 				r.Store.Grant(r.User, (int)p["type"], (int)p["item_id"], (int)p["num"]);
 			}
-			return new { present = r.User.Presents, present_num = r.User.Presents.Count, page_no = 0 };
+			int page = Math.Min(r.Int("page"), Math.Max(0, (r.User.Presents.Count - 1) / 6));	// the last page left when that page is emptied
+			return new { present = PresentPage(r.User, page), present_num = r.User.Presents.Count, page_no = page };
 		}
 
 		static object ReceiveAllPresents(Request r)
@@ -504,6 +552,20 @@ namespace GameServer
 			foreach (JsonObject p in all) r.Store.Grant(r.User, (int)p["type"], (int)p["item_id"], (int)p["num"]);
 			return new { gold = all.Where(p => (int)p["type"] == 1).Sum(p => (int)p["num"]), item_num = all.Where(p => (int)p["type"] == 0).Sum(p => (int)p["num"]),
 				monster = all.Any(p => (int)p["type"] == 2) ? 1 : 0, present = new object[0], present_num = 0, page_no = 0 };
+		}
+
+		/// <summary>The platform inviter's picks: each one that plays is told who invited them. Only a platform user can invite.</summary>
+		static object EntryInvite(Request r)
+		{
+			if (r.Int("ACLPID") <= 0) return "err not signed in to the platform";
+			foreach (int id in r.Ints("ids[]"))
+			{
+				User o = r.Store.FindUser(id);
+				if (o == null || o == r.User || o.InvitedBy.Contains(r.User.Id)) continue;
+				o.InvitedBy.Add(r.User.Id);
+				r.Store.AddHistory(o, 5, r.User.Name);
+			}
+			return 1;
 		}
 
 		static object TutorialBonus(Request r)
@@ -550,8 +612,9 @@ namespace GameServer
 				return new { result = 0, tutorial = -1, status_now = PartyState(u), status_max = PartyState(u), recv_timer_info = r.Store.Setting("recv_timer") };
 			Array.Copy(ids, u.Party, 3);
 			if (r.Int("supporter", -1) >= 0) foreach (JsonObject m in u.Monsters) m["friend_supporter"] = (int)m["id"] == r.Int("supporter") ? 1 : 0;
-			if (r.Int("equip_remove") == 1) foreach (JsonObject m in u.Monsters.Where(m => !u.Party.Contains((int)m["id"])))
-					for (int a = 0; a < s_Areas.Length; a++) Unequip(u, m, a);
+			foreach (JsonObject m in u.Monsters) m["home_flag"] = ids.Contains((int)m["id"]) ? 1 : 0;	// as UserStatus.UpdateLocalOwnMonsterFlag
+			JsonObject left = u.Monster(r.Int("equip_remove", -1));		// the own id whose equipment goes (-1: none)
+			if (left != null) for (int a = 0; a < s_Areas.Length; a++) Unequip(u, left, a);
 			return new { result = 1, tutorial = -1, status_now = PartyState(u), status_max = PartyState(u), recv_timer_info = r.Store.Setting("recv_timer") };
 		}
 
@@ -576,11 +639,11 @@ namespace GameServer
 			User u = r.User;
 			return new
 			{
-				act_point = u.ActPoint, yale_rest = 5,
+				act_point = u.ActPoint, yale_rest = 5 - u.Yells.Count,
 				list_data = r.Store.Users.Where(o => o != u && Main(o) != null).Take(r.Int("max", 10)).Select(o => new
 				{
 					user_id = o.Id, name = o.Name, level = o.Rank, friend_state = u.Friends.Contains(o.Id) ? 2 : o.Requests.Contains(u.Id) ? 1 : 0,
-					yale_done = 0, monster_name = (string)r.Store.MonsterData((int)Main(o)["type"])["Name"], monster_rank = 0, monster_info = Main(o),
+					yale_done = u.Yells.Contains(o.Id) ? 1 : 0, monster_name = (string)r.Store.MonsterData((int)Main(o)["type"])["Name"], monster_rank = 0, monster_info = Main(o),
 				}),
 			};
 		}
@@ -593,6 +656,11 @@ namespace GameServer
 				u.QuestPlace = r.Int("quest_id");
 				u.QuestItems.Clear();
 				u.QuestDifficulty = r.Int("quest_difficulty");
+				if (r.Int("use_item") == 1) { UseFirst(r, 2, 3); u.ActPoint = u.ActPointMax; }
+				int stamina = Math.Max(0, Stamina(r.Store, u.QuestPlace, u.QuestDifficulty) - u.Yells.Count);	// each yell sent lowers the cost
+				if (u.ActPoint < stamina) return "err not enough stamina";
+				u.ActPoint -= stamina;
+				u.Yells.Clear();
 				int[] ids = { r.Int("main_own_id", u.Party[0]), r.Int("sub_own_id_a", u.Party[1]), r.Int("sub_own_id_b", u.Party[2]), r.Int("friend_own_id_a", -1), r.Int("friend_own_id_b", -1) };
 				if (u.Monster(ids[0]) != null) u.Party = ids;
 			}
@@ -600,6 +668,16 @@ namespace GameServer
 			t.Remove("Points");
 			t["PartyStatus"] = JsonSerializer.SerializeToNode(new { max = PartyState(u), now = PartyState(u), buddy_exp = 0, next_level_exp = 100 });
 			return t;
+		}
+
+		/// <summary>The stamina a quest costs at a difficulty: its area's stamina table (0 for an unknown quest).</summary>
+		static int Stamina(Store s, int questId, int difficulty)
+		{
+			JsonNode t = s.Table("Quest/GetQuestData.php");
+			JsonNode q = t["QuestData"].AsArray().FirstOrDefault(x => (int)x["ID"] == questId);
+			JsonNode a = q == null ? null : t["AreaData"].AsArray().FirstOrDefault(x => (int)x["ID"] == (int)q["AreaID"]);
+			JsonNode st = a == null ? null : t["StaminaTbl"].AsArray().FirstOrDefault(x => (int)x["TblID"] == (int)a["StaminaTblID"]);
+			return st == null ? 0 : (int)st["StaminaTbl"][Math.Clamp(difficulty, 0, st["StaminaTbl"].AsArray().Count - 1)];
 		}
 
 		/// <summary>The quest map's point at PointIdx: its event (TansakuUtil.ConvertEventIDToType) and the event's options.</summary>
@@ -616,6 +694,7 @@ namespace GameServer
 			int eventId = point == null ? 100 : (int)point["event"];
 			int[] opt = point == null ? new int[0] : point["opt"].AsArray().Select(o => (int)o).ToArray();
 			if (eventId == 103) for (int i = 0; i < opt[1]; i++) { r.Store.AddItem(r.User, opt[0]); r.User.QuestItems.Add(opt[0]); }
+			if (eventId == 1101 && NowEventId(r) is -1) r.Store.NewRaid(r.User);		// a raid boss met on the way: the user's own raid
 			return new
 			{
 				Opt = opt, MapType = 0, EventID = eventId, BuddyExp = 0, NextLevelExp = 100,
@@ -664,17 +743,21 @@ namespace GameServer
 			Item food = u.Items.FirstOrDefault(i => i.ItemId == r.Int("item_id"));
 			if (food != null) u.Items.Remove(food);
 			JsonObject m = Main(u);
-			return new { status = PartyState(u), level_max = (int)m["level"] >= (int)m["MaxLV"], next_level_exp = 100, exp_old = (int)m["exp"], exp_new = (int)m["exp"],
+			int expOld = (int)m["exp"];
+			if (food != null) m["exp"] = expOld + (int)r.Store.ItemDetail(food.ItemId)["Power"];	// a fed food's power becomes experience
+			return new { status = PartyState(u), level_max = (int)m["level"] >= (int)m["MaxLV"], next_level_exp = 100, exp_old = expOld, exp_new = (int)m["exp"],
 				cost_old = (int)m["home_cost"], cost_new = (int)m["home_cost"], recv_per = 10, favorite_rank = 0, exp_list = new[] { 0, 0, 0 } };
 		}
 
 		/// <summary>The party by position (main, sub a, sub b, friend a, friend b); an empty position has own id -1.</summary>
-		static object BattleMonsters(Request r)
+		static object BattleMonsters(Request r) { return BattleMonsters(r, r.User.Party); }
+
+		static object BattleMonsters(Request r, int[] party)
 		{
 			User u = r.User;
 			List<JsonObject> ms = new List<JsonObject>();
 			List<string> owners = new List<string>();
-			foreach (int id in u.Party)
+			foreach (int id in party)
 			{
 				User owner = r.Store.Users.FirstOrDefault(o => o.Monster(id) != null);
 				ms.Add(owner?.Monster(id) ?? new JsonObject { ["id"] = -1, ["type"] = -1, ["level"] = -1,
@@ -727,7 +810,8 @@ namespace GameServer
 		static object StartCraft(Request r)
 		{
 			User u = r.User;
-			int id = r.Int("EquipID");
+			// EquipID is the equip table's id (NewCraftMain sends ItemEquip.Base.EquipID); the craft holds the item id
+			int id = (int?)r.Store.Table("Item/GetItemBaseTbl.php").AsArray().FirstOrDefault(x => (int)x["ItemType"] == 0 && (int)x["ItemTypeID"] == r.Int("EquipID"))?["ItemID"] ?? -1;
 			JsonObject b = r.Store.ItemBase(id);
 			JsonObject e = b != null && (int)b["ItemType"] == 0 ? r.Store.ItemDetail(id) : null;
 			if (e == null) return "err no such equipment";
@@ -765,7 +849,7 @@ namespace GameServer
 
 		static object SummonInfo(Request r)
 		{
-			return Fill(r, n => { n["SummonPoint"] = r.User.SummonPoint; n["StorageData"] = JsonSerializer.SerializeToNode(Storage(r)); });
+			return Fill(r, n => { n["SummonPoint"] = r.User.SummonPoint; n["StorageData"] = JsonSerializer.SerializeToNode(Storage(r)); FillBoxes(r, n); });
 		}
 
 		/// <summary>Summon points or tickets are spent here; a coin summon needs the bank's paid transaction.</summary>
@@ -800,17 +884,7 @@ namespace GameServer
 			return got;
 		}
 
-		// ---- event battle and rankings
-		static object Guests(Request r, bool select)
-		{
-			IEnumerable<User> others = r.Store.Users.Where(o => o != r.User && Main(o) != null);
-			if (select)
-				return others.Where(o => r.User.Friends.Contains(o.Id)).Select(o => new { UserID = o.Id, MobageID = o.Id, MonsterID = (int)Main(o)["type"],
-					MonsterLevel = (int)Main(o)["level"], BattlePoint = 3, BattlePointMax = 3, UserName = o.Name, UserRank = o.Rank, Ranking = -1 });
-			return others.Select(o => new { UserID = o.Id, MobageID = o.Id, MonsterID = (int)Main(o)["type"], MonsterOPNameHead = -1, MonsterOPNameTail = -1,
-				MonsterEquipArray = new[] { -1, -1, -1, -1, -1, -1, -1 }, MonsterLevel = (int)Main(o)["level"], UserName = o.Name });
-		}
-
+		// ---- event battle and rankings (raids: EventRoutes.cs)
 		static JsonObject EventParty(User u)
 		{
 			if (u.EventParty == null)
@@ -826,7 +900,7 @@ namespace GameServer
 			u.EventParty["State"] = new JsonObject { ["HP"] = ms.Sum(m => (int)m["state_max"]["HP"]), ["Attack"] = ms.Sum(m => (int)m["state_max"]["Attack"]),
 				["Guard"] = ms.Sum(m => (int)m["state_max"]["Guard"]), ["Critical"] = ms.Sum(m => (int)m["state_max"]["Critical"]),
 				["Speed"] = ms.Sum(m => (int)m["state_max"]["Speed"]), ["BaddyPower"] = 0 };
-			u.EventParty["Cost"] = ms.Sum(m => (int)m["home_cost"]);
+			u.EventParty["Cost"] = u.HomeCapacity;		// the cost the parties may use
 			return u.EventParty;
 		}
 
@@ -843,42 +917,25 @@ namespace GameServer
 			User u = r.User;
 			JsonObject p = EventParty(u);
 			int sel = Math.Clamp(r.Int("SelectPartyID"), 0, p["PartyList"].AsArray().Count - 1);
-			int[] best = u.Monsters.OrderByDescending(m => (int)m["level"]).Take(3).Select(m => (int)m["id"]).ToArray();
+			int cost = 0;
+			List<int> best = new List<int>();		// the highest levels that fit in the cost
+			foreach (JsonObject m in u.Monsters.OrderByDescending(m => (int)m["level"]))
+				if (best.Count < 3 && cost + (int)m["home_cost"] <= u.HomeCapacity) { best.Add((int)m["id"]); cost += (int)m["home_cost"]; }
 			JsonArray members = p["PartyList"][sel]["Member"].AsArray();
-			for (int i = 0; i < 3; i++) members[i] = i < best.Length ? best[i] : -1;
+			for (int i = 0; i < 3; i++) members[i] = i < best.Count ? best[i] : -1;
 			p["SelectPartyID"] = sel;
 			return EventParty(u);
 		}
 
-		/// <summary>Scores: the other players' fixed scores and the user's own (0), ranked.</summary>
-		static List<(User u, int score)> Scores(Request r)
-		{
-			return r.Store.Users.Select(o => (o, o == r.User ? 0 : o.Rank * 100)).OrderByDescending(s => s.Item2).ToList();
-		}
-
-		static int RankOf(Request r) { return Scores(r).FindIndex(s => s.u == r.User) + 1; }
-
-		static object Ranking(Request r)
-		{
-			var scores = Scores(r);
-			int len = r.Int("DataLen", 4), head = r.Int("DataHead", 0);
-			if (head < 0) head = Math.Max(0, RankOf(r) - 1 - len / 2);
-			return scores.Skip(head).Take(len).Select((s, i) =>
-			{
-				JsonObject m = Main(s.u);
-				return new { Rank = head + i + 1, UserID = s.u.Id, Score = s.score, PlayerName = s.u.Name, PlayerRank = s.u.Rank, MonsterType = m == null ? 0 : (int)m["type"],
-					MonsterOPHead = -1, MonsterOPTail = -1, MonsterEquip0 = -1, MonsterEquip1 = -1, MonsterEquip2 = -1, MonsterEquip3 = -1, MonsterEquip4 = -1,
-					MonsterEquip5 = -1, MonsterEquip6 = -1, MobageID = s.u.Id, Team = -1 };
-			});
-		}
-
-		/// <summary>Award states (RankingManager.TargetAwardData.eState): 0 not reached, 1 can be taken, 2 taken.</summary>
+		/// <summary>Award states (RankingManager.TargetAwardData.eState): 0 not reached, 1 can be taken, 2 taken.
+		/// TargetType 0 is reached by the user's event score, 1 by its rank.</summary>
 		static JsonNode TargetAwards(Request r)
 		{
 			JsonNode t = r.Store.Table("Ranking/GetTargetAward.php");
-			int score = (int)t["RankingScore"];
+			int ev = r.Int("EventID", -1), score = r.User.EventScores.GetValueOrDefault(ev), rank = RankOf(r.Store, r.User, ev);
+			t["RankingScore"] = score;
 			foreach (JsonNode a in t["AwardData"].AsArray())
-				a["State"] = r.User.AwardsTaken.Contains((int)a["ID"]) ? 2 : score >= (int)a["TargetNum"] ? 1 : 0;
+				a["State"] = r.User.AwardsTaken.Contains((int)a["ID"]) ? 2 : ((int)a["TargetType"] == 1 ? 0 < rank && rank <= (int)a["TargetNum"] : score >= (int)a["TargetNum"]) ? 1 : 0;
 			return t;
 		}
 

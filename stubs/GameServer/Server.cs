@@ -16,6 +16,8 @@ namespace GameServer
 		public const int Version = 33;
 		/// <summary>Set by a test only: every .php request is answered with the maintenance error.</summary>
 		public static bool Maintenance;
+		/// <summary>Set by a test only: days the server's calendar runs ahead of today (the daily login bonus reads it).</summary>
+		public static int DayShift;
 		/// <summary>The bank's word on a transaction id; the platform bank stand-in never pays, so nothing is paid
 		/// unless a test sets this.</summary>
 		public static Func<string, bool> IsPaidTransaction = id => false;

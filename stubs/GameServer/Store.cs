@@ -10,7 +10,7 @@ using System.Text.Json.Nodes;
 namespace GameServer
 {
 	/// <summary>A player: what login.php created and everything later requests set.</summary>
-	sealed class User
+	sealed partial class User
 	{
 		public int Id;
 		public string Name = "guest";
@@ -29,13 +29,18 @@ namespace GameServer
 		public int BellPoint;
 		public readonly List<JsonObject> Bells = new List<JsonObject>();
 		public readonly List<JsonObject> Posts = new List<JsonObject>();	// bulletin board entries on this user's board
+		public readonly HashSet<int> Blocks = new HashSet<int>();		// the platform's black list: users this user has blocked
+		public readonly List<JsonObject> History = new List<JsonObject>();	// community history, oldest first
+		public readonly List<int> InvitedBy = new List<int>();		// inviters not yet told to this user
 		public JsonObject Craft;				// the craft in progress, or null
 		public readonly HashSet<int> CraftDone = new HashSet<int>();
 		public JsonObject EventParty;
 		public readonly HashSet<int> AwardsTaken = new HashSet<int>();
 		public int QuestPlace = -1, QuestDifficulty;
 		public readonly List<int> QuestItems = new List<int>();	// items found on the current quest
+		public readonly List<int> Yells = new List<int>();		// users yelled at since the last quest start
 		public int Summons;					// summons drawn so far (picks the next result)
+		public int BonusDay = Store.Today(), BonusDays, BonusRun;	// the last day with a login bonus (none on the account's first day), days with one, days in a row
 
 		public JsonObject Monster(int ownId) { return Monsters.FirstOrDefault(m => (int)m["id"] == ownId); }
 	}
@@ -46,7 +51,7 @@ namespace GameServer
 		public uint Flag;		// bit 0 lock, bit 1 in a craft, bit 16 equipped
 	}
 
-	sealed class Store
+	sealed partial class Store
 	{
 		readonly string m_Dir;
 		readonly Dictionary<string, string> m_Text = new Dictionary<string, string>();
@@ -56,6 +61,8 @@ namespace GameServer
 		public int NextLoginId = 100000;
 		int m_NextId = 1000;		// own ids, user item ids and present ids: unique over all users
 		public int NewId() { return m_NextId++; }
+		/// <summary>The server's day number (days since 1970, UTC, moved on by Server.DayShift).</summary>
+		public static int Today() { return (int)(DateTime.UtcNow.AddDays(Server.DayShift) - DateTime.UnixEpoch).TotalDays; }
 
 		public Store(string dir)
 		{
@@ -63,8 +70,9 @@ namespace GameServer
 			m_Settings = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "settings.json")));
 			foreach (JsonNode n in m_Settings["users"].AsArray())
 			{
-				User u = new User { Id = (int)n["id"], Name = (string)n["name"], Gender = (int)n["gender"], Rank = (int)n["rank"], IntroSeqState = 1, IntroSeq = 20000 };
-				foreach (JsonNode m in n["monsters"].AsArray()) AddMonster(u, (int)m[0], (int)m[1]);
+				User u = new User { Id = (int)n["id"], Name = (string)n["name"], Gender = (int)n["gender"], Rank = (int)n["rank"], Gold = (int?)n["gold"] ?? 0, IntroSeqState = 1, IntroSeq = 20000 };
+				foreach (JsonNode m in n["monsters"].AsArray()) AddMonster(u, (int)m[0], (int)m[1])["home_flag"] = 1;
+				foreach (JsonNode b in n["blocks"]?.AsArray() ?? new JsonArray()) u.Blocks.Add((int)b);
 				u.Party[0] = (int)u.Monsters[0]["id"];
 				m_Users[u.Id] = u;
 			}
@@ -118,7 +126,9 @@ namespace GameServer
 			type = "application/octet-stream";
 			string file = Path.Combine(m_Dir, "www", path);
 			if (!path.Contains("..") && File.Exists(file)) { type = "text/plain; charset=utf-8"; return File.ReadAllBytes(file); }
-			if (path.StartsWith("appli/bm/unity47/") || path.StartsWith("appli/bm/Texture/")) return new byte[0];
+			// A bundle placeholder is more than the few bytes the loader takes for a failed download; it holds no assets.
+			if (path.StartsWith("appli/bm/unity47/")) return Encoding.UTF8.GetBytes("blank asset bundle " + path);
+			if (path.StartsWith("appli/bm/Texture/")) return new byte[0];
 			if (path.StartsWith("appli/bm/html/")) { type = "text/html; charset=utf-8"; return Encoding.UTF8.GetBytes("<html><body></body></html>"); }
 			return null;
 		}
@@ -165,6 +175,12 @@ namespace GameServer
 			if (o == null || o == u) return;
 			u.Friends.Add(other); o.Friends.Add(u.Id);
 			u.Requests.Remove(other); o.Requests.Remove(u.Id);
+		}
+
+		/// <summary>A community history entry (CommunityData.Type: 0 friend, 3 bell sent, 4 bell received, 5 invited).</summary>
+		public void AddHistory(User u, int type, string name)
+		{
+			u.History.Add(new JsonObject { ["id"] = NewId(), ["name"] = name, ["type"] = type, ["d"] = DateTime.UtcNow.ToString("MM/dd HH:mm") });
 		}
 
 		public Item AddItem(User u, int itemId)
@@ -226,7 +242,7 @@ namespace GameServer
 			m["state_base"] = State(); m["state_now"] = State(); m["state_max"] = State();
 		}
 
-		/// <summary>What fills the storage: items and monsters.</summary>
-		public int ItemNum(User u) { return u.Items.Count + u.Monsters.Count; }
+		/// <summary>What fills the storage: monsters and the items that take room (StorageUtil.IsStorageSizeItem: not Other or Food).</summary>
+		public int ItemNum(User u) { return u.Items.Count(i => (int?)ItemBase(i.ItemId)?["ItemType"] < 2) + u.Monsters.Count; }
 	}
 }

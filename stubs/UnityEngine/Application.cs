@@ -24,8 +24,8 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get { return false; } }
-		// The game server is on this machine's network.
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		// The game server is on this machine's network (the host may take the network away: EngineLoop.Reachability).
+		public static NetworkReachability internetReachability { get { return EngineLoop.Reachability; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 
 		// The folder that holds the Resources folder.

@@ -36,6 +36,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			WWW.CompleteAll();
+			Input.BeginFrame();
 			s_Frame++;
 			Time.s_DeltaTime = FrameStep * Time.s_TimeScale;
 			Time.s_Time += Time.s_DeltaTime;
@@ -123,6 +124,7 @@ namespace UnityEngine
 			Time.Reset();
 			s_Frame = 0;
 			FrameStep = DefaultFrameStep;
+			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Application.s_LoadedLevelName = "";
 		}
 
@@ -142,6 +144,10 @@ namespace UnityEngine
 			return true;
 		}
 		public static void Type(string text) { s_Typed = text; }
+		// A device key (the back key is KeyCode.Escape): Input.GetKeyDown sees it in the next frame.
+		public static void PressKey(KeyCode key) { Input.PressKey(key); }
+		// The device's network: NotReachable makes Application.internetReachability report no network.
+		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool IsTyping { get { return s_Typed != null; } }
 		// The text the host typed, once (for text fields and text input dialogs).
 		public static string TakeTyped()

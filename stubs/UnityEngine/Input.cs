@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.dll): Input, the device's touch screen, keys and sensors. The
-// host gives no device input: no touch, no key, no button, the mouse at the origin, the device lying still.
+// host gives no device input but a key it presses (EngineLoop.PressKey): no touch, no button, the mouse at the origin, the device lying still.
 namespace UnityEngine
 {
 	public static class Input
@@ -9,6 +9,11 @@ namespace UnityEngine
 		static IMECompositionMode s_ImeMode;
 		static Vector2 s_CompositionCursorPos;
 		static readonly Gyroscope s_Gyro = new Gyroscope();
+		// A device key (the Android back key is Escape) the host pressed: down for the next frame only.
+		static readonly System.Collections.Generic.HashSet<KeyCode> s_KeysDown = new System.Collections.Generic.HashSet<KeyCode>();
+		static readonly System.Collections.Generic.HashSet<KeyCode> s_KeysPressed = new System.Collections.Generic.HashSet<KeyCode>();
+		internal static void PressKey(KeyCode key) { s_KeysPressed.Add(key); }
+		internal static void BeginFrame() { s_KeysDown.Clear(); s_KeysDown.UnionWith(s_KeysPressed); s_KeysPressed.Clear(); }
 
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool GetMouseButton(int button) { return false; }
@@ -26,7 +31,7 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(string name) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 		public static bool GetKeyUp(string name) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetButton(string buttonName) { return false; }
@@ -54,6 +59,8 @@ namespace UnityEngine
 			s_MultiTouch = true;
 			s_ImeMode = IMECompositionMode.Auto;
 			s_CompositionCursorPos = Vector2.zero;
+			s_KeysDown.Clear();
+			s_KeysPressed.Clear();
 		}
 	}
 

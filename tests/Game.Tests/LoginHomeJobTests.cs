@@ -1,0 +1,380 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// Issue 9's jobs: login and start (J1), the startup data update (J2), the first launch (J3), the home screen (J4),
+// the login bonus (J5), resuming or discarding an adventure (J6), server errors, offline and the back key (J33).
+// Their screens stop on prefabs only the editor sets (see notes-login.md); where a test passes such a stop it does
+// what the missing piece would (the logo ending, the Start or a menu button) through the state machine's own calls.
+[Collection("Game")]
+public class LoginHomeJobTests
+{
+	const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+
+	static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, Any).Invoke(o, args); }
+	static void SetField(object o, string field, object value) { o.GetType().GetField(field, Any).SetValue(o, value); }
+	static object GetField(object o, string field) { return o.GetType().GetField(field, Any).GetValue(o); }
+	static void Change(StateBehaviour sb, int state) { typeof(StateBehaviour).GetMethod("ChangeState", Any).Invoke(sb, new object[] { state }); }
+	static int StateOf(StateBehaviour sb) { return (int)typeof(StateBehaviour).GetField("m_State", Any).GetValue(sb); }
+
+	// MobageLogin's states and HomeMenu's, by number.
+	const int LoginSignIn = 2, LoginCheck = 3, LoginAppLogin = 7, LoginDownload = 14;
+	const int MenuDispLoop = 2, MenuWarnStartAdv = 3, MenuLoginBonus = 4, MenuQuestSelect = 13, MenuQuestResume = 15,
+		MenuFusionWarn = 17, MenuDeleteResumeData = 18;
+
+	/// <summary>A start of the program on the login scene for this platform user (the host's loader makes MobageLogin),
+	/// passing its two stops as the logo's end and the title's Start button would.</summary>
+	static MobageLogin StartLogin(int platform_id)
+	{
+		Environment.SetEnvironmentVariable("MOBAGE_USER_ID", platform_id.ToString());
+		foreach (string flag in new[] { "s_SkipTitle", "s_ForceUpdateAssetBundle" })	// a new process: not set by a ReturnLogin before
+			typeof(MobageLogin).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		try
+		{
+			Host.Start.Boot("MobageLogin");
+			MobageLogin login = (MobageLogin)Object.FindObjectOfType(typeof(MobageLogin));
+			MobageLogin.SetProgressCount(0);
+			EngineLoop.RunFrames(2);				// CompanyLogo: stops on CompanyLogoPrefab
+			Change(login, LoginSignIn);
+			Assert.True(EngineLoop.RunUntil(() => PlatformAccountManager.GetUserID() == platform_id, 30));
+			EngineLoop.RunFrames(2);				// TitleTop: stops on TitleTopPrefab
+			Change(login, LoginCheck);
+			return login;
+		}
+		finally { Environment.SetEnvironmentVariable("MOBAGE_USER_ID", null); }
+	}
+
+	/// <summary>This device has the startup data at the server's version (a first download saved it).</summary>
+	static void StartupDataSaved()
+	{
+		AppWebAssetBundleResourceInfo.DATA_VERSION = 1;
+		AppWebAssetBundleResourceInfo.SaveDataVersion();
+	}
+
+	/// <summary>A new player's first two starts: the login scene leads to HomeIntro, where the starter of the given
+	/// intro slot is chosen (HomeIntroSelectMonster's own request), then the next start leads to HomeMain.</summary>
+	static void NewPlayer(int platform_id, int select_idx)
+	{
+		StartupDataSaved();
+		StartLogin(platform_id);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeIntro", 2000));
+		HomeIntroSelectMonster pick = new GameObject("HomeIntroSelectMonster").AddComponent<HomeIntroSelectMonster>();
+		SetField(pick, "m_SelectedIndex", select_idx);
+		AppWeb send = (AppWeb)Call(pick, "SendSelectMonster");		// its SetupHomeMenu state stops on MentorWindowPrefab first
+		Assert.True(EngineLoop.RunUntil(() => send.IsDone(), 300));
+		Assert.False(send.IsError());
+		StartLogin(platform_id);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeMain", 2000));
+	}
+
+	/// <summary>HomeMenu as HomeRoot makes it from HomeMenuPrefab (HomeRoot stops on HomeMonsterPrefab), run to its
+	/// display loop; again: back home, the home info is fetched anew as a reload of HomeMain does.</summary>
+	static HomeMenu OpenHome(bool again = false)
+	{
+		if (again) HomeLoadingProcess.StartProcess();
+		if (HomeMenu.Instance != null) Object.DestroyImmediate(HomeMenu.Instance.gameObject);
+		HomeMenu menu = new GameObject("HomeMenu").AddComponent<HomeMenu>();
+		menu.Create(null);
+		Assert.True(EngineLoop.RunUntil(() => HomeMenu.Instance == menu && StateOf(menu) != 0, 300));	// WaitInformationPreScene
+		EngineLoop.RunFrames(2);
+		return menu;
+	}
+
+	// J1: the login scene from sign-in on: GetParamVersion, the nickname, the startup data check, login.php and the
+	// master tables, GetGameStatus; a new user goes on to HomeIntro, whose root the loader makes.
+	[Fact]
+	public void LoginSceneTakesANewUserToHomeIntro()
+	{
+		StartupDataSaved();
+		MobageLogin login = StartLogin(16901);
+		Assert.True(EngineLoop.RunUntil(() => StateOf(login) == LoginAppLogin, 300));
+		Assert.Equal(12f, MobageLogin.GetProgressRate());		// 3 of 25 steps: sign-in, version, nickname
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeIntro", 2000));
+		Assert.NotNull(Object.FindObjectOfType(typeof(HomeIntroRoot)));
+		Assert.Equal(16901, UserStatus.systemInfo.UserID);
+		Assert.Equal("player", UserStatus.systemInfo.UserName);
+		Assert.Equal(1, ParamDataVersion.GetLocalVer());
+		Assert.Equal(1000, UserStatus.gameInfo.Gold);
+		Assert.Equal("Bite", SkillTbl.Instance.GetData(1).Name);
+		Assert.Equal(80f, MobageLogin.GetProgressRate());		// and the 16 table steps and the status
+	}
+
+	// J2: the first start on a device fetches both version lists and the resource info, finds its data older than
+	// the server's and downloads the listed bundles but the skipped ones (saving the version then stops on
+	// HelpTextPrefab; a device with the version saved goes straight to login, as in J1).
+	[Fact]
+	public void FirstStartDownloadsTheStartupData()
+	{
+		PlayerPrefs.DeleteKey("AppWebAssetBundleResourceInfo_Key");
+		MobageLogin login = StartLogin(16902);
+		Assert.True(EngineLoop.RunUntil(() => StateOf(login) == LoginDownload, 300));
+		Assert.True(EngineLoop.RunUntil(() => StartupAssetBundleDownloader.IsDownloadDone(), 600));
+		Assert.Equal(100, StartupAssetBundleDownloader.GetProgressRate());
+		Assert.Equal(1, AppWebAssetBundleResourceInfo.DATA_VERSION);
+		Assert.True(AssetBundleManager.IsExistCache("Monster/WO/WO00.asb", 1));	// Monster/ is skipped but for the always-checked ones
+		Assert.True(AssetBundleManager.IsExistCache("Map/mp01.asb", 1));
+		Assert.False(AssetBundleManager.IsExistCache("SRC.asb", 1));
+	}
+
+	// J3: first launch. The starter pick (HomeIntroSelectMonster's request, select_idx 1) makes that slot's monster
+	// the user's home monster and party leader, and the next start leads to HomeMain, whose root the loader makes.
+	[Fact]
+	public void StarterPickLeadsTheNextStartToHomeMain()
+	{
+		try
+		{
+			NewPlayer(16903, 1);
+			Assert.NotNull(Object.FindObjectOfType(typeof(HomeRoot)));
+			AppWebUserOwnMonster own = HomeLoadingProcess.GetOwnMonster();
+			Assert.True(EngineLoop.RunUntil(() => own.IsDone(), 300));
+			MonsterInfo[] home = HomeUtil.GetHomeMonsterInfo();
+			Assert.Single(home);
+			Assert.Equal(54, home[0].type);
+			Assert.Equal(home[0].own_id, QuestMonsterOwnID.Data.Main);
+		}
+		finally { BMLoadingObj.SetEnableDestroy(true); }
+	}
+
+	// J4: the home screen. Loading HomeMain pre-sent the own-monster list and GetHomeMainInfo (HomeLoadingProcess);
+	// HomeMenu takes that reply instead of asking again, sets the home capacity, the tutorial step, the stamina timer
+	// and the party, and waits in its display loop.
+	[Fact]
+	public void HomeMenuTakesThePreSentHomeInfo()
+	{
+		try
+		{
+			NewPlayer(16904, 0);
+			HomeMenu menu = OpenHome();
+			Assert.Equal(MenuDispLoop, StateOf(menu));
+			Assert.Null(menu.GetComponent<AppWeb>());			// no second GetHomeMainInfo
+			Assert.True(menu.updateMenuDone);
+			Assert.Equal("player", HomeMenu.Info.name);
+			Assert.Equal(HomeMenu.Info.home_capacity_max, UserStatus.gameInfo.HomeCapacity);
+			Assert.True(IntroSequence.CheckFinish());
+			Assert.False(QuestResumeData.CheckValid());
+			Assert.Equal(HomeUtil.GetHomeMonsterInfo()[0].own_id, QuestMonsterOwnID.Data.Main);
+			RecvTimerObject timer = menu.gameObject.GetComponentInChildren<RecvTimerObject>();
+			EngineLoop.RunFrames(1);
+			Assert.Equal("05:00", timer.GetDispTime());			// RemainSec 300
+		}
+		finally { BMLoadingObj.SetEnableDestroy(true); }
+	}
+
+	// The Tansaku button (HomeMainButtonMenu's callback): no monster at home or a full storage warns first; an
+	// unfinished tutorial goes to its quest; otherwise the quest select (which asks about a held adventure).
+	[Theory]
+	[InlineData("storage full", MenuWarnStartAdv, "StorageMax")]
+	[InlineData("no home monster", MenuWarnStartAdv, "NoMonster")]
+	[InlineData("tutorial", MenuQuestResume, "None")]
+	[InlineData("", MenuQuestSelect, "None")]
+	public void TansakuButtonWarnsOrLeadsToTheQuest(string input, int state, string warning)
+	{
+		try
+		{
+			NewPlayer(16910 + input.Length, 0);
+			if (input == "no home monster")
+			{
+				AppWebUserOwnMonster own = new GameObject("Own").AddComponent<AppWebUserOwnMonster>();
+				own.RequestMosterAsignHome(UserStatus.systemInfo.UserID, QuestMonsterOwnID.Data.Main, (int)StorageCategoryWindow.eInOut.Out);
+				Assert.True(EngineLoop.RunUntil(() => own.IsDone(), 300));
+			}
+			HomeMenu menu = OpenHome(true);
+			if (input == "storage full") HomeMenu.Info.item_num = HomeMenu.Info.storage_size + 1;
+			if (input == "tutorial") IntroSequence.SetSequenceNo(IntroSequence.Adventure_01);
+			Call(menu, "CallbackButtonMenuOn", (int)HomeMainButtonMenu.BtnType.Tansaku);
+			EngineLoop.RunFrames(1);
+			Assert.Equal(state, StateOf(menu));
+			Assert.Equal(warning, GetField(menu, "m_WarnAdvType").ToString());
+		}
+		finally
+		{
+			BMLoadingObj.SetEnableDestroy(true);
+			IntroSequence.SetSequenceNo(IntroSequence.AllEnd);
+		}
+	}
+
+	// CountDownTimer (the craft and recovery clocks): the hours are not wrapped; a passed time shows zero.
+	[Theory]
+	[InlineData(3725, "01:02:05", "62:05")]
+	[InlineData(360000, "100:00:00", "6000:00")]
+	[InlineData(-10, "00:00:00", "00:00")]
+	public void CountDownTimerShowsTheTimeLeft(long seconds, string hhmmss, string mmss)
+	{
+		CountDownTimer timer = new CountDownTimer();
+		timer.SetTimer(seconds);
+		if (seconds > 0 && timer.GetRemainingTime() != seconds) timer.SetTimer(seconds);	// a second turned over
+		Assert.Equal(hhmmss, timer.GetRemainingTime_HHMMSS());
+		Assert.Equal(mmss, timer.GetRemainingTime_MMSS());
+	}
+
+	// J5: the first home of a new day brings the login bonus (the server's calendar moved on a day): HomeMenu's
+	// display loop opens the daily bonus first (its overlay stops on HomeLoginInfoUiPrefab), the gift and the day's
+	// stamp are in the present box; the same day again brings the stamp sheet as seen and no bonus.
+	[Fact]
+	public void NewDayHomeOpensTheLoginBonusFirst()
+	{
+		try
+		{
+			NewPlayer(16905, 0);
+			OpenHome();
+			Assert.Null(HomeMenu.Info.login_present);			// none on the account's first day
+			GameServer.Server.DayShift = 1;
+			HomeMenu menu = OpenHome(true);
+			Assert.Equal(MenuLoginBonus, StateOf(menu));
+			LoginPresentData bonus = HomeMenu.Info.login_present;
+			Assert.Equal(1, bonus.day_sum);
+			Assert.Equal("100J", LoginBonusUtil.GetItemName(bonus.present_normal[0]));
+			Assert.Equal(1, HomeMenu.Info.stamp.new_day);
+			Assert.Equal(1, HomeMenu.Info.stamp.stamp_data.sht_day);
+			Assert.Equal(2, Array.FindAll(HomeMenu.Info.present, p => p.comment == "Login bonus").Length);
+
+			menu = OpenHome(true);
+			Assert.Equal(MenuDispLoop, StateOf(menu));
+			Assert.Null(HomeMenu.Info.login_present);
+			Assert.Equal(0, HomeMenu.Info.stamp.new_day);
+
+			GameServer.Server.DayShift = 2;					// the next day in a row
+			menu = OpenHome(true);
+			Assert.Equal(MenuLoginBonus, StateOf(menu));
+			Assert.Equal(2, HomeMenu.Info.login_present.day_cont);
+			Assert.Equal(2, HomeMenu.Info.stamp.stamp_data.sht_day);
+		}
+		finally
+		{
+			GameServer.Server.DayShift = 0;
+			BMLoadingObj.SetEnableDestroy(true);
+		}
+	}
+
+	// J6: an adventure left in the middle. The home info's quest_resume_data reaches QuestResumeData; Fusion then
+	// warns first (FusionWarn, whose dialog stops on the window no code makes); "Continue" restarts the quest into
+	// the exploration map (its target not reached); discarding posts ClearQuestResumeData.php and goes on to
+	// FusionMain, and the next home info holds no adventure.
+	[Fact]
+	public void HeldAdventureIsResumedOrDiscarded()
+	{
+		try
+		{
+			NewPlayer(16906, 0);
+			int uid = UserStatus.systemInfo.UserID;
+			AppWebQuest quest = new GameObject("Quest").AddComponent<AppWebQuest>();
+			quest.RequestJoinQuest(uid, 1, 0, QuestMonsterOwnID.Data);
+			Assert.True(EngineLoop.RunUntil(() => quest.IsDone(), 300));
+
+			HomeMenu menu = OpenHome(true);
+			Assert.True(QuestResumeData.CheckValid());
+			Assert.Equal(1, QuestResumeData.GetPlaceID());
+			Call(menu, "CallbackButtonMenuOn", (int)HomeMainButtonMenu.BtnType.Fusion);
+			EngineLoop.RunFrames(1);
+			Assert.Equal(MenuFusionWarn, StateOf(menu));
+
+			menu = OpenHome(true);
+			AppWebQuest restart = menu.gameObject.AddComponent<AppWebQuest>();	// QuestResume's request (its Init stops first)
+			restart.RequestRestartQuest(uid);
+			SetField(menu, "m_AppWebQuest", restart);
+			Assert.True(EngineLoop.RunUntil(() => restart.IsDone(), 300));
+			Call(menu, "ExecState_QuestResume");
+			Assert.Equal("TansakuMap01", BMApplication.GetLoadedLevelName());
+
+			SetField(menu, "m_CallDeleteResumeDataState", MenuFusionWarn);		// as WarnResumeData's "yes" after FusionWarn
+			Change(menu, MenuDeleteResumeData);
+			Assert.True(EngineLoop.RunUntil(() => BMApplication.GetLoadedLevelName() == "FusionMain", 300));
+			Assert.False(QuestResumeData.CheckValid());
+			OpenHome(true);
+			Assert.False(QuestResumeData.CheckValid());
+		}
+		finally { BMLoadingObj.SetEnableDestroy(true); }
+	}
+
+	// J33: the account logged in on another device, so the server refuses this device's login key: AppWebBase hands
+	// the error to ServerErrorScene, GameGlobalObj loads that scene (the loader makes its root), and its dialog's OK
+	// clears the error and leads back to the login scene.
+	[Fact]
+	public void RefusedLoginKeyLeadsThroughServerErrorSceneToLogin()
+	{
+		ServerErrorScene.ClearError();
+		ServerFixture.NewGlobals();
+		try
+		{
+			AppWebLogin login = new GameObject("Login").AddComponent<AppWebLogin>();
+			login.Request(16907, "Tester", 0);
+			Assert.True(EngineLoop.RunUntil(() => login.IsDone(), 2000));
+			using (var http = new System.Net.Http.HttpClient())
+				http.PostAsync("http://localhost/appli/bm/php/Game2/login.php",
+					new System.Net.Http.StringContent("user_id=16907&nickname=Tester&gender=0", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
+			AppWebGameStatus status = new GameObject("Status").AddComponent<AppWebGameStatus>();
+			status.RequestGameStatus(16907);
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "ServerErrorScene", 300));
+			Assert.NotNull(Object.FindObjectOfType(typeof(ServerErrorScene)));
+			Assert.True(status.IsError());
+			EngineLoop.RunFrames(2);
+			EngineLoop.Press("OK");
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MobageLogin", 300));
+			Assert.False(ServerErrorScene.CheckError());
+			Assert.NotNull(Object.FindObjectOfType(typeof(MobageLogin)));
+		}
+		finally { ServerErrorScene.ClearError(); }
+	}
+
+	// With no network AppWebBase sends nothing: DisconnectDialog tells the player, and the request is tried again
+	// every 5 s (game time) until the network is back.
+	[Fact]
+	public void OfflineRequestIsTriedAgainEveryFiveSeconds()
+	{
+		ServerFixture.NewGlobals();
+		typeof(DisconnectDialog).GetField("prev_disp_time", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1L);	// a new process
+		typeof(DisconnectDialog).GetField("flag_open", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		EngineLoop.Reachability = NetworkReachability.NotReachable;
+		AppWeb web = new GameObject("Version").AddComponent<AppWeb>();
+		web.CodePath = "Game2/GetParamVersion.php";
+		web.SetWWWForm(new WWWForm());
+		string reply = null;
+		web.ExecRequest(text => reply = text, null, true);
+		EngineLoop.RunFrames(2);
+		Assert.False(DisconnectDialog.IsClose());
+		EngineLoop.Press("OK");
+		EngineLoop.RunFrames(2);
+		Assert.True(DisconnectDialog.IsClose());
+		EngineLoop.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		EngineLoop.RunFrames(120);
+		Assert.Null(reply);							// 4 s: the next try is not due yet
+		Assert.True(EngineLoop.RunUntil(() => reply != null, 60));
+	}
+
+	// The back key (EscapeButton, on the global object): ignored during the tutorial; a screen's callback takes it;
+	// a screen may claim it (CheckPush) within 0.8 s; otherwise a cancelable quit dialog opens.
+	[Fact]
+	public void BackKeyGoesToTheScreenOrAsksToQuit()
+	{
+		ServerFixture.NewGlobals();
+		try
+		{
+			IntroSequence.SetSequenceNo(IntroSequence.Adventure_01);
+			EngineLoop.PressKey(KeyCode.Escape);
+			EngineLoop.RunFrames(30);
+			Assert.False(EscapeButton.CheckPush());
+			IntroSequence.SetSequenceNo(IntroSequence.AllEnd);
+
+			int heard = 0;
+			EscapeButton.OnPush screen = () => heard++;
+			EscapeButton.SetOnPush(screen);
+			EngineLoop.PressKey(KeyCode.Escape);
+			EngineLoop.RunFrames(30);
+			EscapeButton.DelOnPush(screen);
+			Assert.Equal(1, heard);
+			Assert.False(EscapeButton.CheckPush());
+
+			EngineLoop.PressKey(KeyCode.Escape);
+			EngineLoop.RunFrames(5);
+			Assert.True(EscapeButton.CheckPush());
+
+			EngineLoop.PressKey(KeyCode.Escape);
+			EngineLoop.RunFrames(30);
+			EngineLoop.Press("CANCEL");					// taken only by an open cancelable dialog
+			Assert.True(EngineLoop.RunUntil(() => !EngineLoop.IsPressed("CANCEL"), 5));
+		}
+		finally { IntroSequence.SetSequenceNo(IntroSequence.AllEnd); }
+	}
+}

@@ -1,0 +1,303 @@
+using System.Reflection;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+// Jobs: options (J31), tutorial (J14) and the debug scenes, each from the start's scene index and commands.
+[Collection("Game")]
+public class OptionTutorialDebugJobTests
+{
+	// Fresh global objects. A HomeMain load elsewhere holds the loading object until HomeRoot lets it go, which
+	// would stop every later scene change.
+	static void Fresh()
+	{
+		ServerFixture.NewGlobals();
+		BMLoadingObj.SetEnableDestroy(true);
+	}
+
+	// A user logged in through AppWebLogin (login.php, then the master tables and TutorialData.php).
+	static void LogIn(int user_id)
+	{
+		AppWebLogin.DownloadError = false;
+		GameObject obj = new GameObject("Login");
+		AppWebLogin login = obj.AddComponent<AppWebLogin>();
+		login.Request(user_id, "Debug", 0);
+		Assert.True(EngineLoop.RunUntil(() => login.IsDone() || AppWebLogin.DownloadError, 3000));
+		Assert.False(AppWebLogin.DownloadError);
+		Object.Destroy(obj);
+	}
+
+	static bool Reaches(string scene) { return EngineLoop.RunUntil(() => Application.loadedLevelName == scene, 300); }
+
+	// ---- J31 options
+
+	// The Option scene's root comes from the loader; the volumes and the equipment display kept by OptionSettings
+	// read back when the screen is opened again; the logout ends in the login scene, where a new sign-in is needed.
+	[Fact]
+	public void OptionsKeepTheSettingsAndLogoutReturnsToLogin()
+	{
+		Host.Start.Boot("Option");
+		EngineLoop.RunFrames(2);
+		Assert.NotNull(Object.FindObjectOfType(typeof(OptionSequence)));
+		OptionSettings.SetRatio(OptionSettings.EItem.BgmVolume, 0.5f);
+		OptionSettings.SetRatio(OptionSettings.EItem.SeVolume, 0.2f);
+		OptionSettings.SetAvailable(OptionSettings.EItem.DispEquip, false);
+
+		Host.Start.Boot("Option");
+		EngineLoop.RunFrames(2);
+		Assert.Equal(0.5f, OptionSettings.GetRatio(OptionSettings.EItem.BgmVolume));
+		Assert.Equal(0.2f, OptionSettings.GetRatio(OptionSettings.EItem.SeVolume));
+		Assert.False(OptionSettings.IsAvailable(OptionSettings.EItem.DispEquip));
+		Assert.True(OptionSettings.IsAvailable(OptionSettings.EItem.MasterVolume));
+
+		OptionUI_Select select = new GameObject("OptionUI_Select").AddComponent<OptionUI_Select>();
+		PlatformAccountManager.LogoutUser(select.onLogoutComplete, select.onLogoutCancel);
+		Assert.True(Reaches("MobageLogin"));
+		Assert.NotNull(Object.FindObjectOfType(typeof(MobageLogin)));
+		Assert.False(PlatformAccountManager.isPlatformLogin());
+		PlatformAccountManager.Initialize();
+		Assert.True(PlatformAccountManager.isLoginRequired());
+		PlatformAccountManager.RequestLoginWindow(false, null, null);
+		Assert.True(EngineLoop.RunUntil(() => PlatformAccountManager.isPlatformLogin(), 10));
+		OptionSettings.SetRatio(OptionSettings.EItem.SeVolume, 0.5f);
+		OptionSettings.SetAvailable(OptionSettings.EItem.DispEquip, true);
+	}
+
+	// The help screen reads the help file of the language from resources: a first column starts a category, a
+	// quoted text runs over lines. The loading tips (here through the help debug window) are title/text pairs.
+	[Fact]
+	public void HelpTextsAreReadFromResources()
+	{
+		Fresh();
+		OptionSequence_Help help = new GameObject("OptionSequence_Help").AddComponent<OptionSequence_Help>();
+		help.OptionUI_Help_Prefab = EngineLoop.NewPrefab("OptionUI_Help").AddComponent<OptionUI_Help>();
+		EngineLoop.RunFrames(2);
+		OptionUI_Help ui = help.gameObject.GetComponentInChildren<OptionUI_Help>();
+		OptionHelpItem[] items = (OptionHelpItem[])typeof(OptionUI_Help).GetField("m_Data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ui);
+		Assert.Equal(new[] { "Category 1", "Item 1", "Item 2", "Category 2", "Item 3" }, System.Array.ConvertAll(items, i => i.m_ItemName));
+		Assert.Equal(new[] { true, false, false, true, false }, System.Array.ConvertAll(items, i => i.m_IsParent));
+		Assert.Equal("Text 2, line 1.\nText 2, line 2.", items[2].m_FullText);
+		Assert.Equal("Text 3.", items[4].m_FullText);
+
+		LoadingHelp.Exit();
+		new GameObject("DebugHelpWindow").AddComponent<DebugHelpWindow>();
+		EngineLoop.RunFrames(1);
+		string title, text;
+		Assert.Equal(2, LoadingHelp.GetHelpNum());
+		Assert.True(LoadingHelp.GetHelpMessage(1, out title, out text));
+		Assert.Equal("Tip 2 Text 2.", title + " " + text);
+	}
+
+	// ---- J14 tutorial
+
+	// The login's last table step reads the lessons from Tutorial/TutorialData.php; the guided intro steps on from
+	// the starter choice at the home menu; a lesson's bonus sent through Tutorial/ReceiveBonus.php comes back in
+	// the present box, and the lesson reads as finished in the home's state string.
+	[Fact]
+	public void TutorialLessonsLoadAndABonusIsReceived()
+	{
+		Fresh();
+		LogIn(15101);
+		Assert.Equal(3, TutorialData.Tbl.Length);
+		Assert.Equal("Adventures", TutorialData.Tbl[1].TitleText);
+		Assert.Equal(TutorialData.Bonus.Gold, TutorialData.Tbl[0].BonusType);
+
+		IntroSequence.SetSequenceNo(IntroSequence.MonsterSel);
+		IntroSequence.IncreaseSequenceNo(IntroSequence.ExecutePoint.HomeMenuInit);
+		Assert.Equal(10000, IntroSequence.GetSequenceNo());
+		IntroSequence.IncreaseSequenceNo(IntroSequence.ExecutePoint.HomeMenuInit);
+		Assert.Equal(IntroSequence.Nursery_01_01, IntroSequence.GetSequenceNo());
+
+		WWWForm form = new WWWForm();
+		form.AddField("user_id", UserStatus.systemInfo.UserID);
+		form.AddField("tutorial_id", TutorialData.Tbl[0].id);
+		HomeMenuInfo reply = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Tutorial/ReceiveBonus.php", form));
+		PresentData bonus = System.Array.Find(reply.present, p => p.comment == "Your home");
+		Assert.Equal((int)PresentData.Type.Money, bonus.type);
+		Assert.Equal(100, bonus.num);
+		Assert.Equal(reply.present.Length, reply.present_num);
+
+		form = new WWWForm();
+		form.AddField("user_id", UserStatus.systemInfo.UserID);
+		form.AddField("home_main", 1);
+		HomeMenuInfo info = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Home/GetHomeMainInfo.php", form));
+		TutorialAchieve achieve = new GameObject("Achieve").AddComponent<TutorialAchieve>();
+		achieve.SetStateText(info.tutorial);
+		Assert.Equal(TutorialAchieve.State.Finish, achieve.StateTbl[0]);
+		Assert.Equal(TutorialAchieve.State.None, achieve.StateTbl[1]);
+	}
+
+	static string Post(string path, WWWForm form)
+	{
+		AppWeb web = new GameObject("Web").AddComponent<AppWeb>();
+		web.CodePath = path;
+		web.SetWWWForm(form);
+		string text = null;
+		web.ExecRequest(t => text = t, null, true);
+		Assert.True(EngineLoop.RunUntil(() => web.IsDone(), 300));
+		Assert.False(web.IsError());
+		return text;
+	}
+
+	// The step table: each execute point moves only the steps it lists; any other step stays.
+	[Theory]
+	[InlineData(IntroSequence.None, IntroSequence.ExecutePoint.HomeMenuInit, IntroSequence.Nursery_01)]
+	[InlineData(IntroSequence.Nursery_01_01, IntroSequence.ExecutePoint.TutorialDetail, IntroSequence.PartySet_00)]
+	[InlineData(IntroSequence.PartySet_03, IntroSequence.ExecutePoint.Party, IntroSequence.Nursery_02_00)]
+	[InlineData(IntroSequence.Nursery_02_02, IntroSequence.ExecutePoint.PresentBoxRecieve, IntroSequence.Nursery_02_03)]
+	[InlineData(IntroSequence.Adventure_02_02, IntroSequence.ExecutePoint.Tansaku, IntroSequence.Boss_02)]
+	[InlineData(IntroSequence.Nursery_01_01, IntroSequence.ExecutePoint.Party, IntroSequence.Nursery_01_01)]
+	[InlineData(IntroSequence.AllEnd, IntroSequence.ExecutePoint.HomeMenuInit, IntroSequence.AllEnd)]
+	public void IntroStepsFollowTheTable(int from, IntroSequence.ExecutePoint point, int to)
+	{
+		int heard = -1;
+		IntroSequence.StateChangeListener listener = no => heard = no;
+		IntroSequence.AddChangeListener(listener);
+		IntroSequence.SetSequenceNo(from);
+		IntroSequence.IncreaseSequenceNo(point);
+		IntroSequence.DecChangeListener(listener);
+		Assert.Equal(to, IntroSequence.GetSequenceNo());
+		Assert.Equal(from == to ? -1 : to, heard);
+		IntroSequence.SetSequenceNo(IntroSequence.AllEnd);
+	}
+
+	// One digit a lesson (0 none, 1 bonus waiting, 2 finished) over the server's lessons (beginner levels 0, 0, 1):
+	// an open beginner lesson wins the menu icon over a waiting bonus; the lowest open beginner level is offered.
+	[Theory]
+	[InlineData("000", Tutorial.PopupIcon.Beginner, 0, false)]
+	[InlineData("120", Tutorial.PopupIcon.Beginner, 1, true)]
+	[InlineData("221", Tutorial.PopupIcon.Present, -1, true)]
+	[InlineData("222", Tutorial.PopupIcon.None, -1, true)]
+	public void LessonStatesPickTheMenuIcon(string states, Tutorial.PopupIcon icon, int openLevel, bool level0Cleared)
+	{
+		Fresh();
+		if (TutorialData.Tbl == null) LogIn(15102);
+		TutorialAchieve achieve = new GameObject("Achieve").AddComponent<TutorialAchieve>();
+		achieve.SetStateText(states);
+		Assert.Equal(icon, Tutorial.GetPopupIconState(achieve));
+		Assert.Equal(openLevel, Tutorial.GetOpenBeginnerTutorialMax(achieve));
+		Assert.Equal(level0Cleared, Tutorial.CheckClearedBeginnerTutorialLevel(achieve, 0));
+	}
+
+	// ---- debug scenes
+
+	// Each debug screen's buttons load their scene through the start's commands.
+	[Theory]
+	[InlineData("Title", "MobageLogin", "MobageLogin")]
+	[InlineData("Title", "Debug Menu", "DebugMenu")]
+	[InlineData("DebugMenu", "Monster Viewer", "MonsterViewer")]
+	[InlineData("DebugMenu", "Monster Cutin Viewer", "MonsterCutinViewer")]
+	[InlineData("DebugMenu", "Effect Viewer", "EffectViewer")]
+	[InlineData("DebugMenu", "BattleTest", "DebugBattleSetting")]
+	[InlineData("DebugMenu", "SystemDialog", "DebugSystemWindow")]
+	[InlineData("DebugMenu", "Title", "Title")]
+	[InlineData("DebugSystemWindow", "Title", "Title")]
+	[InlineData("Top", "Load Asset", "WWWTest")]
+	[InlineData("WWWTest", "BACK", "Top")]
+	[InlineData("WWWTest", "CLEAR", "Top")]
+	public void DebugButtonsLoadTheirScene(string from, string label, string scene)
+	{
+		Fresh();
+		BMApplication.LoadLevel(from);
+		Assert.True(Reaches(from));
+		Host.Start.Command("press " + label);
+		Assert.True(Reaches(scene));
+	}
+
+	// A viewer opened with no user goes to DebugAutoLogin, which logs in again as the last login id (login.php and
+	// GetGameStatus.php) and goes back to the viewer.
+	[Fact]
+	public void ViewerWithoutUserLogsInAgainAndReturns()
+	{
+		Fresh();
+		LogIn(15201);
+		PlayerPrefs.SetInt("LastLoginID", 15201);
+		UserStatus.BeginEdit();
+		UserStatus.systemInfo.UserID = -1;
+		UserStatus.EndEdit();
+		Application.LoadLevel("EffectViewer");
+		Assert.True(Reaches("DebugAutoLogin"));
+		Assert.True(Reaches("EffectViewer"));
+		Assert.Equal(15201, UserStatus.systemInfo.UserID);
+		Assert.NotNull(Object.FindObjectOfType(typeof(EffectViewer)));
+	}
+
+	// The battle test screen logs in as the last login id, reads the quest bosses from
+	// Debug/DebugGetQuestBossData.php, and on "Start Battle" keeps its settings (the chosen boss among them) for
+	// the battle scene, which it loads.
+	[Fact]
+	public void BattleTestKeepsTheBossAndStartsTheBattle()
+	{
+		Fresh();
+		LogIn(15301);
+		PlayerPrefs.SetInt("LastLoginID", 15301);
+		PlayerPrefs.DeleteKey("BattleDebugSetting");
+		BMApplication.LoadLevel("Title");
+		Assert.True(Reaches("Title"));
+		Host.Start.Command("press Debug Menu");
+		Host.Start.Command("press BattleTest");
+		Assert.True(Reaches("DebugBattleSetting"));
+		Host.Start.Command("press EnemyIsQuestBoss");
+		Host.Start.Command("press >>");
+		Host.Start.Command("press >>");
+		Host.Start.Command("press Start Battle");
+		Assert.True(Reaches("BattleMain"));
+		BattleDebugData saved = JsonMapper.ToObject<BattleDebugData>(PlayerPrefs.GetString("BattleDebugSetting"));
+		Assert.True(saved.EnemyIsQuestBoss);
+		Assert.Equal("Drake Lord", saved.DebugQuestBossData.Name);
+		BattleCharaData[] party = JsonMapper.ToObject<BattleCharaData[]>(PlayerPrefs.GetString("BattleDebugPlayer"));
+		Assert.Equal(saved.DebugQuestBossData.MonsterID, party[1].m_MonsterID);
+		PlayerPrefs.DeleteKey("BattleDebugSetting");
+		PlayerPrefs.DeleteKey("BattleDebugPlayer");
+		BattleSetting.CrearBattleCharaData();
+	}
+
+	// The system dialog screen opens the device dialog; the button pressed there is its result.
+	[Fact]
+	public void SystemDialogScreenShowsTheDialogResult()
+	{
+		Host.Start.Boot("DebugSystemWindow");
+		Host.Start.Command("press Cancelable Dialog");
+		Host.Start.Command("press CANCEL");
+		Assert.Equal(SystemDialog.RESULT.CANCEL, SystemDialog.GetResult());
+		Host.Start.Command("press Open Dialog");
+		Assert.Equal(SystemDialog.RESULT.NONE, SystemDialog.GetResult());
+		Host.Start.Command("press OK");
+		Assert.Equal(SystemDialog.RESULT.OK, SystemDialog.GetResult());
+	}
+
+	// The slot viewer downloads the summon data, then its summon button opens MonsterSlotMain in debug mode with
+	// the picked monster.
+	[Fact]
+	public void SlotViewerOpensTheSummonWithThePickedMonster()
+	{
+		Fresh();
+		LogIn(15401);
+		Application.LoadLevel("SlotViewer");
+		Assert.True(Reaches("SlotViewer"));
+		try
+		{
+			Host.Start.Command("press ノーマルサモン");
+			Assert.True(Reaches("MonsterSlotMain"));
+			Assert.True(MonsterSlotDebug.isDebug);
+			Assert.Equal(0, MonsterLotManager.selectType);
+			Assert.Equal(MonsterTbl.Instance.GetDataFormIndex(0).ID, MonsterSlotDebug.monsterID);
+		}
+		finally { MonsterSlotDebug.isDebug = false; }
+	}
+
+	// The own-monster screen asks for the user's monsters (AppWebUserOwnMonster) and holds them in UserStatus.
+	[Fact]
+	public void OwnMonsterScreenListsTheMonsters()
+	{
+		Fresh();
+		LogIn(15501);
+		WWWForm form = new WWWForm();
+		form.AddField("user_id", 15501);
+		form.AddField("select_idx", 1);
+		Post("Game2/Home/SetIntroSelectMonster.php", form);
+		UserStatus.gameInfo.SetMosterInfo(null);
+		Application.LoadLevel("DebugOwnMonster");
+		Assert.True(EngineLoop.RunUntil(() => UserStatus.gameInfo.GetOwnMonsterNum() > 0, 300));
+	}
+}

@@ -1,0 +1,344 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Quest select, exploration, battle and result (issue 10). Each screen's root comes from the start's scene
+// index; where it stops on an inspector reference (see the README), its own requests, replies and rules
+// are driven from the program's own members.
+[Collection("Game")]
+public class QuestBattleJobTests
+{
+	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+	static object Call(object o, string name, params object[] args)
+	{
+		Type t = o as Type ?? o.GetType();
+		for (; t != null; t = t.BaseType)
+		{
+			MethodInfo m = t.GetMethod(name, Any);
+			if (m != null) return m.Invoke(o is Type ? null : o, args);
+		}
+		throw new MissingMethodException(name);
+	}
+
+	static FieldInfo Field(object o, string name)
+	{
+		for (Type t = o as Type ?? o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, Any);
+			if (f != null) return f;
+		}
+		throw new MissingFieldException(name);
+	}
+
+	static object Get(object o, string name) { return Field(o, name).GetValue(o is Type ? null : o); }
+
+	static void Set(object o, string name, object value) { Field(o, name).SetValue(o is Type ? null : o, value); }
+
+	static void Wait(object o, string busyFlag)
+	{
+		Assert.True(EngineLoop.RunUntil(() => !(bool)Get(o, busyFlag), 300));
+	}
+
+	// A user signed in on the platform and logged in (tables loaded), holding the starter of intro slot 1.
+	static int LogIn(int uid)
+	{
+		ServerFixture.NewGlobals();
+		PlatformAccountManager.PlatformInitialize();
+		PlatformAccountManager.Initialize();
+		Assert.True(EngineLoop.RunUntil(() => PlatformAccountManager.isPlatformLogin(), 10));
+		AppWebLogin login = new GameObject("Login").AddComponent<AppWebLogin>();
+		login.Request(uid, "Quester", 0);
+		Assert.True(EngineLoop.RunUntil(() => login.IsDone() || AppWebLogin.DownloadError, 3000));
+		AppWeb select = new GameObject("Select").AddComponent<AppWeb>();
+		select.CodePath = "Game2/Home/SetIntroSelectMonster.php";
+		WWWForm form = new WWWForm();
+		form.AddField("user_id", uid);
+		form.AddField("select_idx", 1);
+		select.SetWWWForm(form);
+		select.ExecRequest(null, null, true);
+		Assert.True(EngineLoop.RunUntil(() => select.IsDone(), 300));
+		AppWebQuest party = new GameObject("Party").AddComponent<AppWebQuest>();
+		party.RequestMonsterOwnIDTbl(uid);
+		Assert.True(EngineLoop.RunUntil(() => party.IsDone(), 300));
+		return uid;
+	}
+
+	class Ticker : MonoBehaviour
+	{
+		public BattleCharaStatus Status;
+		void FixedUpdate() { Status.Exec(); }
+	}
+
+	static T Scene<T>(string scene) where T : UnityEngine.Object
+	{
+		Application.LoadLevel(scene);
+		EngineLoop.RunFrames(2);
+		T root = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+		Assert.NotNull(root);
+		return root;
+	}
+
+	// The quest select screen as its states run it: init data, then the supporter list, then the start.
+	static QuestMapManage QuestSelect()
+	{
+		QuestMapManage quest = Scene<QuestMapManage>("QuestSelect");
+		Call(quest, "Update_InitData");
+		Wait(quest, "m_NetworkProcess");
+		return quest;
+	}
+
+	static SupporterMonsInfo[] Supporters(QuestMapManage quest)
+	{
+		Call(quest, "Init_GetSupporterMonsInfo");
+		Wait(quest, "m_NetworkProcess");
+		return (SupporterMonsInfo[])Get(quest, "m_FriendMonsInfo");
+	}
+
+	static void Join(QuestMapManage quest, int difficulty)
+	{
+		Set(typeof(BMApplication), "s_next_lv", "");
+		QuestMapManage.QuestNo = QuestMapManage.PlaceNo = 1;
+		QuestMapManage.QuestDifficulty = difficulty;
+		Call(quest, "JoinQuest");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "TansakuMap01", 600));
+		EngineLoop.RunFrames(2);
+	}
+
+	// J15: the init data sets stamina and status; the supporters come friends first; StartQuest2 hands the
+	// boss to the battle settings and loads the exploration map, whose root the scene index creates.
+	[Fact]
+	public void QuestSelectJoinsTheQuestWithASupporterAndLoadsTheMap()
+	{
+		LogIn(18101);
+		QuestMapManage quest = QuestSelect();
+		Assert.Equal(20, UserStatus.gameInfo.ActPoint);
+
+		SupporterMonsInfo[] supporters = Supporters(quest);
+		Assert.Equal("Aki", supporters[0].name);
+		Assert.Equal(1, supporters[0].is_friend);
+		QuestMonsterOwnID.Data.Friend_A = supporters[0].info.id;
+
+		Join(quest, 1);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(TansakuManage)));
+		Assert.Equal(77, QuestDataTbl.Instance.GetBossData().MonsterID);
+		Assert.Equal(77, BattleSetting.GetBattleData(1).m_MonsterID);
+	}
+
+	// The participant list of the accept screen, as Init_AcceptQuest loads it (its plates are prefabs).
+	static void LoadUserList(QuestMapManage quest)
+	{
+		QuestSelect_UserList list = new GameObject("UserList").AddComponent<QuestSelect_UserList>();
+		Set(quest, "m_UserList", list);
+		Call(list, "UpdateQuestUserList");
+		Assert.True(EngineLoop.RunUntil(() => Get(list, "m_UserList") != null, 300));
+	}
+
+	// J15: the stamina check against what the server has left after a start; each yell sent lowers the
+	// cost, on both sides.
+	[Fact]
+	public void StaminaCheckCountsYellsAgainstTheQuestCost()
+	{
+		int uid = LogIn(18102);
+		Join(QuestSelect(), 1);
+
+		QuestMapManage quest = QuestSelect();
+		LoadUserList(quest);
+		Assert.Equal(10, UserStatus.gameInfo.ActPoint);
+		Assert.True((bool)Call(quest, "CheckStamina", 1, 1));
+		Assert.False((bool)Call(quest, "CheckStamina", 1, 2));
+
+		for (int i = 0; i < 5; i++)
+		{
+			YaleSend yell = new GameObject("Yell").AddComponent<YaleSend>();
+			yell.Send(uid, 9001);
+			Assert.True(EngineLoop.RunUntil(() => yell.isEnd, 300));
+			Assert.True(yell.isSuccess);
+		}
+		LoadUserList(quest);
+		Assert.True((bool)Call(quest, "CheckStamina", 1, 2));
+		Join(quest, 2);
+	}
+
+	// J16: the map's start, its steps (each point's event as the server names it, the boss last) and a
+	// continue that brings the resume data back. Its Awake stops before it adds its AppWeb, so the test adds it.
+	[Fact]
+	public void ExplorationStepsIntoEachPointsEvent()
+	{
+		LogIn(18103);
+		Join(QuestSelect(), 0);
+		TansakuManage map = (TansakuManage)UnityEngine.Object.FindObjectOfType(typeof(TansakuManage));
+		Set(map, "m_AppWeb", map.gameObject.AddComponent<AppWeb>());
+		Call(map, "GetStartInfo");
+		Wait(map, "m_NetworkProcess_NextPoint");
+		Assert.Equal(UserStatus.gameInfo.PartyStatus.max.HP, UserStatus.gameInfo.PartyStatus.now.HP);
+
+		var types = new System.Collections.Generic.List<ePointEventType>();
+		for (int point = 1; point <= 5; point++)
+		{
+			Call(map, "UpdateNextPointType", point);
+			Wait(map, "m_NetworkProcess_NextPoint");
+			types.Add((ePointEventType)Get(map, "m_PointType_Next"));
+		}
+		Assert.Equal(new[] { ePointEventType.Enemy, ePointEventType.Item, ePointEventType.Trap, ePointEventType.Heal, ePointEventType.Target }, types);
+
+		// The continue's reply is read before the screen's gauge (an inspector prefab) is reached.
+		Assert.False(QuestResumeData.CheckValid());
+		Call(map, "UpdateContinue");
+		Assert.True(EngineLoop.RunUntil(() => QuestResumeData.CheckValid(), 300));
+		Assert.Equal(1, QuestResumeData.GetPlaceID());
+	}
+
+	// A quest (with the friend Aki's monster as supporter or none), then the battle scene with its data loaded
+	// by BattleMain's own InitConnection, which stops at the map prefab (an inspector reference).
+	static BattleMain Battle(int uid, bool friend)
+	{
+		LogIn(uid);
+		QuestMapManage quest = QuestSelect();
+		QuestMonsterOwnID.Data.Friend_A = friend ? Supporters(quest)[0].info.id : -1;
+		Join(quest, 0);
+		BattleMain battle = Scene<BattleMain>("BattleMain");
+		battle.StartCoroutine((System.Collections.IEnumerator)Call(battle, "InitConnection"));
+		Assert.NotNull(battle.GetComponent<AppWebBattle>());
+		Assert.True(EngineLoop.RunUntil(() => battle.GetComponent<AppWebBattle>() == null, 300));
+		return battle;
+	}
+
+	// The fighters as InitConnection makes them, player then boss, facing each other. Each stops at its
+	// model prefab after its status is set; a supporter's skill effects (the battle's effect list, an
+	// inspector array) stop the player's status after the supporter's own.
+	static BattleChara[] Fighters(int motif)
+	{
+		BattleChara[] fgt = new BattleChara[2];
+		BattleCommon.Instance.SetFgt(fgt);
+		fgt[0] = new GameObject("P1").AddComponent<BattleChara>();
+		fgt[0].Create(BattleSetting.GetBattleData(0).m_MonsterID, 0, true, 0, BattleSetting.GetBattleData(1).m_Level, motif);
+		fgt[1] = new GameObject("P2").AddComponent<BattleChara>();
+		fgt[1].Create(BattleSetting.GetBattleData(1).m_MonsterID, -1, true, 2, BattleSetting.GetBattleData(0).m_Level, motif);
+		fgt[0].SetEnemy(fgt[1]);
+		fgt[1].SetEnemy(fgt[0]);
+		BattleSkillCalc.Init();
+		return fgt;
+	}
+
+	// J17: the battle's data (party, calc version), the player and the boss from the quest; a loss goes
+	// through BattleMain's exit home.
+	[Fact]
+	public void BattleLoadsItsFightersAndALossGoesHome()
+	{
+		BattleMain battle = Battle(18104, false);
+		Assert.Equal(54, BattleSetting.GetBattleData(0).m_MonsterID);
+		Assert.Equal(eBattleCalc.Ver1_1, BattleSetting.battleCalcVer);
+		BattleChara[] fgt = Fighters(BattleSetting.mapMotifID);
+		Assert.Equal(UserStatus.gameInfo.PartyStatus.max.HP, fgt[0].GetStatus().HP);
+		Assert.Equal(500, fgt[1].GetStatus().HP);
+		Assert.Equal(30f, fgt[1].GetStatus().AtkBase);
+
+		// The game over's end leads to Exit (no log was collected: each log entry saves the fighters'
+		// inputs, which come with their models).
+		Set(typeof(BMApplication), "s_next_lv", "");
+		Call(battle, "ChangeState", (int)BattleMain.eState.Exit);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeMain", 600));
+	}
+
+	// DmgCalc on a friend's hit: the boss takes at most a quarter of its HP, shared out over a combo's hits.
+	[Theory]
+	[InlineData(eSkillEffect.Attack, 125)]
+	[InlineData(eSkillEffect.ComboHit, 31)]
+	public void FriendHitsOnTheBossAreCappedAtAQuarterOfItsHp(eSkillEffect type, int dmg)
+	{
+		Battle(18105 + (int)type, true);
+		Assert.Equal(77, BattleSetting.GetPlayerChara(3).type);
+		BattleChara[] fgt = Fighters(BattleSetting.mapMotifID);
+		Assert.Equal(30f, fgt[0].GetStatus().GetSubCharaData(2).NowStatusData.AtkBase);
+		SkillEffectCalcData hit = new SkillEffectCalcData(1, 0, 0, (int)type, 1, 0, new[] { 100000, 0, 4, 0, 0 }, 0, 2);
+		Assert.Equal(dmg, DmgCalc.CalcDmg(hit).Dmg);
+	}
+
+	// A terrain passive of the player's monster raises its attack on its own map only.
+	[Theory]
+	[InlineData(true, 22f)]
+	[InlineData(false, 10f)]
+	public void TerrainPassiveRaisesAttackOnItsHomeMap(bool home, float atk)
+	{
+		Battle(18110 + (home ? 1 : 0), false);
+		BattleChara[] fgt = Fighters(home ? BattleSetting.mapMotifID : BattleSetting.mapMotifID + 1);
+		Assert.Equal(atk, fgt[0].GetStatus().AtkBase);
+	}
+
+	// An attack-up skill effect is a timed condition: it raises attack until its frames run out, then ends;
+	// a fixed state keeps it off.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AttackUpLastsItsFramesThenEnds(bool fixedState)
+	{
+		Battle(18112 + (fixedState ? 1 : 0), false);
+		BattleChara[] fgt = Fighters(BattleSetting.mapMotifID);
+		BattleCharaStatus me = fgt[0].GetStatus();
+		if (fixedState)
+			BattleSkillCalc.SkillEffectCalc(new SkillEffectCalcData(2, 1, 0, (int)eSkillEffect.FixState, 0, 1000, new[] { 0, 0, 0, 0, 0 }, 0, -1));
+		// 10 + 50% of attack for 1 s (30 frames).
+		BattleSkillCalc.SkillEffectCalc(new SkillEffectCalcData(2, 1, 0, (int)eSkillEffect.AtkUP, 0, 100, new[] { 10, 5000, 0, 0, 0 }, 0, -1));
+		float baseAtk = me.BaseStatusData.AtkBase;
+		// The status ticks after BattleMain's FixedUpdate has stepped the battle time, as in its main state.
+		fgt[0].gameObject.AddComponent<Ticker>().Status = me;
+		EngineLoop.RunFrames(28);
+		float during = me.AtkBase;
+		EngineLoop.RunFrames(4);
+		float up = fixedState ? baseAtk : baseAtk + 10 + baseAtk / 2;
+		Assert.Equal(up, during);
+		Assert.Equal(baseAtk, me.AtkBase);
+	}
+
+	// A fighter knocked to 0 HP turns dead when it next asks to move, and its opponent stops moving.
+	[Fact]
+	public void KnockedOutBossTurnsDeadAndThePlayerStops()
+	{
+		Battle(18114, false);
+		BattleChara[] fgt = Fighters(BattleSetting.mapMotifID);
+		Assert.True(fgt[0].GetCond().IsMoveOK());
+		fgt[1].GetStatus().AddHP(-fgt[1].GetStatus().HP);
+		Assert.False(fgt[1].GetCond().IsMoveOK());
+		Assert.Equal((int)eBattleCharaCond.Dead, fgt[1].GetCond().Cond);
+		Assert.False(fgt[0].GetCond().IsMoveOK());
+	}
+
+	// J18: the quest's end as the exploration map calls it. SetQuestComplete's reply names the guest
+	// supporter (the sequence then waits for its sound bank, a scene object); the friend request goes to
+	// that guest, and a fed food's power becomes the buddy's experience.
+	[Fact]
+	public void QuestClearReportsTheResultAndSendsAFriendRequestToTheGuest()
+	{
+		LogIn(18120);
+		QuestMapManage quest = QuestSelect();
+		QuestMonsterOwnID.Data.Friend_A = Array.Find(Supporters(quest), s => s.name == "Mio").info.id;
+		Join(quest, 0);
+
+		QuestClearSeq clear = new GameObject("QuestClearSeq").AddComponent<QuestClearSeq>();
+		clear.Init(QuestClearSeq.Type.CallInQuestMap, null);
+		Assert.True(EngineLoop.RunUntil(() => Get(clear, "m_ResultInfo") != null, 300));
+		QuestCompInfo result = (QuestCompInfo)Get(clear, "m_ResultInfo");
+		Assert.Equal(100, result.result.bonus_gold);
+		Assert.Null(result.supporter.friend);
+		Assert.Equal("Mio", result.supporter.guest.GetUserName(0));
+
+		// Its plates are prefabs: the guest and the first plate's button press are set as Initialize and the
+		// button would set them, then its Wait state sends the request.
+		QuestClear_RequestFriend request = new GameObject("RequestFriend").AddComponent<QuestClear_RequestFriend>();
+		Set(request, "m_Info", result.supporter.guest);
+		Set(request, "m_HitBtnIdx", 0);
+		Call(request, "ChangeState", 1);
+		EngineLoop.RunFrames(2);
+		FriendRequestSend send = request.GetComponent<FriendRequestSend>();
+		Assert.True(EngineLoop.RunUntil(() => send.isEnd, 300));
+		Assert.True(send.isSuccess);
+		Assert.Equal(9003, Get(send, "m_ToUserID"));
+
+		ResultCtrl ctrl = new GameObject("ResultCtrl").AddComponent<ResultCtrl>();
+		Call(ctrl, "StartPraise", 4001);
+		Wait(ctrl, "m_NetworkProcess");
+		Assert.Equal(10, UserStatus.gameInfo.PartyStatus.buddy_exp);
+	}
+}

@@ -1,0 +1,379 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Issue 11: party (J7), equip change (J8), storage (J19), fusion (J20) and craft (J21) through the classes
+// their screens join (the screens themselves stop on inspector references: notes-storage.md), then the
+// rules they rest on.
+[Collection("Game")]
+public class StorageCraftJobTests
+{
+	// A fresh user logged in through AppWebLogin with every master table loaded, its gold read; with
+	// monsters it also holds the chosen starter (the party's main) and ten summoned monsters.
+	static GameObject LogIn(int user_id, bool monsters = false)
+	{
+		ServerFixture.NewGlobals();
+		GameObject obj = new GameObject("Test");
+		AppWebLogin login = obj.AddComponent<AppWebLogin>();
+		login.Request(user_id, "Storage", 0);
+		Assert.True(EngineLoop.RunUntil(() => login.IsDone(), 3000));
+		if (monsters) {
+			Post(obj, "Home/SetIntroSelectMonster.php", "select_idx", 1);
+			Post(obj, "MonsterSlot/CallMonsterSlot.php", "SlotType", 200);
+			Run(obj.AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterList(true));
+			Run(obj.AddComponent<AppWebQuest>(), w => w.RequestMonsterOwnIDTbl(user_id));
+		}
+		Run(obj.AddComponent<AppWebGameStatus>(), w => w.RequestGameStatus(user_id));
+		return obj;
+	}
+
+	// The storage is entered from the home, whose menu keeps the home information it read (HomeMenu.Info,
+	// which HomeMenu.InformationSuccess sets; the menu is HomeRoot's inspector prefab).
+	static void VisitHome(GameObject obj)
+	{
+		string text = Post(obj, "Home/GetHomeMainInfo.php", "home_main", 1);
+		typeof(HomeMenu).GetField("s_MenuInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, LitJson.JsonMapper.ToObject<HomeMenuInfo>(text));
+	}
+
+	static string Post(GameObject obj, string path, string field, int value)
+	{
+		AppWeb web = obj.AddComponent<AppWeb>();
+		web.CodePath = "Game2/" + path;
+		WWWForm form = new WWWForm();
+		form.AddField("user_id", UserStatus.systemInfo.UserID);
+		form.AddField(field, value);
+		web.SetWWWForm(form);
+		string reply = null;
+		Run(web, w => w.ExecRequest(t => reply = t, null, true));
+		return reply;
+	}
+
+	static T Run<T>(T web, Action<T> request) where T : AppWebBase
+	{
+		request(web);
+		Assert.True(EngineLoop.RunUntil(() => web.IsDone(), 600));
+		Assert.False(web.IsError());
+		return web;
+	}
+
+	static void Wait(Func<bool> done) { Assert.True(EngineLoop.RunUntil(done, 600)); }
+
+	static void Reload(GameObject obj) { Run(obj.AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterList(true)); }
+
+	static MonsterInfo Own(int own_id) { return UserStatus.gameInfo.GetOwnMonsterInfoByID(own_id); }
+
+	static int[] UserIds(ItemList list, int item_id)
+	{
+		return Enumerable.Range(0, list.GetListMax()).Select(list.GetItemData).Where(d => d.Base.ItemID == item_id).Select(d => d.UserData.id).ToArray();
+	}
+
+	// J7: the party panel reads the party (AppWebQuest), posts the swap its list makes
+	// (SetPartyDataFromQuestSetting) and a friend supporter (FriendSupporterSetter); the server keeps both.
+	[Fact]
+	public void PartySwapAndFriendSupporterAreKept()
+	{
+		GameObject obj = LogIn(17201, true);
+		int main = QuestMonsterOwnID.Data.Main;
+		int[] others = UserStatus.gameInfo.MonsterTbl.Select(m => m.id).Where(id => id != main).ToArray();
+		HomePartyUI party = new GameObject("Party").AddComponent<HomePartyUI>();
+		party.Init(null, HomePartyUI.eCallScene.Home);
+		EngineLoop.RunFrames(1);		// Start stops on MonsterThumnailManagerPrefab: its loader is started as Start would
+		QuestMonsterOwnID.Clear();
+		party.StartCoroutine("LoadAndCreateUI");
+		Wait(() => QuestMonsterOwnID.Data.Main == main);
+
+		QuestMonsterOwnID.Data.Main = others[0];		// the swap CheckAndExchangeMonster makes on Yes
+		QuestMonsterOwnID.Data.Sub_A = main;
+		party.SendMessage("UploadPartyData");
+		Wait(() => Own(others[0]).home_flag == 1);
+		FriendSupporterSetter setter = new GameObject("Setter").AddComponent<FriendSupporterSetter>();
+		setter.MonsterID = others[1];
+		Wait(() => setter == null);
+
+		QuestMonsterOwnID.Clear();
+		Run(obj.AddComponent<AppWebQuest>(), w => w.RequestMonsterOwnIDTbl(17201));
+		Assert.Equal(new[] { others[0], main, -1 }, new[] { QuestMonsterOwnID.Data.Main, QuestMonsterOwnID.Data.Sub_A, QuestMonsterOwnID.Data.Sub_B });
+		Reload(obj);
+		Assert.Equal(new[] { main, others[0] }, UserStatus.gameInfo.MonsterTbl.Where(m => m.home_flag == 1).Select(m => m.id));
+		Assert.Equal(others[1], UserStatus.gameInfo.GetFriendSupporterID());
+	}
+
+	// J8: the equip manager downloads the main monster, shows the totals with a head item (its +10 HP and
+	// +3 guard, and its Stout Heart skill: +10 HP and 10% of the base), and the server keeps the equip
+	// until it is removed.
+	[Fact]
+	public void EquipHeadItemRaisesTotalsAndIsKept()
+	{
+		GameObject obj = LogIn(17301, true);
+		EquipChangeManager mgr = obj.AddComponent<EquipChangeManager>();
+		Assert.True(mgr.AllDataDownload());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(QuestMonsterOwnID.Data.Main, mgr.selectMonster);
+		UserOwnMonsterState bare = mgr.GetSelectMonsterState(false);
+
+		mgr.SetEquipData((int)eEquipArea.Head, 100, UserIds(mgr.userItemList.data, 100)[0]);
+		UserOwnMonsterState worn = mgr.GetSelectMonsterState(false);
+		Assert.Equal(new[] { bare.HP + 10 + 10 + bare.HP / 10, bare.Guard + 3, bare.Attack }, new[] { worn.HP, worn.Guard, worn.Attack });
+		SkillDispData gear = mgr.skillDispData.Last(s => s.m_IsBattle);		// the gear's skill comes last, with no base level
+		Assert.Equal(new[] { 3, 1, 0 }, new[] { gear.m_SkillID, gear.m_LV, gear.m_BaseLV });
+		Assert.True(mgr.ChangeEquip());
+		Wait(() => !mgr.isExec);
+
+		Assert.True(mgr.AllDataDownload());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(100, mgr.selectMonsterInfo.equip.Head);
+		Assert.Equal(worn.HP, mgr.GetSelectMonsterState(false).HP);
+		Assert.True(mgr.userItemList.data.GetItemData(mgr.userItemList.data.GetIndex(100)).UserData.CheckFlag(UserItemData.eFlag.Equip));
+
+		mgr.selectEquipArea = (int)eEquipArea.Head;
+		Assert.True(mgr.RemoveEquip());
+		Wait(() => !mgr.isExec);
+		Assert.True(mgr.AllDataDownload());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(-1, mgr.selectMonsterInfo.equip.Head);
+		Assert.Equal(bare.HP, mgr.GetSelectMonsterState(false).HP);
+	}
+
+	// J19: the storage scene's root runs from the loader; with the item list it downloads (CraftDataManager),
+	// a lock (AppWebUserItem), a stack sale of two leaves and the cap (the ids the stack sale picks, sold
+	// by StorageSell) and an item use (AppWebStorageItem): the locked leaf stays, the gold rises by the sold
+	// items' prices, the storage count drops.
+	[Fact]
+	public void StorageLocksSellsAndUsesItems()
+	{
+		VisitHome(LogIn(17101));
+		Application.LoadLevel("HomeStorage");
+		EngineLoop.RunFrames(2);
+		GameObject root = ((StorageRoot)UnityEngine.Object.FindObjectOfType(typeof(StorageRoot))).gameObject;
+
+		CraftDataManager mgr = root.AddComponent<CraftDataManager>();
+		Assert.True(mgr.StartUserItemDL());
+		Wait(() => !mgr.isExec);
+		int[] leaves = UserIds(mgr.userItemList, 1500);
+		Assert.Equal(2, leaves.Length);
+		Run(root.AddComponent<AppWebUserItem>(), w => w.RequestItemLock(leaves[0], true));
+		Assert.True(mgr.StartUserItemDL());
+		Wait(() => !mgr.isExec);
+
+		int[] sell = mgr.userItemList.GetUserItemIDListFromItemID(1500, 2).Concat(UserIds(mgr.userItemList, 100)).ToArray();
+		StorageSell seller = root.AddComponent<StorageSell>();
+		seller.DispConfirm = false;
+		seller.ReqStart(new StorageSell.Data { type = StorageSell.eType.Item, item_name = "", price = 0, sell_data_id = sell });
+		Wait(() => seller.IsEnd());
+		Assert.Equal(StorageSell.Result.Success, seller.result);
+		Assert.Equal(1000 + 10 + 50, UserStatus.gameInfo.Gold);
+		ItemList after = seller.craftDataMgr.userItemList;
+		Assert.Equal(new[] { leaves[0] }, UserIds(after, 1500));
+		Assert.True(after.GetItemDataFromUserItemID(leaves[0]).UserData.CheckFlag(UserItemData.eFlag.ItemLock));
+		Assert.Empty(UserIds(after, 100));
+		Assert.Equal(3, HomeMenu.Info.item_num);		// leaf, hide, stone: drinks and food take no room
+
+		AppWebStorageItem use = Run(root.AddComponent<AppWebStorageItem>(), w => w.RequestUseItem(UserIds(after, 3300)[0]));
+		Assert.Equal("Stamina Drink was used.", use.UseMessage);
+	}
+
+	// J19 monsters: a sale of three monsters keeps the locked one and pays the table price of the others;
+	// a monster the storage assigns to the home (StorageHomeAsign) comes back with its home flag.
+	[Fact]
+	public void StorageSellsUnlockedMonstersAndAssignsOneHome()
+	{
+		GameObject obj = LogIn(17102, true);
+		VisitHome(obj);
+		MonsterInfo[] spare = UserStatus.gameInfo.MonsterTbl.Where(m => m.home_flag == 0).ToArray();
+		Run(obj.AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterLock(spare[0].id, true));
+		Reload(obj);
+
+		StorageSell seller = obj.AddComponent<StorageSell>();
+		seller.DispConfirm = false;
+		seller.ReqStart(new StorageSell.Data { type = StorageSell.eType.Monster, item_name = "", price = 0, sell_data_id = spare.Take(3).Select(m => m.id).ToArray() });
+		Wait(() => seller.IsEnd());
+		Assert.Equal(1000 + MonsterTbl.Instance.GetData(spare[1].type).SalePrice + MonsterTbl.Instance.GetData(spare[2].type).SalePrice, UserStatus.gameInfo.Gold);
+		Assert.NotNull(Own(spare[0].id));
+		Assert.Null(Own(spare[1].id));
+
+		StorageHomeAsign asign = obj.AddComponent<StorageHomeAsign>();
+		asign.ReqStart(Own(spare[3].id), MonsterTbl.Instance.GetData(spare[3].type));
+		Wait(() => asign.GetResult() == StorageHomeAsign.Result.Asign);
+		Assert.Equal(1, Own(spare[3].id).home_flag);
+	}
+
+	// J20: the fusion manager reads the fusion parameters, feeds two commons (as the rarity-C tab lists
+	// them) into the main monster, then one more into its level cap; the server keeps the results.
+	[Fact]
+	public void FusionFeedsCommonsIntoTheBase()
+	{
+		GameObject obj = LogIn(17401, true);
+		FusionDataManager mgr = obj.AddComponent<FusionDataManager>();
+		Assert.True(mgr.StartUserItemDL());
+		Wait(() => !mgr.isExec);
+		Assert.True(mgr.StartRequestMonsterFusionParam());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(5, mgr.MonsterFusionParam.MaxFusionNum);
+
+		int base_id = QuestMonsterOwnID.Data.Main;
+		int[] feeds = FusionSorter.CheckCategory(UserStatus.gameInfo.MonsterTbl, FusionMonsterGousei.eCategory.RarityC).Select(m => m.id).Where(id => id != base_id).ToArray();
+		Assert.True(mgr.StartRequestFusionExpUp(base_id, feeds.Take(2).ToArray(), mgr.MonsterFusionParam.ID, mgr.MonsterFusionParam.Version));
+		Wait(() => !mgr.isExec);
+		Assert.True(mgr.FusionExpUpResult.Success);
+		Assert.Equal(new[] { 3, 2 }, new[] { mgr.FusionExpUpResult.Level, mgr.FusionExpUpResult.LevelUp });
+
+		Assert.True(mgr.StartRequestFusionMaxLevelUp(base_id, feeds[2], mgr.MonsterFusionParam.ID, mgr.MonsterFusionParam.Version));
+		Wait(() => !mgr.isExec);
+		Assert.Equal(new[] { 21, 1 }, new[] { mgr.FusionMaxLevelUpResult.MaxLevel, mgr.FusionMaxLevelUpResult.MaxLevelUp });
+		Assert.True(mgr.StartUserItemDL());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(new[] { 3, 21 }, new[] { Own(base_id).level, Own(base_id).MaxLV });
+		Assert.All(feeds.Take(3), id => Assert.Null(Own(id)));
+	}
+
+	// J21: the craft scene's manager (NewCraftMain.manager) reads the craft list, starts the claw (its gold
+	// is paid), adds three materials the material list checks, and cancels.
+	[Fact]
+	public void CraftStartsTakesMaterialsAndCancels()
+	{
+		LogIn(17501);
+		Application.LoadLevel("CraftMain");
+		EngineLoop.RunFrames(2);
+		CraftDataManager mgr = NewCraftMain.manager;
+		Assert.True(mgr.StartUserItemDL());
+		Wait(() => !mgr.isExec);
+		Assert.True(mgr.StartCraftEquipDL());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(-1, mgr.IsNowCraft());
+		Assert.Equal(new[] { 100, 101, 102 }, Enumerable.Range(0, mgr.craftItemList.GetListMax()).Select(i => mgr.craftItemList.GetItemData(i).Base.ItemID));
+
+		Assert.True(mgr.StartEntryEquipItem(ItemTbl.GetData(101).Equip.Base.EquipID));
+		Wait(() => !mgr.isExec);
+		Assert.Equal((int)AppWebCraft.eCraftStart.OK, mgr.lastEntryEqip);
+		Assert.Equal(101, mgr.IsNowCraft());
+		Assert.Equal(900, UserStatus.gameInfo.Gold);
+		Assert.InRange(mgr.craftTimeData.CountTimer.GetRemainingTime(), 590, 600);
+
+		ItemContainerDataList list = new ItemContainerDataList();
+		list.CreateList(mgr.userItemList);
+		Assert.Equal(new[] { ItemContainerData.eType.Leaf, ItemContainerData.eType.Leaf, ItemContainerData.eType.Skin, ItemContainerData.eType.Stone }, list.listData.Select(d => d.Type));
+		list.AllAdd(true, ItemContainerData.eType.Leaf);
+		list.listData[2].Check = true;
+		list.GenAddList(-1);
+		Assert.True(mgr.StartEquipAddMaterialArray(list.GetAddItemIDArray()));
+		Wait(() => !mgr.isExec);
+		Assert.Equal(new[] { 0, 0, 0 }, mgr.addMaterialResult.Select(r => r.Result));
+		Assert.True(mgr.StartCraftEquipDL());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(new[] { 2, 1, 0 }, new[] { mgr.GetNowCraftData().Mat1, mgr.GetNowCraftData().Mat2, mgr.GetNowCraftData().Mat3 });
+
+		Assert.True(mgr.RequestCraftCancel());
+		Wait(() => !mgr.isExec);
+		Assert.True(mgr.StartCraftEquipDL());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(-1, mgr.IsNowCraft());
+	}
+
+	// The force complete shows its coin cost and is a purchase: the bank answers unpaid, so the craft runs
+	// on; only the test's own paid setting completes it.
+	[Fact]
+	public void CraftForceCompleteNeedsPayment()
+	{
+		GameObject obj = LogIn(17502);
+		MobageAuth.login(null, null);		// signed in on the platform, so the purchase reaches the bank
+		CraftDataManager mgr = obj.AddComponent<CraftDataManager>();
+		Assert.True(mgr.StartEntryEquipItem(ItemTbl.GetData(100).Equip.Base.EquipID));
+		Wait(() => !mgr.isExec);
+		Assert.Equal(100, mgr.craftTimeData.ForceCompleteCost);
+
+		Assert.True(mgr.RequestForceComplete());
+		Wait(() => !mgr.isExec);
+		Assert.Equal((int)AppWebCraft.eForceComplete.ForceCompleteNG, mgr.forceComplete);
+		Assert.True(mgr.StartCraftEquipDL());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(100, mgr.IsNowCraft());
+		Assert.True(mgr.craftTimeData.CountTimer.GetRemainingTime() > 0);
+
+		Func<string, bool> paid = GameServer.Server.IsPaidTransaction;
+		try {
+			MobageBankStandIn.TestPaid = true;
+			GameServer.Server.IsPaidTransaction = id => true;
+			Assert.True(mgr.RequestForceComplete());
+			Wait(() => !mgr.isExec);
+		} finally {
+			MobageBankStandIn.TestPaid = false;
+			GameServer.Server.IsPaidTransaction = paid;
+		}
+		Assert.Equal((int)AppWebCraft.eForceComplete.ForceCompleteOK, mgr.forceComplete);
+		Assert.True(mgr.StartCraftEquipDL());
+		Wait(() => !mgr.isExec);
+		Assert.Equal(-1, mgr.IsNowCraft());
+		Assert.True(mgr.CheckCraftDone(100));
+	}
+
+	// FusionSorter.SortByMonsterLevel: higher levels first, equal levels in their first order (a long list
+	// too, where the sort itself is not stable).
+	[Theory]
+	[InlineData(new[] { 3, 5, 3 })]
+	[InlineData(new[] { 3, 5, 3, 5, 3, 5, 3, 5, 3, 5, 3, 5, 3, 5, 3, 5, 3, 5, 3, 5, 1, 9 })]
+	public void FusionSortPutsHigherLevelsFirstKeepingTies(int[] levels)
+	{
+		MonsterInfo[] infos = levels.Select((lv, i) => new MonsterInfo { id = i, level = lv }).ToArray();
+		int[] expected = Enumerable.Range(0, levels.Length).OrderByDescending(i => levels[i]).ToArray();
+		Assert.Equal(expected, FusionSorter.SortByMonsterLevel(infos).Select(m => m.id));
+	}
+
+	// The storage lists and filters read the item and monster tables: monsters sort home ones first, then
+	// by rarity down and type up (MonsterComparer); other items by item id (OtherItemComparer); each item
+	// falls in the sub-category of its kind (StorageRoot's tables) and only kits and materials take room.
+	[Fact]
+	public void StorageSortsAndFiltersByTheTables()
+	{
+		LogIn(17103, true);
+		StorageItemContainer.Data[] mons = UserStatus.gameInfo.MonsterTbl.Select(m => {
+			StorageItemContainer.Data d = new StorageItemContainer.Data();
+			d.CreateMonsterData(m.id, m.is_lock != 0, m.home_flag != 0, "", "", "", StorageItemContainer.eIcon.Monster_WV);
+			return d;
+		}).ToArray();
+		Array.Sort(mons, new MonsterComparer());
+		Assert.Equal(new[] { 54, 77, 77, 20, 20, 12, 12, 0, 0, 35, 54 }, mons.Select(d => d.MonsType));
+
+		StorageItemContainer.Data[] other = new[] { 3700, 3320, 3300, 3310 }.Select(id => {
+			StorageItemContainer.Data d = new StorageItemContainer.Data();
+			d.CreateUseItemData(id, "", "", "", StorageItemContainer.eIcon.Item, 1, ItemTbl.GetData(id));
+			return d;
+		}).ToArray();
+		Array.Sort(other, new OtherItemComparer());
+		Assert.Equal(new[] { 3300, 3310, 3320, 3700 }, other.Select(d => d.DataID));
+
+		// item id, its category, the sub-category row of its kind (field the storage list filters on), takes room
+		var cases = new (int id, StorageRoot.eCategory cat, int sub, Func<ItemData, int> kind, bool room)[] {
+			(100, StorageRoot.eCategory.Kit, (int)StorageRoot.eKitSubCategory.Head, d => d.Equip.Base.EquipArea, true),
+			(2500, StorageRoot.eCategory.MaterialItem, (int)StorageRoot.eMaterialItemSubCategory.Leather, d => d.Material.type, true),
+			(4001, StorageRoot.eCategory.Food, (int)StorageRoot.eFoodSubCategory.Fruit, d => d.Food.FoodType, false),
+			(4002, StorageRoot.eCategory.Food, (int)StorageRoot.eFoodSubCategory.Meat, d => d.Food.FoodType, false),
+			(3300, StorageRoot.eCategory.Item, (int)StorageRoot.eItemSubCategory.Other, d => d.Other.Type, false),
+			(3700, StorageRoot.eCategory.Item, (int)StorageRoot.eItemSubCategory.SkillBook, d => d.Other.Type, false),
+			(3330, StorageRoot.eCategory.Item, (int)StorageRoot.eItemSubCategory.SummonTicket, d => d.Other.Type, false),
+		};
+		foreach (var c in cases) {
+			ItemData d = ItemTbl.GetData(c.id);
+			Assert.Equal(StorageRoot.ConvCategoryItemType(c.cat), d.Base.ItemType);
+			int[] subs = Enumerable.Range(1, StorageRoot.GetSubCategoryNum(c.cat) - 1).Where(s => StorageRoot.IsCategorizedType(c.cat, s, c.kind(d))).ToArray();
+			Assert.Equal(new[] { c.sub }, subs);
+			Assert.Equal(c.room, StorageUtil.IsStorageSizeItem(d));
+		}
+	}
+
+	// The craft timer counts down from what the server reported (a finished craft from zero) and shows
+	// hours unwrapped, or minutes unwrapped without hours.
+	[Theory]
+	[InlineData(3725, 0, "01:02:05", "62:05")]
+	[InlineData(90000, 0, "25:00:00", "1500:00")]
+	[InlineData(3725, 1, "00:00:00", "00:00")]
+	[InlineData(-5, 0, "00:00:00", "00:00")]
+	public void CraftTimerShowsTheTimeLeft(int remaining, int complete, string hhmmss, string mmss)
+	{
+		CraftTimeData time = new CraftTimeData { Enable = 1, Complete = complete, RemainingTime = remaining };
+		time.CreateTimer();
+		Assert.Equal(hhmmss, time.CountTimer.GetRemainingTime_HHMMSS());
+		Assert.Equal(mmss, time.CountTimer.GetRemainingTime_MMSS());
+	}
+}

@@ -151,6 +151,8 @@ namespace Host
 
 		public static void Main(string[] args)
 		{
+			// The device's saved data (PlayerPrefs) stays between runs of the program.
+			EngineLoop.PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-standin");
 			Boot(args.Length > 0 ? args[0] : "MobageLogin");
 			EngineLoop.RunFrames(2);
 			if (Console.IsInputRedirected)

@@ -16,7 +16,7 @@ namespace UnityEngine
 		public static float FrameStep = DefaultFrameStep;           // seconds per frame; Time.deltaTime == FrameStep
 		public static Action<string> SceneLoader;                    // creates the root objects of the named scene
 		public static string ResourcesRoot;                          // the folder Resources.Load reads
-		public static string PersistentDataPath = Path.Combine(Path.GetTempPath(), "engine-data-" + Environment.ProcessId);
+		public static string PersistentDataPath = Path.Combine(Path.GetTempPath(), "engine-data-" + Guid.NewGuid().ToString("N"));
 
 		static int s_Frame;
 		public static int FrameCount { get { return s_Frame; } }

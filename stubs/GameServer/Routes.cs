@@ -852,12 +852,11 @@ namespace GameServer
 			return Fill(r, n => { n["SummonPoint"] = r.User.SummonPoint; n["StorageData"] = JsonSerializer.SerializeToNode(Storage(r)); FillBoxes(r, n); });
 		}
 
-		/// <summary>Summon points or tickets are spent here; a coin summon needs the bank's paid transaction.</summary>
-		static object Summon(Request r)
+		/// <summary>A summon's (or box summon's) cost paid: summon points or tickets are spent here; a coin summon needs the
+		/// bank's paid transaction. Null when paid, else the error reply.</summary>
+		static string PaySummonCost(Request r, JsonNode lot)
 		{
 			User u = r.User;
-			JsonNode lot = Lots(r).FirstOrDefault(l => (int)l["ID"] == r.Int("SlotType", -1));
-			if (lot == null) return "err no such summon";
 			int cost = (int)lot["Cost"], costNum = (int)lot["CostNum"];
 			switch ((int)lot["CostType"])
 			{
@@ -874,6 +873,16 @@ namespace GameServer
 				foreach (Item t in tickets) u.Items.Remove(t);
 				break;
 			}
+			return null;
+		}
+
+		static object Summon(Request r)
+		{
+			User u = r.User;
+			JsonNode lot = Lots(r).FirstOrDefault(l => (int)l["ID"] == r.Int("SlotType", -1));
+			if (lot == null) return "err no such summon";
+			string unpaid = PaySummonCost(r, lot);
+			if (unpaid != null) return unpaid;
 			JsonArray results = r.Store.Setting("summon_results").AsArray();
 			List<object> got = new List<object>();
 			for (int i = 0; i < (int)lot["SummonNum"]; i++)

@@ -49,23 +49,10 @@ namespace GameServer
 		{
 			User u = r.User;
 			JsonNode box = Box(r, out string kind);
-			int num = (int)box["SummonNum"], cost = (int)box["Cost"], costNum = (int)box["CostNum"];
+			int num = (int)box["SummonNum"];
 			if (BoxRemain(r, kind) < num) return "err the box holds too few";
-			switch ((int)box["CostType"])
-			{
-			case 0:
-				if (u.SummonPoint < cost) return "err not enough summon points";
-				u.SummonPoint -= cost;
-				break;
-			case 1:
-				if (!Paid(r)) return "err unpaid";
-				break;
-			default:
-				List<Item> tickets = u.Items.Where(i => i.ItemId == cost).Take(costNum).ToList();
-				if (tickets.Count < costNum) return "err not enough tickets";
-				foreach (Item t in tickets) u.Items.Remove(t);
-				break;
-			}
+			string unpaid = PaySummonCost(r, box);
+			if (unpaid != null) return unpaid;
 			JsonArray prizes = BoxSetting(r)["prizes"].AsArray();
 			List<object> got = new List<object>();
 			for (int i = 0; i < num; i++)

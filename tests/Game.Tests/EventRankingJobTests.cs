@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameTestKit;
 
 // Jobs J25-J30 (issue 13): the event battle (raid), its party, the rankings, the target awards, the spot
 // ranking and the quest event top, each from the root the host's scene index builds. The screens stop on
@@ -10,33 +10,6 @@ using Xunit;
 [Collection("Game")]
 public class EventRankingJobTests
 {
-	// A user logged in through AppWebLogin with the starter monster of the given intro slot.
-	static int LogIn(int id, int starter = 0, string name = "Raider")
-	{
-		AppWebLogin.DownloadError = false;
-		GameObject obj = new GameObject("Login");
-		AppWebLogin login = obj.AddComponent<AppWebLogin>();
-		login.Request(id, name, 0);
-		Assert.True(EngineLoop.RunUntil(() => login.IsDone() || AppWebLogin.DownloadError, 2000));
-		UnityEngine.Object.Destroy(obj);
-		if (starter >= 0) Post("Game2/Home/SetIntroSelectMonster.php", "user_id", id, "select_idx", starter);
-		return id;
-	}
-
-	static string Post(string path, params object[] fields)
-	{
-		AppWeb web = new GameObject("Post").AddComponent<AppWeb>();
-		web.CodePath = path;
-		WWWForm form = new WWWForm();
-		for (int i = 0; i < fields.Length; i += 2) form.AddField((string)fields[i], fields[i + 1].ToString());
-		web.SetWWWForm(form);
-		string text = null;
-		web.ExecRequest(t => text = t, null, true);
-		Assert.True(EngineLoop.RunUntil(() => web.IsDone(), 300));
-		Assert.False(web.IsError());
-		return text;
-	}
-
 	// The scene loaded as the code loads it; the host's scene index builds its roots.
 	static T Scene<T>(string scene) where T : Component
 	{
@@ -49,26 +22,15 @@ public class EventRankingJobTests
 	static void Done(bool started, Func<bool> busy)
 	{
 		Assert.True(started);
-		Assert.True(EngineLoop.RunUntil(() => !busy(), 600));
-	}
-
-	static T Field<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-	}
-
-	static void Call(object o, string name, params object[] args)
-	{
-		o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
+		Wait(() => !busy());
 	}
 
 	// A state machine sent to a state (as its own code would), run until it is back in the state `back`.
 	static void Step(StateBehaviour s, int state, int back)
 	{
-		FieldInfo now = typeof(StateBehaviour).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic);
-		Call(s, "ChangeState", state);
-		Assert.True(EngineLoop.RunUntil(() => (int)now.GetValue(s) == state, 30));
-		Assert.True(EngineLoop.RunUntil(() => (int)now.GetValue(s) == back, 600));
+		ChangeState(s, state);
+		Wait(() => StateOf(s) == state, 30);
+		Wait(() => StateOf(s) == back);
 	}
 
 	static EventBattleManager Lobby()
@@ -84,7 +46,7 @@ public class EventRankingJobTests
 	public void EventBattleSortieReportsDamageOnReturn()
 	{
 		ServerFixture.NewGlobals();
-		int uid = LogIn(17101);
+		int uid = LogIn(17101, "Raider", 0);
 		EventBattleManager m = Lobby();
 		EventBattleOfferData offer = m.offerList.Single(o => o.OwnerName == "Aki");
 		Assert.Equal(0, offer.State);
@@ -120,8 +82,8 @@ public class EventRankingJobTests
 	public void OwnerAsksTickedFriendAndKeepsPlan()
 	{
 		ServerFixture.NewGlobals();
-		int friend = LogIn(17102, 1, "Helper");
-		LogIn(9001, -1, "Aki");
+		int friend = LogIn(17102, "Helper", 1);
+		LogIn(9001, "Aki");
 		EventBattleManager m = Scene<EventBattleManager>("EventBattleSetting");
 		Done(m.RequestNowEventBattleID(), () => m.isExec);
 		int raid = m.nowEventBattleID;
@@ -147,7 +109,7 @@ public class EventRankingJobTests
 	public void FullPowerSortieAndPetitPot()
 	{
 		ServerFixture.NewGlobals();
-		int uid = LogIn(17103);
+		int uid = LogIn(17103, "Raider", 0);
 		EventBattleManager m = Lobby();
 		int raid = m.offerList.Single(o => o.OwnerName == "Aki").DataID;
 		Done(m.RequestBattleStart(raid, true), () => m.isExec);
@@ -193,7 +155,7 @@ public class EventRankingJobTests
 	public void EventPartyAutoCreateThenSetPartySaves()
 	{
 		ServerFixture.NewGlobals();
-		int uid = LogIn(17104);
+		int uid = LogIn(17104, "Raider", 0);
 		Post("Game2/MonsterSlot/CallMonsterSlot.php", "UserID", uid, "SlotType", 300);
 		Post("Game2/MonsterSlot/CallMonsterSlot.php", "UserID", uid, "SlotType", 300);
 		EventBattleParty party = Scene<EventBattleParty>("EventBattleParty");
@@ -223,7 +185,7 @@ public class EventRankingJobTests
 	public void EmptyEventPartyIsResetToQuestParty()
 	{
 		ServerFixture.NewGlobals();
-		int uid = LogIn(17105);
+		int uid = LogIn(17105, "Raider", 0);
 		AppWebQuest quest = new GameObject("Quest").AddComponent<AppWebQuest>();
 		quest.RequestMonsterOwnIDTbl(uid);
 		Assert.True(EngineLoop.RunUntil(() => quest.IsDone(), 300));
@@ -240,7 +202,7 @@ public class EventRankingJobTests
 	public void RankingManagerRequestsThePageOfOwnRank()
 	{
 		ServerFixture.NewGlobals();
-		int uid = LogIn(17106);
+		int uid = LogIn(17106, "Raider", 0);
 		EventBattleManager m = Lobby();
 		int raid = m.offerList.Single(o => o.OwnerName == "Aki").DataID;
 		Done(m.RequestBattleStart(raid, false), () => m.isExec);
@@ -262,7 +224,7 @@ public class EventRankingJobTests
 	public void RankingPageBoundsAndTeamRows()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(17107, -1);
+		LogIn(17107, "Raider");
 		RankingManager.eventID = 1;
 		RankingManager r = Scene<RankingManager>("Ranking");
 		Done(r.RequestTeamRanking(), () => r.isExec);
@@ -277,7 +239,7 @@ public class EventRankingJobTests
 	public void TargetAwardClaimMarksAwardTaken()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(17108, -1);
+		LogIn(17108, "Raider");
 		RankingManager.eventID = 1;
 		RankingManager r = Scene<RankingManager>("TargetAward");
 		Done(r.RequestTargetAward(), () => r.isExec);
@@ -296,7 +258,7 @@ public class EventRankingJobTests
 	public void TargetAwardClaimStates(int award, int state)
 	{
 		ServerFixture.NewGlobals();
-		LogIn(17110 + award, -1);
+		LogIn(17110 + award, "Raider");
 		RankingManager.eventID = 1;
 		RankingManager r = Scene<RankingManager>("TargetAward");
 		Done(r.RequestTargetAward(), () => r.isExec);
@@ -315,17 +277,16 @@ public class EventRankingJobTests
 	public void SpotRankingListsEventsAndOpensRanking()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(17113, -1);
+		LogIn(17113, "Raider");
 		SpotRanking.IsTeam = false;
 		SpotRanking spot = Scene<SpotRanking>("SpotRankingHome");
 		Call(spot, "UpdateInfo");
-		Assert.True(EngineLoop.RunUntil(() => !Field<bool>(spot, "m_NetworkProcess"), 300));
-		object info = spot.GetType().GetField("m_Info", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(spot);
-		SpotRanking.SpotRankingInfo[] events = (SpotRanking.SpotRankingInfo[])info.GetType().GetField("info").GetValue(info);
+		Assert.True(EngineLoop.RunUntil(() => !Get<bool>(spot, "m_NetworkProcess"), 300));
+		SpotRanking.SpotRankingInfo[] events = Get<SpotRanking.SpotRankingInfo[]>(Get(spot, "m_Info"), "info");
 		Assert.Equal(5, events.Length);
 
-		spot.GetType().GetField("m_HitIdx", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(spot, 4);
-		Call(spot, "ChangeState", 2);		// Ranking
+		Set(spot, "m_HitIdx", 4);
+		ChangeState(spot, 2);		// Ranking
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Ranking", 120));
 		Assert.Equal(events[4].id, RankingManager.eventID);
 		Assert.False(RankingMain.isTeamRanking);
@@ -336,11 +297,11 @@ public class EventRankingJobTests
 	public void QuestEventTopLoadsEventData()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(17114, -1);
+		LogIn(17114, "Raider");
 		TansakuEventRootManage top = Scene<TansakuEventRootManage>("QuestEventRoot");
-		Assert.True(EngineLoop.RunUntil(() => Field<int>(top, "m_EventID") >= 0 && !Field<bool>(top, "m_NetworkProcess"), 300));
-		Assert.Equal(2, Field<int>(top, "m_EventID"));
-		Assert.Equal("RankingAward/index.html", Field<string>(top, "m_Path_RankingAward"));
-		Assert.Equal(1, Field<int>(top, "m_Ver_Help"));
+		Assert.True(EngineLoop.RunUntil(() => Get<int>(top, "m_EventID") >= 0 && !Get<bool>(top, "m_NetworkProcess"), 300));
+		Assert.Equal(2, Get<int>(top, "m_EventID"));
+		Assert.Equal("RankingAward/index.html", Get<string>(top, "m_Path_RankingAward"));
+		Assert.Equal(1, Get<int>(top, "m_Ver_Help"));
 	}
 }

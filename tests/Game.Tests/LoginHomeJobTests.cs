@@ -1,7 +1,7 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameTestKit;
 using Object = UnityEngine.Object;
 
 // Issue 9's jobs: login and start (J1), the startup data update (J2), the first launch (J3), the home screen (J4),
@@ -11,14 +11,6 @@ using Object = UnityEngine.Object;
 [Collection("Game")]
 public class LoginHomeJobTests
 {
-	const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
-
-	static object Call(object o, string method, params object[] args) { return o.GetType().GetMethod(method, Any).Invoke(o, args); }
-	static void SetField(object o, string field, object value) { o.GetType().GetField(field, Any).SetValue(o, value); }
-	static object GetField(object o, string field) { return o.GetType().GetField(field, Any).GetValue(o); }
-	static void Change(StateBehaviour sb, int state) { typeof(StateBehaviour).GetMethod("ChangeState", Any).Invoke(sb, new object[] { state }); }
-	static int StateOf(StateBehaviour sb) { return (int)typeof(StateBehaviour).GetField("m_State", Any).GetValue(sb); }
-
 	// MobageLogin's states and HomeMenu's, by number.
 	const int LoginSignIn = 2, LoginCheck = 3, LoginAppLogin = 7, LoginDownload = 14;
 	const int MenuDispLoop = 2, MenuWarnStartAdv = 3, MenuLoginBonus = 4, MenuQuestSelect = 13, MenuQuestResume = 15,
@@ -30,17 +22,17 @@ public class LoginHomeJobTests
 	{
 		Environment.SetEnvironmentVariable("MOBAGE_USER_ID", platform_id.ToString());
 		foreach (string flag in new[] { "s_SkipTitle", "s_ForceUpdateAssetBundle" })	// a new process: not set by a ReturnLogin before
-			typeof(MobageLogin).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+			Set(typeof(MobageLogin), flag, false);
 		try
 		{
 			Host.Start.Boot("MobageLogin");
 			MobageLogin login = (MobageLogin)Object.FindObjectOfType(typeof(MobageLogin));
 			MobageLogin.SetProgressCount(0);
 			EngineLoop.RunFrames(2);				// CompanyLogo: stops on CompanyLogoPrefab
-			Change(login, LoginSignIn);
+			ChangeState(login, LoginSignIn);
 			Assert.True(EngineLoop.RunUntil(() => PlatformAccountManager.GetUserID() == platform_id, 30));
 			EngineLoop.RunFrames(2);				// TitleTop: stops on TitleTopPrefab
-			Change(login, LoginCheck);
+			ChangeState(login, LoginCheck);
 			return login;
 		}
 		finally { Environment.SetEnvironmentVariable("MOBAGE_USER_ID", null); }
@@ -61,7 +53,7 @@ public class LoginHomeJobTests
 		StartLogin(platform_id);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeIntro", 2000));
 		HomeIntroSelectMonster pick = new GameObject("HomeIntroSelectMonster").AddComponent<HomeIntroSelectMonster>();
-		SetField(pick, "m_SelectedIndex", select_idx);
+		Set(pick, "m_SelectedIndex", select_idx);
 		AppWeb send = (AppWeb)Call(pick, "SendSelectMonster");		// its SetupHomeMenu state stops on MentorWindowPrefab first
 		Assert.True(EngineLoop.RunUntil(() => send.IsDone(), 300));
 		Assert.False(send.IsError());
@@ -186,7 +178,7 @@ public class LoginHomeJobTests
 			Call(menu, "CallbackButtonMenuOn", (int)HomeMainButtonMenu.BtnType.Tansaku);
 			EngineLoop.RunFrames(1);
 			Assert.Equal(state, StateOf(menu));
-			Assert.Equal(warning, GetField(menu, "m_WarnAdvType").ToString());
+			Assert.Equal(warning, Get(menu, "m_WarnAdvType").ToString());
 		}
 		finally
 		{
@@ -273,13 +265,13 @@ public class LoginHomeJobTests
 			menu = OpenHome(true);
 			AppWebQuest restart = menu.gameObject.AddComponent<AppWebQuest>();	// QuestResume's request (its Init stops first)
 			restart.RequestRestartQuest(uid);
-			SetField(menu, "m_AppWebQuest", restart);
+			Set(menu, "m_AppWebQuest", restart);
 			Assert.True(EngineLoop.RunUntil(() => restart.IsDone(), 300));
 			Call(menu, "ExecState_QuestResume");
 			Assert.Equal("TansakuMap01", BMApplication.GetLoadedLevelName());
 
-			SetField(menu, "m_CallDeleteResumeDataState", MenuFusionWarn);		// as WarnResumeData's "yes" after FusionWarn
-			Change(menu, MenuDeleteResumeData);
+			Set(menu, "m_CallDeleteResumeDataState", MenuFusionWarn);		// as WarnResumeData's "yes" after FusionWarn
+			ChangeState(menu, MenuDeleteResumeData);
 			Assert.True(EngineLoop.RunUntil(() => BMApplication.GetLoadedLevelName() == "FusionMain", 300));
 			Assert.False(QuestResumeData.CheckValid());
 			OpenHome(true);
@@ -324,8 +316,8 @@ public class LoginHomeJobTests
 	public void OfflineRequestIsTriedAgainEveryFiveSeconds()
 	{
 		ServerFixture.NewGlobals();
-		typeof(DisconnectDialog).GetField("prev_disp_time", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1L);	// a new process
-		typeof(DisconnectDialog).GetField("flag_open", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Set(typeof(DisconnectDialog), "prev_disp_time", -1L);	// a new process
+		Set(typeof(DisconnectDialog), "flag_open", false);
 		EngineLoop.Reachability = NetworkReachability.NotReachable;
 		AppWeb web = new GameObject("Version").AddComponent<AppWeb>();
 		web.CodePath = "Game2/GetParamVersion.php";

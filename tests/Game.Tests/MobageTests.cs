@@ -1,42 +1,18 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameTestKit;
 
 [Collection("Game")]
 public class MobageTests
 {
-	static T Field<T>(object obj, string name)
-	{
-		return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
-	}
-
-	// The platform signs in the user named by MOBAGE_USER_ID/MOBAGE_NICKNAME, as the login scene does.
-	static void SignIn(string id, string nickname)
-	{
-		Environment.SetEnvironmentVariable("MOBAGE_USER_ID", id);
-		Environment.SetEnvironmentVariable("MOBAGE_NICKNAME", nickname);
-		try
-		{
-			PlatformAccountManager.PlatformInitialize();
-			PlatformAccountManager.Initialize();
-			PlatformAccountManager.PauseLoginDlg(false);
-			Assert.True(EngineLoop.RunUntil(() => PlatformAccountManager.GetPlatformID() == int.Parse(id), 10));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("MOBAGE_USER_ID", null);
-			Environment.SetEnvironmentVariable("MOBAGE_NICKNAME", null);
-		}
-	}
-
 	// The login job's Mobage step: the NickName state asks MobagePeople.getCurrentUser, and
 	// MobageLogin.onGetCurrentUserComplete takes the signed-in user's nickname, gender and grade.
 	[Fact]
 	public void LoginNickNameStepTakesSignedInUser()
 	{
 		EngineLoop.Reset();
-		SignIn("20000042", "Tester");
+		SignIn(20000042, "Tester", 10);
 		UserStatus.BeginEdit();
 		UserStatus.systemInfo.Grade = -1;
 		UserStatus.EndEdit();
@@ -44,12 +20,12 @@ public class MobageTests
 		GameObject obj = new GameObject("MobageLogin");
 		obj.SetActive(false);	// only the NickName step runs, not the whole state machine
 		MobageLogin login = obj.AddComponent<MobageLogin>();
-		typeof(MobageLogin).GetMethod("InitState_NickName", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(login, null);
-		Assert.Null(Field<string>(login, "m_NickName"));	// the answer comes on a later frame
-		Assert.True(EngineLoop.RunUntil(() => Field<string>(login, "m_NickName") != null, 10));
+		Call(login, "InitState_NickName");
+		Assert.Null(Get<string>(login, "m_NickName"));	// the answer comes on a later frame
+		Assert.True(EngineLoop.RunUntil(() => Get<string>(login, "m_NickName") != null, 10));
 
-		Assert.Equal("Tester", Field<string>(login, "m_NickName"));
-		Assert.Equal("male", Field<string>(login, "m_Gender"));
+		Assert.Equal("Tester", Get<string>(login, "m_NickName"));
+		Assert.Equal("male", Get<string>(login, "m_Gender"));
 		Assert.Equal(1, UserStatus.systemInfo.Grade);
 	}
 
@@ -59,7 +35,7 @@ public class MobageTests
 	public void ShopPurchaseEndsUnpaid()
 	{
 		ServerFixture.NewGlobals();
-		SignIn("20000043", "Buyer");
+		SignIn(20000043, "Buyer", 10);
 
 		GameObject obj = new GameObject("Shop");
 		AppWebShop shop = obj.AddComponent<AppWebShop>();
@@ -67,6 +43,6 @@ public class MobageTests
 		Assert.True(EngineLoop.RunUntil(() => shop.IsDone(), 300));
 
 		Assert.Equal(6, shop.errorCode);
-		Assert.Equal(MobagePurchase.Error.BankCancel, Field<MobagePurchase.Error>(obj.GetComponent<MobagePurchase>(), "m_Error"));
+		Assert.Equal(MobagePurchase.Error.BankCancel, Get<MobagePurchase.Error>(obj.GetComponent<MobagePurchase>(), "m_Error"));
 	}
 }

@@ -1,7 +1,7 @@
-using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static GameTestKit;
 
 // Jobs: options (J31), tutorial (J14) and the debug scenes, each from the start's scene index and commands.
 [Collection("Game")]
@@ -13,18 +13,6 @@ public class OptionTutorialDebugJobTests
 	{
 		ServerFixture.NewGlobals();
 		BMLoadingObj.SetEnableDestroy(true);
-	}
-
-	// A user logged in through AppWebLogin (login.php, then the master tables and TutorialData.php).
-	static void LogIn(int user_id)
-	{
-		AppWebLogin.DownloadError = false;
-		GameObject obj = new GameObject("Login");
-		AppWebLogin login = obj.AddComponent<AppWebLogin>();
-		login.Request(user_id, "Debug", 0);
-		Assert.True(EngineLoop.RunUntil(() => login.IsDone() || AppWebLogin.DownloadError, 3000));
-		Assert.False(AppWebLogin.DownloadError);
-		Object.Destroy(obj);
 	}
 
 	static bool Reaches(string scene) { return EngineLoop.RunUntil(() => Application.loadedLevelName == scene, 300); }
@@ -73,7 +61,7 @@ public class OptionTutorialDebugJobTests
 		help.OptionUI_Help_Prefab = EngineLoop.NewPrefab("OptionUI_Help").AddComponent<OptionUI_Help>();
 		EngineLoop.RunFrames(2);
 		OptionUI_Help ui = help.gameObject.GetComponentInChildren<OptionUI_Help>();
-		OptionHelpItem[] items = (OptionHelpItem[])typeof(OptionUI_Help).GetField("m_Data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ui);
+		OptionHelpItem[] items = Get<OptionHelpItem[]>(ui, "m_Data");
 		Assert.Equal(new[] { "Category 1", "Item 1", "Item 2", "Category 2", "Item 3" }, System.Array.ConvertAll(items, i => i.m_ItemName));
 		Assert.Equal(new[] { true, false, false, true, false }, System.Array.ConvertAll(items, i => i.m_IsParent));
 		Assert.Equal("Text 2, line 1.\nText 2, line 2.", items[2].m_FullText);
@@ -97,7 +85,7 @@ public class OptionTutorialDebugJobTests
 	public void TutorialLessonsLoadAndABonusIsReceived()
 	{
 		Fresh();
-		LogIn(15101);
+		LogIn(15101, "Debug");
 		Assert.Equal(3, TutorialData.Tbl.Length);
 		Assert.Equal("Adventures", TutorialData.Tbl[1].TitleText);
 		Assert.Equal(TutorialData.Bonus.Gold, TutorialData.Tbl[0].BonusType);
@@ -108,35 +96,17 @@ public class OptionTutorialDebugJobTests
 		IntroSequence.IncreaseSequenceNo(IntroSequence.ExecutePoint.HomeMenuInit);
 		Assert.Equal(IntroSequence.Nursery_01_01, IntroSequence.GetSequenceNo());
 
-		WWWForm form = new WWWForm();
-		form.AddField("user_id", UserStatus.systemInfo.UserID);
-		form.AddField("tutorial_id", TutorialData.Tbl[0].id);
-		HomeMenuInfo reply = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Tutorial/ReceiveBonus.php", form));
+		HomeMenuInfo reply = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Tutorial/ReceiveBonus.php", "user_id", UserStatus.systemInfo.UserID, "tutorial_id", TutorialData.Tbl[0].id));
 		PresentData bonus = System.Array.Find(reply.present, p => p.comment == "Your home");
 		Assert.Equal((int)PresentData.Type.Money, bonus.type);
 		Assert.Equal(100, bonus.num);
 		Assert.Equal(reply.present.Length, reply.present_num);
 
-		form = new WWWForm();
-		form.AddField("user_id", UserStatus.systemInfo.UserID);
-		form.AddField("home_main", 1);
-		HomeMenuInfo info = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Home/GetHomeMainInfo.php", form));
+		HomeMenuInfo info = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Home/GetHomeMainInfo.php", "user_id", UserStatus.systemInfo.UserID, "home_main", 1));
 		TutorialAchieve achieve = new GameObject("Achieve").AddComponent<TutorialAchieve>();
 		achieve.SetStateText(info.tutorial);
 		Assert.Equal(TutorialAchieve.State.Finish, achieve.StateTbl[0]);
 		Assert.Equal(TutorialAchieve.State.None, achieve.StateTbl[1]);
-	}
-
-	static string Post(string path, WWWForm form)
-	{
-		AppWeb web = new GameObject("Web").AddComponent<AppWeb>();
-		web.CodePath = path;
-		web.SetWWWForm(form);
-		string text = null;
-		web.ExecRequest(t => text = t, null, true);
-		Assert.True(EngineLoop.RunUntil(() => web.IsDone(), 300));
-		Assert.False(web.IsError());
-		return text;
 	}
 
 	// The step table: each execute point moves only the steps it lists; any other step stays.
@@ -171,7 +141,7 @@ public class OptionTutorialDebugJobTests
 	public void LessonStatesPickTheMenuIcon(string states, Tutorial.PopupIcon icon, int openLevel, bool level0Cleared)
 	{
 		Fresh();
-		if (TutorialData.Tbl == null) LogIn(15102);
+		if (TutorialData.Tbl == null) LogIn(15102, "Debug");
 		TutorialAchieve achieve = new GameObject("Achieve").AddComponent<TutorialAchieve>();
 		achieve.SetStateText(states);
 		Assert.Equal(icon, Tutorial.GetPopupIconState(achieve));
@@ -210,7 +180,7 @@ public class OptionTutorialDebugJobTests
 	public void ViewerWithoutUserLogsInAgainAndReturns()
 	{
 		Fresh();
-		LogIn(15201);
+		LogIn(15201, "Debug");
 		PlayerPrefs.SetInt("LastLoginID", 15201);
 		UserStatus.BeginEdit();
 		UserStatus.systemInfo.UserID = -1;
@@ -229,7 +199,7 @@ public class OptionTutorialDebugJobTests
 	public void BattleTestKeepsTheBossAndStartsTheBattle()
 	{
 		Fresh();
-		LogIn(15301);
+		LogIn(15301, "Debug");
 		PlayerPrefs.SetInt("LastLoginID", 15301);
 		PlayerPrefs.DeleteKey("BattleDebugSetting");
 		BMApplication.LoadLevel("Title");
@@ -272,7 +242,7 @@ public class OptionTutorialDebugJobTests
 	public void SlotViewerOpensTheSummonWithThePickedMonster()
 	{
 		Fresh();
-		LogIn(15401);
+		LogIn(15401, "Debug");
 		Application.LoadLevel("SlotViewer");
 		Assert.True(Reaches("SlotViewer"));
 		try
@@ -291,11 +261,7 @@ public class OptionTutorialDebugJobTests
 	public void OwnMonsterScreenListsTheMonsters()
 	{
 		Fresh();
-		LogIn(15501);
-		WWWForm form = new WWWForm();
-		form.AddField("user_id", 15501);
-		form.AddField("select_idx", 1);
-		Post("Game2/Home/SetIntroSelectMonster.php", form);
+		LogIn(15501, "Debug", 1);
 		UserStatus.gameInfo.SetMosterInfo(null);
 		Application.LoadLevel("DebugOwnMonster");
 		Assert.True(EngineLoop.RunUntil(() => UserStatus.gameInfo.GetOwnMonsterNum() > 0, 300));

@@ -3,41 +3,12 @@ using System.Collections;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static GameTestKit;
 
 // The game's own classes that issue 6 added, each on its callers' path.
 [Collection("Game")]
 public class ProjectClassesTests
 {
-	// A user logged in through AppWebLogin's login.php (the table loading after it is not waited for),
-	// holding the starter monster of the given intro slot.
-	static int LogInWithStarter(int user_id, int select_idx)
-	{
-		AppWebLogin.DownloadError = false;
-		GameObject obj = new GameObject("Login");
-		obj.AddComponent<AppWebLogin>().Request(user_id, "Classes", 0);
-		Assert.True(EngineLoop.RunUntil(() => UserStatus.systemInfo.LoginKey != string.Empty || AppWebLogin.DownloadError, 300));
-		UnityEngine.Object.Destroy(obj);
-
-		AppWeb select = new GameObject("Select").AddComponent<AppWeb>();
-		select.CodePath = "Game2/Home/SetIntroSelectMonster.php";
-		WWWForm form = new WWWForm();
-		form.AddField("user_id", user_id);
-		form.AddField("select_idx", select_idx);
-		select.SetWWWForm(form);
-		select.ExecRequest(null, null, true);
-		Assert.True(EngineLoop.RunUntil(() => select.IsDone(), 300));
-		Assert.False(select.IsError());
-		return user_id;
-	}
-
-	static T Run<T>(T web, Action<T> request) where T : AppWebBase
-	{
-		request(web);
-		Assert.True(EngineLoop.RunUntil(() => web.IsDone(), 300));
-		Assert.False(web.IsError());
-		return web;
-	}
-
 	// Scene loads recorded by name; the scene "ServerErrorScene" gets its root class.
 	static System.Collections.Generic.List<string> RecordScenes()
 	{
@@ -56,9 +27,9 @@ public class ProjectClassesTests
 	public void OwnMonsterListAndPartyReachTheHomeScreen()
 	{
 		ServerFixture.NewGlobals();
-		int uid = LogInWithStarter(16101, 1);
+		int uid = LogIn(16101, "Classes", 1, loadTables: false);
 		QuestMonsterOwnID.Clear();
-		Run(new GameObject("Quest").AddComponent<AppWebQuest>(), q => q.RequestMonsterOwnIDTbl(uid));
+		Run(new GameObject("Quest").AddComponent<AppWebQuest>(), q => q.RequestMonsterOwnIDTbl(uid), 300);
 
 		HomeLoadingProcess.StartProcess();
 		AppWebUserOwnMonster own = HomeLoadingProcess.GetOwnMonster();
@@ -70,8 +41,8 @@ public class ProjectClassesTests
 		Assert.Equal(1, home[0].home_flag);
 		Assert.Equal(0, home[0].is_lock);
 
-		Run(own, o => o.RequestMonsterLock(home[0].own_id, true));
-		Run(own, o => o.RequestMonsterList(true));
+		Run(own, o => o.RequestMonsterLock(home[0].own_id, true), 300);
+		Run(own, o => o.RequestMonsterList(true), 300);
 		Assert.Equal(1, UserStatus.gameInfo.GetOwnMonsterInfoByID(home[0].own_id).is_lock);
 		HomeLoadingProcess.Finish();
 	}
@@ -81,7 +52,7 @@ public class ProjectClassesTests
 	public void QuestDataFillsQuestAndTrapTables()
 	{
 		ServerFixture.NewGlobals();
-		LogInWithStarter(16102, 0);
+		LogIn(16102, "Classes", 0, loadTables: false);
 		AppWebQuestData data = new GameObject("QuestData").AddComponent<AppWebQuestData>();
 		data.GetQuestData();
 		Assert.True(EngineLoop.RunUntil(() => data.isComplete || AppWebLogin.DownloadError, 300));
@@ -97,26 +68,26 @@ public class ProjectClassesTests
 	public void QuestStartRestartAndResumeData()
 	{
 		ServerFixture.NewGlobals();
-		int uid = LogInWithStarter(16103, 0);
+		int uid = LogIn(16103, "Classes", 0, loadTables: false);
 		AppWebQuest quest = new GameObject("Quest").AddComponent<AppWebQuest>();
-		Run(quest, q => q.RequestMonsterOwnIDTbl(uid));
+		Run(quest, q => q.RequestMonsterOwnIDTbl(uid), 300);
 		QuestDataTbl.SetMapData(null);
-		Run(quest, q => q.RequestJoinQuest(uid, 1, 0, QuestMonsterOwnID.Data));
+		Run(quest, q => q.RequestJoinQuest(uid, 1, 0, QuestMonsterOwnID.Data), 300);
 		Assert.Equal(5, QuestDataTbl.Instance.GetMapTargetIdx());
 		Assert.NotNull(UserStatus.gameInfo.PartyStatus);
 
 		AppWebQuestResumeData resume = new GameObject("Resume").AddComponent<AppWebQuestResumeData>();
-		Run(resume, r => r.UpdateLocalData(uid));
+		Run(resume, r => r.UpdateLocalData(uid), 300);
 		Assert.True(QuestResumeData.CheckValid());
 		Assert.Equal(1, QuestResumeData.GetPlaceID());
 
 		QuestDataTbl.SetMapData(null);
-		Run(quest, q => q.RequestRestartQuest(uid));
+		Run(quest, q => q.RequestRestartQuest(uid), 300);
 		Assert.Equal(5, QuestDataTbl.Instance.GetMapTargetIdx());
 
-		Run(resume, r => r.ClearData(uid));
+		Run(resume, r => r.ClearData(uid), 300);
 		Assert.False(QuestResumeData.CheckValid());
-		Run(resume, r => r.UpdateLocalData(uid));
+		Run(resume, r => r.UpdateLocalData(uid), 300);
 		Assert.Equal(-1, QuestResumeData.GetQuestID());
 	}
 

@@ -1,7 +1,7 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameTestKit;
 
 // Quest select, exploration, battle and result (issue 10). Each screen's root comes from the start's scene
 // index; where it stops on an inspector reference (see the README), its own requests, replies and rules
@@ -9,33 +9,6 @@ using Xunit;
 [Collection("Game")]
 public class QuestBattleJobTests
 {
-	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
-	static object Call(object o, string name, params object[] args)
-	{
-		Type t = o as Type ?? o.GetType();
-		for (; t != null; t = t.BaseType)
-		{
-			MethodInfo m = t.GetMethod(name, Any);
-			if (m != null) return m.Invoke(o is Type ? null : o, args);
-		}
-		throw new MissingMethodException(name);
-	}
-
-	static FieldInfo Field(object o, string name)
-	{
-		for (Type t = o as Type ?? o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, Any);
-			if (f != null) return f;
-		}
-		throw new MissingFieldException(name);
-	}
-
-	static object Get(object o, string name) { return Field(o, name).GetValue(o is Type ? null : o); }
-
-	static void Set(object o, string name, object value) { Field(o, name).SetValue(o is Type ? null : o, value); }
-
 	static void Wait(object o, string busyFlag)
 	{
 		Assert.True(EngineLoop.RunUntil(() => !(bool)Get(o, busyFlag), 300));
@@ -48,20 +21,8 @@ public class QuestBattleJobTests
 		PlatformAccountManager.PlatformInitialize();
 		PlatformAccountManager.Initialize();
 		Assert.True(EngineLoop.RunUntil(() => PlatformAccountManager.isPlatformLogin(), 10));
-		AppWebLogin login = new GameObject("Login").AddComponent<AppWebLogin>();
-		login.Request(uid, "Quester", 0);
-		Assert.True(EngineLoop.RunUntil(() => login.IsDone() || AppWebLogin.DownloadError, 3000));
-		AppWeb select = new GameObject("Select").AddComponent<AppWeb>();
-		select.CodePath = "Game2/Home/SetIntroSelectMonster.php";
-		WWWForm form = new WWWForm();
-		form.AddField("user_id", uid);
-		form.AddField("select_idx", 1);
-		select.SetWWWForm(form);
-		select.ExecRequest(null, null, true);
-		Assert.True(EngineLoop.RunUntil(() => select.IsDone(), 300));
-		AppWebQuest party = new GameObject("Party").AddComponent<AppWebQuest>();
-		party.RequestMonsterOwnIDTbl(uid);
-		Assert.True(EngineLoop.RunUntil(() => party.IsDone(), 300));
+		GameTestKit.LogIn(uid, "Quester", 1);
+		Run(new GameObject("Party").AddComponent<AppWebQuest>(), w => w.RequestMonsterOwnIDTbl(uid), 300);
 		return uid;
 	}
 
@@ -238,7 +199,7 @@ public class QuestBattleJobTests
 		// The game over's end leads to Exit (no log was collected: each log entry saves the fighters'
 		// inputs, which come with their models).
 		Set(typeof(BMApplication), "s_next_lv", "");
-		Call(battle, "ChangeState", (int)BattleMain.eState.Exit);
+		ChangeState(battle, (int)BattleMain.eState.Exit);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeMain", 600));
 	}
 
@@ -329,7 +290,7 @@ public class QuestBattleJobTests
 		QuestClear_RequestFriend request = new GameObject("RequestFriend").AddComponent<QuestClear_RequestFriend>();
 		Set(request, "m_Info", result.supporter.guest);
 		Set(request, "m_HitBtnIdx", 0);
-		Call(request, "ChangeState", 1);
+		ChangeState(request, 1);
 		EngineLoop.RunFrames(2);
 		FriendRequestSend send = request.GetComponent<FriendRequestSend>();
 		Assert.True(EngineLoop.RunUntil(() => send.isEnd, 300));

@@ -1,8 +1,8 @@
 using System;
-using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static GameTestKit;
 
 // Issue 14: friends (J9), another player's home (J10), invite (J11), info box (J12), bulletin board (J13)
 // and the guest sign-in prompt (J32), through the game's own classes against the server stand-in. The
@@ -11,59 +11,26 @@ using Xunit;
 [Collection("Game")]
 public class SocialJobTests
 {
-	static void LogIn(int id, string name, int gender = 0)
-	{
-		AppWebLogin.DownloadError = false;
-		GameObject obj = new GameObject("Login");
-		obj.AddComponent<AppWebLogin>().Request(id, name, gender);
-		Assert.True(EngineLoop.RunUntil(() => UserStatus.systemInfo.LoginKey != string.Empty || AppWebLogin.DownloadError, 300));
-		UnityEngine.Object.Destroy(obj);
-	}
-
 	static T New<T>() where T : Component { return new GameObject(typeof(T).Name).AddComponent<T>(); }
-
-	static T Run<T>(T web, Action<T> request) where T : AppWebBase
-	{
-		request(web);
-		Assert.True(EngineLoop.RunUntil(() => web.IsDone(), 300));
-		return web;
-	}
-
-	static void Wait(Func<bool> done) { Assert.True(EngineLoop.RunUntil(done, 300)); }
-
-	static string Post(string path, params object[] fields)
-	{
-		AppWeb web = New<AppWeb>();
-		string reply = null;
-		web.CodePath = "Game2/" + path;
-		WWWForm form = new WWWForm();
-		for (int i = 0; i < fields.Length; i += 2) form.AddField((string)fields[i], fields[i + 1].ToString());
-		web.SetWWWForm(form);
-		web.ExecRequest(t => reply = t, null, true);
-		Wait(() => web.IsDone());
-		return reply;
-	}
 
 	// The home info that HomeLoadingProcess pre-sends and HomeMenu reads.
 	static HomeMenuInfo HomeInfo()
 	{
 		HomeLoadingProcess.StartProcess();
-		Wait(() => HomeLoadingProcess.GetHomeMenuInfo().IsDone());
+		Wait(() => HomeLoadingProcess.GetHomeMenuInfo().IsDone(), 300);
 		HomeMenuInfo info = JsonMapper.ToObject<HomeMenuInfo>(HomeLoadingProcess.GetHomeMenuInfoResponse());
 		HomeLoadingProcess.Finish();
 		return info;
 	}
 
 	// The other home's info as HomeOtherRoot fetches it.
-	static string OtherHomeText(int user_id) { return Post("Home/GetOtherHomeInfo.php", "user_id", user_id, "pl_user_id", UserStatus.systemInfo.UserID); }
+	static string OtherHomeText(int user_id) { return Post("Game2/Home/GetOtherHomeInfo.php", "user_id", user_id, "pl_user_id", UserStatus.systemInfo.UserID); }
 	static OtherHomeMenuInfo OtherHome(int user_id) { return JsonMapper.ToObject<OtherHomeMenuInfo>(OtherHomeText(user_id)); }
 
 	// Signs the platform user in or out (PlatformAccountManager) for the body, then puts the sign-in back.
 	static void Platform(int signed_in_as, Action body)
 	{
-		FieldInfo id = typeof(PlatformAccountManager).GetField("s_PlatformID", BindingFlags.NonPublic | BindingFlags.Static);
-		FieldInfo signedOut = typeof(PlatformAccountManager).GetField("s_SignedOut", BindingFlags.NonPublic | BindingFlags.Static);
-		object oldId = id.GetValue(null), oldOut = signedOut.GetValue(null);
+		object oldId = Get(typeof(PlatformAccountManager), "s_PlatformID"), oldOut = Get(typeof(PlatformAccountManager), "s_SignedOut");
 		try
 		{
 			if (signed_in_as > 0)
@@ -71,20 +38,20 @@ public class SocialJobTests
 				Environment.SetEnvironmentVariable("MOBAGE_USER_ID", signed_in_as.ToString());
 				PlatformAccountManager.PauseLoginDlg(false);
 				PlatformAccountManager.RequestLoginWindow(false, null, null);
-				Wait(() => PlatformAccountManager.GetPlatformID() == signed_in_as);
+				Wait(() => PlatformAccountManager.GetPlatformID() == signed_in_as, 300);
 			}
 			else
 			{
 				PlatformAccountManager.LogoutUser(null, null);
-				Wait(() => !PlatformAccountManager.isPlatformLogin());
+				Wait(() => !PlatformAccountManager.isPlatformLogin(), 300);
 			}
 			body();
 		}
 		finally
 		{
 			Environment.SetEnvironmentVariable("MOBAGE_USER_ID", null);
-			id.SetValue(null, oldId);
-			signedOut.SetValue(null, oldOut);
+			Set(typeof(PlatformAccountManager), "s_PlatformID", oldId);
+			Set(typeof(PlatformAccountManager), "s_SignedOut", oldOut);
 			TimeScale.SetSystemScaleOne();
 		}
 	}
@@ -97,25 +64,25 @@ public class SocialJobTests
 	public void FriendSearchRequestAndAccept()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14102, "abc14");
-		LogIn(14101, "Sender14");
-		AppWebUserProfile search = Run(New<AppWebUserProfile>(), w => w.RequestGetByName("ABC1"));
+		LogIn(14102, "abc14", loadTables: false);
+		LogIn(14101, "Sender14", loadTables: false);
+		AppWebUserProfile search = Run(New<AppWebUserProfile>(), w => w.RequestGetByName("ABC1"), 300);
 		UserProfile found = Array.Find(search.GetProfileArray(), p => p.user_id == 14102);
 		Assert.Equal("abc14", found.name);
 
 		FriendRequestSend send = New<FriendRequestSend>();
 		send.Send(14101, found.user_id);
-		Wait(() => send.isEnd);
+		Wait(() => send.isEnd, 300);
 		Assert.True(send.isSuccess);
 		Assert.True(OtherHome(14102).isFriendReq);
 
-		LogIn(14102, "abc14");
+		LogIn(14102, "abc14", loadTables: false);
 		Assert.Contains(14101, HomeInfo().friend_request);
-		Assert.False(Run(New<AppWebFriendList>(), w => w.RequestAddFriend(14101)).failedAdd);
+		Assert.False(Run(New<AppWebFriendList>(), w => w.RequestAddFriend(14101), 300).failedAdd);
 		Assert.True(UserStatus.socialInfo.CheckAlreadyFriend(14101));
 
-		LogIn(14101, "Sender14");
-		Run(New<AppWebFriendList>(), w => w.RequestGetFriendList(14101));
+		LogIn(14101, "Sender14", loadTables: false);
+		Run(New<AppWebFriendList>(), w => w.RequestGetFriendList(14101), 300);
 		Assert.True(UserStatus.socialInfo.CheckAlreadyFriend(14102));
 	}
 
@@ -125,13 +92,13 @@ public class SocialJobTests
 	public void DeniedRequestIsGoneAndAcceptingAVanishedPlayerFails()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14103, "Denier14");
+		LogIn(14103, "Denier14", loadTables: false);
 		Assert.Contains(9002, HomeInfo().friend_request);
-		Run(New<AppWebFriendList>(), w => w.DeleteFriendRequest(9002));
+		Run(New<AppWebFriendList>(), w => w.DeleteFriendRequest(9002), 300);
 		Assert.Empty(HomeInfo().friend_request);
 
-		Run(New<AppWebFriendList>(), w => w.RequestGetFriendList(14103));
-		Assert.True(Run(New<AppWebFriendList>(), w => w.RequestAddFriend(987654)).failedAdd);
+		Run(New<AppWebFriendList>(), w => w.RequestGetFriendList(14103), 300);
+		Assert.True(Run(New<AppWebFriendList>(), w => w.RequestAddFriend(987654), 300).failedAdd);
 		Assert.Equal(1, UserStatus.socialInfo.GetFriendNum());
 	}
 
@@ -145,7 +112,7 @@ public class SocialJobTests
 	public void BlockedPlayerIsStoppedByTheBlacklistCheck(string what)
 	{
 		ServerFixture.NewGlobals();
-		LogIn(9003, "Mio", 1);
+		LogIn(9003, "Mio", gender: 1, loadTables: false);
 		string before = OtherHomeText(9002);
 		bool done = false, ok = true;
 		switch (what)
@@ -153,24 +120,24 @@ public class SocialJobTests
 		case "request":
 			FriendRequestSend request = New<FriendRequestSend>();
 			request.Send(9003, 9002);
-			Wait(() => request.isEnd);
+			Wait(() => request.isEnd, 300);
 			ok = request.isSuccess;
 			break;
 		case "bell":
 			HappyBellSend bell = New<HappyBellSend>();
 			bell.Send(9003, 9002);
-			Wait(() => bell.isEnd);
+			Wait(() => bell.isEnd, 300);
 			ok = bell.isSuccess;
 			break;
 		case "invite":
 			InviteIDSend invite = New<InviteIDSend>();
 			invite.Send(9003, 9002);
-			Wait(() => invite.isEnd);
+			Wait(() => invite.isEnd, 300);
 			ok = invite.isSuccess;
 			break;
 		case "board":
 			MobageMessageBox.CheckBlackList(9002, 9003, r => { ok = r; done = true; });
-			Wait(() => done);
+			Wait(() => done, 300);
 			break;
 		}
 		Assert.False(ok);
@@ -186,11 +153,11 @@ public class SocialJobTests
 	public void VisitAnotherHomeAndRingTheBell()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14201, "Visitor14");
+		LogIn(14201, "Visitor14", loadTables: false);
 		Assert.False(FriendListUtil.CraeteOtherUserIdObj(14201));
 		Assert.True(FriendListUtil.CraeteOtherUserIdObj(9003));
 		BMApplication.LoadLevel("HomeOther");
-		Wait(() => Application.loadedLevelName == "HomeOther" && HomeOtherRoot.instance != null);
+		Wait(() => Application.loadedLevelName == "HomeOther" && HomeOtherRoot.instance != null, 300);
 		HomeOtherUserID carried = (HomeOtherUserID)UnityEngine.Object.FindObjectOfType(typeof(HomeOtherUserID));
 		Assert.Equal(9003, carried.UserID);
 
@@ -200,7 +167,7 @@ public class SocialJobTests
 		menu.Create(null, info, new MonsterInfo[0], 9003);
 		HappyBellSend bell = menu.gameObject.AddComponent<HappyBellSend>();
 		bell.Send(14201, 9003);
-		Wait(() => bell.isEnd);
+		Wait(() => bell.isEnd, 300);
 		Assert.True(bell.isSuccess);
 		OtherHomeMenuInfo shown = menu.GetOtherHomeMenuInfo();
 		Assert.Equal(point + 100, shown.bell_info.point);
@@ -214,14 +181,14 @@ public class SocialJobTests
 	public void FriendRemovalEndsBothSides()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14202, "Remover14");
+		LogIn(14202, "Remover14", loadTables: false);
 		Assert.True(OtherHome(9001).isfriend);
 		FriendRemove remove = New<FriendRemove>();
 		remove.Send(14202, 9001);
-		Wait(() => remove.isEnd);
+		Wait(() => remove.isEnd, 300);
 		Assert.True(remove.isSuccess);
 		Assert.False(OtherHome(9001).isfriend);
-		Run(New<AppWebFriendList>(), w => w.RequestGetFriendList(9001));
+		Run(New<AppWebFriendList>(), w => w.RequestGetFriendList(9001), 300);
 		Assert.False(UserStatus.socialInfo.CheckAlreadyFriend(14202));
 	}
 
@@ -233,19 +200,19 @@ public class SocialJobTests
 	public void InviteBonusListAndInviteById()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14301, "Invitee14");
+		LogIn(14301, "Invitee14", loadTables: false);
 		New<InviteBonusList>();
-		Wait(() => InviteBonusList.IsSuccess());
+		Wait(() => InviteBonusList.IsSuccess(), 300);
 		Assert.Equal(new[] { 1, 3 }, Array.ConvertAll(InviteBonusList.GetList(), d => d.num));
 
 		InviteIDSend send = New<InviteIDSend>();
 		send.Send(14301, 9001);
-		Wait(() => send.isEnd);
+		Wait(() => send.isEnd, 300);
 		Assert.True(send.isSuccess);
 
 		InviteIDSend unknown = New<InviteIDSend>();
 		unknown.Send(14301, 987654);
-		Wait(() => unknown.isEnd);
+		Wait(() => unknown.isEnd, 300);
 		Assert.False(unknown.isSuccess);
 		Assert.NotEmpty(unknown.result.msg);
 	}
@@ -257,23 +224,23 @@ public class SocialJobTests
 	public void FailedPlatformInviteIsKeptAndResentOnTheNextHomeLoad()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14303, "Friend14");
-		LogIn(14302, "Inviter14");
+		LogIn(14303, "Friend14", loadTables: false);
+		LogIn(14302, "Inviter14", loadTables: false);
 		InvitePlatform.DeleteIDsLocalStorage();
 		Platform(0, () => {
 			InvitePlatform failed = New<InvitePlatform>();
 			failed.ForceSendInvite(new[] { 14303 });
-			Wait(() => failed == null);
+			Wait(() => failed == null, 300);
 		});
 		Assert.Equal(new[] { 14303 }, InvitePlatform.GetIDsLocalStorage());
 
 		Platform(14302, () => {
 			HomeMenu menu = New<HomeMenu>();
-			Wait(() => !InvitePlatform.CheckHasIDsLocalStorage());		// taken out as the resend starts
-			Wait(() => menu.GetComponent<InvitePlatform>() == null);
+			Wait(() => !InvitePlatform.CheckHasIDsLocalStorage(), 300);		// taken out as the resend starts
+			Wait(() => menu.GetComponent<InvitePlatform>() == null, 300);
 		});
 		Assert.False(InvitePlatform.CheckHasIDsLocalStorage());
-		LogIn(14303, "Friend14");
+		LogIn(14303, "Friend14", loadTables: false);
 		HomeMenuInfo info = HomeInfo();
 		Assert.Equal(new[] { 14302 }, info.invite_list);
 		Assert.Contains("Inviter14", info.invite_msg);
@@ -287,7 +254,7 @@ public class SocialJobTests
 	public void ReceiveAllEmptiesThePresentList()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14501, "Presents14");
+		LogIn(14501, "Presents14", loadTables: false);
 		HomeMenuInfo info = HomeInfo();
 		Assert.Equal(2, info.present_num);
 		int gold = info.gold;
@@ -295,7 +262,7 @@ public class SocialJobTests
 		Assert.Throws<ArgumentException>(() => list.Create(info, null, null));	// its PanelPrefab is set in the editor
 		EngineLoop.RunFrames(1);
 		list.OnRecieveAllBtn();
-		Wait(() => info.present_num == 0);
+		Wait(() => info.present_num == 0, 300);
 		Assert.Empty(info.present);
 		Assert.Equal(gold + 500, info.gold);
 		Assert.Equal(0, HomeInfo().present_num);
@@ -307,14 +274,14 @@ public class SocialJobTests
 	public void ReceivingOnePresentLeavesTheRest()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14502, "OnePresent14");
+		LogIn(14502, "OnePresent14", loadTables: false);
 		HomeMenuInfo info = HomeInfo();
 		int gold = info.gold;
 		InfoBoxPresentList list = New<InfoBoxPresentList>();
 		Assert.Throws<ArgumentException>(() => list.Create(info, null, null));
 		EngineLoop.RunFrames(1);
 		list.OnRecieveBtn(0);
-		Wait(() => info.present_num == 1);
+		Wait(() => info.present_num == 1, 300);
 		Assert.Equal(gold + 500, info.gold);
 		Assert.Equal(3330, Assert.Single(info.present).item_id);
 	}
@@ -325,16 +292,16 @@ public class SocialJobTests
 	public void CommunityHistoryListsFriendshipsAndBells()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14503, "Owner14");
-		LogIn(14504, "Ringer14");
-		Post("HappyBell/SendHappyBell.php", "from", 14504, "to", 14503);
-		LogIn(14503, "Owner14");
-		Run(New<AppWebFriendList>(), w => w.RequestAddFriend(9002));
+		LogIn(14503, "Owner14", loadTables: false);
+		LogIn(14504, "Ringer14", loadTables: false);
+		Post("Game2/HappyBell/SendHappyBell.php", "from", 14504, "to", 14503);
+		LogIn(14503, "Owner14", loadTables: false);
+		Run(New<AppWebFriendList>(), w => w.RequestAddFriend(9002), 300);
 		HomeMenuInfo info = HomeInfo();
 		Assert.Empty(info.com_history);
 		InfoBoxCommunityHistory history = New<InfoBoxCommunityHistory>();
 		history.Create(info, null);
-		Wait(() => info.com_history.Length == 2);
+		Wait(() => info.com_history.Length == 2, 300);
 		Assert.Equal((int)CommunityData.Type.RecvHappy, info.com_history[0].type);
 		Assert.Equal("Ringer14", info.com_history[0].name);
 		Assert.Equal((int)CommunityData.Type.Friend, info.com_history[1].type);
@@ -349,22 +316,22 @@ public class SocialJobTests
 	public void BoardPostIsKeptAndListedBack()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14401, "Poster14");
+		LogIn(14401, "Poster14", loadTables: false);
 		Platform(14401, () => {
 			bool done = false, blackOk = false, clean = false, posted = false;
 			MobageMessageBox.CheckBlackList(9001, PlatformAccountManager.GetPlatformID(), ok => { blackOk = ok; done = true; });
-			Wait(() => done);
+			Wait(() => done, 300);
 			done = false;
 			MobageMessageBox.CheckMessageProfanity("hello", ok => { clean = ok; done = true; });
-			Wait(() => done);
+			Wait(() => done, 300);
 			done = false;
 			MobageMessageBox.CreateEntry(9001, PlatformAccountManager.GetPlatformID(), "hello", ok => { posted = ok; done = true; });
-			Wait(() => done);
+			Wait(() => done, 300);
 			Assert.True(blackOk && clean && posted);
 
 			MobageMessageBox.Data data = null;
 			MobageMessageBox.GetEntries(9001, 0, 15, d => data = d);
-			Wait(() => data != null);
+			Wait(() => data != null, 300);
 			Assert.Equal("hello", data.msg[0].text);
 			Assert.Equal(14401, data.msg[0].user_id);
 			Assert.Equal("Poster14", data.msg[0].user_name);
@@ -385,7 +352,7 @@ public class SocialJobTests
 		{
 			bool done = false, ok = false;
 			MobageMessageBox.CheckMessageProfanity(text, r => { ok = r; done = true; });
-			Wait(() => done);
+			Wait(() => done, 300);
 			Assert.Equal(refused, !ok);
 		}
 		finally { Environment.SetEnvironmentVariable("MOBAGE_NG_WORDS", null); }
@@ -410,7 +377,7 @@ public class SocialJobTests
 	public void GuestIsAskedToSignInBeforeTheBoard()
 	{
 		ServerFixture.NewGlobals();
-		LogIn(14601, "Guest14");
+		LogIn(14601, "Guest14", loadTables: false);
 		try
 		{
 			Platform(0, () => {
@@ -418,16 +385,16 @@ public class SocialJobTests
 				status.OnBbsButton();
 				MobageBucketTestLoginAny prompt = (MobageBucketTestLoginAny)UnityEngine.Object.FindObjectOfType(typeof(MobageBucketTestLoginAny));
 				Assert.NotNull(prompt);
-				Wait(() => prompt.GetComponent<MobageBucketInfoWindow>() != null);
+				Wait(() => prompt.GetComponent<MobageBucketInfoWindow>() != null, 300);
 				UnityEngine.Object.Destroy(prompt.GetComponent<MobageBucketInfoWindow>());	// its web view window is a Resources prefab not in the tree
-				Wait(() => Application.loadedLevelName == "MobageLogin");
+				Wait(() => Application.loadedLevelName == "MobageLogin", 300);
 				Assert.True(PlatformAccountManager.isPlatformLogin());
 			});
 		}
 		finally
 		{	// the return to login (BMApplication.ReturnLogin) leaves these for the login scene's next start
 			foreach (string f in new[] { "s_SkipTitle", "s_ForceUpdateAssetBundle" })
-				typeof(MobageLogin).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+				Set(typeof(MobageLogin), f, false);
 		}
 	}
 

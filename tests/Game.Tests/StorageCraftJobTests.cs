@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameTestKit;
 
 // Issue 11: party (J7), equip change (J8), storage (J19), fusion (J20) and craft (J21) through the classes
 // their screens join (the screens themselves stop on inspector references: notes-storage.md), then the
@@ -15,13 +15,10 @@ public class StorageCraftJobTests
 	static GameObject LogIn(int user_id, bool monsters = false)
 	{
 		ServerFixture.NewGlobals();
+		GameTestKit.LogIn(user_id, "Storage", monsters ? 1 : -1);
 		GameObject obj = new GameObject("Test");
-		AppWebLogin login = obj.AddComponent<AppWebLogin>();
-		login.Request(user_id, "Storage", 0);
-		Assert.True(EngineLoop.RunUntil(() => login.IsDone(), 3000));
 		if (monsters) {
-			Post(obj, "Home/SetIntroSelectMonster.php", "select_idx", 1);
-			Post(obj, "MonsterSlot/CallMonsterSlot.php", "SlotType", 200);
+			Post("Game2/MonsterSlot/CallMonsterSlot.php", "user_id", user_id, "SlotType", 200);
 			Run(obj.AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterList(true));
 			Run(obj.AddComponent<AppWebQuest>(), w => w.RequestMonsterOwnIDTbl(user_id));
 		}
@@ -31,34 +28,11 @@ public class StorageCraftJobTests
 
 	// The storage is entered from the home, whose menu keeps the home information it read (HomeMenu.Info,
 	// which HomeMenu.InformationSuccess sets; the menu is HomeRoot's inspector prefab).
-	static void VisitHome(GameObject obj)
+	static void VisitHome()
 	{
-		string text = Post(obj, "Home/GetHomeMainInfo.php", "home_main", 1);
-		typeof(HomeMenu).GetField("s_MenuInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, LitJson.JsonMapper.ToObject<HomeMenuInfo>(text));
+		string text = Post("Game2/Home/GetHomeMainInfo.php", "user_id", UserStatus.systemInfo.UserID, "home_main", 1);
+		Set(typeof(HomeMenu), "s_MenuInfo", LitJson.JsonMapper.ToObject<HomeMenuInfo>(text));
 	}
-
-	static string Post(GameObject obj, string path, string field, int value)
-	{
-		AppWeb web = obj.AddComponent<AppWeb>();
-		web.CodePath = "Game2/" + path;
-		WWWForm form = new WWWForm();
-		form.AddField("user_id", UserStatus.systemInfo.UserID);
-		form.AddField(field, value);
-		web.SetWWWForm(form);
-		string reply = null;
-		Run(web, w => w.ExecRequest(t => reply = t, null, true));
-		return reply;
-	}
-
-	static T Run<T>(T web, Action<T> request) where T : AppWebBase
-	{
-		request(web);
-		Assert.True(EngineLoop.RunUntil(() => web.IsDone(), 600));
-		Assert.False(web.IsError());
-		return web;
-	}
-
-	static void Wait(Func<bool> done) { Assert.True(EngineLoop.RunUntil(done, 600)); }
 
 	static void Reload(GameObject obj) { Run(obj.AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterList(true)); }
 
@@ -143,7 +117,8 @@ public class StorageCraftJobTests
 	[Fact]
 	public void StorageLocksSellsAndUsesItems()
 	{
-		VisitHome(LogIn(17101));
+		LogIn(17101);
+		VisitHome();
 		Application.LoadLevel("HomeStorage");
 		EngineLoop.RunFrames(2);
 		GameObject root = ((StorageRoot)UnityEngine.Object.FindObjectOfType(typeof(StorageRoot))).gameObject;
@@ -180,7 +155,7 @@ public class StorageCraftJobTests
 	public void StorageSellsUnlockedMonstersAndAssignsOneHome()
 	{
 		GameObject obj = LogIn(17102, true);
-		VisitHome(obj);
+		VisitHome();
 		MonsterInfo[] spare = UserStatus.gameInfo.MonsterTbl.Where(m => m.home_flag == 0).ToArray();
 		Run(obj.AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterLock(spare[0].id, true));
 		Reload(obj);

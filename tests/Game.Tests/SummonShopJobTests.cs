@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameTestKit;
 
 // Issue 12: monster summon (J22), item shop (J23) and item exchange (J24). Each screen's root is made by the
 // host's loader and stops on an inspector reference (notes-shop.md); the tests go on through the screen's own
@@ -11,32 +11,15 @@ using Xunit;
 [Collection("Game")]
 public class SummonShopJobTests
 {
-	const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-	static object Get(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
-	static void Set(object o, string name, object v) { o.GetType().GetField(name, Any).SetValue(o, v); }
-	static void Call(object o, string name) { o.GetType().GetMethod(name, Any).Invoke(o, null); }
-	static int StateOf(StateBehaviour sb) { return (int)typeof(StateBehaviour).GetField("m_State", Any).GetValue(sb); }
 	// A state entered as the screen's input would lead to it (its init runs, then its exec each frame).
-	static void Enter(StateBehaviour sb, int state) { typeof(StateBehaviour).GetMethod("InitStateMachine", Any).Invoke(sb, new object[] { state }); }
-	static void Wait(Func<bool> done) { Assert.True(EngineLoop.RunUntil(done, 600)); }
+	static void Enter(StateBehaviour sb, int state) { Call(sb, "InitStateMachine", state); }
 
 	// A user logged in (login.php) and signed in to the platform, as the login scene leaves them.
 	static List<string> LogIn(int user_id)
 	{
 		ServerFixture.NewGlobals();
-		Environment.SetEnvironmentVariable("MOBAGE_USER_ID", user_id.ToString());
-		try
-		{
-			PlatformAccountManager.PlatformInitialize();
-			PlatformAccountManager.Initialize();
-			PlatformAccountManager.PauseLoginDlg(false);
-			Wait(() => PlatformAccountManager.GetPlatformID() == user_id);
-		}
-		finally { Environment.SetEnvironmentVariable("MOBAGE_USER_ID", null); }
-		AppWebLogin login = new GameObject("Login").AddComponent<AppWebLogin>();
-		login.Request(user_id, "Summoner", 0);
-		Wait(() => login.IsDone());
+		SignIn(user_id);
+		GameTestKit.LogIn(user_id, "Summoner");
 		List<string> loaded = new List<string>();
 		Action<string> loader = EngineLoop.SceneLoader;
 		EngineLoop.SceneLoader = scene => { loaded.Add(scene); loader(scene); };
@@ -48,13 +31,6 @@ public class SummonShopJobTests
 		BMApplication.LoadLevel(scene);
 		EngineLoop.Frame();
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
-	}
-
-	static T Run<T>(T web, Action<T> request) where T : AppWebBase
-	{
-		request(web);
-		Wait(() => web.IsDone());
-		return web;
 	}
 
 	static int Owned(int item_id)
@@ -296,7 +272,7 @@ public class SummonShopJobTests
 		LogIn(user_id);
 		ItemExchangeMain ex = Load<ItemExchangeMain>("ItemExchangeMain");
 		ex.camFader = ex.gameObject.AddComponent<CameraFader>();
-		Wait(() => (int)typeof(StateBehaviour).GetField("m_ChangeState", Any).GetValue(ex) == 1);	// Init is done: TopMenu
+		Wait(() => (int)Get(ex, "m_ChangeState") == 1);	// Init is done: TopMenu
 		return ex;
 	}
 

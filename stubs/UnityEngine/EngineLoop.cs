@@ -93,13 +93,6 @@ namespace UnityEngine
 
 		public static void NextFrame(Action a) { s_NextFrame.Add(a); }
 
-		// The app goes to the background (true) or comes back (false), as a device sends it.
-		public static void Pause(bool paused)
-		{
-			SendToAll("OnApplicationPause", paused);
-			SendToAll("OnApplicationFocus", !paused);
-		}
-
 		// Every object goes (DontDestroyOnLoad ones too, after OnApplicationQuit); time, input, presses,
 		// pending calls and the loaded level are cleared.
 		public static void Reset()

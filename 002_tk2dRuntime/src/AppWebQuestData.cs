@@ -70,6 +70,7 @@ public class AppWebQuestData : AppWeb
 				yield return null;
 			}
 		}
+		if( m_Text != null ) MobageLogin.AddProgressCount(1);
 	}
 
 	private void CallbackSuccess( string text )

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MobageUnity;
 using System.Collections;
 using System.Collections.Generic;
 

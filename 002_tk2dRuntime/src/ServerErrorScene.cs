@@ -87,6 +87,11 @@ public class ServerErrorScene : MonoBehaviour
 		// before the error is dropped so that the login one is taken.
 		ClearError();
 		GameGlobalObj.CancelLoadRequest();
+		// A loading object left from the scene the error broke into (HomeMain keeps it until HomeRoot shows
+		// the home) would refuse the login scene's load: release and remove it first.
+		BMLoadingObj.SetEnableDestroy( true );
+		BMLoadingObj loading = FindObjectOfType( typeof( BMLoadingObj ) ) as BMLoadingObj;
+		if( loading ) DestroyImmediate( loading.gameObject );
 		BMApplication.ReturnLogin();
 	}
 }

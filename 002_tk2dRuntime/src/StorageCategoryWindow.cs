@@ -1,5 +1,5 @@
 /// <summary>
-/// Home assignment direction sent with Storage/ChangeHomeAsign; also the index of the result
+/// Home assignment direction sent to Game2/UserOwnMonster/ChangeHomeAsign.php (AppWebUserOwnMonster); also the index of the result
 /// message in StorageHomeAsign (0 remove, 1 assign).
 /// </summary>
 public class StorageCategoryWindow

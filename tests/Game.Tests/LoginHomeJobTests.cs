@@ -90,7 +90,7 @@ public class LoginHomeJobTests
 		Assert.Equal(1, ParamDataVersion.GetLocalVer());
 		Assert.Equal(1000, UserStatus.gameInfo.Gold);
 		Assert.Equal("Bite", SkillTbl.Instance.GetData(1).Name);
-		Assert.Equal(80f, MobageLogin.GetProgressRate());		// and the 16 table steps and the status
+		Assert.Equal(100f, MobageLogin.GetProgressRate());		// and the 21 table steps and the status
 	}
 
 	// J2: the first start on a device fetches both version lists and the resource info, finds its data older than
@@ -282,7 +282,8 @@ public class LoginHomeJobTests
 
 	// J33: the account logged in on another device, so the server refuses this device's login key: AppWebBase hands
 	// the error to ServerErrorScene, GameGlobalObj loads that scene (the loader makes its root), and its dialog's OK
-	// clears the error and leads back to the login scene.
+	// clears the error and leads back to the login scene, even when the error comes as HomeMain loads, whose loading
+	// object is kept until the home is shown.
 	[Fact]
 	public void RefusedLoginKeyLeadsThroughServerErrorSceneToLogin()
 	{
@@ -293,6 +294,9 @@ public class LoginHomeJobTests
 			AppWebLogin login = new GameObject("Login").AddComponent<AppWebLogin>();
 			login.Request(16907, "Tester", 0);
 			Assert.True(EngineLoop.RunUntil(() => login.IsDone(), 2000));
+			BMApplication.LoadLevel("HomeMain");
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeMain", 300));
+			Assert.NotNull(Object.FindObjectOfType(typeof(BMLoadingObj)));
 			using (var http = new System.Net.Http.HttpClient())
 				http.PostAsync("http://localhost/appli/bm/php/Game2/login.php",
 					new System.Net.Http.StringContent("user_id=16907&nickname=Tester&gender=0", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
@@ -307,7 +311,7 @@ public class LoginHomeJobTests
 			Assert.False(ServerErrorScene.CheckError());
 			Assert.NotNull(Object.FindObjectOfType(typeof(MobageLogin)));
 		}
-		finally { ServerErrorScene.ClearError(); }
+		finally { ServerErrorScene.ClearError(); BMLoadingObj.SetEnableDestroy(true); }
 	}
 
 	// With no network AppWebBase sends nothing: DisconnectDialog tells the player, and the request is tried again

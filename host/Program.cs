@@ -140,10 +140,13 @@ namespace Host
 					Application.LoadLevel(arg);
 					EngineLoop.Frame();
 					break;
+				case "show":
+					foreach (string drawn in EngineLoop.Drawn) Console.WriteLine(drawn);
+					break;
 				case "":
 					break;
 				default:
-					Debug.LogWarning("commands: press LABEL | type TEXT | key KEY | frames N | scene NAME | quit");
+					Debug.LogWarning("commands: press LABEL | type TEXT | key KEY | frames N | scene NAME | show | quit");
 					break;
 			}
 			return true;

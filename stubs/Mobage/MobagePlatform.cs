@@ -1,5 +1,7 @@
-// Stand-in for the Mobage platform SDK: the market the game is sold through. This build is not sold
-// through the Android market: it answers the platform's own market, whose coins the game names.
+// Stand-in for the Mobage platform SDK: the market the game is sold through. It answers the market that the
+// environment variable MOBAGE_MARKET names (MOBAGE or GOOGLE_PLAY), by default the platform's own market,
+// whose coins the game names. The bank answers unpaid on every market.
+using System;
 
 public static class MobageMarketCode
 {
@@ -14,7 +16,8 @@ public static class MobagePlatform
 {
 	public static int getMarketCode()
 	{
-		return (int)MobageMarketCode.MarketCode.MOBAGE;
+		MobageMarketCode.MarketCode market;
+		return Enum.TryParse(Environment.GetEnvironmentVariable("MOBAGE_MARKET"), true, out market) ? (int)market : (int)MobageMarketCode.MarketCode.MOBAGE;
 	}
 }
 

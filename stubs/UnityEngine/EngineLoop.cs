@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.dll): the player loop. Not Unity API: EngineLoop is the host's
-// side of the engine (frames, scene loader, GUI presses and typed text). Messages are found by name through
-// reflection, private and inherited ones too; an exception thrown in one is logged and the loop goes on.
+// side of the engine (frames, scene loader, GUI presses and typed text, what the GUI drew). Messages are found
+// by name through reflection, private and inherited ones too; an exception thrown in one is logged and the loop
+// goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -137,6 +138,8 @@ namespace UnityEngine
 			return true;
 		}
 		public static void Type(string text) { s_Typed = text; }
+		// What the last OnGUI pass drew, in order: "label TEXT", "button TEXT", "toggle TEXT", "field TEXT".
+		public static IReadOnlyList<string> Drawn { get { return GUI.s_Drawn; } }
 		// A device key (the back key is KeyCode.Escape): Input.GetKeyDown sees it in the next frame.
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
 		// The device's network: NotReachable makes Application.internetReachability report no network.

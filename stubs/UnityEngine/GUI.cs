@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.dll): the immediate-mode GUI (GUI, GUILayout, styles, skins, Event).
 // Nothing is drawn: a button or toggle answers a press that the host made on its label (EngineLoop.Press), a
-// text field answers the text that the host typed (EngineLoop.Type, once), sliders keep their value.
+// text field answers the text that the host typed (EngineLoop.Type, once), sliders keep their value. What the
+// last OnGUI pass drew (labels' text, buttons' and toggles' captions, text fields' values) is kept in order
+// for the host (EngineLoop.Drawn).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,6 +14,7 @@ namespace UnityEngine
 		static GUISkin s_Skin, s_DefaultSkin;
 		static readonly Stack<Vector2> s_Origins = new Stack<Vector2>();
 		internal static Vector2 s_Origin;
+		internal static readonly List<string> s_Drawn = new List<string>();
 
 		public static GUISkin skin
 		{
@@ -20,13 +23,13 @@ namespace UnityEngine
 		}
 		public static int depth { get; set; }
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Label(Rect position, string text) { Drew("label", text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Drew("label", text); }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static bool Button(Rect position, string text) { return EngineLoop.TakePress(text); }
-		public static bool Toggle(Rect position, bool value, string text) { return EngineLoop.TakePress(text) ? !value : value; }
-		public static string TextField(Rect position, string text) { return Typed(text, -1); }
-		public static string TextArea(Rect position, string text) { return Typed(text, -1); }
+		public static bool Button(Rect position, string text) { return EngineLoop.TakePress(Drew("button", text)); }
+		public static bool Toggle(Rect position, bool value, string text) { return EngineLoop.TakePress(Drew("toggle", text)) ? !value : value; }
+		public static string TextField(Rect position, string text) { return Drew("field", Typed(text, -1)); }
+		public static string TextArea(Rect position, string text) { return Drew("field", Typed(text, -1)); }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
 
 		// The window's contents are laid out inside it.
@@ -45,6 +48,12 @@ namespace UnityEngine
 			return maxLength >= 0 && typed.Length > maxLength ? typed.Substring(0, maxLength) : typed;
 		}
 
+		internal static string Drew(string kind, string text)
+		{
+			s_Drawn.Add(kind + " " + (text ?? "").Replace('\n', ' '));
+			return text;
+		}
+
 		internal static void PushOrigin(Vector2 offset)
 		{
 			s_Origins.Push(s_Origin);
@@ -56,6 +65,7 @@ namespace UnityEngine
 		{
 			s_Origins.Clear();
 			s_Origin = Vector2.zero;
+			s_Drawn.Clear();
 		}
 		internal static void Reset()
 		{
@@ -76,12 +86,12 @@ namespace UnityEngine
 		public static void EndHorizontal() { }
 		public static void FlexibleSpace() { }
 
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return EngineLoop.TakePress(text); }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return EngineLoop.TakePress(text); }
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return EngineLoop.TakePress(text) ? !value : value; }
-		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Typed(text, -1); }
-		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Typed(text, maxLength); }
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Drew("label", text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return EngineLoop.TakePress(GUI.Drew("button", text)); }
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return EngineLoop.TakePress(GUI.Drew("button", text)); }
+		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return EngineLoop.TakePress(GUI.Drew("toggle", text)) ? !value : value; }
+		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Drew("field", GUI.Typed(text, -1)); }
+		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Drew("field", GUI.Typed(text, maxLength)); }
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
 	}
 

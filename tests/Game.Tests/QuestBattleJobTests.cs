@@ -302,4 +302,41 @@ public class QuestBattleJobTests
 		Wait(ctrl, "m_NetworkProcess");
 		Assert.Equal(10, UserStatus.gameInfo.PartyStatus.buddy_exp);
 	}
+
+	// The store review page as the area-open exit adds it when the init reply asks for a review (open_review).
+	// The home button is the one Awake makes from its prefab, here with no button art.
+	static StoreReviewPage AddReviewPage(QuestMapManage quest)
+	{
+		CommonHomeButton home = new GameObject("HomeBtn").AddComponent<CommonHomeButton>();
+		home.HomeButtonPrefab = EngineLoop.NewPrefab("MenuBtn");
+		home.Create(CommonHomeButton.eType.HomeAndBackButton, null);
+		Set(quest, "m_HomeBtn", home);
+		Set(quest, "m_OpenReview", true);
+		Call(quest, "Exit_AreaOpen");
+		return quest.GetComponent<StoreReviewPage>();
+	}
+
+	// J34: on the platform's own market the review page removes itself; on the Google Play market its dialog's
+	// OK posts the review bonus, whose reply opens the store page and ends it with no retry.
+	[Fact]
+	public void StoreReviewRemovesItselfOnThePlatformsMarketAndSendsTheBonusOnGooglePlay()
+	{
+		LogIn(18340);
+		StoreReviewPage page = AddReviewPage(QuestSelect());
+		Assert.NotNull(page);
+		EngineLoop.RunFrames(2);
+		Assert.True(page == null);
+
+		Environment.SetEnvironmentVariable("MOBAGE_MARKET", "GOOGLE_PLAY");
+		try
+		{
+			page = AddReviewPage(QuestSelect());
+			EngineLoop.RunFrames(2);
+			EngineLoop.Press("OK");
+			Assert.True(EngineLoop.RunUntil(() => Get(page, "m_Web") != null, 10));
+			Assert.True(EngineLoop.RunUntil(() => page == null, 300));
+			Assert.Equal(0, Get(page, "m_RetryCnt"));
+		}
+		finally { Environment.SetEnvironmentVariable("MOBAGE_MARKET", null); }
+	}
 }

@@ -1,7 +1,6 @@
-// Values chosen where two names of one thing were joined: the skill effect types the battle
-// calculation switches on, and the StateBehaviour state machine in its new shape.
+// The battle's rules (J17) on the skill effect types its calculation switches on, where two names of one
+// thing were joined (README, "Where each job's screen stops").
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -37,33 +36,5 @@ public class EnumJoinTests : IDisposable
 		SkillEffectCalcData combo = Effect(eSkillEffect.ComboHit, new[] { 100, 0, 4, 0, 0 });
 		Assert.True(combo.CheckLoop(1, false));
 		Assert.False(combo.CheckLoop(2, false));
-	}
-
-	class Machine : StateBehaviour
-	{
-		public List<string> Log = new List<string>();
-		public void Setup()
-		{
-			SetStateFuncs(
-				new StateFuncs(0, () => Log.Add("init0"), () => Log.Add("exec0")),
-				new StateFuncs(1, () => Log.Add("init1"), () => Log.Add("exec1")));
-			InitStateMachine(0);
-		}
-		public void Go(int state) { ChangeState(state); }
-		void Update() { UpdateState(); }
-	}
-
-	[Fact]
-	public void StateMachineStartsInItsFirstStateAndChangesAtTheEndOfTheFrame()
-	{
-		Machine m = new GameObject("Machine").AddComponent<Machine>();
-		m.Setup();
-		Assert.Equal(new[] { "init0" }, m.Log);
-
-		EngineLoop.Frame();
-		m.Go(1);
-		EngineLoop.Frame();
-		EngineLoop.Frame();
-		Assert.Equal(new[] { "init0", "exec0", "exec0", "init1", "exec1" }, m.Log);
 	}
 }

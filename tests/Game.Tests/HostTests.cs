@@ -1,6 +1,8 @@
 using UnityEngine;
 using Xunit;
 
+// The start itself: its boot, scene index and commands, on the debug login (J1, debug scenes; README,
+// "Where each job's screen stops").
 [Collection("Game")]
 public class HostTests
 {

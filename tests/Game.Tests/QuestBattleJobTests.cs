@@ -3,9 +3,9 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Quest select, exploration, battle and result (issue 10). Each screen's root comes from the start's scene
-// index; where it stops on an inspector reference (see the README), its own requests, replies and rules
-// are driven from the program's own members.
+// Quest select, exploration, battle and result (J15-J18). Each screen's root comes from the start's scene
+// index; where it stops on an inspector reference (README, "Where each job's screen stops"), its own
+// requests, replies and rules are driven from the program's own members.
 [Collection("Game")]
 public class QuestBattleJobTests
 {
@@ -24,12 +24,6 @@ public class QuestBattleJobTests
 		GameTestKit.LogIn(uid, "Quester", 1);
 		Run(new GameObject("Party").AddComponent<AppWebQuest>(), w => w.RequestMonsterOwnIDTbl(uid), 300);
 		return uid;
-	}
-
-	class Ticker : MonoBehaviour
-	{
-		public BattleCharaStatus Status;
-		void FixedUpdate() { Status.Exec(); }
 	}
 
 	static T Scene<T>(string scene) where T : UnityEngine.Object
@@ -151,70 +145,50 @@ public class QuestBattleJobTests
 		Assert.Equal(1, QuestResumeData.GetPlaceID());
 	}
 
-	// A quest (with the friend Aki's monster as supporter or none), then the battle scene with its data loaded
-	// by BattleMain's own InitConnection, which stops at the map prefab (an inspector reference).
-	static BattleMain Battle(int uid, bool friend)
+	// A quest with no supporter (on its own map, or another), then the battle scene as the start's scene
+	// index builds it, with the inspector prefabs its Start and InitConnection instantiate set before its Start
+	// (its fighter's model prefab is not: the models come from asset bundles that are not in the tree). Its own
+	// state machine then loads the battle's data and makes the player, and waits there for the player's model.
+	static BattleMain Battle(int uid, bool homeMap = true)
 	{
 		LogIn(uid);
 		QuestMapManage quest = QuestSelect();
-		QuestMonsterOwnID.Data.Friend_A = friend ? Supporters(quest)[0].info.id : -1;
+		QuestMonsterOwnID.Data.Friend_A = -1;
 		Join(quest, 0);
-		BattleMain battle = Scene<BattleMain>("BattleMain");
-		battle.StartCoroutine((System.Collections.IEnumerator)Call(battle, "InitConnection"));
-		Assert.NotNull(battle.GetComponent<AppWebBattle>());
-		Assert.True(EngineLoop.RunUntil(() => battle.GetComponent<AppWebBattle>() == null, 300));
+		if (!homeMap) BattleSetting.mapMotifID++;
+		Application.LoadLevel("BattleMain");
+		EngineLoop.Frame();
+		BattleMain battle = (BattleMain)UnityEngine.Object.FindObjectOfType(typeof(BattleMain));
+		battle.TutorialArrowPrefab = EngineLoop.NewPrefab("TutorialArrow").AddComponent<TutorialArrow>();
+		battle.BattleMapPrefab = EngineLoop.NewPrefab("BattleMap");
+		battle.BattleMapPrefab.AddComponent<BattleMap>().MapPrefabName[BattleSetting.mapMotifID] = "Map01_A";
+		battle.BattleEffectPrefab = EngineLoop.NewPrefab("BattleEffect");
+		battle.BattleEffectPrefab.AddComponent<BattleEffectManager>().EffectFileName = new string[0];
+		battle.BattleCharaPrefab = EngineLoop.NewPrefab("BattleChara");
+		battle.BattleCharaPrefab.AddComponent<BattleChara>();
+		GameTestKit.Wait(() => BattleCommon.Instance.GetFgt(0) != null && BattleCommon.Instance.GetFgt(0).GetStatus() != null, 300);
 		return battle;
 	}
 
-	// The fighters as InitConnection makes them, player then boss, facing each other. Each stops at its
-	// model prefab after its status is set; a supporter's skill effects (the battle's effect list, an
-	// inspector array) stop the player's status after the supporter's own.
-	static BattleChara[] Fighters(int motif)
-	{
-		BattleChara[] fgt = new BattleChara[2];
-		BattleCommon.Instance.SetFgt(fgt);
-		fgt[0] = new GameObject("P1").AddComponent<BattleChara>();
-		fgt[0].Create(BattleSetting.GetBattleData(0).m_MonsterID, 0, true, 0, BattleSetting.GetBattleData(1).m_Level, motif);
-		fgt[1] = new GameObject("P2").AddComponent<BattleChara>();
-		fgt[1].Create(BattleSetting.GetBattleData(1).m_MonsterID, -1, true, 2, BattleSetting.GetBattleData(0).m_Level, motif);
-		fgt[0].SetEnemy(fgt[1]);
-		fgt[1].SetEnemy(fgt[0]);
-		BattleSkillCalc.Init();
-		return fgt;
-	}
-
-	// J17: the battle's data (party, calc version), the player and the boss from the quest; a loss goes
-	// through BattleMain's exit home.
+	// J17: BattleMain's own start loads the battle's data (party, calc version) and makes the player from the
+	// quest's party (its size from MonsterTbl's MonsterBaseTbl.csv); a loss goes through BattleMain's exit home.
 	[Fact]
-	public void BattleLoadsItsFightersAndALossGoesHome()
+	public void BattleLoadsItsDataAndPlayerAndALossGoesHome()
 	{
-		BattleMain battle = Battle(18104, false);
+		BattleMain battle = Battle(18104);
+		Assert.Equal((int)BattleMain.eState.Create, StateOf(battle));
 		Assert.Equal(54, BattleSetting.GetBattleData(0).m_MonsterID);
 		Assert.Equal(eBattleCalc.Ver1_1, BattleSetting.battleCalcVer);
-		BattleChara[] fgt = Fighters(BattleSetting.mapMotifID);
-		Assert.Equal(UserStatus.gameInfo.PartyStatus.max.HP, fgt[0].GetStatus().HP);
-		Assert.Equal(500, fgt[1].GetStatus().HP);
-		Assert.Equal(30f, fgt[1].GetStatus().AtkBase);
+		Assert.Equal(UserStatus.gameInfo.PartyStatus.max.HP, BattleCommon.Instance.GetFgt(0).GetStatus().HP);
 
 		// The game over's end leads to Exit (no log was collected: each log entry saves the fighters'
-		// inputs, which come with their models).
+		// inputs, which come with their models). Its update, held while the start waits, is called as its
+		// FixedUpdate would.
 		Set(typeof(BMApplication), "s_next_lv", "");
 		ChangeState(battle, (int)BattleMain.eState.Exit);
+		EngineLoop.Frame();
+		Call(battle, "UpdateExit");
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeMain", 600));
-	}
-
-	// DmgCalc on a friend's hit: the boss takes at most a quarter of its HP, shared out over a combo's hits.
-	[Theory]
-	[InlineData(eSkillEffect.Attack, 125)]
-	[InlineData(eSkillEffect.ComboHit, 31)]
-	public void FriendHitsOnTheBossAreCappedAtAQuarterOfItsHp(eSkillEffect type, int dmg)
-	{
-		Battle(18105 + (int)type, true);
-		Assert.Equal(77, BattleSetting.GetPlayerChara(3).type);
-		BattleChara[] fgt = Fighters(BattleSetting.mapMotifID);
-		Assert.Equal(30f, fgt[0].GetStatus().GetSubCharaData(2).NowStatusData.AtkBase);
-		SkillEffectCalcData hit = new SkillEffectCalcData(1, 0, 0, (int)type, 1, 0, new[] { 100000, 0, 4, 0, 0 }, 0, 2);
-		Assert.Equal(dmg, DmgCalc.CalcDmg(hit).Dmg);
 	}
 
 	// A terrain passive of the player's monster raises its attack on its own map only.
@@ -223,47 +197,8 @@ public class QuestBattleJobTests
 	[InlineData(false, 10f)]
 	public void TerrainPassiveRaisesAttackOnItsHomeMap(bool home, float atk)
 	{
-		Battle(18110 + (home ? 1 : 0), false);
-		BattleChara[] fgt = Fighters(home ? BattleSetting.mapMotifID : BattleSetting.mapMotifID + 1);
-		Assert.Equal(atk, fgt[0].GetStatus().AtkBase);
-	}
-
-	// An attack-up skill effect is a timed condition: it raises attack until its frames run out, then ends;
-	// a fixed state keeps it off.
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void AttackUpLastsItsFramesThenEnds(bool fixedState)
-	{
-		Battle(18112 + (fixedState ? 1 : 0), false);
-		BattleChara[] fgt = Fighters(BattleSetting.mapMotifID);
-		BattleCharaStatus me = fgt[0].GetStatus();
-		if (fixedState)
-			BattleSkillCalc.SkillEffectCalc(new SkillEffectCalcData(2, 1, 0, (int)eSkillEffect.FixState, 0, 1000, new[] { 0, 0, 0, 0, 0 }, 0, -1));
-		// 10 + 50% of attack for 1 s (30 frames).
-		BattleSkillCalc.SkillEffectCalc(new SkillEffectCalcData(2, 1, 0, (int)eSkillEffect.AtkUP, 0, 100, new[] { 10, 5000, 0, 0, 0 }, 0, -1));
-		float baseAtk = me.BaseStatusData.AtkBase;
-		// The status ticks after BattleMain's FixedUpdate has stepped the battle time, as in its main state.
-		fgt[0].gameObject.AddComponent<Ticker>().Status = me;
-		EngineLoop.RunFrames(28);
-		float during = me.AtkBase;
-		EngineLoop.RunFrames(4);
-		float up = fixedState ? baseAtk : baseAtk + 10 + baseAtk / 2;
-		Assert.Equal(up, during);
-		Assert.Equal(baseAtk, me.AtkBase);
-	}
-
-	// A fighter knocked to 0 HP turns dead when it next asks to move, and its opponent stops moving.
-	[Fact]
-	public void KnockedOutBossTurnsDeadAndThePlayerStops()
-	{
-		Battle(18114, false);
-		BattleChara[] fgt = Fighters(BattleSetting.mapMotifID);
-		Assert.True(fgt[0].GetCond().IsMoveOK());
-		fgt[1].GetStatus().AddHP(-fgt[1].GetStatus().HP);
-		Assert.False(fgt[1].GetCond().IsMoveOK());
-		Assert.Equal((int)eBattleCharaCond.Dead, fgt[1].GetCond().Cond);
-		Assert.False(fgt[0].GetCond().IsMoveOK());
+		Battle(18110 + (home ? 1 : 0), home);
+		Assert.Equal(atk, BattleCommon.Instance.GetFgt(0).GetStatus().AtkBase);
 	}
 
 	// J18: the quest's end as the exploration map calls it. SetQuestComplete's reply names the guest

@@ -81,14 +81,20 @@ namespace Host
 			return game;
 		}
 
-		/// <summary>The engine's scene loader: creates the root objects that the scene index names.</summary>
+		/// <summary>The engine's scene loader: creates the root objects that the scene index names, or for another name the game's MonoBehaviour class of that name.</summary>
 		static void LoadScene(string scene)
 		{
 			string[] roots;
 			if (!SceneIndex.TryGetValue(scene, out roots))
 			{
-				Debug.LogError("scene '" + scene + "' is not in the scene index");
-				return;
+				// A root that no scene name reaches (a debug or test screen) sits in a scene of its own: the game's class of that name.
+				Type own = typeof(GameGlobalObj).Assembly.GetType(scene);
+				if (own == null || !own.IsSubclassOf(typeof(MonoBehaviour)))
+				{
+					Debug.LogError("scene '" + scene + "' is not in the scene index");
+					return;
+				}
+				roots = new[] { scene };
 			}
 			GameObject root = new GameObject(scene);
 			foreach (string name in roots)

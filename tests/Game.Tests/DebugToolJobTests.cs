@@ -1,0 +1,210 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using static GameTestKit;
+
+// Issue 21: the debug and test roots that no scene name reaches, each opened by its class name through the start's
+// loader, its buttons pressed through the start's commands, its result read back from the game's own state.
+[Collection("Game")]
+public class DebugToolJobTests
+{
+	// Fresh global objects, free of a loading object that an earlier HomeMain load holds.
+	static void Fresh()
+	{
+		ServerFixture.NewGlobals();
+		BMLoadingObj.SetEnableDestroy(true);
+	}
+
+	// The platform signed in anew as the user (a sign-out first ends a debug login, under which no sign-in is made).
+	static void SignInAnew(int platform_id)
+	{
+		PlatformAccountManager.LogoutUser(null, null);
+		EngineLoop.Frame();
+		SignIn(platform_id);
+	}
+
+	static T Root<T>(string scene) where T : Component
+	{
+		Application.LoadLevel(scene);
+		EngineLoop.RunFrames(2);
+		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+	}
+
+	// What the engine logged while the body ran (results that the tools only log).
+	static string LogOf(Action body)
+	{
+		TextWriter old = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { body(); }
+		finally { Console.SetOut(old); }
+		return log.ToString();
+	}
+
+	// ---- IMGUI tools
+
+	// The login id of a user id (GetLoginID.php), one made for a new device id (MakeLoginID.php, which stores the
+	// id), and that device id connected to a login id (ConnectLoginIDUUID.php, after which it is no longer stored).
+	[Fact]
+	public void TemporaryLoginGetsMakesAndConnectsLoginIds()
+	{
+		Host.Start.Boot("TemporaryLoginTest");
+		TemporaryLoginTest tool = (TemporaryLoginTest)UnityEngine.Object.FindObjectOfType(typeof(TemporaryLoginTest));
+		Host.Start.Command("press Clear stored UUID");
+		Host.Start.Command("type 9001");
+		Host.Start.Command("press GetLoginID.php");
+		Wait(() => Get<string>(tool, "m_Msg") == "LOGIN ID  : 9001");
+
+		Host.Start.Command("press ObjGetLoginIDFromUUID");
+		Wait(() => Get<string>(tool, "m_Msg").StartsWith("LOGIN ID"));
+		Assert.True(int.Parse(Get<string>(tool, "m_Msg").Substring(12)) >= 100000);
+		StoredUUID stored = new StoredUUID();
+		stored.Load();
+		Assert.True(stored.IsLoaded());
+
+		Set(tool, "m_ReqID", "9001");		// the second text field: the start's `type` fills the first one drawn
+		Host.Start.Command("press Connect LoginID");
+		Wait(() => { StoredUUID s = new StoredUUID(); s.Load(); return !s.IsLoaded(); });
+	}
+
+	// The stamp sheet editor reads the sheets' bonuses from Test/LoginStampSheet/show_sheet.php; the next sheet is
+	// handed out only on the last day of the current one.
+	[Fact]
+	public void LoginBonusEditReadsTheSheets()
+	{
+		Fresh();
+		LogIn(21101, "Debug");
+		LoginBonusEdit edit = Root<LoginBonusEdit>("LoginBonusEdit");
+		Wait(() => edit.GetStampData().bonus_list != null);
+		Assert.Equal(3300, edit.GetStampData().bonus_list[0].item_id);
+		Assert.Null(edit.GetNextSheetData());
+		edit.GetStampData().sht_day = 30;
+		Assert.Equal(100, edit.GetNextSheetData().bonus_list[0].num);
+	}
+
+	// Both push tools send to the typed user through the platform once it is signed in.
+	[Theory]
+	[InlineData("DebugPushNortification", "SEND")]
+	[InlineData("SendPushTest", "Send")]
+	public void PushToolsSendToTheTypedUser(string scene, string label)
+	{
+		Fresh();
+		SignInAnew(21201);
+		Application.LoadLevel(scene);
+		string log = LogOf(() =>
+		{
+			Host.Start.Command("type 9001");
+			Host.Start.Command("press " + label);
+			EngineLoop.RunFrames(3);
+		});
+		Assert.Contains("Mobage: push to 9001: ", log);
+		Assert.Contains("SendPush OK", log);
+	}
+
+	// The message box tool posts to board 62399 as user 121 (the platform's text data), reads the board back and
+	// checks a word against the platform's profanity filter.
+	[Fact]
+	public void MessageBoxPostsReadsAndChecks()
+	{
+		Fresh();
+		LogIn(121, "Writer", loadTables: false);
+		LogIn(62399, "Owner", loadTables: false);
+		SignInAnew(62399);
+		DebugMessageBox box = Root<DebugMessageBox>("DebugMessageBox");
+		Host.Start.Command("press send msg");
+		Wait(() => Get<string>(box, "debugPrint") == "True");
+		string log = LogOf(() =>
+		{
+			EngineLoop.Press("get text ");		// the label ends in a space, which the start's command line trims
+			Wait(() => Get<string>(box, "debugPrint") == "62399");
+		});
+		Assert.Contains("121 test msg", log);
+		Host.Start.Command("press profanity");
+		Wait(() => Get<string>(box, "debugPrint") == "profanity:::True");
+	}
+
+	// A typed user id is added as a friend (Friend/AddFriend.php); the search lists other players
+	// (Profile/GetOtherProfileArray.php) and its first request button adds the first one who is not a friend yet.
+	[Fact]
+	public void FriendToolsAddFriends()
+	{
+		Fresh();
+		LogIn(21301, "Debug", loadTables: false);
+		Root<DebugAddFriend>("DebugAddFriend");
+		Host.Start.Command("type 9003");
+		Host.Start.Command("press Add");
+		Wait(() => UserStatus.socialInfo.CheckAlreadyFriend(9003));
+
+		Root<DebugFriendSearch>("DebugFriendSearch");
+		Host.Start.Command("press しんせい");
+		Wait(() => UserStatus.socialInfo.CheckAlreadyFriend(9002));
+		Wait(() => Application.loadedLevelName == "DebugFriendList");
+	}
+
+	// With a monster at home (the own-monster list read again), the test data screen goes on to the quest select.
+	[Fact]
+	public void TestDataGoesToQuestsWithAHomeMonster()
+	{
+		Fresh();
+		LogIn(21401, "Debug", 0);
+		UserStatus.gameInfo.SetMosterInfo(null);
+		Application.LoadLevel("TestDataManage");
+		Wait(() => Application.loadedLevelName == "QuestSelect");
+		Assert.False(TestDataManage.Data.IsDebugBattle);
+		Assert.Equal(500, TestDataManage.Data.ZakoBattleHP);
+	}
+
+	// The event party screen reads the selected party (EventBattle/GetParty.php): the main monster leads it.
+	[Fact]
+	public void EventPartyToolReadsTheParty()
+	{
+		Fresh();
+		LogIn(21501, "Debug", 0);
+		DebugEventBattleParty tool = Root<DebugEventBattleParty>("DebugEventBattleParty");
+		Wait(() => Get(tool, "m_Party") != null && Get(tool, "m_AppWebMonster") == null);
+		Assert.Equal(UserStatus.gameInfo.GetOwnMonsterInfo(0).id, Get<int[]>(tool, "m_Party")[0]);
+		Assert.Equal(-1, Get<int[]>(tool, "m_Party")[1]);
+	}
+
+	// The screens whose one button goes home.
+	[Theory]
+	[InlineData("DebugMobageProfile")]
+	[InlineData("HomeNewsRoot")]
+	public void HomeButtonsGoHome(string scene)
+	{
+		Fresh();
+		Application.LoadLevel(scene);
+		Host.Start.Command("press HOME");
+		Wait(() => Application.loadedLevelName == "HomeMain", 300);
+	}
+
+	// ---- roots that run by themselves
+
+	// The quest result sample asks Quest/AchieveQuest.php for the result it shows and clears the resume data.
+	[Fact]
+	public void QuestResultSampleReadsTheResult()
+	{
+		Fresh();
+		LogIn(21601, "Debug", 0);
+		DebugQuestResult result = Root<DebugQuestResult>("DebugQuestResult");
+		Wait(() => Get(result, "m_Info") != null && !Get<bool>(result, "m_ResumeDataClear"));
+		Assert.Equal(100, Get<QuestResultInfo>(result, "m_Info").bonus_gold);
+	}
+
+	// The bot presses buttons in the scenes it knows; its first error is mailed (Test/MailTest.php) and stops it.
+	[Fact]
+	public void BotMailsItsFirstErrorAndStops()
+	{
+		Host.Start.Boot("BotTest");
+		BotTest bot = (BotTest)UnityEngine.Object.FindObjectOfType(typeof(BotTest));
+		Application.LoadLevel("HomeStorage");
+		EngineLoop.RunFrames(2);
+		Assert.True(BotTest.IsEnable());
+		BotTest.SetError("button not found");
+		AppWeb mail = Get<AppWeb>(bot, "m_AppWeb");
+		Wait(() => mail.IsDone());
+		Assert.False(mail.IsError());
+		Assert.False(BotTest.IsEnable());
+	}
+}

@@ -112,10 +112,10 @@ namespace Host
 		/// <summary>Carries out one command; returns false on quit.</summary>
 		public static bool Command(string line)
 		{
-			line = line.Trim();
+			line = line.TrimStart();		// a label may end in a space (DebugMessageBox's "get text ")
 			int sp = line.IndexOf(' ');
 			string verb = sp < 0 ? line : line.Substring(0, sp);
-			string arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+			string arg = sp < 0 ? "" : line.Substring(sp + 1).TrimStart();
 			switch (verb)
 			{
 				case "quit":

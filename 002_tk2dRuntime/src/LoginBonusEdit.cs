@@ -59,6 +59,11 @@ public class LoginBonusEdit : MonoBehaviour
         return m_StampNextSheetData;
     }
 
+    private void OnGUI()
+    {
+        OnGuiEditArea();
+    }
+
     private void OnGuiEditArea()
     {
         float height = Screen.height * 0.05f;

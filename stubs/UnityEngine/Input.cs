@@ -26,7 +26,7 @@ namespace UnityEngine
 		public static bool multiTouchEnabled { get { return s_MultiTouch; } set { s_MultiTouch = value; } }
 
 		public static bool anyKey { get { return false; } }
-		public static bool anyKeyDown { get { return false; } }
+		public static bool anyKeyDown { get { return s_KeysDown.Count > 0; } }
 		public static string inputString { get { return ""; } }
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKey(KeyCode key) { return false; }

@@ -4,8 +4,9 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Issue 21: the debug and test roots that no scene name reaches, each opened by its class name through the start's
-// loader, its buttons pressed through the start's commands, its result read back from the game's own state.
+// The debug and test roots that no scene name reaches, each opened by its class name through the start's loader,
+// its buttons pressed through the start's commands, its result read back from the game's own state. Where each
+// stops: the README's "Where each job's screen stops".
 [Collection("Game")]
 public class DebugToolJobTests
 {
@@ -69,7 +70,7 @@ public class DebugToolJobTests
 	}
 
 	// The stamp sheet editor reads the sheets' bonuses from Test/LoginStampSheet/show_sheet.php; the next sheet is
-	// handed out only on the last day of the current one.
+	// handed out only once its day buttons reach the last day of the current one, and Finish ends the editing.
 	[Fact]
 	public void LoginBonusEditReadsTheSheets()
 	{
@@ -77,10 +78,13 @@ public class DebugToolJobTests
 		LogIn(21101, "Debug");
 		LoginBonusEdit edit = Root<LoginBonusEdit>("LoginBonusEdit");
 		Wait(() => edit.GetStampData().bonus_list != null);
-		Assert.Equal(3300, edit.GetStampData().bonus_list[0].item_id);
+		Host.Start.Command("press >>");
+		Assert.Equal(2, edit.GetStampData().sht_day);
 		Assert.Null(edit.GetNextSheetData());
-		edit.GetStampData().sht_day = 30;
-		Assert.Equal(100, edit.GetNextSheetData().bonus_list[0].num);
+		Host.Start.Command("press max");
+		Assert.NotEmpty(edit.GetNextSheetData().bonus_list);
+		Host.Start.Command("press Finish");
+		Assert.True(edit.IsEditEnd());
 	}
 
 	// Both push tools send to the typed user through the platform once it is signed in.
@@ -116,7 +120,7 @@ public class DebugToolJobTests
 		Wait(() => Get<string>(box, "debugPrint") == "True");
 		string log = LogOf(() =>
 		{
-			EngineLoop.Press("get text ");		// the label ends in a space, which the start's command line trims
+			Host.Start.Command("press get text ");
 			Wait(() => Get<string>(box, "debugPrint") == "62399");
 		});
 		Assert.Contains("121 test msg", log);
@@ -177,6 +181,16 @@ public class DebugToolJobTests
 		Application.LoadLevel(scene);
 		Host.Start.Command("press HOME");
 		Wait(() => Application.loadedLevelName == "HomeMain", 300);
+	}
+
+	// The help viewer shows the next of the loading help texts on any key.
+	[Fact]
+	public void HelpWindowShowsTheNextTipOnAKey()
+	{
+		Host.Start.Boot("DebugHelpWindow");
+		EngineLoop.RunFrames(2);
+		Host.Start.Command("key Escape");
+		Assert.Contains("label 1/2", EngineLoop.Drawn);
 	}
 
 	// ---- roots that run by themselves

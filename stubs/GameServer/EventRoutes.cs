@@ -130,9 +130,22 @@ namespace GameServer
 		static object OfferList(Request r)
 		{
 			JsonObject t = r.Store.Table(r.Path).AsObject();
-			t["OfferData"] = JsonSerializer.SerializeToNode(Offers(r).Select(x => new { DataID = x.Id, OwnerID = x.OwnerId, StartTime = x.Start,
-				OwnerName = r.Store.FindUser(x.OwnerId).Name, State = x.State, isRetryOK = x.Entry(r.User.Id)?.Sortie == true ? 1 : 0, OwnerMobageID = x.OwnerId }));
+			t["OfferData"] = OfferRows(r);
 			return t;
+		}
+
+		/// <summary>The offers as the lobby and the home's raid button list them (EventBattleOfferData).</summary>
+		static JsonNode OfferRows(Request r)
+		{
+			return JsonSerializer.SerializeToNode(Offers(r).Select(x => new { DataID = x.Id, OwnerID = x.OwnerId, StartTime = x.Start,
+				OwnerName = r.Store.FindUser(x.OwnerId).Name, State = x.State, isRetryOK = x.Entry(r.User.Id)?.Sortie == true ? 1 : 0, OwnerMobageID = x.OwnerId }));
+		}
+
+		/// <summary>A user's standing in the running event, as a home shows it (HomeMenuRankingInfo).</summary>
+		static object EventRanking(Store s, User u)
+		{
+			int ev = (int)s.Table("EventBattle/GetEventInfo.php")["EventID"];
+			return new { MyRank = RankOf(s, u, ev), EntryNum = s.Entrants(ev).Count, Point = u.EventScores.GetValueOrDefault(ev), UnitName = "pt" };
 		}
 
 		/// <summary>Players the raid's owner may ask for help: not in the raid yet; with select, only the owner's friends.</summary>
@@ -222,7 +235,8 @@ namespace GameServer
 			return t;
 		}
 
-		/// <summary>The sortie's damage: off the boss's HP (won at 0), onto the entry and the user's event score.</summary>
+		/// <summary>The sortie's damage: off the boss's HP (won at 0), onto the entry and the user's scores in the event and in
+		/// the spot ranking of the raid's map (spot 100 + MotifID, SpotRanking/GetInfo).</summary>
 		static object Report(Request r)
 		{
 			JsonNode rep = JsonNode.Parse(r.Str("Report", "{}"));
@@ -233,7 +247,8 @@ namespace GameServer
 			e.Sortie = false;
 			e.AttackCount++;
 			e.TotalDMG += dmg;
-			r.User.EventScores[x.EventId] = r.User.EventScores.GetValueOrDefault(x.EventId) + dmg;
+			foreach (int ev in new[] { x.EventId, 100 + x.MotifId })
+				r.User.EventScores[ev] = r.User.EventScores.GetValueOrDefault(ev) + dmg;
 			if (x.State == 0)
 			{
 				x.BossHP = Math.Max(0, x.BossHP - dmg);

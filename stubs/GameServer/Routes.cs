@@ -29,7 +29,10 @@ namespace GameServer
 			["Home/SetIntroSelectMonster.php"] = SelectStarter,
 			["Home/GetHomeMainInfo.php"] = HomeInfo,
 			["Home/GetURLJumpCode.php"] = r => new { UserID = r.User.Id.ToString(), Code = "code" + r.User.Id },
-			["Home/SetNewsReadFlag.php"] = r => 1,
+			["Home/SetNewsReadFlag.php"] = r => { r.User.NewsRead.Add(r.Str("user_mes_id")); return 1; },
+			["Home/GetNewsList.php"] = r => Mails(r, true),
+			["Home/GetMailList.php"] = r => Mails(r, false),
+			["Home/GetMailViewData.php"] = r => { r.User.MailRead.Add(r.Str("MailUserDataID")); return Fixed(r); },
 			["Home/GetOtherHomeInfo.php"] = OtherHomeInfo,
 			["Home/GetOtherMonsterList.php"] = r => Other(r, "user_id").Monsters.Where(m => (int)m["home_flag"] == 1),
 			["Storage/GetItemNum.php"] = r => r.Store.ItemNum(r.User),
@@ -59,7 +62,7 @@ namespace GameServer
 			["Shop/BuyShopContents.php"] = BuyShopContents,
 			["ItemExchange/RequestItemExchange.php"] = ItemExchange,
 			// friends, profiles, other players
-			["Friend/GetFriendList.php"] = r => FriendPairs(r.User),
+			["Friend/GetFriendList.php"] = r => FriendPairs(r.Store.FindUser(r.Int("user_id", -1)) ?? r.User),
 			["Friend/AddFriend.php"] = AddFriend,
 			["Friend/RemoveFriend.php"] = r => { int o = r.Int("friend_user_id"); r.User.Friends.Remove(o); r.Store.FindUser(o)?.Friends.Remove(r.User.Id); return 1; },
 			["FriendRequest/SendFriendRequest.php"] = r => { User o = Other(r, "to"); if (!o.Friends.Contains(r.User.Id)) o.Requests.Add(r.User.Id); return 1; },
@@ -73,10 +76,11 @@ namespace GameServer
 			["Mobage/blacklist_check.php"] = r => r.Store.FindUser(r.Int("user_id", -1))?.Blocks.Contains(r.Int("target_id", -1)) == true ? 999 : 404,	// 999: user_id has blocked target_id, 404: not on the black list
 			["Mobage/textdata_get_ownerid.php"] = BoardEntries,
 			["Mobage/textdata_create_entry.php"] = BoardPost,	// for the platform's text-data stand-in
-			["Yale/SendYale.php"] = r => { if (r.User.Yells.Count >= 5) return "err no yells left"; r.User.Yells.Add(r.Int("to_user_id")); return 1; },
-			["Invite/InviteFromID.php"] = r => r.Store.FindUser(r.Int("user_id", -1)) != null ? new { error = 0, msg = "" } : new { error = 1, msg = "No such user." },
+			["Yale/SendYale.php"] = SendYell,
+			["Invite/InviteFromID.php"] = r => r.Store.FindUser(r.Int("user_id", -1)) is User o && o != r.User && Invited(r.User, o) ? new { error = 0, msg = "" }
+				: new { error = 1, msg = "No such user, or an inviter was named already." },
 			["Invite/EntryInvite.php"] = EntryInvite,
-			["Invite/InviteSelect.php"] = r => new { invite_msg = "Thank you for joining through " + Other(r, "from_user_id").Name + "'s invitation." },
+			["Invite/InviteSelect.php"] = r => { User o = Other(r, "from_user_id"); Invited(r.User, o); return new { invite_msg = "Thank you for joining through " + o.Name + "'s invitation." }; },
 			["ReviewBonus/SendReviewBonus.php"] = r => 1,
 			// info box
 			["Present/GetPresentListPage.php"] = r => PresentPage(r.User, r.Int("page")),
@@ -277,6 +281,7 @@ namespace GameServer
 			};
 			if (u.Craft != null) fields["craft_timer"] = CraftTime(u);
 			foreach (var f in fields) h[f.Key] = JsonSerializer.SerializeToNode(f.Value);
+			HomeNotices(r, h);
 			u.InvitedBy.Clear();		// told once
 			return h;
 		}
@@ -315,10 +320,33 @@ namespace GameServer
 		static object OtherHomeInfo(Request r)
 		{
 			User o = Other(r, "user_id"), me = r.User;
-			return new { name = o.Name, platform_id = o.Id, rank = o.Rank, friend_num = o.Friends.Count, friend_max = 20, gold = o.Gold, my_gold = me.Gold,
+			return new { name = o.Name, platform_id = o.Id, rank = o.Rank, friend_num = o.Friends.Count, friend_max = o.FriendMax, gold = o.Gold, my_gold = me.Gold,
 				isfriend = me.Friends.Contains(o.Id), isFriendReq = o.Requests.Contains(me.Id), ev_battle_team = -1,
-				ev_battle_ranking = new { MyRank = -1, EntryNum = 0, Point = 0, UnitName = "pt" },
+				ev_battle_ranking = EventRanking(r.Store, o),
 				bell_info = Bells(o, me) };
+		}
+
+		/// <summary>What the home tells of the user's invites, mail, board and raids (the raid button shows with an offer).</summary>
+		static void HomeNotices(Request r, JsonObject h)
+		{
+			User u = r.User;
+			h["invite_num"] = u.InviteNum;
+			h["has_done_invited"] = u.HasDoneInvited ? 1 : 0;
+			h["news_data"] = Mails(r, true);
+			h["mail_list_data"] = Mails(r, false);
+			h["unread_news_num"] = h["mail_list_data"].AsArray().Count(m => (int)m["Flag"] == 0);
+			h["bbs_unread_num"] = u.Posts.Count(p => (int)p["writer"] != u.Id && !p.ContainsKey("read"));
+			h["ev_battle_offer"] = OfferRows(r);
+			h["ev_battle_ranking"] = JsonSerializer.SerializeToNode(EventRanking(r.Store, u));
+		}
+
+		/// <summary>The mail list (or the old system's news) with the user's read flags.</summary>
+		static JsonArray Mails(Request r, bool news)
+		{
+			JsonArray list = r.Store.Table(news ? "Home/GetNewsList.php" : "Home/GetMailList.php").AsArray();
+			foreach (JsonNode m in list)
+				m[news ? "flag" : "Flag"] = (news ? r.User.NewsRead : r.User.MailRead).Contains(m[news ? "user_mes_id" : "ID"].ToString()) ? 1 : 0;
+			return list;
 		}
 
 		static object Bells(User o, User me)
@@ -358,7 +386,7 @@ namespace GameServer
 				int itemId = it?.ItemId ?? -1;
 				if (it == null || (int)m["equip"][s_Areas[a]] == itemId) continue;	// -1: the slot is left as it is
 				Unequip(r.User, m, a);
-				if (it != null) { it.Flag |= 1u << 16; m["equip"][s_Areas[a]] = itemId; }
+				if (it != null) { it.Flag |= 1u << 16; it.WornBy = (int)m["id"]; it.WornArea = a; m["equip"][s_Areas[a]] = itemId; }
 				changed[a] = 1;
 			}
 			return new { EquipChangeState = changed, ItemNum = r.Store.ItemNum(r.User), StorageSize = r.User.StorageSize };
@@ -373,26 +401,42 @@ namespace GameServer
 
 		static void Unequip(User u, JsonObject m, int a)
 		{
-			int old = (int)m["equip"][s_Areas[a]];
-			Item it = u.Items.FirstOrDefault(i => i.ItemId == old && (i.Flag & (1u << 16)) != 0);
-			if (it != null) it.Flag &= ~(1u << 16);
+			Item it = u.Items.FirstOrDefault(i => i.WornBy == (int)m["id"] && i.WornArea == a);
+			if (it != null) { it.Flag &= ~(1u << 16); it.WornBy = -1; }
 			m["equip"][s_Areas[a]] = -1;
 		}
 
-		/// <summary>The feed monsters go; the base gains a level (or a max level) per feed.</summary>
+		/// <summary>A monster leaves the user (sold, fed or crafted away): what it wears is freed. False when there is none.</summary>
+		static bool RemoveMonster(User u, JsonObject m)
+		{
+			if (m == null) return false;
+			for (int a = 0; a < s_Areas.Length; a++) Unequip(u, m, a);
+			return u.Monsters.Remove(m);
+		}
+
+		static readonly string[] s_Rarities = { "C", "UC", "R", "SR", "L" };	// MonsterData.Rarity 0..4 as the tables name it
+
+		/// <summary>The feed monsters go, each paid for in gold as FusionMain reckons it; the base gains a level (or a max
+		/// level) per feed. Level and LevelUp are the level before and after, MaxLevel the added max level before.</summary>
 		static object Fusion(Request r, bool maxLevel)
 		{
 			JsonObject b = Mon(r, "BaseID");
-			int feeds = 0;
+			JsonNode p = r.Store.Table("Monster/GetMonsterFusionParam.php");
+			int feeds = 0, oldLv = (int)b["level"], oldAdd = (int)b["AddMaxLV"];
 			for (int i = 1; i <= r.Int("FeedNum"); i++)
-				if (r.User.Monsters.Remove(r.User.Monster(r.Int("FeedID" + i, -1)))) feeds++;
-			int oldLv = (int)b["level"], oldMax = (int)b["MaxLV"];
-			if (maxLevel) { b["MaxLV"] = oldMax + feeds; b["AddMaxLV"] = (int)b["AddMaxLV"] + feeds; b["FusionMaxLV"] = (int)b["FusionMaxLV"] + feeds; }
+			{
+				JsonObject f = r.User.Monster(r.Int("FeedID" + i, -1));
+				if (!RemoveMonster(r.User, f)) continue;
+				feeds++;
+				double gold = (double)p[(maxLevel ? "MaxLevelUpGoldRarity" : "ExpUpGoldRarity") + s_Rarities[(int)r.Store.MonsterData((int)f["type"])["Rarity"]]];
+				r.User.Gold -= (int)Math.Ceiling(maxLevel ? (gold + gold * oldAdd / (double)p["MaxLevelUpGoldAdd"]) * (double)p["MaxLevelUpGoldRate"] : gold * (double)p["ExpUpGoldRate"]);
+			}
+			if (maxLevel) { b["MaxLV"] = (int)b["MaxLV"] + feeds; b["AddMaxLV"] = oldAdd + feeds; b["FusionMaxLV"] = (int)b["FusionMaxLV"] + feeds; }
 			b["FusionCount"] = (int)b["FusionCount"] + 1;
 			r.Store.SetLevel(b, maxLevel ? oldLv : oldLv + feeds);
 			JsonNode s = b["state_max"];
-			return new { Success = feeds > 0, Check = true, Code = 0, Level = (int)b["level"], LevelUp = (int)b["level"] - oldLv, MaxLevel = (int)b["MaxLV"],
-				MaxLevelUp = (int)b["MaxLV"] - oldMax, HP = (int)s["HP"], Attack = (int)s["Attack"], Guard = (int)s["Guard"], Critical = (int)s["Critical"], Speed = (int)s["Speed"] };
+			return new { Success = feeds > 0, Check = true, Code = 0, Level = oldLv, LevelUp = (int)b["level"], MaxLevel = oldAdd,
+				MaxLevelUp = feeds, HP = (int)s["HP"], Attack = (int)s["Attack"], Guard = (int)s["Guard"], Critical = (int)s["Critical"], Speed = (int)s["Speed"] };
 		}
 
 		// ---- items
@@ -441,7 +485,7 @@ namespace GameServer
 			{
 				JsonObject m = r.User.Monster(id);
 				if (m == null || (int)m["is_lock"] == 1 || r.User.Party.Contains(id)) continue;
-				r.User.Monsters.Remove(m);
+				RemoveMonster(r.User, m);
 				r.User.Gold += (int)r.Store.MonsterData((int)m["type"])["SalePrice"];
 			}
 			return 1;
@@ -454,6 +498,8 @@ namespace GameServer
 			JsonObject o = r.Store.ItemDetail(it.ItemId);
 			string name = (string)r.Store.ItemBase(it.ItemId)["Name"];
 			r.User.Items.Remove(it);
+			if (skillBook && Mon(r, "own_id")[r.Int("forget_skill_is_btl") == 1 ? "passive_btl" : "passive_adv"] is JsonArray skills)	// the forget book
+				skills.Remove(skills.FirstOrDefault(k => (int)k["SkillID"] == r.Int("forget_skill_id", -1)));
 			if (skillBook) return name + " was used.";
 			if (o != null && (int)o["Type"] == 3) r.User.ActPoint = r.User.ActPointMax;
 			if (o != null && (int)o["Type"] == 7) r.User.StorageSize += 10;
@@ -504,7 +550,8 @@ namespace GameServer
 		static object AddFriend(Request r)
 		{
 			int other = r.Int("friend_user_id");
-			if (r.Store.FindUser(other) == null || r.User.Friends.Count >= r.User.FriendMax) return new object[0];
+			User o = r.Store.FindUser(other);
+			if (o == null || !r.User.Requests.Contains(other) || r.User.Friends.Count >= r.User.FriendMax || o.Friends.Count >= o.FriendMax) return new object[0];
 			r.Store.MakeFriends(r.User, other);
 			r.Store.AddHistory(r.User, 0, r.Store.FindUser(other).Name); r.Store.AddHistory(r.Store.FindUser(other), 0, r.User.Name);
 			return FriendPairs(r.User);
@@ -514,6 +561,7 @@ namespace GameServer
 		{
 			User owner = Other(r, "owner_id");
 			if (r.Int("startIndex") < 1) return "error";		// the platform's entry index starts at 1
+			if (owner == r.User) foreach (JsonObject p in owner.Posts) p["read"] = 1;
 			return owner.Posts.Skip(r.Int("startIndex") - 1).Take(r.Int("count", 15)).Select(p => new
 			{
 				text = (string)p["text"], writerId = (int)p["writer"], writerName = (string)p["name"], ud = (string)p["date"],
@@ -548,9 +596,10 @@ namespace GameServer
 		static object ReceiveAllPresents(Request r)
 		{
 			List<JsonObject> all = r.User.Presents.ToList();
+			int before = r.Store.ItemNum(r.User);
 			r.User.Presents.Clear();
 			foreach (JsonObject p in all) r.Store.Grant(r.User, (int)p["type"], (int)p["item_id"], (int)p["num"]);
-			return new { gold = all.Where(p => (int)p["type"] == 1).Sum(p => (int)p["num"]), item_num = all.Where(p => (int)p["type"] == 0).Sum(p => (int)p["num"]),
+			return new { gold = all.Where(p => (int)p["type"] == 1).Sum(p => (int)p["num"]), item_num = r.Store.ItemNum(r.User) - before,
 				monster = all.Any(p => (int)p["type"] == 2) ? 1 : 0, present = new object[0], present_num = 0, page_no = 0 };
 		}
 
@@ -565,6 +614,25 @@ namespace GameServer
 				o.InvitedBy.Add(r.User.Id);
 				r.Store.AddHistory(o, 5, r.User.Name);
 			}
+			return 1;
+		}
+
+		/// <summary>The user names its inviter, once: the inviter's count of invited players rises.</summary>
+		static bool Invited(User u, User inviter)
+		{
+			if (u.HasDoneInvited) return false;
+			u.HasDoneInvited = true;
+			inviter.InviteNum++;
+			return true;
+		}
+
+		/// <summary>A yell (five between quest starts), kept in both players' community history.</summary>
+		static object SendYell(Request r)
+		{
+			User o = Other(r, "to_user_id");
+			if (r.User.Yells.Count >= 5) return "err no yells left";
+			r.User.Yells.Add(o.Id);
+			r.Store.AddHistory(r.User, 1, o.Name); r.Store.AddHistory(o, 2, r.User.Name);
 			return 1;
 		}
 
@@ -721,6 +789,7 @@ namespace GameServer
 					home_capacity_gain = 0, home_capacity_max = u.HomeCapacity, storage_gain = 0, storage_max = u.StorageSize, friend_gain = 0, friend_max = u.FriendMax,
 					place_name = place, invite_friend_list = new int[0], invite_msg = "", battle_result = battle, status_now = PartyState(u), status_max = PartyState(u) };
 			List<User> helpers = u.Party.Skip(3).Where(id => id >= 0).Select(id => r.Store.Users.FirstOrDefault(o => o.Monster(id) != null)).Where(o => o != null && o != u).ToList();
+			foreach (User o in helpers) r.Store.AddHistory(o, 6, u.Name);
 			List<User> friends = helpers.Where(o => u.Friends.Contains(o.Id)).ToList(), guests = helpers.Except(friends).ToList();
 			return new
 			{
@@ -777,19 +846,20 @@ namespace GameServer
 		static object CraftTime(User u)
 		{
 			JsonObject c = u.Craft;
-			if (c == null) return new { UserID = u.Id, ItemID = -1, Enable = 0, StartTime = 0, EndTime = 0, Complete = 0, RemainingTime = 0, ForceCompleteCost = 0, ForceCompleteItemCode = "" };
+			if (c == null || (int)c["End"] == 0) return new { UserID = u.Id, ItemID = -1, Enable = 0, StartTime = 0, EndTime = 0, Complete = 0, RemainingTime = 0, ForceCompleteCost = 0, ForceCompleteItemCode = "" };
 			int left = Math.Max(0, (int)c["End"] - Now());
 			return new { UserID = u.Id, ItemID = (int)c["ItemID"], Enable = 1, StartTime = (int)c["Start"], EndTime = (int)c["End"], Complete = left == 0 ? 1 : 0,
 				RemainingTime = left, ForceCompleteCost = 100, ForceCompleteItemCode = "craft_force_complete" };
 		}
 
-		/// <summary>A finished craft is handed over (the item added) when the info is next read.</summary>
+		/// <summary>A finished craft is handed over (the item added) when the info is next read. Its timer (End) runs only
+		/// once the materials have made its base.</summary>
 		static object CraftInfo(Request r)
 		{
 			User u = r.User;
 			JsonObject t = r.Store.Table(r.Path).AsObject();
 			t["TimeData"] = JsonSerializer.SerializeToNode(CraftTime(u));
-			if (u.Craft != null && (int)u.Craft["End"] <= Now())
+			if (u.Craft != null && 0 < (int)u.Craft["End"] && (int)u.Craft["End"] <= Now())
 			{
 				r.Store.AddItem(u, (int)u.Craft["ItemID"]);
 				u.CraftDone.Add((int)u.Craft["ItemID"]);
@@ -818,28 +888,47 @@ namespace GameServer
 			if (u.Craft != null) return 5;
 			if (u.Gold < (int)e["Gold"]) return 1;
 			u.Gold -= (int)e["Gold"];
-			u.Craft = new JsonObject { ["ItemID"] = id, ["EquipArea"] = (int)e["EquipArea"], ["Start"] = Now(), ["End"] = Now() + (int)e["RequiredTime"], ["Mat1"] = 0, ["Mat2"] = 0, ["Mat3"] = 0 };
+			u.Craft = new JsonObject { ["ItemID"] = id, ["EquipArea"] = (int)e["EquipArea"], ["Start"] = 0, ["End"] = 0, ["Mat1"] = 0, ["Mat2"] = 0, ["Mat3"] = 0 };
 			return 0;
 		}
 
+		/// <summary>Each material's points (CraftAddItemWindow.CalcMaterialPoint) go to Mat1, at MatAddGold each; once Mat1
+		/// reaches the equipment's Mat1 the base is done (Result 1) and the craft's timer starts.</summary>
 		static object CraftAddMaterials(Request r)
 		{
 			User u = r.User;
 			if (u.Craft == null) return "null";
+			JsonObject e = r.Store.ItemDetail((int)u.Craft["ItemID"]);
+			JsonNode calc = r.Store.Table("Craft/GetCraftInfo.php")["MaterialCalcData"];
 			List<object> results = new List<object>();
 			foreach (JsonNode add in JsonNode.Parse(r.Str("UserItemIDList", "[]")).AsArray())
 			{
-				int id = (int)add["ID"], isItem = (int)add["isItem"];
+				int id = (int)add["ID"], isItem = (int)add["isItem"], points;
 				if (isItem == 1)
 				{
 					Item it = u.Items.FirstOrDefault(i => i.Id == id && (i.Flag & 1) == 0);
 					JsonObject mat = it == null ? null : r.Store.ItemDetail(it.ItemId);
 					if (mat == null || !mat.ContainsKey("MaterialID")) { results.Add(new { Result = 2, ID = id, isItem, AddNum = 0 }); continue; }
 					u.Items.Remove(it);
-					for (int k = 1; k <= 3; k++) u.Craft["Mat" + k] = (int)u.Craft["Mat" + k] + (int)mat["Mat" + k];
+					for (int k = 2; k <= 3; k++) u.Craft["Mat" + k] = (int)u.Craft["Mat" + k] + (int)mat["Mat" + k];
+					points = (int)((int)mat["Mat1"] * (double)e["MaterialRateLeaf"] * (double)calc["RateLeaf"] + (int)mat["Mat2"] * (double)e["MaterialRateLeather"] * (double)calc["RateLeather"]
+						+ (int)mat["Mat3"] * (double)e["MaterialRateStone"] * (double)calc["RateStone"]);
 				}
-				else if (!u.Monsters.Remove(u.Monster(id))) { results.Add(new { Result = 2, ID = id, isItem, AddNum = 0 }); continue; }
-				results.Add(new { Result = 0, ID = id, isItem, AddNum = 1 });
+				else
+				{
+					JsonObject m = u.Monster(id);
+					if (!RemoveMonster(u, m)) { results.Add(new { Result = 2, ID = id, isItem, AddNum = 0 }); continue; }
+					JsonObject md = r.Store.MonsterData((int)m["type"]);
+					int rarity = (int)md["Rarity"], level = (int)m["level"];
+					double mon = (int)calc["MonsterMat_" + s_Rarities[rarity]] + (int)md["RarityRank"] * Math.Pow(5, rarity + 1);
+					if (level >= 2) mon += Math.Round(Math.Pow(level - 1, (double)calc["MonsterCalcVal1"] + (double)calc["MonsterCalcVal3"] * Math.Floor(level / 10.0)) + (level - 1) * (double)calc["MonsterCalcVal2"]);
+					points = (int)(mon * (double)e["MaterialRateMonster"] * (double)calc["RateMonster"]);
+				}
+				u.Gold -= (int)e["MatAddGold"];
+				u.Craft["Mat1"] = (int)u.Craft["Mat1"] + points;
+				bool done = (int)u.Craft["Mat1"] >= (int)e["Mat1"];
+				if (done && (int)u.Craft["End"] == 0) { u.Craft["Start"] = Now(); u.Craft["End"] = Now() + (int)e["RequiredTime"]; }
+				results.Add(new { Result = done ? 1 : 0, ID = id, isItem, AddNum = points });
 			}
 			return results;
 		}
@@ -944,7 +1033,7 @@ namespace GameServer
 			int ev = r.Int("EventID", -1), score = r.User.EventScores.GetValueOrDefault(ev), rank = RankOf(r.Store, r.User, ev);
 			t["RankingScore"] = score;
 			foreach (JsonNode a in t["AwardData"].AsArray())
-				a["State"] = r.User.AwardsTaken.Contains((int)a["ID"]) ? 2 : ((int)a["TargetType"] == 1 ? 0 < rank && rank <= (int)a["TargetNum"] : score >= (int)a["TargetNum"]) ? 1 : 0;
+				a["State"] = r.User.AwardsTaken.Contains((ev, (int)a["ID"])) ? 2 : ((int)a["TargetType"] == 1 ? 0 < rank && rank <= (int)a["TargetNum"] : score >= (int)a["TargetNum"]) ? 1 : 0;
 			return t;
 		}
 
@@ -954,7 +1043,7 @@ namespace GameServer
 			int state = a == null ? 0 : (int)a["State"];
 			if (state == 1)
 			{
-				r.User.AwardsTaken.Add((int)a["ID"]);
+				r.User.AwardsTaken.Add((r.Int("EventID", -1), (int)a["ID"]));
 				r.Store.Grant(r.User, (int)a["AwardType"], (int)a["AwardID"], (int)a["AwardNum"]);
 			}
 			return new { State = state, ExMes = "" };

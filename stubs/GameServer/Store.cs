@@ -35,7 +35,10 @@ namespace GameServer
 		public JsonObject Craft;				// the craft in progress, or null
 		public readonly HashSet<int> CraftDone = new HashSet<int>();
 		public JsonObject EventParty;
-		public readonly HashSet<int> AwardsTaken = new HashSet<int>();
+		public readonly HashSet<(int, int)> AwardsTaken = new HashSet<(int, int)>();	// (event id, award id)
+		public int InviteNum;					// players who named this user as their inviter
+		public bool HasDoneInvited;				// this user has named its inviter
+		public readonly HashSet<string> MailRead = new HashSet<string>(), NewsRead = new HashSet<string>();	// ids of the mail and news read
 		public int QuestPlace = -1, QuestDifficulty;
 		public readonly List<int> QuestItems = new List<int>();	// items found on the current quest
 		public readonly List<int> Yells = new List<int>();		// users yelled at since the last quest start
@@ -49,6 +52,7 @@ namespace GameServer
 	{
 		public int Id, ItemId;
 		public uint Flag;		// bit 0 lock, bit 1 in a craft, bit 16 equipped
+		public int WornBy = -1, WornArea;	// the own monster wearing it and the equip area
 	}
 
 	sealed partial class Store
@@ -74,6 +78,7 @@ namespace GameServer
 				foreach (JsonNode m in n["monsters"].AsArray()) AddMonster(u, (int)m[0], (int)m[1])["home_flag"] = 1;
 				foreach (JsonNode b in n["blocks"]?.AsArray() ?? new JsonArray()) u.Blocks.Add((int)b);
 				u.Party[0] = (int)u.Monsters[0]["id"];
+				u.FriendMax = (int)m_Settings["new_user"]["friend_max"];
 				m_Users[u.Id] = u;
 			}
 		}
@@ -177,7 +182,8 @@ namespace GameServer
 			u.Requests.Remove(other); o.Requests.Remove(u.Id);
 		}
 
-		/// <summary>A community history entry (CommunityData.Type: 0 friend, 3 bell sent, 4 bell received, 5 invited).</summary>
+		/// <summary>A community history entry (CommunityData.Type: 0 friend, 1 yell sent, 2 yell received, 3 bell sent, 4 bell received,
+		/// 5 invited, 6 a monster went along as supporter).</summary>
 		public void AddHistory(User u, int type, string name)
 		{
 			u.History.Add(new JsonObject { ["id"] = NewId(), ["name"] = name, ["type"] = type, ["d"] = DateTime.UtcNow.ToString("MM/dd HH:mm") });

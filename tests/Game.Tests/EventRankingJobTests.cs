@@ -33,6 +33,9 @@ public class EventRankingJobTests
 		Wait(() => StateOf(s) == back);
 	}
 
+	// The home info HomeMenu reads.
+	static HomeMenuInfo Home(int uid) { return LitJson.JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Home/GetHomeMainInfo.php", "user_id", uid, "home_main", 1)); }
+
 	static EventBattleManager Lobby()
 	{
 		EventBattleManager m = Scene<EventBattleManager>("EventBattleSetting");
@@ -40,8 +43,9 @@ public class EventRankingJobTests
 		return m;
 	}
 
-	// J25: the lobby's manager lists the raid a friend asks help for, loads it with the party and items, starts a
-	// sortie (the setting BattleMain reads) and reports the damage on return: it comes off the boss's HP.
+	// J25: the lobby's manager lists the raid a friend asks help for (the home's raid button shows for it), loads it
+	// with the party and items, starts a sortie (the setting BattleMain reads) and reports the damage on return: it
+	// comes off the boss's HP and is the home's event points.
 	[Fact]
 	public void EventBattleSortieReportsDamageOnReturn()
 	{
@@ -51,6 +55,7 @@ public class EventRankingJobTests
 		EventBattleOfferData offer = m.offerList.Single(o => o.OwnerName == "Aki");
 		Assert.Equal(0, offer.State);
 		Assert.Equal(1, m.infoData.EventID);
+		Assert.Equal(offer.DataID, Home(uid).ev_battle_offer.Single().DataID);
 		Assert.Equal(5, UserStatus.gameInfo.BattlePoint);
 
 		Done(m.RequestEventBattleData(offer.DataID), () => m.isExec);
@@ -74,6 +79,7 @@ public class EventRankingJobTests
 		Assert.Equal(120, me.TotalDMG);
 		Assert.Equal(1, me.AttackCount);
 		Assert.Equal(4, UserStatus.gameInfo.BattlePoint);
+		Assert.Equal(120, Home(uid).ev_battle_ranking.Point);
 	}
 
 	// The raid's owner asks friends for help: the guest list comes back as the select list, the ticked row is

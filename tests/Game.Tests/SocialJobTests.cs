@@ -176,13 +176,17 @@ public class SocialJobTests
 		Assert.Equal(1, shown.bell_info.recent_list[0].total_cnt);
 	}
 
-	// J10: removing a friend from their home (FriendRemove) ends the friendship on both sides.
+	// J10: the visited friend's list (FriendList with its UserID, as HomeOtherMenu sets it) is that player's;
+	// removing the friend from their home (FriendRemove) ends the friendship on both sides.
 	[Fact]
 	public void FriendRemovalEndsBothSides()
 	{
 		ServerFixture.NewGlobals();
+		LogIn(14203, "Other14", loadTables: false);		// also a friend of 9001's
 		LogIn(14202, "Remover14", loadTables: false);
 		Assert.True(OtherHome(9001).isfriend);
+		Run(New<AppWebFriendList>(), w => w.RequestGetFriendList(9001), 300);
+		Assert.True(UserStatus.socialInfo.CheckAlreadyFriend(14203));
 		FriendRemove remove = New<FriendRemove>();
 		remove.Send(14202, 9001);
 		Wait(() => remove.isEnd, 300);

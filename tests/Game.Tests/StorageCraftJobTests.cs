@@ -149,6 +149,21 @@ public class StorageCraftJobTests
 		Assert.Equal("Stamina Drink was used.", use.UseMessage);
 	}
 
+	// J19 skill book: the forget book, sent as StorageRoot sends it with the skill chosen to forget, takes that
+	// skill from the monster.
+	[Fact]
+	public void ForgetBookTakesTheChosenSkill()
+	{
+		GameObject obj = LogIn(17601, true);
+		int main = QuestMonsterOwnID.Data.Main, skill = Own(main).passive_btl[0].SkillID;
+		CraftDataManager mgr = obj.AddComponent<CraftDataManager>();
+		Assert.True(mgr.StartUserItemDL());
+		Wait(() => !mgr.isExec);
+		Run(obj.AddComponent<AppWebStorageItem>(), w => w.RequestUseSkillbook(UserIds(mgr.userItemList, 3700)[0], main, 1, skill));
+		Reload(obj);
+		Assert.DoesNotContain(Own(main).passive_btl, s => s.SkillID == skill);
+	}
+
 	// J19 monsters: a sale of three monsters keeps the locked one and pays the table price of the others;
 	// a monster the storage assigns to the home (StorageHomeAsign) comes back with its home flag.
 	[Fact]
@@ -175,7 +190,8 @@ public class StorageCraftJobTests
 	}
 
 	// J20: the fusion manager reads the fusion parameters, feeds two commons (as the rarity-C tab lists
-	// them) into the main monster, then one more into its level cap; the server keeps the results.
+	// them) into the main monster, then one more into its level cap; the results show the level (and the
+	// added cap) before and after, the gold FusionMain reckons (100 a common) is paid, the server keeps them.
 	[Fact]
 	public void FusionFeedsCommonsIntoTheBase()
 	{
@@ -192,19 +208,21 @@ public class StorageCraftJobTests
 		Assert.True(mgr.StartRequestFusionExpUp(base_id, feeds.Take(2).ToArray(), mgr.MonsterFusionParam.ID, mgr.MonsterFusionParam.Version));
 		Wait(() => !mgr.isExec);
 		Assert.True(mgr.FusionExpUpResult.Success);
-		Assert.Equal(new[] { 3, 2 }, new[] { mgr.FusionExpUpResult.Level, mgr.FusionExpUpResult.LevelUp });
+		Assert.Equal(new[] { 1, 3 }, new[] { mgr.FusionExpUpResult.Level, mgr.FusionExpUpResult.LevelUp });
 
 		Assert.True(mgr.StartRequestFusionMaxLevelUp(base_id, feeds[2], mgr.MonsterFusionParam.ID, mgr.MonsterFusionParam.Version));
 		Wait(() => !mgr.isExec);
-		Assert.Equal(new[] { 21, 1 }, new[] { mgr.FusionMaxLevelUpResult.MaxLevel, mgr.FusionMaxLevelUpResult.MaxLevelUp });
+		Assert.Equal(new[] { 0, 1 }, new[] { mgr.FusionMaxLevelUpResult.MaxLevel, mgr.FusionMaxLevelUpResult.MaxLevelUp });
 		Assert.True(mgr.StartUserItemDL());
 		Wait(() => !mgr.isExec);
 		Assert.Equal(new[] { 3, 21 }, new[] { Own(base_id).level, Own(base_id).MaxLV });
+		Assert.Equal(1000 - 300, UserStatus.gameInfo.Gold);
 		Assert.All(feeds.Take(3), id => Assert.Null(Own(id)));
 	}
 
 	// J21: the craft scene's manager (NewCraftMain.manager) reads the craft list, starts the claw (its gold
-	// is paid), adds three materials the material list checks, and cancels.
+	// is paid; no timer yet), adds three materials the material list checks: their points make the base at
+	// the second (Result 1), each costs MatAddGold, and the timer runs; then it cancels.
 	[Fact]
 	public void CraftStartsTakesMaterialsAndCancels()
 	{
@@ -224,7 +242,7 @@ public class StorageCraftJobTests
 		Assert.Equal((int)AppWebCraft.eCraftStart.OK, mgr.lastEntryEqip);
 		Assert.Equal(101, mgr.IsNowCraft());
 		Assert.Equal(900, UserStatus.gameInfo.Gold);
-		Assert.InRange(mgr.craftTimeData.CountTimer.GetRemainingTime(), 590, 600);
+		Assert.False(mgr.craftTimeData.isEnable);
 
 		ItemContainerDataList list = new ItemContainerDataList();
 		list.CreateList(mgr.userItemList);
@@ -234,10 +252,13 @@ public class StorageCraftJobTests
 		list.GenAddList(-1);
 		Assert.True(mgr.StartEquipAddMaterialArray(list.GetAddItemIDArray()));
 		Wait(() => !mgr.isExec);
-		Assert.Equal(new[] { 0, 0, 0 }, mgr.addMaterialResult.Select(r => r.Result));
+		Assert.Equal(new[] { 0, 1, 1 }, mgr.addMaterialResult.Select(r => r.Result));
+		Assert.Equal(new[] { 1, 1, 1 }, mgr.addMaterialResult.Select(r => r.AddNum));
 		Assert.True(mgr.StartCraftEquipDL());
 		Wait(() => !mgr.isExec);
-		Assert.Equal(new[] { 2, 1, 0 }, new[] { mgr.GetNowCraftData().Mat1, mgr.GetNowCraftData().Mat2, mgr.GetNowCraftData().Mat3 });
+		Assert.Equal(new[] { 3, 1, 0 }, new[] { mgr.GetNowCraftData().Mat1, mgr.GetNowCraftData().Mat2, mgr.GetNowCraftData().Mat3 });
+		Assert.Equal(900 - 30, UserStatus.gameInfo.Gold);
+		Assert.InRange(mgr.craftTimeData.CountTimer.GetRemainingTime(), 590, 600);
 
 		Assert.True(mgr.RequestCraftCancel());
 		Wait(() => !mgr.isExec);
@@ -246,15 +267,21 @@ public class StorageCraftJobTests
 		Assert.Equal(-1, mgr.IsNowCraft());
 	}
 
-	// The force complete shows its coin cost and is a purchase: the bank answers unpaid, so the craft runs
-	// on; only the test's own paid setting completes it.
+	// The force complete of a running craft timer shows its coin cost and is a purchase: the bank answers
+	// unpaid, so the craft runs on; only the test's own paid setting completes it.
 	[Fact]
 	public void CraftForceCompleteNeedsPayment()
 	{
 		GameObject obj = LogIn(17502);
 		MobageAuth.login(null, null);		// signed in on the platform, so the purchase reaches the bank
 		CraftDataManager mgr = obj.AddComponent<CraftDataManager>();
+		Assert.True(mgr.StartUserItemDL());
+		Wait(() => !mgr.isExec);
 		Assert.True(mgr.StartEntryEquipItem(ItemTbl.GetData(100).Equip.Base.EquipID));
+		Wait(() => !mgr.isExec);
+		Assert.True(mgr.StartEquipAddMaterialArray(UserIds(mgr.userItemList, 1500).Select(id => new AddMaterialData { isItem = 1, ID = id }).ToArray()));
+		Wait(() => !mgr.isExec);		// two leaves make the base: the timer runs
+		Assert.True(mgr.StartCraftEquipDL());
 		Wait(() => !mgr.isExec);
 		Assert.Equal(100, mgr.craftTimeData.ForceCompleteCost);
 

@@ -77,7 +77,7 @@ namespace GameServer
 			["Invite/InviteFromID.php"] = r => r.Store.FindUser(r.Int("user_id", -1)) != null ? new { error = 0, msg = "" } : new { error = 1, msg = "No such user." },
 			["Invite/EntryInvite.php"] = EntryInvite,
 			["Invite/InviteSelect.php"] = r => new { invite_msg = "Thank you for joining through " + Other(r, "from_user_id").Name + "'s invitation." },
-			["ReviewBonus/SendReviewBonus.php"] = r => 1,
+			["ReviewBonus/SendReviewBonus.php"] = SendReview,
 			// info box
 			["Present/GetPresentListPage.php"] = r => PresentPage(r.User, r.Int("page")),
 			["Home/GetCommunityNewsList.php"] = r => r.User.History,
@@ -100,8 +100,8 @@ namespace GameServer
 			["Quest/StartQuest2.php"] = StartQuest,
 			["Quest/RestartQuest.php"] = StartQuest,
 			["Quest/GetQuestResumeData.php"] = r => r.User.QuestPlace < 0 ? "null" : Resume(r.User),
-			["Quest/ClearQuestResumeData.php"] = r => { r.User.QuestPlace = -1; return PlayerStatus(r); },
-			["Quest/UseQuestItemHP.php"] = r => { UseFirst(r, 2, 2); return PartyState(r.User); },
+			["Quest/ClearQuestResumeData.php"] = r => { if (r.Int("game_over") == 1) r.User.QuestGameOver = 1; else r.User.QuestPlace = -1; return PlayerStatus(r); },
+			["Quest/UseQuestItemHP.php"] = r => { UseFirst(r, 2, 2); Heal(r.User, PartyState(r.User).HP); return QuestState(r.User); },
 			["Quest/GetEventBattleReqNum.php"] = r => Offers(r).Count(x => x.OwnerId != r.User.Id && x.State == 0),	// raids asking the user for help
 			["Quest/GetUserQuestGetItem.php"] = r => r.User.QuestItems.GroupBy(i => i).Select(g => new { item_id = g.Key, num = g.Count() }),
 			["Quest/SetQuestComplete.php"] = r => QuestComplete(r, false),
@@ -110,10 +110,10 @@ namespace GameServer
 			["Tansaku/Start.php"] = r => Step(r, null),
 			["Tansaku/GetNext.php"] = r => Step(r, Point(r)),
 			["Tansaku/TansakuGetNextPointType.php"] = r => new { event_id = Point(r) == null ? 100 : (int)Point(r)["event"], val_0 = 0, val_1 = 1, val_2 = 0 },
-			["Tansaku/Continue.php"] = r => new { resume_data = Resume(r.User), status_now = PartyState(r.User), check = 0 },
+			["Tansaku/Continue.php"] = r => { r.User.QuestGameOver = 0; Heal(r.User, PartyState(r.User).HP); return new { resume_data = Resume(r.User), status_now = QuestState(r.User), check = 0 }; },
 			["Battle/GetMonsterData.php"] = BattleMonsters,
 			["Battle/GetEventBattleMonster.php"] = r => BattleMonsters(r, EventMembers(r.User)),
-			["Battle/CheckContinue.php"] = r => new { IsContinue = 0 },
+			["Battle/CheckContinue.php"] = r => new { IsContinue = ItemCounts(r, 2, 6).Any() && UseFirst(r, 2, 6) != null ? 1 : 0 },	// one continue stone is used
 			["Battle/GetBattleKey.php"] = r => new { SaveKey = r.User.Id, LoadKey = r.User.Id },
 			["Battle/DeleteBattleKey.php"] = r => 1,
 			["SaveBattleLog.php"] = r => "ok",
@@ -168,7 +168,13 @@ namespace GameServer
 		public static string Answer(Request r)
 		{
 			if (!s_Table.TryGetValue(r.Path, out Func<Request, object> handler)) return r.Store.Fixed(r.Path);
+			User u = r.User;
+			if (u != null) r.Store.Recover(u);
 			object o = handler(r);
+			if (u != null && r.Store.Setting("lesson_done_by")[r.Path] is JsonNode lesson && u.Tutorial[(int)lesson] == '0')
+				u.Tutorial = Mark(u.Tutorial, (int)lesson, '1');		// the lesson this request finishes waits for its bonus
+			if (u != null && r.Store.Setting("intro_seq_steps")[u.IntroSeq.ToString()] is JsonArray step && (string)step[0] == r.Path)
+				u.IntroSeq = (int)step[1];		// the guided intro's step this request finishes (IntroSequence numbers)
 			return o as string ?? JsonSerializer.Serialize(o);
 		}
 
@@ -190,6 +196,7 @@ namespace GameServer
 		}
 
 		static int Set(JsonObject m, string key, int value) { m[key] = value; return 1; }
+		static string Mark(string s, int i, char c) { return s.Remove(i, 1).Insert(i, c.ToString()); }
 
 		static JsonObject Main(User u) { return u.Monster(u.Party[0]) ?? u.Monsters.FirstOrDefault(); }
 
@@ -216,10 +223,15 @@ namespace GameServer
 			return new Status(Sum("HP"), Sum("Attack"), Sum("Guard"), Sum("Critical"), Sum("Speed"), 0);
 		}
 
+		/// <summary>The party on a quest: its max stats with the HP it has left (full with no quest running).</summary>
+		static Status QuestState(User u) { Status s = PartyState(u); return u.QuestPlace < 0 ? s : s with { HP = u.QuestHP }; }
+
+		static void Heal(User u, int hp) { u.QuestHP = Math.Clamp(u.QuestHP + hp, 0, PartyState(u).HP); }
+
 		static object Resume(User u)
 		{
-			return new { place_id = u.QuestPlace, quest_id = u.QuestPlace, quest_difficulty = u.QuestDifficulty, game_over = 0, last_pos_idx = 0,
-				get_gold = 0, pass_flag = "", start_target = false };
+			return new { place_id = u.QuestPlace, quest_id = u.QuestPlace, quest_difficulty = u.QuestDifficulty, game_over = u.QuestGameOver, last_pos_idx = u.QuestPos,
+				get_gold = 0, pass_flag = u.QuestPassed, start_target = u.QuestTarget };
 		}
 
 		static object PlayerStatus(Request r)
@@ -247,7 +259,7 @@ namespace GameServer
 			if (u.IntroSeqState == 0)
 			{
 				JsonArray starters = r.Store.Setting("starters").AsArray();
-				JsonObject m = r.Store.AddMonster(u, (int)starters[Math.Clamp(r.Int("select_idx"), 0, starters.Count - 1)], 1);
+				JsonObject m = r.Store.AddMonster(u, (int)starters[Math.Clamp(r.Int("select_idx"), 0, starters.Count - 1)] + 1, 1);	// the client's monster table row: id row + 1
 				m["home_flag"] = 1;
 				u.Party[0] = (int)m["id"];
 				u.IntroSeqState = 1;
@@ -263,9 +275,12 @@ namespace GameServer
 			LoginBonus(r, h);
 			int hp = PartyState(u).HP;
 			JsonNode ev = r.Store.Table("GetEvent.php").AsArray().FirstOrDefault();
+			(int act, int battle) remain = r.Store.Recover(u);
 			var fields = new Dictionary<string, object>
 			{
-				["name"] = u.Name, ["rank"] = u.Rank, ["exp"] = 0, ["for_next_rank_exp"] = 100, ["rank_need_exp"] = 100,
+				["name"] = u.Name, ["rank"] = u.Rank, ["exp"] = u.RankExp, ["for_next_rank_exp"] = 100 - u.RankExp, ["rank_need_exp"] = 100,
+				["act_point_remain_sec"] = remain.act, ["act_point_recv_interval"] = Store.ActPointInterval, ["btl_pt"] = BattlePoint(u, r.Store),
+				["btl_pt_max"] = r.Store.BattlePointMax, ["btl_pt_remain_sec"] = remain.battle, ["btl_pt_recv_interval"] = Store.BattlePointInterval,
 				["act_point"] = u.ActPoint, ["act_point_max"] = u.ActPointMax, ["total_hp"] = hp, ["total_hp_max"] = hp, ["gold"] = u.Gold,
 				["home_capacity"] = u.Monsters.Where(m => (int)m["home_flag"] == 1).Sum(m => (int)m["home_cost"]), ["home_capacity_max"] = u.HomeCapacity,
 				["friend_num"] = u.Friends.Count, ["friend_max"] = u.FriendMax, ["happy_bell"] = u.BellPoint,
@@ -307,7 +322,7 @@ namespace GameServer
 					r.Store.AddPresent(u, (int)g["type"], (int)g["item_id"], (int)g["num"], "Login bonus");
 				h["login_present"] = new JsonObject { ["day_cont"] = u.BonusRun, ["day_sum"] = u.BonusDays, ["present_normal"] = gifts.DeepClone(),
 					["present_cont"] = new JsonArray(), ["present_sum"] = new JsonArray(), ["limit_date"] = "2099-12-31 23:59",
-					["day_cont_trg"] = 0, ["item_id_cont"] = -1, ["bonus_type_cont"] = 0, ["day_sum_trg"] = 0 };
+					["day_cont_trg"] = 7, ["item_id_cont"] = 3330, ["bonus_type_cont"] = 0, ["day_sum_trg"] = 0 };
 			}
 			h["stamp"] = new JsonObject { ["new_day"] = newDay ? 1 : 0, ["stamp_data"] = sheet, ["next"] = null };
 		}
@@ -573,14 +588,23 @@ namespace GameServer
 			int id = r.Int("tutorial_id", -1);
 			JsonNode t = r.Store.Table("Tutorial/TutorialData.php").AsArray().FirstOrDefault(x => (int)x["id"] == id);
 			User u = r.User;
-			if (t != null && id < u.Tutorial.Length && u.Tutorial[id] != '2')
+			if (t != null && id < u.Tutorial.Length && u.Tutorial[id] == '1')
 			{
 				int[] presentType = { -1, 2, 1, 3, 0 };		// TutorialData.Bonus -> PresentData.Type
 				int bt = (int)t["bonus_type"];
 				if (bt > 0 && bt < presentType.Length) r.Store.AddPresent(u, presentType[bt], (int)t["bonus_id"], (int)t["bonus_num"], (string)t["title_text"]);
-				u.Tutorial = u.Tutorial.Substring(0, id) + "2" + u.Tutorial.Substring(id + 1);
+				u.Tutorial = Mark(u.Tutorial, id, '2');
 			}
-			return new { present = u.Presents, present_num = u.Presents.Count };
+			return new { present = PresentPage(u, 0), present_num = u.Presents.Count };
+		}
+
+		/// <summary>The store review is asked for (open_review) until it is sent; sending it gives its present once.</summary>
+		static object SendReview(Request r)
+		{
+			JsonNode p = r.Store.Setting("review_bonus");
+			if (!r.User.Reviewed) r.Store.AddPresent(r.User, (int)p["type"], (int)p["item_id"], (int)p["num"], (string)p["comment"]);
+			r.User.Reviewed = true;
+			return 1;
 		}
 
 		// ---- quests
@@ -593,14 +617,15 @@ namespace GameServer
 				act_point = new { ActPoint = u.ActPoint, ActPointMax = u.ActPointMax },
 				game_status = new { gold = u.Gold, SummonPoint = u.SummonPoint, BuddyCoin = 0, home_capacity = u.HomeCapacity },
 				own_monster_list = u.Monsters,
-				quest_clear_info = quests.Select(q => new { quest_id = (int)q["ID"], open_lv = 1 }),
-				quest_open_info = new[] { new { AreaId = 1, Normal = 1, SP = 0 } },
-				quest_play_num_info = new object[0],
+				quest_clear_info = quests.Select(q => new { quest_id = (int)q["ID"], open_lv = u.QuestClears.GetValueOrDefault((int)q["ID"], -1) + 1 }),	// the level cleared + 1
+				quest_open_info = r.Store.Table("Quest/GetQuestData.php")["AreaData"].AsArray().Select(a => new { AreaId = (int)a["ID"], SP = 0,		// the levels open: one past the area's best clear
+					Normal = quests.Where(q => (int)q["AreaID"] == (int)a["ID"]).Max(q => u.QuestClears.GetValueOrDefault((int)q["ID"], -1)) + 1 }),
+				quest_play_num_info = u.QuestPlays.Select(p => new { quest_id = p.Key.Item1, difficulty = p.Key.Item2, play_num = p.Value }),
 				map_pin_data = quests.Select((q, i) => new { PlaceID = (int)q["ID"], QuestID = (int)q["ID"], PosX = 0.2 + 0.2 * i, PosY = 0.5 }),
 				lv_cap = quests.Select(q => new { data = new[] { (int)q["ID"], 3 } }),		// [quest id, difficulty cap]
 				status_now = PartyState(u), status_max = PartyState(u),
 				recv_timer_info = r.Store.Setting("recv_timer"),
-				act_point_remain_sec = 0, act_point_recv_interval = 300, open_review = 0,
+				act_point_remain_sec = r.Store.Recover(u).act, act_point_recv_interval = Store.ActPointInterval, open_review = u.Reviewed ? 0 : 1,
 			};
 		}
 
@@ -663,10 +688,14 @@ namespace GameServer
 				u.Yells.Clear();
 				int[] ids = { r.Int("main_own_id", u.Party[0]), r.Int("sub_own_id_a", u.Party[1]), r.Int("sub_own_id_b", u.Party[2]), r.Int("friend_own_id_a", -1), r.Int("friend_own_id_b", -1) };
 				if (u.Monster(ids[0]) != null) u.Party = ids;
+				u.QuestHP = PartyState(u).HP;
+				u.QuestPos = -1; u.QuestGameOver = 0; u.QuestTarget = false;
+				u.QuestPassed = new string('0', r.Store.Table(r.Path)["Points"].AsArray().Count);
+				u.QuestPlays[(u.QuestPlace, u.QuestDifficulty)] = u.QuestPlays.GetValueOrDefault((u.QuestPlace, u.QuestDifficulty)) + 1;
 			}
 			JsonObject t = r.Store.Table("Quest/StartQuest2.php").AsObject();
 			t.Remove("Points");
-			t["PartyStatus"] = JsonSerializer.SerializeToNode(new { max = PartyState(u), now = PartyState(u), buddy_exp = 0, next_level_exp = 100 });
+			t["PartyStatus"] = JsonSerializer.SerializeToNode(new { max = PartyState(u), now = QuestState(u), buddy_exp = 0, next_level_exp = 100 });
 			return t;
 		}
 
@@ -688,49 +717,66 @@ namespace GameServer
 			return i >= 0 && i < points.Count ? points[i] : null;
 		}
 
-		/// <summary>An exploration step (TansakuManage.EventData): the point's event; an item point's item is the user's.</summary>
+		/// <summary>An exploration step (TansakuManage.EventData): the point's event; an item point's item is the user's; the enemy's
+		/// blows in a fight (opt: count, win, enemy, then side, damage, critical per blow; side 1 the enemy) and a trap's or a spring's
+		/// value (opt[1]) change the party's HP; the point is kept as the last one reached.</summary>
 		static object Step(Request r, JsonNode point)
 		{
+			User u = r.User;
 			int eventId = point == null ? 100 : (int)point["event"];
 			int[] opt = point == null ? new int[0] : point["opt"].AsArray().Select(o => (int)o).ToArray();
 			if (eventId == 103) for (int i = 0; i < opt[1]; i++) { r.Store.AddItem(r.User, opt[0]); r.User.QuestItems.Add(opt[0]); }
+			if (eventId == 101) for (int i = 3; i + 2 < opt.Length; i += 3) if (opt[i] == 1) Heal(u, -opt[i + 1]);
+			if (eventId == 102 || eventId == 105) Heal(u, opt[1]);
+			if (point != null) { u.QuestPos = r.Int("PointIdx"); u.QuestPassed = Mark(u.QuestPassed, u.QuestPos, '1'); u.QuestTarget |= eventId == 106; }
 			if (eventId == 1101 && NowEventId(r) is -1) r.Store.NewRaid(r.User);		// a raid boss met on the way: the user's own raid
 			return new
 			{
 				Opt = opt, MapType = 0, EventID = eventId, BuddyExp = 0, NextLevelExp = 100,
-				StatusNow = PartyState(r.User), StatusMax = PartyState(r.User),
+				StatusNow = QuestState(r.User), StatusMax = PartyState(r.User),
 				LevelUpInfo = new { AddVal_Main = new { HP = 0, Attack = 0, Guard = 0, Speed = 0, Critical = 0 }, LvUpNum_Main = 0, LvUpNum_Sub_0 = 0, LvUpNum_Sub_1 = 0, Gold = 0 },
 				RecvTimerInfo = r.Store.Setting("recv_timer"), Yale = new { ItemId = -1, ItemNum = 0, Name = "" }, Check = -1,
 			};
 		}
 
-		/// <summary>The quest's end: fixed rewards, the resume data cleared; the supporters come back as friend or guest.</summary>
+		/// <summary>The quest's end: fixed rewards and rank exp, the clear level kept, the resume data cleared; the supporters come back
+		/// as friend (its award, gold, is given) or guest. The HP sent (-1: a clear on the map, no battle result) is the party's.</summary>
 		static object QuestComplete(Request r, bool achieve)
 		{
 			User u = r.User;
+			if (u.QuestPlace < 0) return "err no quest running";
 			string place = "";
 			JsonNode q = r.Store.Table("Quest/GetQuestData.php")["QuestData"].AsArray().FirstOrDefault(x => (int)x["ID"] == u.QuestPlace);
 			if (q != null) place = (string)q["Name"];
+			int hp = r.Int("quest_monster_hp", -1);
+			if (hp >= 0) u.QuestHP = hp;
+			Status now = QuestState(u);
+			u.QuestClears[u.QuestPlace] = Math.Max(u.QuestClears.GetValueOrDefault(u.QuestPlace, -1), u.QuestDifficulty);
 			u.QuestPlace = -1;
 			u.Gold += 100;
 			u.SummonPoint += 5;
-			var battle = new { AddVal_Main = new { HP = 0, Attack = 0, Guard = 0, Speed = 0, Critical = 0 }, LvUpNum_Main = 0, LvUpNum_Sub_0 = 0, LvUpNum_Sub_1 = 0, Gold = 100 };
+			int oldRank = u.Rank, oldExp = u.RankExp;
+			u.RankExp += 10;
+			if (u.RankExp >= 100) { u.Rank++; u.RankExp -= 100; }
+			var battle = new { AddVal_Main = new { HP = 0, Attack = 0, Guard = 0, Speed = 0, Critical = 0 }, LvUpNum_Main = hp < 0 ? -1 : 0, LvUpNum_Sub_0 = 0, LvUpNum_Sub_1 = 0, Gold = 100 };
 			if (achieve)
-				return new { error = 0, chapter_id = 1, chapter_id_old = 1, bonus_exp = 10, bonus_summon_pt = 5, bonus_gold = 100, rank = u.Rank, exp = 0, for_next_rank_exp = 100,
-					rank_need_exp = 100, old_rank = u.Rank, old_exp = 0, old_for_next_rank_exp = 100, old_rank_need_exp = 100, act_point_gain = 0, act_point_max = u.ActPointMax,
+				return new { error = 0, chapter_id = 1, chapter_id_old = 1, bonus_exp = 10, bonus_summon_pt = 5, bonus_gold = 100, rank = u.Rank, exp = u.RankExp, for_next_rank_exp = 100 - u.RankExp,
+					rank_need_exp = 100, old_rank = oldRank, old_exp = oldExp, old_for_next_rank_exp = 100 - oldExp, old_rank_need_exp = 100, act_point_gain = 0, act_point_max = u.ActPointMax,
 					home_capacity_gain = 0, home_capacity_max = u.HomeCapacity, storage_gain = 0, storage_max = u.StorageSize, friend_gain = 0, friend_max = u.FriendMax,
-					place_name = place, invite_friend_list = new int[0], invite_msg = "", battle_result = battle, status_now = PartyState(u), status_max = PartyState(u) };
+					place_name = place, invite_friend_list = new int[0], invite_msg = "", battle_result = battle, status_now = now, status_max = PartyState(u) };
 			List<User> helpers = u.Party.Skip(3).Where(id => id >= 0).Select(id => r.Store.Users.FirstOrDefault(o => o.Monster(id) != null)).Where(o => o != null && o != u).ToList();
 			List<User> friends = helpers.Where(o => u.Friends.Contains(o.Id)).ToList(), guests = helpers.Except(friends).ToList();
+			int[] award = { 1, 0, 50 };		// FriendRewardInfo: type (PresentData.Type gold), id, num
+			if (friends.Count > 0) r.Store.Grant(u, award[0], award[1], award[2]);
 			return new
 			{
-				error = 0, battle_result = battle, status_now = PartyState(u), status_max = PartyState(u),
-				result = new { bonus_gold = 100, bonus_exp = 10, bonus_summon_pt = 5, rank = u.Rank, for_next_rank_exp = 100, rank_need_exp = 100, old_rank = u.Rank,
-					old_for_next_rank_exp = 100, old_rank_need_exp = 100, act_point_gain = 0, act_point_max = u.ActPointMax, home_capacity_gain = 0,
+				error = 0, battle_result = battle, status_now = now, status_max = PartyState(u),
+				result = new { bonus_gold = 100, bonus_exp = 10, bonus_summon_pt = 5, rank = u.Rank, for_next_rank_exp = 100 - u.RankExp, rank_need_exp = 100, old_rank = oldRank,
+					old_for_next_rank_exp = 100 - oldExp, old_rank_need_exp = 100, act_point_gain = 0, act_point_max = u.ActPointMax, home_capacity_gain = 0,
 					home_capacity_max = u.HomeCapacity, storage_gain = 0, storage_max = u.StorageSize, friend_gain = 0, friend_max = u.FriendMax },
 				supporter = new
 				{
-					friend = friends.Count == 0 ? null : new { name = friends.Select(f => f.Name), info = new[] { 1, 0, 50 } },
+					friend = friends.Count == 0 ? null : new { name = friends.Select(f => f.Name), info = award },
 					guest = guests.Count == 0 ? null : new { name = guests.Select(g => g.Name),
 						info = guests.SelectMany(g => new[] { g.Id, g.Rank, (int)Main(g)["level"], (int)Main(g)["type"], -1, -1, 0 }) },
 				},
@@ -765,7 +811,7 @@ namespace GameServer
 				owners.Add(owner?.Name ?? "");
 			}
 			JsonObject t = r.Store.Table("Battle/GetMonsterData.php").AsObject();
-			t["NowState"] = JsonSerializer.SerializeToNode(PartyState(u));
+			t["NowState"] = JsonSerializer.SerializeToNode(QuestState(u));
 			t["Monster"] = JsonSerializer.SerializeToNode(ms);
 			t["Owner"] = JsonSerializer.SerializeToNode(owners);
 			t["SkillData"] = r.Store.Table("Skill/GetSkillTbl.php");

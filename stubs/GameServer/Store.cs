@@ -38,6 +38,12 @@ namespace GameServer
 		public readonly HashSet<int> AwardsTaken = new HashSet<int>();
 		public int QuestPlace = -1, QuestDifficulty;
 		public readonly List<int> QuestItems = new List<int>();	// items found on the current quest
+		public int QuestHP, QuestPos = -1, QuestGameOver, RankExp;		// the party's HP on the quest, its last point, whether it ended in a game over; exp in this rank
+		public string QuestPassed = "";				// one char per map point, '1' once stepped on
+		public bool QuestTarget, Reviewed;			// the quest's target reached; the store review sent
+		public readonly Dictionary<int, int> QuestClears = new Dictionary<int, int>();		// quest id -> highest difficulty cleared
+		public readonly Dictionary<(int, int), int> QuestPlays = new Dictionary<(int, int), int>();	// (quest id, difficulty) -> starts
+		public long ActPointTime, BattlePointTime;		// when stamina and battle points last changed (each comes back one per interval)
 		public readonly List<int> Yells = new List<int>();		// users yelled at since the last quest start
 		public int Summons;					// summons drawn so far (picks the next result)
 		public int BonusDay = Store.Today(), BonusDays, BonusRun;	// the last day with a login bonus (none on the account's first day), days with one, days in a row
@@ -71,6 +77,7 @@ namespace GameServer
 			foreach (JsonNode n in m_Settings["users"].AsArray())
 			{
 				User u = new User { Id = (int)n["id"], Name = (string)n["name"], Gender = (int)n["gender"], Rank = (int)n["rank"], Gold = (int?)n["gold"] ?? 0, IntroSeqState = 1, IntroSeq = 20000 };
+				NewUserLimits(u);
 				foreach (JsonNode m in n["monsters"].AsArray()) AddMonster(u, (int)m[0], (int)m[1])["home_flag"] = 1;
 				foreach (JsonNode b in n["blocks"]?.AsArray() ?? new JsonArray()) u.Blocks.Add((int)b);
 				u.Party[0] = (int)u.Monsters[0]["id"];
@@ -143,8 +150,8 @@ namespace GameServer
 			if (!m_Users.TryGetValue(id, out User u))
 			{
 				JsonNode d = m_Settings["new_user"];
-				u = new User { Id = id, Gold = (int)d["gold"], SummonPoint = (int)d["summon_point"], ActPoint = (int)d["act_point"], ActPointMax = (int)d["act_point_max"],
-					HomeCapacity = (int)d["home_capacity"], StorageSize = (int)d["storage_size"], FriendMax = (int)d["friend_max"], Rank = (int)d["rank"] };
+				u = new User { Id = id, Gold = (int)d["gold"], SummonPoint = (int)d["summon_point"], Rank = (int)d["rank"] };
+				NewUserLimits(u);
 				foreach (JsonNode i in d["items"].AsArray()) AddItem(u, (int)i);
 				foreach (JsonNode f in d["friends"].AsArray()) MakeFriends(u, (int)f);
 				foreach (JsonNode f in d["friend_requests"].AsArray()) u.Requests.Add((int)f);
@@ -152,9 +159,37 @@ namespace GameServer
 				m_Users[id] = u;
 			}
 			u.Name = string.IsNullOrEmpty(name) ? u.Name : name;
-			u.Gender = gender;
+			if (gender >= 0) u.Gender = gender;		// the debug logins send -1
 			u.Key = Guid.NewGuid().ToString("N");
 			return u;
+		}
+
+		/// <summary>A new user's stamina and limits (settings new_user).</summary>
+		void NewUserLimits(User u)
+		{
+			JsonNode d = m_Settings["new_user"];
+			u.ActPoint = (int)d["act_point"]; u.ActPointMax = (int)d["act_point_max"];
+			u.HomeCapacity = (int)d["home_capacity"]; u.StorageSize = (int)d["storage_size"]; u.FriendMax = (int)d["friend_max"];
+		}
+
+		public const int ActPointInterval = 300, BattlePointInterval = 1800;	// seconds a point takes to come back (the home info's recv intervals)
+
+		/// <summary>Stamina and battle points come back one per interval since their last change; the seconds to the next point
+		/// of each (0 when full).</summary>
+		public (int act, int battle) Recover(User u)
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			int Step(ref long time, int interval, bool full, Action<int> add)
+			{
+				if (full) { time = now; return 0; }		// the clock starts at the first change from full
+				int n = (int)((now - time) / interval);
+				add(n);
+				time += (long)n * interval;
+				return (int)(time + interval - now);
+			}
+			int act = Step(ref u.ActPointTime, ActPointInterval, u.ActPoint >= u.ActPointMax, n => u.ActPoint = Math.Min(u.ActPointMax, u.ActPoint + n));
+			int battle = Step(ref u.BattlePointTime, BattlePointInterval, u.BattlePointUsed <= 0, n => u.BattlePointUsed = Math.Max(0, u.BattlePointUsed - n));
+			return (u.ActPoint >= u.ActPointMax ? 0 : act, u.BattlePointUsed <= 0 ? 0 : battle);
 		}
 
 		public int LoginIdForUuid(string uuid, bool make)

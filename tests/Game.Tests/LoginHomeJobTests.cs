@@ -111,7 +111,8 @@ public class LoginHomeJobTests
 	}
 
 	// J3: first launch. The starter pick (HomeIntroSelectMonster's request, select_idx 1) makes that slot's monster
-	// the user's home monster and party leader, and the next start leads to HomeMain, whose root the loader makes.
+	// (monster table row 54, shown by the intro as type 55) the user's home monster and party leader, and the next
+	// start leads to HomeMain, whose root the loader makes.
 	[Fact]
 	public void StarterPickLeadsTheNextStartToHomeMain()
 	{
@@ -123,7 +124,7 @@ public class LoginHomeJobTests
 			Assert.True(EngineLoop.RunUntil(() => own.IsDone(), 300));
 			MonsterInfo[] home = HomeUtil.GetHomeMonsterInfo();
 			Assert.Single(home);
-			Assert.Equal(54, home[0].type);
+			Assert.Equal(55, home[0].type);
 			Assert.Equal(home[0].own_id, QuestMonsterOwnID.Data.Main);
 		}
 		finally { BMLoadingObj.SetEnableDestroy(true); }
@@ -144,7 +145,7 @@ public class LoginHomeJobTests
 			Assert.True(menu.updateMenuDone);
 			Assert.Equal("player", HomeMenu.Info.name);
 			Assert.Equal(HomeMenu.Info.home_capacity_max, UserStatus.gameInfo.HomeCapacity);
-			Assert.True(IntroSequence.CheckFinish());
+			Assert.Equal(IntroSequence.Nursery_01, IntroSequence.GetSequenceNo());	// a new player's guided intro starts
 			Assert.False(QuestResumeData.CheckValid());
 			Assert.Equal(HomeUtil.GetHomeMonsterInfo()[0].own_id, QuestMonsterOwnID.Data.Main);
 			RecvTimerObject timer = menu.gameObject.GetComponentInChildren<RecvTimerObject>();
@@ -174,7 +175,7 @@ public class LoginHomeJobTests
 			}
 			HomeMenu menu = OpenHome(true);
 			if (input == "storage full") HomeMenu.Info.item_num = HomeMenu.Info.storage_size + 1;
-			if (input == "tutorial") IntroSequence.SetSequenceNo(IntroSequence.Adventure_01);
+			IntroSequence.SetSequenceNo(input == "tutorial" ? IntroSequence.Adventure_01 : IntroSequence.AllEnd);
 			Call(menu, "CallbackButtonMenuOn", (int)HomeMainButtonMenu.BtnType.Tansaku);
 			EngineLoop.RunFrames(1);
 			Assert.Equal(state, StateOf(menu));
@@ -240,13 +241,39 @@ public class LoginHomeJobTests
 		}
 	}
 
-	// J6: an adventure left in the middle. The home info's quest_resume_data reaches QuestResumeData; Fusion then
-	// warns first (FusionWarn, whose dialog stops on the window no code makes); "Continue" restarts the quest into
-	// the exploration map (its target not reached); discarding posts ClearQuestResumeData.php and goes on to
-	// FusionMain, and the next home info holds no adventure.
+	// J6: an adventure left in the middle. The home info's quest_resume_data reaches QuestResumeData with the point
+	// the map stopped at and the points passed (where the resumed map starts and what it draws as passed); Fusion then
+	// warns first (FusionWarn, whose dialog stops on the window no code makes); "Continue" restarts the quest into the
+	// exploration map while its target is not reached, and into the boss battle once it is (clear condition 0);
+	// discarding posts ClearQuestResumeData.php and goes on to FusionMain, and the next home info holds no adventure.
 	[Fact]
 	public void HeldAdventureIsResumedOrDiscarded()
 	{
+		// The exploration map (the scene loaded, as the quest's start or its resume load it) steps onto these points
+		// through its own GetNext request; its Awake stops before it adds its AppWeb, so that is added here.
+		void StepOnTheMap(params int[] points)
+		{
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "TansakuMap01", 300));
+			EngineLoop.RunFrames(2);
+			TansakuManage map = (TansakuManage)Object.FindObjectOfType(typeof(TansakuManage));
+			Set(map, "m_AppWeb", map.gameObject.AddComponent<AppWeb>());
+			foreach (int point in points)
+			{
+				Call(map, "UpdateNextPointType", point);
+				Assert.True(EngineLoop.RunUntil(() => !(bool)Get(map, "m_NetworkProcess_NextPoint"), 300));
+			}
+		}
+		// "Continue" on the home: QuestResume's request (its Init stops first), then its exit; the scene it loads.
+		string ContinueAdventure(HomeMenu home)
+		{
+			AppWebQuest restart = home.gameObject.AddComponent<AppWebQuest>();
+			restart.RequestRestartQuest(UserStatus.systemInfo.UserID);
+			Set(home, "m_AppWebQuest", restart);
+			Assert.True(EngineLoop.RunUntil(() => restart.IsDone(), 300));
+			Call(home, "ExecState_QuestResume");
+			return BMApplication.GetLoadedLevelName();
+		}
+
 		try
 		{
 			NewPlayer(16906, 0);
@@ -254,21 +281,24 @@ public class LoginHomeJobTests
 			AppWebQuest quest = new GameObject("Quest").AddComponent<AppWebQuest>();
 			quest.RequestJoinQuest(uid, 1, 0, QuestMonsterOwnID.Data);
 			Assert.True(EngineLoop.RunUntil(() => quest.IsDone(), 300));
+			Application.LoadLevel("TansakuMap01");
+			StepOnTheMap(1, 2);
 
 			HomeMenu menu = OpenHome(true);
 			Assert.True(QuestResumeData.CheckValid());
 			Assert.Equal(1, QuestResumeData.GetPlaceID());
+			Assert.Equal(2, QuestResumeData.GetLastPosIdx());
+			Assert.True(QuestResumeData.CheckPass(1) && QuestResumeData.CheckPass(2));
+			Assert.False(QuestResumeData.CheckPass(3));
 			Call(menu, "CallbackButtonMenuOn", (int)HomeMainButtonMenu.BtnType.Fusion);
 			EngineLoop.RunFrames(1);
 			Assert.Equal(MenuFusionWarn, StateOf(menu));
 
+			Assert.Equal("TansakuMap01", ContinueAdventure(OpenHome(true)));
+			StepOnTheMap(5);
 			menu = OpenHome(true);
-			AppWebQuest restart = menu.gameObject.AddComponent<AppWebQuest>();	// QuestResume's request (its Init stops first)
-			restart.RequestRestartQuest(uid);
-			Set(menu, "m_AppWebQuest", restart);
-			Assert.True(EngineLoop.RunUntil(() => restart.IsDone(), 300));
-			Call(menu, "ExecState_QuestResume");
-			Assert.Equal("TansakuMap01", BMApplication.GetLoadedLevelName());
+			Assert.True(QuestResumeData.CheckReachTarget());
+			Assert.Equal("BattleMain", ContinueAdventure(menu));
 
 			Set(menu, "m_CallDeleteResumeDataState", MenuFusionWarn);		// as WarnResumeData's "yes" after FusionWarn
 			ChangeState(menu, MenuDeleteResumeData);

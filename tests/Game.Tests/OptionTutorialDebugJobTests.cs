@@ -79,8 +79,8 @@ public class OptionTutorialDebugJobTests
 	// ---- J14 tutorial
 
 	// The login's last table step reads the lessons from Tutorial/TutorialData.php; the guided intro steps on from
-	// the starter choice at the home menu; a lesson's bonus sent through Tutorial/ReceiveBonus.php comes back in
-	// the present box, and the lesson reads as finished in the home's state string.
+	// the starter choice at the home menu; the bonus of a lesson done (a party set does the first) sent through
+	// Tutorial/ReceiveBonus.php comes back in the present box, and the lesson reads as finished in the home's state string.
 	[Fact]
 	public void TutorialLessonsLoadAndABonusIsReceived()
 	{
@@ -96,6 +96,7 @@ public class OptionTutorialDebugJobTests
 		IntroSequence.IncreaseSequenceNo(IntroSequence.ExecutePoint.HomeMenuInit);
 		Assert.Equal(IntroSequence.Nursery_01_01, IntroSequence.GetSequenceNo());
 
+		Post("Game2/Quest/SetPartyDataFromQuestSetting.php", "user_id", UserStatus.systemInfo.UserID);
 		HomeMenuInfo reply = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Tutorial/ReceiveBonus.php", "user_id", UserStatus.systemInfo.UserID, "tutorial_id", TutorialData.Tbl[0].id));
 		PresentData bonus = System.Array.Find(reply.present, p => p.comment == "Your home");
 		Assert.Equal((int)PresentData.Type.Money, bonus.type);

@@ -37,7 +37,7 @@ public class ProjectClassesTests
 		Assert.False(own.IsError());
 		MonsterInfo[] home = HomeUtil.GetHomeMonsterInfo();
 		Assert.Single(home);
-		Assert.Equal(54, home[0].type);
+		Assert.Equal(55, home[0].type);
 		Assert.Equal(1, home[0].home_flag);
 		Assert.Equal(0, home[0].is_lock);
 
@@ -59,7 +59,7 @@ public class ProjectClassesTests
 		Assert.False(AppWebLogin.DownloadError);
 		Assert.Equal("Meadow Walk", QuestDataTbl.Instance.GetQuestName(1));
 		Assert.Equal(10, QuestDataTbl.Instance.GetStamina(1, 1));
-		Assert.Equal(1, TrapDataTbl.count);
+		Assert.Equal(5, TrapDataTbl.count);
 	}
 
 	// HomeMenu's quest start (RequestJoinQuest) and resume (RequestRestartQuest) hand the exploration scene

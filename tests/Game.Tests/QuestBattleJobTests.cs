@@ -123,7 +123,11 @@ public class QuestBattleJobTests
 	}
 
 	// J16: the map's start, its steps (each point's event as the server names it, the boss last) and a
-	// continue that brings the resume data back. Its Awake stops before it adds its AppWeb, so the test adds it.
+	// continue that brings the resume data back. The first fight is won (Tansaku_SeqBattle takes the last of its
+	// records, side, damage, critical, as the killing blow: the party's, side 0), and the enemy's blow leaves the party
+	// hurt, not dead, so the heal item is offered (CheckHP_Full); the trap's damage and the spring's heal come off and
+	// back on; the game over's continue takes a continue stone the user holds and the party's HP back. Its Awake stops
+	// before it adds its AppWeb, so the test adds it.
 	[Fact]
 	public void ExplorationStepsIntoEachPointsEvent()
 	{
@@ -141,14 +145,24 @@ public class QuestBattleJobTests
 			Call(map, "UpdateNextPointType", point);
 			Wait(map, "m_NetworkProcess_NextPoint");
 			types.Add((ePointEventType)Get(map, "m_PointType_Next"));
+			if (point == 1)
+			{
+				int[] fight = (int[])Get(Get(map, "m_EventData"), "Opt");
+				Assert.Equal(0, fight[fight.Length - 3]);
+				Assert.False((bool)Call(map, "CheckHP_Full"));
+				Assert.False((bool)Call(map, "CheckDead"));
+			}
 		}
 		Assert.Equal(new[] { ePointEventType.Enemy, ePointEventType.Item, ePointEventType.Trap, ePointEventType.Heal, ePointEventType.Target }, types);
+		Assert.Equal(UserStatus.gameInfo.PartyStatus.max.HP - 5, UserStatus.gameInfo.PartyStatus.now.HP);
+		Assert.True(Run(map.gameObject.AddComponent<AppWebBattle>(), w => w.CheckContinue(false)).continueData.isContinue);
 
 		// The continue's reply is read before the screen's gauge (an inspector prefab) is reached.
 		Assert.False(QuestResumeData.CheckValid());
 		Call(map, "UpdateContinue");
 		Assert.True(EngineLoop.RunUntil(() => QuestResumeData.CheckValid(), 300));
 		Assert.Equal(1, QuestResumeData.GetPlaceID());
+		Assert.True((bool)Call(map, "CheckHP_Full"));
 	}
 
 	// A quest (with the friend Aki's monster as supporter or none), then the battle scene with its data loaded
@@ -189,7 +203,7 @@ public class QuestBattleJobTests
 	public void BattleLoadsItsFightersAndALossGoesHome()
 	{
 		BattleMain battle = Battle(18104, false);
-		Assert.Equal(54, BattleSetting.GetBattleData(0).m_MonsterID);
+		Assert.Equal(55, BattleSetting.GetBattleData(0).m_MonsterID);
 		Assert.Equal(eBattleCalc.Ver1_1, BattleSetting.battleCalcVer);
 		BattleChara[] fgt = Fighters(BattleSetting.mapMotifID);
 		Assert.Equal(UserStatus.gameInfo.PartyStatus.max.HP, fgt[0].GetStatus().HP);

@@ -308,15 +308,15 @@ public class StorageCraftJobTests
 			return d;
 		}).ToArray();
 		Array.Sort(mons, new MonsterComparer());
-		Assert.Equal(new[] { 54, 77, 77, 20, 20, 12, 12, 0, 0, 35, 54 }, mons.Select(d => d.MonsType));
+		Assert.Equal(new[] { 55, 77, 77, 20, 20, 12, 12, 0, 0, 35, 54 }, mons.Select(d => d.MonsType));
 
-		StorageItemContainer.Data[] other = new[] { 3700, 3320, 3300, 3310 }.Select(id => {
+		StorageItemContainer.Data[] other = new[] { 3700, 3050, 3300, 3200 }.Select(id => {
 			StorageItemContainer.Data d = new StorageItemContainer.Data();
 			d.CreateUseItemData(id, "", "", "", StorageItemContainer.eIcon.Item, 1, ItemTbl.GetData(id));
 			return d;
 		}).ToArray();
 		Array.Sort(other, new OtherItemComparer());
-		Assert.Equal(new[] { 3300, 3310, 3320, 3700 }, other.Select(d => d.DataID));
+		Assert.Equal(new[] { 3050, 3200, 3300, 3700 }, other.Select(d => d.DataID));
 
 		// item id, its category, the sub-category row of its kind (field the storage list filters on), takes room
 		var cases = new (int id, StorageRoot.eCategory cat, int sub, Func<ItemData, int> kind, bool room)[] {

@@ -29,7 +29,7 @@ namespace Host
 			{ "MonsterSlotMain", new[] { "MonsterSlotMain" } },
 			{ "ItemShop", new[] { "ItemShop" } },
 			{ "Option", new[] { "OptionSequence" } },
-			{ "EventBattleSetting", new[] { "EventBattleMain", "EventBattleManager" } },
+			{ "EventBattleSetting", new[] { "EventBattleManager", "EventBattleMain" } },		// the manager starts first: the lobby's first state asks it at once
 			{ "EventBattleParty", new[] { "EventBattleParty" } },
 			{ "Ranking", new[] { "RankingMain", "RankingManager" } },
 			{ "TargetAward", new[] { "TargetAwardMain", "RankingManager" } },

@@ -289,7 +289,7 @@ public class RankingManager : MonoBehaviour
 			{
 				// Rounds down to a multiple of 10. For example, rank 37 gives start index 30 and
 				// rank 10 gives 0, because ranks start at 1.
-				DataHead = ((rankingMyRank - 1) / 10) * 10;
+				DataHead = ((RankingMain.manager.rankingMyRank - 1) / 10) * 10;
 			}
 			else
 			{

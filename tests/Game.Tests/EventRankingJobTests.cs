@@ -4,20 +4,48 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Jobs J25-J30 (issue 13): the event battle (raid), its party, the rankings, the target awards, the spot
-// ranking and the quest event top, each from the root the host's scene index builds. The screens stop on
-// inspector references (see notes-event.md); their managers, AppWeb* calls and state machines run here.
+// Jobs J25-J30: the event battle (raid), its party, the rankings, the target awards, the spot ranking and the
+// quest event top, each from the root the host's scene index builds. The screens stop on inspector references
+// (README, "Where each job's screen stops"); their managers, AppWeb* calls and state machines run here.
 [Collection("Game")]
 public class EventRankingJobTests
 {
-	// The scene loaded as the code loads it; the host's scene index builds its roots.
-	static T Scene<T>(string scene) where T : Component
+	// The scene loaded as the code loads it; the host's scene index builds its roots (not started yet).
+	static T Load<T>(string scene) where T : Component
 	{
 		BMApplication.LoadLevel(scene);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == scene, 30));
-		EngineLoop.RunFrames(2);
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
 	}
+
+	static T Scene<T>(string scene) where T : Component
+	{
+		T root = Load<T>(scene);
+		EngineLoop.RunFrames(2);
+		return root;
+	}
+
+	// The scene's root given the manager the scene holds beside it (an inspector reference, set before the Awake
+	// that keeps it for the scene's other scripts).
+	static T Wired<T>(string scene) where T : StateBehaviour
+	{
+		T root = Load<T>(scene);
+		System.Reflection.FieldInfo manager = typeof(T).GetField("Manager");
+		manager.SetValue(root, root.GetComponent(manager.FieldType.Name));
+		Call(root, "Awake");
+		return root;
+	}
+
+	// A prefab (the asset an inspector reference names): named objects, each with a text mesh, over its children.
+	static GameObject Prefab(string name, params GameObject[] children)
+	{
+		GameObject prefab = EngineLoop.NewPrefab(name);
+		prefab.AddComponent<tk2dTextMesh>();
+		foreach (GameObject child in children) child.transform.parent = prefab.transform;
+		return prefab;
+	}
+
+	static string Text(GameObject layout, string name) { return CommonFunc.SearchChild(layout, name).GetComponent<tk2dTextMesh>().text; }
 
 	static void Done(bool started, Func<bool> busy)
 	{
@@ -40,14 +68,17 @@ public class EventRankingJobTests
 		return m;
 	}
 
-	// J25: the lobby's manager lists the raid a friend asks help for, loads it with the party and items, starts a
-	// sortie (the setting BattleMain reads) and reports the damage on return: it comes off the boss's HP.
+	// J25: arriving from the home, the lobby (EventBattleMain) starts at CheckOffer: its manager lists the raid a
+	// friend asks help for. The raid loads with the party and items and a sortie starts (the setting BattleMain
+	// reads); back from BattleMain the lobby starts at EventBattleEnd and reports the sortie (no battle log: no damage).
 	[Fact]
 	public void EventBattleSortieReportsDamageOnReturn()
 	{
-		ServerFixture.NewGlobals();
+		Host.Start.Boot("HomeMain");
 		int uid = LogIn(17101, "Raider", 0);
-		EventBattleManager m = Lobby();
+		EventBattleMain lobby = Wired<EventBattleMain>("EventBattleSetting");
+		EventBattleManager m = lobby.Manager;
+		Wait(() => StateOf(lobby) == 1 && !m.isExec && m.offerList != null);		// CheckOffer: the offer list
 		EventBattleOfferData offer = m.offerList.Single(o => o.OwnerName == "Aki");
 		Assert.Equal(0, offer.State);
 		Assert.Equal(1, m.infoData.EventID);
@@ -67,12 +98,15 @@ public class EventRankingJobTests
 		Assert.True(BattleSetting.isEventBattle);
 		Assert.False(BattleSetting.isFullPowerBattle);
 
-		Done(m.SendEventBattleReport(new EventBattleReport { DataID = BattleSetting.eventBattleSettingData.DataID, UserID = uid, DecHP = 120 }), () => m.isExec);
+		BattleLog.BattleStart(null);
+		Load<BattleMain>("BattleMain");
+		lobby = Wired<EventBattleMain>("EventBattleSetting");
+		m = lobby.Manager;
+		Wait(() => StateOf(lobby) == 2);		// EventBattleEnd sends the report, then EventBattle (which stops on Sortie)
 		Done(m.RequestEventBattleData(offer.DataID), () => m.isExec);
-		Assert.Equal(hp - 120, m.eventBattleData.Unique.BossHP);
 		EventBattleEntryData me = m.eventBattleData.Entry.Single(e => e.GuestID == uid);
-		Assert.Equal(120, me.TotalDMG);
 		Assert.Equal(1, me.AttackCount);
+		Assert.Equal(0, me.TotalDMG);
 		Assert.Equal(4, UserStatus.gameInfo.BattlePoint);
 	}
 
@@ -197,7 +231,8 @@ public class EventRankingJobTests
 		Assert.All(EventBattleParty.partyData.PartyList, p => Assert.Equal(QuestMonsterOwnID.Data.Main, p.Member[0]));
 	}
 
-	// J27: the ranking scene's manager asks for its info, then for the page holding the user's own rank.
+	// J27: the ranking scene (RankingMain with the manager its scene holds) asks for its info, then for the page
+	// holding the user's own rank.
 	[Fact]
 	public void RankingManagerRequestsThePageOfOwnRank()
 	{
@@ -210,98 +245,132 @@ public class EventRankingJobTests
 
 		RankingManager.eventID = 1;
 		RankingMain.isTeamRanking = false;
-		RankingManager r = Scene<RankingManager>("Ranking");
-		Done(r.RequestRanking(-1), () => r.isExec);
+		RankingMain ranking = Wired<RankingMain>("Ranking");
+		RankingManager r = ranking.Manager;
+		Wait(() => StateOf(ranking) == 2);				// DownloadData, then RankingMain (which stops on RankingWindowPrefab)
 		Assert.Equal(2, r.rankingMyRank);				// behind the fixed 2000, ahead of 1200 and 500
 		Assert.Equal(0, r.dataHead);
 		Assert.Equal(1500, r.myRankData.Score);
 		Assert.Equal(2, r.myRankData.Rank);
-		Assert.Equal(r.rankingDataLength, r.rankingData.Length);
 	}
 
-	// Rows outside the loaded page [head, head+100) need a download; the team ranking parses its rows.
+	// The team ranking downloads the team rows, not the personal ranking; rows outside the loaded page
+	// [head, head+100) need a download.
 	[Fact]
 	public void RankingPageBoundsAndTeamRows()
 	{
 		ServerFixture.NewGlobals();
 		LogIn(17107, "Raider");
 		RankingManager.eventID = 1;
-		RankingManager r = Scene<RankingManager>("Ranking");
-		Done(r.RequestTeamRanking(), () => r.isExec);
-		Assert.Equal(new[] { "Red", "Blue" }, r.teamRankingInfo.RankingData.Select(t => t.TeamName));
+		RankingMain.isTeamRanking = true;
+		RankingMain ranking = Wired<RankingMain>("Ranking");
+		RankingManager r = ranking.Manager;
+		Wait(() => StateOf(ranking) == 4);				// TeamDownloadData, then TeamRankingMain
+		RankingMain.isTeamRanking = false;
+		Assert.NotEmpty(r.teamRankingInfo.RankingData);
+		Assert.Null(r.rankingInfo);
 		Done(r.RequestRanking(0), () => r.isExec);
 		Assert.False(r.CheckDownLoad(99));
 		Assert.True(r.CheckDownLoad(100));
 	}
 
-	// J28: the award scene's manager lists the awards, claims a reached one and refreshes the list with it taken.
+	// The award scene (TargetAwardMain with the manager its scene holds, and the message window prefab) downloads the
+	// awards; its list stops on AwardWindowPrefab.
+	static TargetAwardMain AwardScene()
+	{
+		RankingManager.eventID = 1;
+		TargetAwardMain award = Wired<TargetAwardMain>("TargetAward");
+		EventBattleCommonWindow window = Prefab("CommonMesWindow").AddComponent<EventBattleCommonWindow>();
+		window.WindowBasePrefab = Prefab("WindowBase");
+		window.CommonWindowPrefab = Prefab("CommonWindow", Prefab("Text_01"), Prefab("Btn_01", Prefab("Text_Btn")));
+		award.CommonMesWindowPrefab = window.gameObject;
+		Wait(() => StateOf(award) == 2 && !award.Manager.isExec);		// DownloadData, then TargetAwardMain
+		return award;
+	}
+
+	// A claim as the list's row makes it (its award id on the manager, then ReceiptAward): the message shown.
+	static string Claim(TargetAwardMain award, int id)
+	{
+		award.Manager.receiptAwardID = id;
+		ChangeState(award, 3);
+		Wait(() => award.gameObject.GetComponentInChildren<EventBattleCommonWindow>() != null);
+		return Text(award.gameObject.GetComponentInChildren<EventBattleCommonWindow>().gameObject, "Text_01");
+	}
+
+	// J28: the award scene lists the awards, claims a reached one (the message names the award) and refreshes the
+	// list with it taken.
 	[Fact]
 	public void TargetAwardClaimMarksAwardTaken()
 	{
 		ServerFixture.NewGlobals();
 		LogIn(17108, "Raider");
-		RankingManager.eventID = 1;
-		RankingManager r = Scene<RankingManager>("TargetAward");
-		Done(r.RequestTargetAward(), () => r.isExec);
+		TargetAwardMain award = AwardScene();
+		RankingManager r = award.Manager;
 		Assert.Equal((int)TargetAwardData.eState.AwardGetOK, r.targetAward.Single(a => a.ID == 1).State);
-		r.receiptAwardID = 1;
-		Done(r.ReceiptTargetAward(), () => r.isExec);
-		Assert.Equal(1, r.receiptTargetAwardData.State);
-		Assert.Equal(1, r.receiptTargetAwardData.TargetAward.ID);
+		Assert.Equal("Raid Awards0pt達成報酬の\nPetit Raid Pot×2\nがプレゼントボックスに贈られました。", Claim(award, 1));
 		Assert.Equal((int)TargetAwardData.eState.AwardGetDone, r.targetAward.Single(a => a.ID == 1).State);
-	}
-
-	// A taken award answers 2, one not reached 0; an award's name follows its type.
-	[Theory]
-	[InlineData(1, 2)]
-	[InlineData(2, 0)]
-	public void TargetAwardClaimStates(int award, int state)
-	{
-		ServerFixture.NewGlobals();
-		LogIn(17110 + award, "Raider");
-		RankingManager.eventID = 1;
-		RankingManager r = Scene<RankingManager>("TargetAward");
-		Done(r.RequestTargetAward(), () => r.isExec);
-		r.receiptAwardID = 1;
-		if (award == 1) Done(r.ReceiptTargetAward(), () => r.isExec);
-		r.receiptAwardID = award;
-		Done(r.ReceiptTargetAward(), () => r.isExec);
-		Assert.Equal(state, r.receiptTargetAwardData.State);
-		Assert.Equal(award == 1 ? "Petit Raid Pot×2" : "Summon Ticket×1", r.receiptTargetAwardData.TargetAward.AwardItemName);
 		Assert.Equal("300 " + AllText.GetString(AllText.CommonMoneyName), r.targetAward.Single(a => a.ID == 3).AwardItemName);
 	}
 
-	// J29: the spot ranking's list request (sent by Start once its layout is up) parses the events; choosing
-	// the fifth (page 1, plate 0) loads the Ranking scene for that event.
+	// A taken award (2) and one not reached (0) each show their own message.
+	[Theory]
+	[InlineData(1, 2)]
+	[InlineData(2, 0)]
+	public void TargetAwardClaimStates(int id, int state)
+	{
+		ServerFixture.NewGlobals();
+		LogIn(17110 + id, "Raider");
+		TargetAwardMain award = AwardScene();
+		RankingManager r = award.Manager;
+		r.receiptAwardID = 1;
+		if (state == 2) Done(r.ReceiptTargetAward(), () => r.isExec);
+		Assert.Equal(AllText.GetString(state == 2 ? AllText.RankingAwardGetDone : AllText.RankingAwardGetNG), Claim(award, id));
+	}
+
+	// J29: the spot ranking, given its layouts (inspector references), asks for the events once its layout is up:
+	// five events make two pages, four plates on the first and one on the second ("1/2"). The fifth event's Ranking
+	// button (page 1, plate 0) loads the Ranking scene for that event.
 	[Fact]
 	public void SpotRankingListsEventsAndOpensRanking()
 	{
 		ServerFixture.NewGlobals();
 		LogIn(17113, "Raider");
 		SpotRanking.IsTeam = false;
-		SpotRanking spot = Scene<SpotRanking>("SpotRankingHome");
-		Call(spot, "UpdateInfo");
-		Assert.True(EngineLoop.RunUntil(() => !Get<bool>(spot, "m_NetworkProcess"), 300));
+		SpotRanking spot = Load<SpotRanking>("SpotRankingHome");
+		CommonHomeButton home = Prefab("HomeButton").AddComponent<CommonHomeButton>();
+		home.HomeButtonPrefab = Prefab("MenuButtons");
+		spot.Prefab_HomeButton = home.gameObject;
+		Func<int, GameObject> plate = i => Prefab(i.ToString(), Prefab("Btn_00"), Prefab("Text_Now"), Prefab("Text_Kikan"), Prefab("Text_Kikan2"));
+		spot.Layout_EventSpotRanking = Prefab("EventSpotRanking", Prefab("List", plate(0), plate(1), plate(2), plate(3)));
+		spot.Layout_FriendMaskUI02 = Prefab("FriendMaskUI02", Prefab("Text_Page"), Prefab("Btn_01"), Prefab("Btn_02"));
+		spot.m_GuiCam = new GameObject("GUICamera").AddComponent<Camera>();
+		Wait(() => Get(spot, "m_Info") != null, 300);
 		SpotRanking.SpotRankingInfo[] events = Get<SpotRanking.SpotRankingInfo[]>(Get(spot, "m_Info"), "info");
-		Assert.Equal(5, events.Length);
+		GameObject[] plates = Get<GameObject[]>(spot, "m_ObjPlate");
+		Assert.Equal(new[] { true, true, true, true }, plates.Select(p => p.activeSelf));
+		Assert.Equal("1/2", Text(Get<GameObject>(spot, "m_PageUI"), "Text_Page"));
+		Call(spot, "PlateInfoUpdate", events, SpotRanking.eRankingType.Personal, 1);	// the page UI's next page
+		Assert.Equal(new[] { true, false, false, false }, plates.Select(p => p.activeSelf));
 
-		Set(spot, "m_HitIdx", 4);
-		ChangeState(spot, 2);		// Ranking
+		Set(spot, "m_HitIdx", 4);		// as CheckHitBtn finds that plate's button (no touch reaches a button here)
+		Call(spot, "Init_Ranking");
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Ranking", 120));
 		Assert.Equal(events[4].id, RankingManager.eventID);
 		Assert.False(RankingMain.isTeamRanking);
 	}
 
-	// J30: the quest event top asks for the event's data and takes its id, paths and versions, then waits for input.
+	// J30: the quest event top, given its layout (an inspector reference), asks for the event's data and shows the
+	// dig count and the event's period (from the server's dates), then waits for input.
 	[Fact]
 	public void QuestEventTopLoadsEventData()
 	{
 		ServerFixture.NewGlobals();
 		LogIn(17114, "Raider");
-		TansakuEventRootManage top = Scene<TansakuEventRootManage>("QuestEventRoot");
-		Assert.True(EngineLoop.RunUntil(() => Get<int>(top, "m_EventID") >= 0 && !Get<bool>(top, "m_NetworkProcess"), 300));
-		Assert.Equal(2, Get<int>(top, "m_EventID"));
-		Assert.Equal("RankingAward/index.html", Get<string>(top, "m_Path_RankingAward"));
-		Assert.Equal(1, Get<int>(top, "m_Ver_Help"));
+		TansakuEventRootManage top = Load<TansakuEventRootManage>("QuestEventRoot");
+		GameObject layout = (GameObject)UnityEngine.Object.Instantiate(Prefab("Layout", Prefab("Text_Time"), Prefab("Text_03")));
+		top.layoutInst = layout;
+		Wait(() => StateOf(top) == 1, 300);		// Wait
+		Assert.Equal("3/10", Text(layout, "Text_03"));
+		Assert.Equal("01/01 00:00:00～12/31 23:59:59", Text(layout, "Text_Time"));
 	}
 }

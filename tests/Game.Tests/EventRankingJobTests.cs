@@ -322,8 +322,11 @@ public class EventRankingJobTests
 		LogIn(17110 + id, "Raider");
 		TargetAwardMain award = AwardScene();
 		RankingManager r = award.Manager;
-		r.receiptAwardID = 1;
-		if (state == 2) Done(r.ReceiptTargetAward(), () => r.isExec);
+		if (state == 2)
+		{
+			r.receiptAwardID = 1;			// taken before
+			Done(r.ReceiptTargetAward(), () => r.isExec);
+		}
 		Assert.Equal(AllText.GetString(state == 2 ? AllText.RankingAwardGetDone : AllText.RankingAwardGetNG), Claim(award, id));
 	}
 

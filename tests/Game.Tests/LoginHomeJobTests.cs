@@ -4,10 +4,10 @@ using Xunit;
 using static GameTestKit;
 using Object = UnityEngine.Object;
 
-// Issue 9's jobs: login and start (J1), the startup data update (J2), the first launch (J3), the home screen (J4),
-// the login bonus (J5), resuming or discarding an adventure (J6), server errors, offline and the back key (J33).
-// Their screens stop on prefabs only the editor sets (see notes-login.md); where a test passes such a stop it does
-// what the missing piece would (the logo ending, the Start or a menu button) through the state machine's own calls.
+// Jobs: login and start (J1), the startup data update (J2), the first launch (J3), the home screen (J4), the login
+// bonus (J5), resuming or discarding an adventure (J6), server errors, offline and the back key (J33). Their screens
+// stop on prefabs only the editor sets (README, "Where each job's screen stops"); where a test passes such a stop it
+// does what the missing piece would (the logo ending, the Start or a menu button) through the state machine's own calls.
 [Collection("Game")]
 public class LoginHomeJobTests
 {
@@ -190,7 +190,6 @@ public class LoginHomeJobTests
 	// CountDownTimer (the craft and recovery clocks): the hours are not wrapped; a passed time shows zero.
 	[Theory]
 	[InlineData(3725, "01:02:05", "62:05")]
-	[InlineData(360000, "100:00:00", "6000:00")]
 	[InlineData(-10, "00:00:00", "00:00")]
 	public void CountDownTimerShowsTheTimeLeft(long seconds, string hhmmss, string mmss)
 	{

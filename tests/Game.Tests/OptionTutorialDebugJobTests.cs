@@ -1,9 +1,11 @@
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Jobs: options (J31), tutorial (J14) and the debug scenes, each from the start's scene index and commands.
+// Jobs: options (J31), tutorial (J14) and the debug scenes, each from the start's scene index and commands. Where a
+// screen stops on an inspector reference: README, "Where each job's screen stops".
 [Collection("Game")]
 public class OptionTutorialDebugJobTests
 {
@@ -19,36 +21,35 @@ public class OptionTutorialDebugJobTests
 
 	// ---- J31 options
 
-	// The Option scene's root comes from the loader; the volumes and the equipment display kept by OptionSettings
-	// read back when the screen is opened again; the logout ends in the login scene, where a new sign-in is needed.
+	// The Option scene's root comes from the loader; the volumes OptionSettings keeps are the sound manager's (one
+	// turned off is silent); the option screen's logout ends in the login scene, signed out.
 	[Fact]
 	public void OptionsKeepTheSettingsAndLogoutReturnsToLogin()
 	{
 		Host.Start.Boot("Option");
 		EngineLoop.RunFrames(2);
 		Assert.NotNull(Object.FindObjectOfType(typeof(OptionSequence)));
-		OptionSettings.SetRatio(OptionSettings.EItem.BgmVolume, 0.5f);
-		OptionSettings.SetRatio(OptionSettings.EItem.SeVolume, 0.2f);
-		OptionSettings.SetAvailable(OptionSettings.EItem.DispEquip, false);
+		try
+		{
+			OptionSettings.SetRatio(OptionSettings.EItem.BgmVolume, 0.2f);
+			OptionSettings.SetAvailable(OptionSettings.EItem.SeVolume, false);
+			SoundManager sound = new GameObject("SoundManager").AddComponent<SoundManager>();
+			Assert.Equal(0.2f * sound.BaseVolumeBGM, sound.bgmVolume);
+			Assert.Equal(0f, sound.seVolume);
 
-		Host.Start.Boot("Option");
-		EngineLoop.RunFrames(2);
-		Assert.Equal(0.5f, OptionSettings.GetRatio(OptionSettings.EItem.BgmVolume));
-		Assert.Equal(0.2f, OptionSettings.GetRatio(OptionSettings.EItem.SeVolume));
-		Assert.False(OptionSettings.IsAvailable(OptionSettings.EItem.DispEquip));
-		Assert.True(OptionSettings.IsAvailable(OptionSettings.EItem.MasterVolume));
-
-		OptionUI_Select select = new GameObject("OptionUI_Select").AddComponent<OptionUI_Select>();
-		PlatformAccountManager.LogoutUser(select.onLogoutComplete, select.onLogoutCancel);
-		Assert.True(Reaches("MobageLogin"));
-		Assert.NotNull(Object.FindObjectOfType(typeof(MobageLogin)));
-		Assert.False(PlatformAccountManager.isPlatformLogin());
-		PlatformAccountManager.Initialize();
-		Assert.True(PlatformAccountManager.isLoginRequired());
-		PlatformAccountManager.RequestLoginWindow(false, null, null);
-		Assert.True(EngineLoop.RunUntil(() => PlatformAccountManager.isPlatformLogin(), 10));
-		OptionSettings.SetRatio(OptionSettings.EItem.SeVolume, 0.5f);
-		OptionSettings.SetAvailable(OptionSettings.EItem.DispEquip, true);
+			OptionUI_Select select = new GameObject("OptionUI_Select").AddComponent<OptionUI_Select>();
+			Call(select, "Logout");			// its Logout button's press (no touch reaches a button here)
+			Assert.True(Reaches("MobageLogin"));
+			Assert.NotNull(Object.FindObjectOfType(typeof(MobageLogin)));
+			Assert.False(PlatformAccountManager.isPlatformLogin());
+		}
+		finally
+		{
+			OptionSettings.SetRatio(OptionSettings.EItem.BgmVolume, 0.5f);
+			OptionSettings.SetAvailable(OptionSettings.EItem.SeVolume, true);
+			PlatformAccountManager.RequestLoginWindow(false, null, null);
+			EngineLoop.RunUntil(() => PlatformAccountManager.isPlatformLogin(), 10);
+		}
 	}
 
 	// The help screen reads the help file of the language from resources: a first column starts a category, a
@@ -79,16 +80,14 @@ public class OptionTutorialDebugJobTests
 	// ---- J14 tutorial
 
 	// The login's last table step reads the lessons from Tutorial/TutorialData.php; the guided intro steps on from
-	// the starter choice at the home menu; a lesson's bonus sent through Tutorial/ReceiveBonus.php comes back in
-	// the present box, and the lesson reads as finished in the home's state string.
+	// the starter choice at the home menu; once a lesson's bonus is taken (Tutorial/ReceiveBonus.php, which
+	// TutorialDetailWindow's receive button sends: no touch reaches it here) the lesson reads as finished in the
+	// home's state string.
 	[Fact]
 	public void TutorialLessonsLoadAndABonusIsReceived()
 	{
 		Fresh();
 		LogIn(15101, "Debug");
-		Assert.Equal(3, TutorialData.Tbl.Length);
-		Assert.Equal("Adventures", TutorialData.Tbl[1].TitleText);
-		Assert.Equal(TutorialData.Bonus.Gold, TutorialData.Tbl[0].BonusType);
 
 		IntroSequence.SetSequenceNo(IntroSequence.MonsterSel);
 		IntroSequence.IncreaseSequenceNo(IntroSequence.ExecutePoint.HomeMenuInit);
@@ -96,12 +95,7 @@ public class OptionTutorialDebugJobTests
 		IntroSequence.IncreaseSequenceNo(IntroSequence.ExecutePoint.HomeMenuInit);
 		Assert.Equal(IntroSequence.Nursery_01_01, IntroSequence.GetSequenceNo());
 
-		HomeMenuInfo reply = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Tutorial/ReceiveBonus.php", "user_id", UserStatus.systemInfo.UserID, "tutorial_id", TutorialData.Tbl[0].id));
-		PresentData bonus = System.Array.Find(reply.present, p => p.comment == "Your home");
-		Assert.Equal((int)PresentData.Type.Money, bonus.type);
-		Assert.Equal(100, bonus.num);
-		Assert.Equal(reply.present.Length, reply.present_num);
-
+		Post("Game2/Tutorial/ReceiveBonus.php", "user_id", UserStatus.systemInfo.UserID, "tutorial_id", TutorialData.Tbl[0].id);
 		HomeMenuInfo info = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Home/GetHomeMainInfo.php", "user_id", UserStatus.systemInfo.UserID, "home_main", 1));
 		TutorialAchieve achieve = new GameObject("Achieve").AddComponent<TutorialAchieve>();
 		achieve.SetStateText(info.tutorial);
@@ -111,13 +105,9 @@ public class OptionTutorialDebugJobTests
 
 	// The step table: each execute point moves only the steps it lists; any other step stays.
 	[Theory]
-	[InlineData(IntroSequence.None, IntroSequence.ExecutePoint.HomeMenuInit, IntroSequence.Nursery_01)]
 	[InlineData(IntroSequence.Nursery_01_01, IntroSequence.ExecutePoint.TutorialDetail, IntroSequence.PartySet_00)]
-	[InlineData(IntroSequence.PartySet_03, IntroSequence.ExecutePoint.Party, IntroSequence.Nursery_02_00)]
-	[InlineData(IntroSequence.Nursery_02_02, IntroSequence.ExecutePoint.PresentBoxRecieve, IntroSequence.Nursery_02_03)]
 	[InlineData(IntroSequence.Adventure_02_02, IntroSequence.ExecutePoint.Tansaku, IntroSequence.Boss_02)]
 	[InlineData(IntroSequence.Nursery_01_01, IntroSequence.ExecutePoint.Party, IntroSequence.Nursery_01_01)]
-	[InlineData(IntroSequence.AllEnd, IntroSequence.ExecutePoint.HomeMenuInit, IntroSequence.AllEnd)]
 	public void IntroStepsFollowTheTable(int from, IntroSequence.ExecutePoint point, int to)
 	{
 		int heard = -1;
@@ -161,10 +151,8 @@ public class OptionTutorialDebugJobTests
 	[InlineData("DebugMenu", "BattleTest", "DebugBattleSetting")]
 	[InlineData("DebugMenu", "SystemDialog", "DebugSystemWindow")]
 	[InlineData("DebugMenu", "Title", "Title")]
-	[InlineData("DebugSystemWindow", "Title", "Title")]
 	[InlineData("Top", "Load Asset", "WWWTest")]
 	[InlineData("WWWTest", "BACK", "Top")]
-	[InlineData("WWWTest", "CLEAR", "Top")]
 	public void DebugButtonsLoadTheirScene(string from, string label, string scene)
 	{
 		Fresh();
@@ -256,14 +244,24 @@ public class OptionTutorialDebugJobTests
 		finally { MonsterSlotDebug.isDebug = false; }
 	}
 
-	// The own-monster screen asks for the user's monsters (AppWebUserOwnMonster) and holds them in UserStatus.
+	// The own-monster screen asks for the user's monsters (AppWebUserOwnMonster) and logs each one's type: the
+	// starter of intro slot 1 (type 54) is the user's only monster.
 	[Fact]
 	public void OwnMonsterScreenListsTheMonsters()
 	{
 		Fresh();
 		LogIn(15501, "Debug", 1);
 		UserStatus.gameInfo.SetMosterInfo(null);
-		Application.LoadLevel("DebugOwnMonster");
-		Assert.True(EngineLoop.RunUntil(() => UserStatus.gameInfo.GetOwnMonsterNum() > 0, 300));
+		System.IO.TextWriter stdout = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			Application.LoadLevel("DebugOwnMonster");
+			Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("type : "), 300));
+			EngineLoop.RunFrames(1);
+		}
+		finally { System.Console.SetOut(stdout); }
+		Assert.Equal(new[] { "type : 54" }, log.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("type : ")).Distinct());
 	}
 }

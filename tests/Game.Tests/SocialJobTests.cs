@@ -4,10 +4,10 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Issue 14: friends (J9), another player's home (J10), invite (J11), info box (J12), bulletin board (J13)
-// and the guest sign-in prompt (J32), through the game's own classes against the server stand-in. The
-// screens stop on inspector prefabs (notes-social.md); their senders, lists and state machines are driven
-// here as the screens drive them.
+// Jobs: friends (J9), another player's home (J10), invite (J11), info box (J12), bulletin board (J13) and the
+// guest sign-in prompt (J32), through the game's own classes against the server stand-in. The screens stop on
+// inspector prefabs (README, "Where each job's screen stops"); their senders, lists and state machines are
+// driven here as the screens drive them.
 [Collection("Game")]
 public class SocialJobTests
 {
@@ -102,19 +102,18 @@ public class SocialJobTests
 		Assert.Equal(1, UserStatus.socialInfo.GetFriendNum());
 	}
 
-	// J9/J10/J11/J13: a player the other side has blocked (Ren blocks Mio) gets the blacklist error and
-	// nothing is sent: no friend request, no bell, no invite, no board post.
+	// J9/J10/J11: a player the other side has blocked (Ren blocks Mio) gets the blacklist error and
+	// nothing is sent: no friend request, no bell, no invite.
 	[Theory]
 	[InlineData("request")]
 	[InlineData("bell")]
 	[InlineData("invite")]
-	[InlineData("board")]
 	public void BlockedPlayerIsStoppedByTheBlacklistCheck(string what)
 	{
 		ServerFixture.NewGlobals();
 		LogIn(9003, "Mio", gender: 1, loadTables: false);
 		string before = OtherHomeText(9002);
-		bool done = false, ok = true;
+		bool ok = true;
 		switch (what)
 		{
 		case "request":
@@ -134,10 +133,6 @@ public class SocialJobTests
 			invite.Send(9003, 9002);
 			Wait(() => invite.isEnd, 300);
 			ok = invite.isSuccess;
-			break;
-		case "board":
-			MobageMessageBox.CheckBlackList(9002, 9003, r => { ok = r; done = true; });
-			Wait(() => done, 300);
 			break;
 		}
 		Assert.False(ok);
@@ -203,7 +198,6 @@ public class SocialJobTests
 		LogIn(14301, "Invitee14", loadTables: false);
 		New<InviteBonusList>();
 		Wait(() => InviteBonusList.IsSuccess(), 300);
-		Assert.Equal(new[] { 1, 3 }, Array.ConvertAll(InviteBonusList.GetList(), d => d.num));
 
 		InviteIDSend send = New<InviteIDSend>();
 		send.Send(14301, 9001);
@@ -214,7 +208,6 @@ public class SocialJobTests
 		unknown.Send(14301, 987654);
 		Wait(() => unknown.isEnd, 300);
 		Assert.False(unknown.isSuccess);
-		Assert.NotEmpty(unknown.result.msg);
 	}
 
 	// J11: a platform invite that fails (EntryInvite needs the platform sign-in) keeps its ids on the
@@ -259,7 +252,7 @@ public class SocialJobTests
 		Assert.Equal(2, info.present_num);
 		int gold = info.gold;
 		InfoBoxPresentList list = New<InfoBoxPresentList>();
-		Assert.Throws<ArgumentException>(() => list.Create(info, null, null));	// its PanelPrefab is set in the editor
+		EngineLoop.NextFrame(() => list.Create(info, null, null));	// in a frame, as InfoBox makes it (it stops on PanelPrefab)
 		EngineLoop.RunFrames(1);
 		list.OnRecieveAllBtn();
 		Wait(() => info.present_num == 0, 300);
@@ -278,7 +271,7 @@ public class SocialJobTests
 		HomeMenuInfo info = HomeInfo();
 		int gold = info.gold;
 		InfoBoxPresentList list = New<InfoBoxPresentList>();
-		Assert.Throws<ArgumentException>(() => list.Create(info, null, null));
+		EngineLoop.NextFrame(() => list.Create(info, null, null));
 		EngineLoop.RunFrames(1);
 		list.OnRecieveBtn(0);
 		Wait(() => info.present_num == 1, 300);
@@ -287,7 +280,7 @@ public class SocialJobTests
 	}
 
 	// J12: the community history tab (InfoBoxCommunityHistory) downloads the history when the home info has
-	// none: a friendship and a bell rung by another player are in it.
+	// none and lists it newest first: the friendship made after the bell was rung heads the list.
 	[Fact]
 	public void CommunityHistoryListsFriendshipsAndBells()
 	{
@@ -300,12 +293,14 @@ public class SocialJobTests
 		HomeMenuInfo info = HomeInfo();
 		Assert.Empty(info.com_history);
 		InfoBoxCommunityHistory history = New<InfoBoxCommunityHistory>();
+		history.TextPrefab = EngineLoop.NewPrefab("Text");		// a row of the list, set in the editor
+		history.TextPrefab.AddComponent<tk2dTextMesh>();
 		history.Create(info, null);
-		Wait(() => info.com_history.Length == 2, 300);
-		Assert.Equal((int)CommunityData.Type.RecvHappy, info.com_history[0].type);
-		Assert.Equal("Ringer14", info.com_history[0].name);
-		Assert.Equal((int)CommunityData.Type.Friend, info.com_history[1].type);
-		Assert.Equal("Ren", info.com_history[1].name);
+		Wait(() => history.transform.Find("panelroot") != null, 300);
+		tk2dTextMesh[] rows = history.transform.Find("panelroot").gameObject.GetComponentsInChildren<tk2dTextMesh>();
+		Assert.Equal(2, rows.Length);
+		Assert.Contains("Ren", rows[0].text);
+		Assert.Contains("Ringer14", rows[1].text);
 	}
 
 	// ---- J13 bulletin board

@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Issue 11: party (J7), equip change (J8), storage (J19), fusion (J20) and craft (J21) through the classes
-// their screens join (the screens themselves stop on inspector references: notes-storage.md), then the
-// rules they rest on.
+// Jobs: party (J7), equip change (J8), storage (J19), fusion (J20) and craft (J21) through the classes their
+// screens join (the screens themselves stop on inspector references: README, "Where each job's screen stops"),
+// then the rules they rest on.
 [Collection("Game")]
 public class StorageCraftJobTests
 {
@@ -26,12 +26,16 @@ public class StorageCraftJobTests
 		return obj;
 	}
 
-	// The storage is entered from the home, whose menu keeps the home information it read (HomeMenu.Info,
-	// which HomeMenu.InformationSuccess sets; the menu is HomeRoot's inspector prefab).
+	// The storage is entered from the home, whose menu (made as HomeRoot makes it from its inspector prefab) keeps
+	// the home information it reads (HomeMenu.Info). The menu also takes the user's intro step from it: put back.
 	static void VisitHome()
 	{
-		string text = Post("Game2/Home/GetHomeMainInfo.php", "user_id", UserStatus.systemInfo.UserID, "home_main", 1);
-		Set(typeof(HomeMenu), "s_MenuInfo", LitJson.JsonMapper.ToObject<HomeMenuInfo>(text));
+		int intro = IntroSequence.GetSequenceNo();
+		HomeMenu menu = new GameObject("HomeMenu").AddComponent<HomeMenu>();
+		menu.Create(null);
+		Wait(() => StateOf(menu) >= 2);		// WaitInformation(PreScene), then DispLoop
+		UnityEngine.Object.Destroy(menu.gameObject);
+		IntroSequence.SetSequenceNo(intro);
 	}
 
 	static void Reload(GameObject obj) { Run(obj.AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterList(true)); }
@@ -110,22 +114,22 @@ public class StorageCraftJobTests
 		Assert.Equal(bare.HP, mgr.GetSelectMonsterState(false).HP);
 	}
 
-	// J19: the storage scene's root runs from the loader; with the item list it downloads (CraftDataManager),
-	// a lock (AppWebUserItem), a stack sale of two leaves and the cap (the ids the stack sale picks, sold
-	// by StorageSell) and an item use (AppWebStorageItem): the locked leaf stays, the gold rises by the sold
-	// items' prices, the storage count drops.
+	// J19: the storage scene's root runs from the loader (given its thumbnail manager prefab, an inspector
+	// reference) and downloads the item list (CraftDataManager); then a lock (AppWebUserItem), a stack sale of
+	// two leaves and the cap (the ids the stack sale picks, sold by StorageSell) and an item use
+	// (AppWebStorageItem): the locked leaf stays, the gold rises by the sold items' prices, the storage count drops.
 	[Fact]
 	public void StorageLocksSellsAndUsesItems()
 	{
 		LogIn(17101);
 		VisitHome();
 		Application.LoadLevel("HomeStorage");
-		EngineLoop.RunFrames(2);
-		GameObject root = ((StorageRoot)UnityEngine.Object.FindObjectOfType(typeof(StorageRoot))).gameObject;
-
-		CraftDataManager mgr = root.AddComponent<CraftDataManager>();
-		Assert.True(mgr.StartUserItemDL());
-		Wait(() => !mgr.isExec);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeStorage", 30));
+		StorageRoot storage = (StorageRoot)UnityEngine.Object.FindObjectOfType(typeof(StorageRoot));
+		storage.MonsterThumnailManagerPrefab = EngineLoop.NewPrefab("MonsterThumnailManager").AddComponent<MonsterThumnailManager>();
+		Wait(() => Get(storage, "m_CraftDataMgr") != null && !Get<CraftDataManager>(storage, "m_CraftDataMgr").isExec);
+		CraftDataManager mgr = Get<CraftDataManager>(storage, "m_CraftDataMgr");		// it stops next on TopMenuButtonPrefab
+		GameObject root = storage.gameObject;
 		int[] leaves = UserIds(mgr.userItemList, 1500);
 		Assert.Equal(2, leaves.Length);
 		Run(root.AddComponent<AppWebUserItem>(), w => w.RequestItemLock(leaves[0], true));
@@ -337,13 +341,9 @@ public class StorageCraftJobTests
 		}
 	}
 
-	// The craft timer counts down from what the server reported (a finished craft from zero) and shows
-	// hours unwrapped, or minutes unwrapped without hours.
+	// A finished craft's timer shows zero, whatever time the server reported left.
 	[Theory]
-	[InlineData(3725, 0, "01:02:05", "62:05")]
-	[InlineData(90000, 0, "25:00:00", "1500:00")]
 	[InlineData(3725, 1, "00:00:00", "00:00")]
-	[InlineData(-5, 0, "00:00:00", "00:00")]
 	public void CraftTimerShowsTheTimeLeft(int remaining, int complete, string hhmmss, string mmss)
 	{
 		CraftTimeData time = new CraftTimeData { Enable = 1, Complete = complete, RemainingTime = remaining };

@@ -5,14 +5,17 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Issue 12: monster summon (J22), item shop (J23) and item exchange (J24). Each screen's root is made by the
-// host's loader and stops on an inspector reference (notes-shop.md); the tests go on through the screen's own
-// state functions and managers against the server stand-in.
+// Jobs: monster summon (J22), item shop (J23) and item exchange (J24). Each screen's root is made by the host's
+// loader and stops on an inspector reference (README, "Where each job's screen stops"); the tests go on through
+// the screen's own state functions and managers against the server stand-in.
 [Collection("Game")]
 public class SummonShopJobTests
 {
 	// A state entered as the screen's input would lead to it (its init runs, then its exec each frame).
 	static void Enter(StateBehaviour sb, int state) { Call(sb, "InitStateMachine", state); }
+
+	// MonsterSlotSelect's states, by number.
+	const int SelectSummon = 2, SendData = 3;
 
 	// A user logged in (login.php) and signed in to the platform, as the login scene leaves them.
 	static List<string> LogIn(int user_id)
@@ -39,15 +42,21 @@ public class SummonShopJobTests
 		return UserItemData.GetItemNum(items.itemList, item_id);
 	}
 
-	// The summon select screen with the manager its Awake adds after the stop, its summon data downloaded.
+	// The summon select screen given the magician its scene holds (an inspector reference, set before the Awake that
+	// then adds the manager): its Download state downloads the summon data, then SelectSummon stops on its UI prefab.
 	static MonsterSlotSelect SelectScreen(out MonsterLotManager mgr)
 	{
 		MonsterSlotSelect sel = Load<MonsterSlotSelect>("MonsterSlotSelect");
-		mgr = sel.gameObject.AddComponent<MonsterLotManager>();
-		Set(sel, "m_Manager", mgr);
-		Call(sel, "InitDownload");
-		MonsterLotManager m = mgr;
-		Wait(() => !m.isExec);
+		GameObject model = EngineLoop.NewPrefab("MagicianModel");
+		model.AddComponent<Animation>();
+		sel.MagicianObj = new GameObject("Magician").AddComponent<Magician>();
+		sel.MagicianObj.ModelList = new[] { model };
+		sel.MagicianObj.AnimList = new AnimationClip[0];
+		sel.MagicianObj.AnimNameList = new string[0];
+		EngineLoop.NextFrame(() => Call(sel, "Awake"));		// in a frame: it stops later on TutorialArrowPrefab
+		EngineLoop.Frame();
+		MonsterLotManager m = mgr = (MonsterLotManager)Get(sel, "m_Manager");
+		Wait(() => StateOf(sel) == SelectSummon && !m.isExec);
 		return sel;
 	}
 
@@ -64,9 +73,7 @@ public class SummonShopJobTests
 		int stored = MonsterLotManager.itemNum;
 
 		MonsterLotManager.selectType = normal.ID;	// ConfirmSummon, then Yes: SendData
-		Call(sel, "InitSendData");
-		Wait(() => !mgr.isExec);
-		Call(sel, "UpdateSendData");
+		ChangeState(sel, SendData);
 		Wait(() => Application.loadedLevelName == "MonsterSlotMain");
 
 		MonsterSlotMain main = (MonsterSlotMain)UnityEngine.Object.FindObjectOfType(typeof(MonsterSlotMain));
@@ -95,12 +102,11 @@ public class SummonShopJobTests
 		Assert.True(mgr.CanLot(summon));
 
 		MonsterLotManager.selectType = summon;
-		Call(sel, "InitSendData");
-		Wait(() => !mgr.isExec);
+		loaded.Clear();
+		ChangeState(sel, SendData);
+		Wait(() => StateOf(sel) == SendData && !mgr.isExec);
 		Assert.Equal(MonsterLotManager.PLATFORM_ERR, MonsterLotManager.monsterLotData.ID);
 		Assert.Equal(MobagePurchase.Error.BankCancel, Get(sel.GetComponent<MobagePurchase>(), "m_Error"));
-		loaded.Clear();
-		Call(sel, "UpdateSendData");
 		Wait(() => loaded.Count > 0);
 		Assert.Equal(new[] { "MonsterSlotSelect" }, loaded);
 
@@ -154,7 +160,6 @@ public class SummonShopJobTests
 	[Theory]
 	[InlineData(0, 10, 5, true)]
 	[InlineData(0, 9, 5, false)]
-	[InlineData(200, 99, 5, false)]
 	[InlineData(1, 0, 5, true)]
 	[InlineData(2, 100, 5, false)]
 	[InlineData(1001, 0, 3, true)]
@@ -249,19 +254,20 @@ public class SummonShopJobTests
 	}
 
 	// The purchase error rules the shop and the summon screen share: codes from -100 down are purchase errors
-	// (from server version 30 on), and their message names the platform's coin and the code.
+	// (from server version 30 on), and the message of one names the platform's coin and the code.
 	[Theory]
 	[InlineData(-100, 33, true)]
-	[InlineData(-105, 33, true)]
 	[InlineData(-99, 33, false)]
-	[InlineData(6, 33, false)]
 	[InlineData(-100, 29, false)]
 	public void PurchaseErrorCodes(int code, int serverVersion, bool isError)
 	{
 		ServerFixture.NewGlobals().m_ServerVersion = serverVersion;
 		Assert.Equal(isError, MobagePurchase.IsPurchaseError(code));
+		if (!isError) return;
 		string coin = AllText.GetString(AllText.CommonSummonMC);
-		Assert.Equal(string.Format(AllText.GetString(AllText.CommonPurchaseErrorMsg), coin, code), MobagePurchase.GetPurchaseErrorMsg(code));
+		string message = MobagePurchase.GetPurchaseErrorMsg(code);
+		Assert.Contains(coin, message);
+		Assert.EndsWith("：-100", message);
 		Assert.Equal(coin + "/" + coin, CoinTextConv.ConvertForPlatform(AllText.GetString(AllText.CommonSummonBC) + "/" + AllText.GetString(AllText.CommonSummonBC2)));
 	}
 

@@ -98,7 +98,7 @@ public class EventRankingJobTests
 		Assert.True(BattleSetting.isEventBattle);
 		Assert.False(BattleSetting.isFullPowerBattle);
 
-		BattleLog.BattleStart(null);
+		BattleLog.BattleStart(null);		// no battle is fought here: no log, no damage
 		Load<BattleMain>("BattleMain");
 		lobby = Wired<EventBattleMain>("EventBattleSetting");
 		m = lobby.Manager;

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using static GameTestKit;
@@ -30,17 +29,6 @@ public class DebugToolJobTests
 		Application.LoadLevel(scene);
 		EngineLoop.RunFrames(2);
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
-	}
-
-	// What the engine logged while the body ran (results that the tools only log).
-	static string LogOf(Action body)
-	{
-		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { body(); }
-		finally { Console.SetOut(old); }
-		return log.ToString();
 	}
 
 	// ---- IMGUI tools

@@ -96,6 +96,17 @@ public static class GameTestKit
 		throw new MissingMethodException(name);
 	}
 
+	/// <summary>What the engine logged while the body ran (results that a screen only logs).</summary>
+	public static string LogOf(Action body)
+	{
+		System.IO.TextWriter old = Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		Console.SetOut(log);
+		try { body(); }
+		finally { Console.SetOut(old); }
+		return log.ToString();
+	}
+
 	/// <summary>The state a StateBehaviour is in.</summary>
 	public static int StateOf(StateBehaviour sb) { return (int)typeof(StateBehaviour).GetField("m_State", Any).GetValue(sb); }
 

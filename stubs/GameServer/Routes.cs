@@ -812,14 +812,14 @@ namespace GameServer
 		static object QuestComplete(Request r, bool achieve)
 		{
 			User u = r.User;
-			if (u.QuestPlace < 0) return "err no quest running";
+			if (u.QuestPlace < 0 && !achieve) return "err no quest running";	// the debug result sample (AchieveQuest) clears the resume data at the same time
 			string place = "";
 			JsonNode q = r.Store.Table("Quest/GetQuestData.php")["QuestData"].AsArray().FirstOrDefault(x => (int)x["ID"] == u.QuestPlace);
 			if (q != null) place = (string)q["Name"];
 			int hp = r.Int("quest_monster_hp", -1);
 			if (hp >= 0) u.QuestHP = hp;
 			Status now = QuestState(u);
-			u.QuestClears[u.QuestPlace] = Math.Max(u.QuestClears.GetValueOrDefault(u.QuestPlace, -1), u.QuestDifficulty);
+			if (u.QuestPlace >= 0) u.QuestClears[u.QuestPlace] = Math.Max(u.QuestClears.GetValueOrDefault(u.QuestPlace, -1), u.QuestDifficulty);
 			u.QuestPlace = -1;
 			u.Gold += 100;
 			u.SummonPoint += 5;

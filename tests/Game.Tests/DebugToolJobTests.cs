@@ -189,14 +189,12 @@ public class DebugToolJobTests
 
 	// ---- roots that run by themselves
 
-	// The quest result sample asks Quest/AchieveQuest.php for the result of the running quest, shows it and clears
-	// the resume data.
+	// The quest result sample asks Quest/AchieveQuest.php for the result it shows and clears the resume data.
 	[Fact]
 	public void QuestResultSampleReadsTheResult()
 	{
 		Fresh();
 		LogIn(21601, "Debug", 0);
-		Post("Game2/Quest/StartQuest2.php", "quest_id", 1, "quest_difficulty", 0);
 		DebugQuestResult result = Root<DebugQuestResult>("DebugQuestResult");
 		Wait(() => Get(result, "m_Info") != null && !Get<bool>(result, "m_ResumeDataClear"));
 		Assert.Equal(100, Get<QuestResultInfo>(result, "m_Info").bonus_gold);

@@ -252,7 +252,7 @@ public class QuestBattleJobTests
 		Assert.Equal(10, UserStatus.gameInfo.PartyStatus.buddy_exp);
 	}
 
-	// The store review page as the area-open exit adds it when the init reply asks for a review (open_review).
+	// The store review page as the area-open exit adds it while the init reply asks for a review (open_review).
 	// The home button is the one Awake makes from its prefab, here with no button art.
 	static StoreReviewPage AddReviewPage(QuestMapManage quest)
 	{
@@ -260,7 +260,6 @@ public class QuestBattleJobTests
 		home.HomeButtonPrefab = EngineLoop.NewPrefab("MenuBtn");
 		home.Create(CommonHomeButton.eType.HomeAndBackButton, null);
 		Set(quest, "m_HomeBtn", home);
-		Set(quest, "m_OpenReview", true);
 		Call(quest, "Exit_AreaOpen");
 		return quest.GetComponent<StoreReviewPage>();
 	}

@@ -85,7 +85,6 @@ namespace GameServer
 				foreach (JsonNode m in n["monsters"].AsArray()) AddMonster(u, (int)m[0], (int)m[1])["home_flag"] = 1;
 				foreach (JsonNode b in n["blocks"]?.AsArray() ?? new JsonArray()) u.Blocks.Add((int)b);
 				u.Party[0] = (int)u.Monsters[0]["id"];
-				u.FriendMax = (int)m_Settings["new_user"]["friend_max"];
 				m_Users[u.Id] = u;
 			}
 		}

@@ -9,13 +9,6 @@ using static GameTestKit;
 [Collection("Game")]
 public class DebugToolJobTests
 {
-	// Fresh global objects, free of a loading object that an earlier HomeMain load holds.
-	static void Fresh()
-	{
-		ServerFixture.NewGlobals();
-		BMLoadingObj.SetEnableDestroy(true);
-	}
-
 	// The platform signed in anew as the user (a sign-out first ends a debug login, under which no sign-in is made).
 	static void SignInAnew(int platform_id)
 	{

@@ -9,6 +9,14 @@ public static class GameTestKit
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
+	/// <summary>Fresh global objects. A HomeMain load elsewhere holds the loading object until HomeRoot lets it go, which
+	/// would stop every later scene change.</summary>
+	public static void Fresh()
+	{
+		ServerFixture.NewGlobals();
+		BMLoadingObj.SetEnableDestroy(true);
+	}
+
 	/// <summary>Frames run until done() holds, within the frame budget.</summary>
 	public static void Wait(Func<bool> done, int frames = 600) { Assert.True(EngineLoop.RunUntil(done, frames)); }
 

@@ -9,14 +9,6 @@ using static GameTestKit;
 [Collection("Game")]
 public class OptionTutorialDebugJobTests
 {
-	// Fresh global objects. A HomeMain load elsewhere holds the loading object until HomeRoot lets it go, which
-	// would stop every later scene change.
-	static void Fresh()
-	{
-		ServerFixture.NewGlobals();
-		BMLoadingObj.SetEnableDestroy(true);
-	}
-
 	static bool Reaches(string scene) { return EngineLoop.RunUntil(() => Application.loadedLevelName == scene, 300); }
 
 	// ---- J31 options

@@ -446,7 +446,7 @@ namespace GameServer
 				double gold = (double)p[(maxLevel ? "MaxLevelUpGoldRarity" : "ExpUpGoldRarity") + s_Rarities[(int)r.Store.MonsterData((int)f["type"])["Rarity"]]];
 				r.User.Gold -= (int)Math.Ceiling(maxLevel ? (gold + gold * oldAdd / (double)p["MaxLevelUpGoldAdd"]) * (double)p["MaxLevelUpGoldRate"] : gold * (double)p["ExpUpGoldRate"]);
 			}
-			if (maxLevel) { b["MaxLV"] = (int)b["MaxLV"] + feeds; b["AddMaxLV"] = oldAdd + feeds; b["FusionMaxLV"] = (int)b["FusionMaxLV"] + feeds; }
+			if (maxLevel) { b["MaxLV"] = (int)b["MaxLV"] + feeds; b["AddMaxLV"] = oldAdd + feeds; }
 			b["FusionCount"] = (int)b["FusionCount"] + 1;
 			r.Store.SetLevel(b, maxLevel ? oldLv : oldLv + feeds);
 			JsonNode s = b["state_max"];
@@ -566,7 +566,7 @@ namespace GameServer
 		{
 			int other = r.Int("friend_user_id");
 			User o = r.Store.FindUser(other);
-			if (o == null || !r.User.Requests.Contains(other) || r.User.Friends.Count >= r.User.FriendMax || o.Friends.Count >= o.FriendMax) return new object[0];
+			if (o == null || r.User.Friends.Count >= r.User.FriendMax || o.Friends.Count >= o.FriendMax) return new object[0];
 			r.Store.MakeFriends(r.User, other);
 			r.Store.AddHistory(r.User, 0, r.Store.FindUser(other).Name); r.Store.AddHistory(r.Store.FindUser(other), 0, r.User.Name);
 			return FriendPairs(r.User);
@@ -708,7 +708,8 @@ namespace GameServer
 			foreach (JsonObject m in u.Monsters) m["home_flag"] = ids.Contains((int)m["id"]) ? 1 : 0;	// as UserStatus.UpdateLocalOwnMonsterFlag
 			JsonObject left = u.Monster(r.Int("equip_remove", -1));		// the own id whose equipment goes (-1: none)
 			if (left != null) for (int a = 0; a < s_Areas.Length; a++) Unequip(u, left, a);
-			return new { result = 1, tutorial = -1, status_now = PartyState(u), status_max = PartyState(u), recv_timer_info = r.Store.Setting("recv_timer") };
+			int lesson = (int)r.Store.Setting("lesson_done_by")[r.Path];		// 1: this request finishes the party lesson (Answer marks it)
+			return new { result = 1, tutorial = u.Tutorial[lesson] == '0' ? 1 : -1, status_now = PartyState(u), status_max = PartyState(u), recv_timer_info = r.Store.Setting("recv_timer") };
 		}
 
 		static object SetFriendMonsters(Request r)
@@ -746,13 +747,13 @@ namespace GameServer
 			User u = r.User;
 			if (r.Path == "Quest/StartQuest2.php")
 			{
+				int stamina = Math.Max(0, Stamina(r.Store, r.Int("quest_id"), r.Int("quest_difficulty")) - u.Yells.Count);	// each yell sent lowers the cost
+				if ((r.Int("use_item") == 1 ? u.ActPointMax : u.ActPoint) < stamina) return "err not enough stamina";
+				if (r.Int("use_item") == 1) { UseFirst(r, 2, 3); u.ActPoint = u.ActPointMax; }
+				u.ActPoint -= stamina;
 				u.QuestPlace = r.Int("quest_id");
 				u.QuestItems.Clear();
 				u.QuestDifficulty = r.Int("quest_difficulty");
-				if (r.Int("use_item") == 1) { UseFirst(r, 2, 3); u.ActPoint = u.ActPointMax; }
-				int stamina = Math.Max(0, Stamina(r.Store, u.QuestPlace, u.QuestDifficulty) - u.Yells.Count);	// each yell sent lowers the cost
-				if (u.ActPoint < stamina) return "err not enough stamina";
-				u.ActPoint -= stamina;
 				u.Yells.Clear();
 				int[] ids = { r.Int("main_own_id", u.Party[0]), r.Int("sub_own_id_a", u.Party[1]), r.Int("sub_own_id_b", u.Party[2]), r.Int("friend_own_id_a", -1), r.Int("friend_own_id_b", -1) };
 				if (u.Monster(ids[0]) != null) u.Party = ids;

@@ -261,7 +261,8 @@ namespace GameServer
 				["skill"] = new JsonObject { ["OwnID"] = ownId, ["Normal"] = (int)md["AtkSkill"], ["Subserve"] = (int)md["SubSkill"], ["Special"] = (int)md["SplSkill"] },
 				["passive_adv"] = new JsonArray(md["AdvPassiveSkill"].AsArray().Select(s => (JsonNode)new JsonObject { ["SkillID"] = (int)s, ["Level"] = 1 }).ToArray()),
 				["passive_btl"] = new JsonArray(md["BtlPassiveSkill"].AsArray().Select(s => (JsonNode)new JsonObject { ["SkillID"] = (int)s, ["Level"] = 1 }).ToArray()),
-				["FusionCount"] = 0, ["FusionPoint"] = 0, ["MaxLV"] = (int)md["MaxLV"], ["AddMaxLV"] = 0, ["BaseMaxLV"] = (int)md["MaxLV"], ["FusionMaxLV"] = 0,
+				["FusionCount"] = 0, ["FusionPoint"] = 0, ["MaxLV"] = (int)md["MaxLV"], ["AddMaxLV"] = 0, ["BaseMaxLV"] = (int)md["MaxLV"],
+				["FusionMaxLV"] = (int)md["MaxLV"] + (int)Table("Monster/GetMonsterFusionParam.php")["MaxLevelUpCap"],	// the ceiling feeds may raise MaxLV to, one a feed
 			};
 			SetLevel(m, level);
 			u.Monsters.Add(m);

@@ -87,7 +87,7 @@ public class LoginHomeJobTests
 		Assert.NotNull(Object.FindObjectOfType(typeof(HomeIntroRoot)));
 		Assert.Equal(16901, UserStatus.systemInfo.UserID);
 		Assert.Equal("player", UserStatus.systemInfo.UserName);
-		Assert.Equal(1, ParamDataVersion.GetLocalVer());
+		Assert.Equal(2, ParamDataVersion.GetLocalVer());
 		Assert.Equal(1000, UserStatus.gameInfo.Gold);
 		Assert.Equal("Bite", SkillTbl.Instance.GetData(1).Name);
 		Assert.Equal(100f, MobageLogin.GetProgressRate());		// and the 21 table steps and the status

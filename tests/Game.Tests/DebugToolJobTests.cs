@@ -109,18 +109,12 @@ public class DebugToolJobTests
 		Wait(() => Get<string>(box, "debugPrint") == "profanity:::True");
 	}
 
-	// A typed user id whose friend request is pending is added as a friend (Friend/AddFriend.php); the search lists
-	// other players (Profile/GetOtherProfileArray.php) and its first request button adds the first one who is not a
-	// friend yet (a new user holds a request from 9002).
+	// A typed user id is added as a friend (Friend/AddFriend.php); the search lists other players
+	// (Profile/GetOtherProfileArray.php) and its first request button adds the first one who is not a friend yet.
 	[Fact]
 	public void FriendToolsAddFriends()
 	{
 		Fresh();
-		LogIn(21301, "Debug", loadTables: false);
-		LogIn(9003, "Mio", gender: 1, loadTables: false);
-		FriendRequestSend send = new GameObject("Send").AddComponent<FriendRequestSend>();
-		send.Send(9003, 21301);
-		Wait(() => send.isEnd, 300);
 		LogIn(21301, "Debug", loadTables: false);
 		Root<DebugAddFriend>("DebugAddFriend");
 		Host.Start.Command("type 9003");

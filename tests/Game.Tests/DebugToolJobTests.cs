@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static GameTestKit;
@@ -140,7 +141,8 @@ public class DebugToolJobTests
 		Assert.Equal(500, TestDataManage.Data.ZakoBattleHP);
 	}
 
-	// The event party screen reads the selected party (EventBattle/GetParty.php): the main monster leads it.
+	// The event party screen reads the selected party (EventBattle/GetParty.php) and lists each slot with the own
+	// monster in it, its name and cost, under them the party's total cost: the main monster leads it alone.
 	[Fact]
 	public void EventPartyToolReadsTheParty()
 	{
@@ -148,8 +150,10 @@ public class DebugToolJobTests
 		LogIn(21501, "Debug", 0);
 		DebugEventBattleParty tool = Root<DebugEventBattleParty>("DebugEventBattleParty");
 		Wait(() => Get(tool, "m_Party") != null && Get(tool, "m_AppWebMonster") == null);
-		Assert.Equal(UserStatus.gameInfo.GetOwnMonsterInfo(0).id, Get<int[]>(tool, "m_Party")[0]);
-		Assert.Equal(-1, Get<int[]>(tool, "m_Party")[1]);
+		MonsterInfo main = UserStatus.gameInfo.GetOwnMonsterInfo(0);
+		EngineLoop.Frame();
+		Assert.Contains("label MainOwnID:" + main.id + " Name:" + main.GetMonsterName() + " Cost:" + main.home_cost, EngineLoop.Drawn);
+		Assert.Contains(EngineLoop.Drawn, l => l.StartsWith("label Cost:" + main.home_cost + "/"));
 	}
 
 	// The screens whose one button goes home.
@@ -176,15 +180,22 @@ public class DebugToolJobTests
 
 	// ---- roots that run by themselves
 
-	// The quest result sample asks Quest/AchieveQuest.php for the result it shows and clears the resume data.
+	// The quest result sample asks Quest/AchieveQuest.php for the result and clears the resume data; its message
+	// window (an inspector prefab) shows the quest cleared with its area, then the bonus; past that it goes home.
 	[Fact]
 	public void QuestResultSampleReadsTheResult()
 	{
 		Fresh();
 		LogIn(21601, "Debug", 0);
-		DebugQuestResult result = Root<DebugQuestResult>("DebugQuestResult");
-		Wait(() => Get(result, "m_Info") != null && !Get<bool>(result, "m_ResumeDataClear"));
-		Assert.Equal(100, Get<QuestResultInfo>(result, "m_Info").bonus_gold);
+		Application.LoadLevel("DebugQuestResult");
+		EngineLoop.Frame();
+		DebugQuestResult result = (DebugQuestResult)UnityEngine.Object.FindObjectOfType(typeof(DebugQuestResult));
+		result.Window = EngineLoop.NewPrefab("Window").AddComponent<DebugMessageWindow>();
+		Wait(() => EngineLoop.Drawn.Contains("label クエスト目的を達成した！  エリア 2  "));
+		Host.Start.Command("press OK");
+		Wait(() => EngineLoop.Drawn.Contains("label 経験値　　　　　＋10  サモンポイント　＋5  ジュエリ　　　　＋100"));
+		Host.Start.Command("press OK");
+		Wait(() => Application.loadedLevelName == "HomeMain", 300);
 	}
 
 	// The bot presses buttons in the scenes it knows; its first error is mailed (Test/MailTest.php) and stops it.

@@ -224,6 +224,39 @@ public class StorageCraftJobTests
 		Assert.All(feeds.Take(3), id => Assert.Null(Own(id)));
 	}
 
+	// J20 limit break: the fusion scene's root, given its inspector references up to its top menu, stops in its
+	// download on the blank sound bundle; with the fusion parameters its manager reads, the top menu's limit
+	// break lists as bases the fresh monsters that have a feed of their base type and model (all but type 35):
+	// the ceiling each comes with (FusionMaxLV, the table's MaxLV plus MaxLevelUpCap) is above its max level.
+	[Fact]
+	public void LimitBreakListsFreshMonstersAsBases()
+	{
+		const int TopMenu = 2, SelectMaxLevelUpBase = 7;		// FusionMain's states
+		LogIn(17402, true);
+		Application.LoadLevel("FusionMain");
+		EngineLoop.Frame();
+		FusionMain fusion = (FusionMain)UnityEngine.Object.FindObjectOfType(typeof(FusionMain));
+		fusion.GUICamera = new GameObject("GUICamera").AddComponent<Camera>();
+		fusion.GUICamera.gameObject.AddComponent<AudioListener>();
+		fusion.Fader = fusion.gameObject.AddComponent<CameraFader>();
+		fusion.MonsterThumnailManagerPrefab = EngineLoop.NewPrefab("MonsterThumnailManager").AddComponent<MonsterThumnailManager>();
+		FusionTopMenu top = EngineLoop.NewPrefab("TopMenu").AddComponent<FusionTopMenu>();
+		top.TopMenuBasePrefab = EngineLoop.NewPrefab("TopMenuBase");
+		top.TopMenuButtonPrefab = EngineLoop.NewPrefab("TopMenuButton");
+		fusion.TopMenuButtonPrefab = top.gameObject;
+		Call(fusion, "Awake");		// again, given them
+		FusionDataManager mgr = Get<FusionDataManager>(fusion, "Manager");
+		Assert.True(mgr.StartRequestMonsterFusionParam());		// the parameters its download reads next
+		Wait(() => !mgr.isExec);
+
+		ChangeState(fusion, TopMenu);		// as the download's end would; it stops after the top menu, on its window
+		Wait(() => StateOf(fusion) == TopMenu);
+		ChangeState(fusion, SelectMaxLevelUpBase);		// as the top menu's limit-break button does
+		Wait(() => StateOf(fusion) == SelectMaxLevelUpBase);		// the list is made, then it stops on MonsterSelectPrefab
+		MonsterInfo[] bases = Get<MonsterInfo[]>(fusion, "m_MaxLevelUpMonsterList");
+		Assert.Equal(UserStatus.gameInfo.MonsterTbl.Where(m => m.type != 35).Select(m => m.id), bases.Select(m => m.id));
+	}
+
 	// J21: the craft scene's manager (NewCraftMain.manager) reads the craft list, starts the claw (its gold
 	// is paid; no timer yet), adds three materials the material list checks: their points make the base at
 	// the second (Result 1), each costs MatAddGold, and the timer runs; then it cancels.

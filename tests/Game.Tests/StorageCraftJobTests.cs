@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -47,8 +48,10 @@ public class StorageCraftJobTests
 		return Enumerable.Range(0, list.GetListMax()).Select(list.GetItemData).Where(d => d.Base.ItemID == item_id).Select(d => d.UserData.id).ToArray();
 	}
 
-	// J7: the party panel reads the party (AppWebQuest), posts the swap its list makes
-	// (SetPartyDataFromQuestSetting) and a friend supporter (FriendSupporterSetter); the server keeps both.
+	// J7: the party panel reads the party (AppWebQuest); with a second monster picked into the second slot, the
+	// main slot's list (given its inspector prefabs) swaps the two on its dialog's Yes (CheckAndExchangeMonster)
+	// and posts the party (SetPartyDataFromQuestSetting); a friend supporter is set (FriendSupporterSetter); the
+	// server keeps both.
 	[Fact]
 	public void PartySwapAndFriendSupporterAreKept()
 	{
@@ -57,15 +60,32 @@ public class StorageCraftJobTests
 		int[] others = UserStatus.gameInfo.MonsterTbl.Select(m => m.id).Where(id => id != main).ToArray();
 		HomePartyUI party = new GameObject("Party").AddComponent<HomePartyUI>();
 		party.Init(null, HomePartyUI.eCallScene.Home);
-		EngineLoop.RunFrames(1);		// Start stops on MonsterThumnailManagerPrefab: its loader is started as Start would
+		party.MonsterThumnailManagerPrefab = EngineLoop.NewPrefab("MonsterThumnailManager").AddComponent<MonsterThumnailManager>();
+		party.PartyUiPrefab = EngineLoop.NewPrefab("PartyUI");		// Start's UI stops next, on HomeButtonPrefab
+		party.MonsterSelectPrefab = EngineLoop.NewPrefab("MonsterSelect").AddComponent<FilterMonsterSelect>();
+		party.MonsterSelectPrefab.Prefab_Plate = EngineLoop.NewPrefab("Plate");
+		GameObject ui = EngineLoop.NewPrefab("UI"), all = EngineLoop.NewPrefab("All"), icon = EngineLoop.NewPrefab("Icon");		// UI/All/Icon: the list's top menu
+		icon.AddComponent<tk2dSprite>().transform.parent = all.transform;
+		all.transform.parent = ui.transform;
+		ui.transform.parent = party.MonsterSelectPrefab.transform;
+		party.MonsterSelectPrefab.UI = ui;
+		GameObject windows = new GameObject("WindowManage");		// the scene's dialog manager, given its window
+		windows.SetActive(false);
+		CommonWindow window = EngineLoop.NewPrefab("CommonWindow").AddComponent<CommonWindow>();
+		window.Prefab_WindowA = EngineLoop.NewPrefab("WindowA");
+		window.Prefab_WindowAPlus01 = EngineLoop.NewPrefab("WindowAPlus01");
+		windows.AddComponent<WindowManage>().Prefab_CommonWindow = window;
+		windows.SetActive(true);
 		QuestMonsterOwnID.Clear();
-		party.StartCoroutine("LoadAndCreateUI");
 		Wait(() => QuestMonsterOwnID.Data.Main == main);
 
-		QuestMonsterOwnID.Data.Main = others[0];		// the swap CheckAndExchangeMonster makes on Yes
-		QuestMonsterOwnID.Data.Sub_A = main;
-		party.SendMessage("UploadPartyData");
-		Wait(() => Own(others[0]).home_flag == 1);
+		QuestMonsterOwnID.Data.Sub_A = others[0];		// as the second slot's list pick leaves it
+		Call(party, "CreateMonsterSelect", 0);		// the main slot's list, as its card's tap opens it
+		party.StartCoroutine((IEnumerator)Call(party, "CheckAndExchangeMonster", 0, 1, others[0]));		// others[0] tapped there
+		CommonWindow dialog = WindowManage.GetInstance().GetComponent<CommonWindow>();
+		dialog.enabled = false;		// its Update clears each frame the push that only a button's hit sets
+		Set(dialog, "m_NowPushedBtn", 0);		// Yes, as its button's hit sets it (no touch reaches a button here)
+		Wait(() => Own(others[0]).home_flag == 1);		// the swap's end closes the list, which posts the party
 		FriendSupporterSetter setter = new GameObject("Setter").AddComponent<FriendSupporterSetter>();
 		setter.MonsterID = others[1];
 		Wait(() => setter == null);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -47,8 +48,10 @@ public class StorageCraftJobTests
 		return Enumerable.Range(0, list.GetListMax()).Select(list.GetItemData).Where(d => d.Base.ItemID == item_id).Select(d => d.UserData.id).ToArray();
 	}
 
-	// J7: the party panel reads the party (AppWebQuest), posts the swap its list makes
-	// (SetPartyDataFromQuestSetting) and a friend supporter (FriendSupporterSetter); the server keeps both.
+	// J7: the party panel reads the party (AppWebQuest); with a second monster picked into the second slot, the
+	// main slot's list (given its inspector prefabs) swaps the two on its dialog's Yes (CheckAndExchangeMonster)
+	// and posts the party (SetPartyDataFromQuestSetting); a friend supporter is set (FriendSupporterSetter); the
+	// server keeps both.
 	[Fact]
 	public void PartySwapAndFriendSupporterAreKept()
 	{
@@ -57,15 +60,32 @@ public class StorageCraftJobTests
 		int[] others = UserStatus.gameInfo.MonsterTbl.Select(m => m.id).Where(id => id != main).ToArray();
 		HomePartyUI party = new GameObject("Party").AddComponent<HomePartyUI>();
 		party.Init(null, HomePartyUI.eCallScene.Home);
-		EngineLoop.RunFrames(1);		// Start stops on MonsterThumnailManagerPrefab: its loader is started as Start would
+		party.MonsterThumnailManagerPrefab = EngineLoop.NewPrefab("MonsterThumnailManager").AddComponent<MonsterThumnailManager>();
+		party.PartyUiPrefab = EngineLoop.NewPrefab("PartyUI");		// Start's UI stops next, on HomeButtonPrefab
+		party.MonsterSelectPrefab = EngineLoop.NewPrefab("MonsterSelect").AddComponent<FilterMonsterSelect>();
+		party.MonsterSelectPrefab.Prefab_Plate = EngineLoop.NewPrefab("Plate");
+		GameObject ui = EngineLoop.NewPrefab("UI"), all = EngineLoop.NewPrefab("All"), icon = EngineLoop.NewPrefab("Icon");		// UI/All/Icon: the list's top menu
+		icon.AddComponent<tk2dSprite>().transform.parent = all.transform;
+		all.transform.parent = ui.transform;
+		ui.transform.parent = party.MonsterSelectPrefab.transform;
+		party.MonsterSelectPrefab.UI = ui;
+		GameObject windows = new GameObject("WindowManage");		// the scene's dialog manager, given its window
+		windows.SetActive(false);
+		CommonWindow window = EngineLoop.NewPrefab("CommonWindow").AddComponent<CommonWindow>();
+		window.Prefab_WindowA = EngineLoop.NewPrefab("WindowA");
+		window.Prefab_WindowAPlus01 = EngineLoop.NewPrefab("WindowAPlus01");
+		windows.AddComponent<WindowManage>().Prefab_CommonWindow = window;
+		windows.SetActive(true);
 		QuestMonsterOwnID.Clear();
-		party.StartCoroutine("LoadAndCreateUI");
 		Wait(() => QuestMonsterOwnID.Data.Main == main);
 
-		QuestMonsterOwnID.Data.Main = others[0];		// the swap CheckAndExchangeMonster makes on Yes
-		QuestMonsterOwnID.Data.Sub_A = main;
-		party.SendMessage("UploadPartyData");
-		Wait(() => Own(others[0]).home_flag == 1);
+		QuestMonsterOwnID.Data.Sub_A = others[0];		// as the second slot's list pick leaves it
+		Call(party, "CreateMonsterSelect", 0);		// the main slot's list, as its card's tap opens it
+		party.StartCoroutine((IEnumerator)Call(party, "CheckAndExchangeMonster", 0, 1, others[0]));		// others[0] tapped there
+		CommonWindow dialog = WindowManage.GetInstance().GetComponent<CommonWindow>();
+		dialog.enabled = false;		// its Update clears each frame the push that only a button's hit sets
+		Set(dialog, "m_NowPushedBtn", 0);		// Yes, as its button's hit sets it (no touch reaches a button here)
+		Wait(() => Own(others[0]).home_flag == 1);		// the swap's end closes the list, which posts the party
 		FriendSupporterSetter setter = new GameObject("Setter").AddComponent<FriendSupporterSetter>();
 		setter.MonsterID = others[1];
 		Wait(() => setter == null);
@@ -222,6 +242,39 @@ public class StorageCraftJobTests
 		Assert.Equal(new[] { 3, 21 }, new[] { Own(base_id).level, Own(base_id).MaxLV });
 		Assert.Equal(1000 - 300, UserStatus.gameInfo.Gold);
 		Assert.All(feeds.Take(3), id => Assert.Null(Own(id)));
+	}
+
+	// J20 limit break: the fusion scene's root, given its inspector references up to its top menu, stops in its
+	// download on the blank sound bundle; with the fusion parameters its manager reads, the top menu's limit
+	// break lists as bases the fresh monsters that have a feed of their base type and model (all but type 35):
+	// the ceiling each comes with (FusionMaxLV, the table's MaxLV plus MaxLevelUpCap) is above its max level.
+	[Fact]
+	public void LimitBreakListsFreshMonstersAsBases()
+	{
+		const int TopMenu = 2, SelectMaxLevelUpBase = 7;		// FusionMain's states
+		LogIn(17402, true);
+		Application.LoadLevel("FusionMain");
+		EngineLoop.Frame();
+		FusionMain fusion = (FusionMain)UnityEngine.Object.FindObjectOfType(typeof(FusionMain));
+		fusion.GUICamera = new GameObject("GUICamera").AddComponent<Camera>();
+		fusion.GUICamera.gameObject.AddComponent<AudioListener>();
+		fusion.Fader = fusion.gameObject.AddComponent<CameraFader>();
+		fusion.MonsterThumnailManagerPrefab = EngineLoop.NewPrefab("MonsterThumnailManager").AddComponent<MonsterThumnailManager>();
+		FusionTopMenu top = EngineLoop.NewPrefab("TopMenu").AddComponent<FusionTopMenu>();
+		top.TopMenuBasePrefab = EngineLoop.NewPrefab("TopMenuBase");
+		top.TopMenuButtonPrefab = EngineLoop.NewPrefab("TopMenuButton");
+		fusion.TopMenuButtonPrefab = top.gameObject;
+		Call(fusion, "Awake");		// again, given them
+		FusionDataManager mgr = Get<FusionDataManager>(fusion, "Manager");
+		Assert.True(mgr.StartRequestMonsterFusionParam());		// the parameters its download reads next
+		Wait(() => !mgr.isExec);
+
+		ChangeState(fusion, TopMenu);		// as the download's end would; it stops after the top menu, on its window
+		Wait(() => StateOf(fusion) == TopMenu);
+		ChangeState(fusion, SelectMaxLevelUpBase);		// as the top menu's limit-break button does
+		Wait(() => StateOf(fusion) == SelectMaxLevelUpBase);		// the list is made, then it stops on MonsterSelectPrefab
+		MonsterInfo[] bases = Get<MonsterInfo[]>(fusion, "m_MaxLevelUpMonsterList");
+		Assert.Equal(UserStatus.gameInfo.MonsterTbl.Where(m => m.type != 35).Select(m => m.id), bases.Select(m => m.id));
 	}
 
 	// J21: the craft scene's manager (NewCraftMain.manager) reads the craft list, starts the claw (its gold

@@ -11,6 +11,31 @@ public class OptionTutorialDebugJobTests
 {
 	static bool Reaches(string scene) { return EngineLoop.RunUntil(() => Application.loadedLevelName == scene, 300); }
 
+	// A layout prefab (an inspector reference, set in the editor): the parts at the given paths, each with a text
+	// mesh and a sprite.
+	static GameObject Layout(params string[] paths)
+	{
+		GameObject prefab = EngineLoop.NewPrefab("Layout");
+		foreach (string path in paths)
+		{
+			Transform parent = prefab.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform part = parent.Find(name);
+				if (part == null)
+				{
+					GameObject o = new GameObject(name);
+					o.AddComponent<tk2dTextMesh>();
+					o.AddComponent<tk2dSprite>();
+					o.transform.parent = parent;
+					part = o.transform;
+				}
+				parent = part;
+			}
+		}
+		return prefab;
+	}
+
 	// ---- J31 options
 
 	// The Option scene's root comes from the loader; the volumes OptionSettings keeps are the sound manager's (one
@@ -72,9 +97,10 @@ public class OptionTutorialDebugJobTests
 	// ---- J14 tutorial
 
 	// The login's last table step reads the lessons from Tutorial/TutorialData.php; the guided intro steps on from
-	// the starter choice at the home menu; once the bonus of a lesson done (a party set does the first) is taken
-	// (Tutorial/ReceiveBonus.php, which TutorialDetailWindow's receive button sends: no touch reaches it here) the
-	// lesson reads as finished in the home's state string.
+	// the starter choice at the home menu. The bonus of a lesson done (a party set does the first) is taken from
+	// TutorialDetailWindow (its receive button sends Tutorial/ReceiveBonus.php: no touch reaches it here): the reply's
+	// presents become the home's, and during the intro the window closes telling its caller to show them. The lesson
+	// then reads as finished in the home's state string.
 	[Fact]
 	public void TutorialLessonsLoadAndABonusIsReceived()
 	{
@@ -88,12 +114,74 @@ public class OptionTutorialDebugJobTests
 		Assert.Equal(IntroSequence.Nursery_01_01, IntroSequence.GetSequenceNo());
 
 		Post("Game2/Quest/SetPartyDataFromQuestSetting.php", "user_id", UserStatus.systemInfo.UserID);
-		Post("Game2/Tutorial/ReceiveBonus.php", "user_id", UserStatus.systemInfo.UserID, "tutorial_id", TutorialData.Tbl[0].id);
+		HomeMenu home = new GameObject("HomeMenu").AddComponent<HomeMenu>();
+		Wait(() => StateOf(home) >= 2);		// the home info (HomeMenu.Info) read
+		Object.Destroy(home.gameObject);
+		int presents = HomeMenu.Info.present_num;
+		TutorialDetailWindow window = new GameObject("TutorialDetailWindow").AddComponent<TutorialDetailWindow>();
+		window.UIPrefab = Layout("Text_A00", "Text_A02", "Text_Btn02", "scroll_barB", "Base_Midashi1/Text_A01", "Base_Midashi2/Text_A01",
+			"Btn_01", "Icon", "Icon_BG", "Icon_GetItem/Text_A02", "Icon_GetItem/Text_A03", "Icon_MonsterSozai01");
+		TutorialData lesson = TutorialData.Tbl[0];
+		string closed = null;
+		window.Create(null, lesson.id, lesson, TutorialAchieve.State.BonusExist, null, (id, show) => closed = id + " " + show);
+		Call(window, "StartReceive");		// its receive button's press
+		Wait(() => closed != null);
+		Assert.Equal(lesson.id + " True", closed);
+		Assert.Equal(presents + 1, HomeMenu.Info.present_num);
+		Assert.Contains(HomeMenu.Info.present, p => p.comment == lesson.TitleText && p.num == lesson.BonusNum);
 		HomeMenuInfo info = JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Home/GetHomeMainInfo.php", "user_id", UserStatus.systemInfo.UserID, "home_main", 1));
 		TutorialAchieve achieve = new GameObject("Achieve").AddComponent<TutorialAchieve>();
 		achieve.SetStateText(info.tutorial);
 		Assert.Equal(TutorialAchieve.State.Finish, achieve.StateTbl[0]);
 		Assert.Equal(TutorialAchieve.State.None, achieve.StateTbl[1]);
+	}
+
+	// J7/J14: the party screen's save (Quest/SetPartyDataFromQuestSetting.php) finishes a new user's first lesson: the
+	// screen keeps the reply's word, and on leaving it HomeMenu reloads the home (so that the lesson and its bonus
+	// show). A later save leaves the home as it is. The home menu is made as HomeRoot makes it from its prefab, with
+	// the prefabs of the parts that FinishParty touches; its display loop, which opens the party screen the party
+	// button asks for, stops first on HomeRoot's fader, so the screen is opened as that loop does.
+	[Fact]
+	public void FirstPartySaveFinishesTheFirstLessonAndReloadsTheHome()
+	{
+		Host.Start.Boot("HomeMain");
+		int uid = LogIn(15601, "Party", 1), intro = IntroSequence.GetSequenceNo();
+		Post("Game2/MonsterSlot/CallMonsterSlot.php", "user_id", uid, "SlotType", 200);		// a second monster
+		Run(new GameObject("Own").AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterList(true));
+		int other = UserStatus.gameInfo.MonsterTbl.First(m => m.home_flag == 0).id;
+		HomeMenu prefab = EngineLoop.NewPrefab("HomeMenu").AddComponent<HomeMenu>();
+		prefab.UIPrefab = Layout("Move02", "Move ", "Text_Souko", "Base_Status/Status_01", "Base_Status/Status_02", "Base_Status/Status_03",
+			"Base_Status/Status_05");		// the parts the status and event battle menus look up
+		prefab.UserStatusMenuPrefab = EngineLoop.NewPrefab("Status").AddComponent<HomeUserStatusMenu>();
+		prefab.EventBattleMenuPrefab = EngineLoop.NewPrefab("EventBattle").AddComponent<HomeEventBattleMenu>();
+		prefab.PopupMenuPrefab = EngineLoop.NewPrefab("Popup").AddComponent<HomePopupMenu>();
+		prefab.MainButtonMenuPrefab = EngineLoop.NewPrefab("MainButton").AddComponent<HomeMainButtonMenu>();
+		prefab.HomePartyPrefab = EngineLoop.NewPrefab("Party").AddComponent<HomePartyUI>();
+		prefab.HomePartyPrefab.MonsterThumnailManagerPrefab = EngineLoop.NewPrefab("Thumbnails").AddComponent<MonsterThumnailManager>();
+		HomeMenu SaveAndLeaveParty(int sub)
+		{
+			HomeMenu menu = (HomeMenu)Object.Instantiate(prefab);
+			Wait(() => StateOf(menu) >= 2);		// its home info read
+			QuestMonsterOwnID.Clear();
+			Call(menu, "OpenParty");
+			Wait(() => QuestMonsterOwnID.Data.Main >= 0);		// the screen has read the party
+			QuestMonsterOwnID.Data.Sub_A = sub;
+			menu.homePartyMenu.SendMessage("UploadPartyData");		// as its list does on a pick
+			Wait(() => UserStatus.gameInfo.GetOwnMonsterInfoByID(other).home_flag == (sub == other ? 1 : 0));		// the reply taken
+			Call(menu.homePartyMenu, "StartExit");		// its home button (no touch reaches a button here)
+			return menu;
+		}
+
+		HomeRoot root = HomeRoot.instance;
+		SaveAndLeaveParty(other);
+		Wait(() => HomeRoot.instance != root && HomeRoot.instance != null);		// HomeMain loaded anew
+		root = HomeRoot.instance;
+		HomeMenu home = SaveAndLeaveParty(-1);
+		EngineLoop.Frame();
+		Assert.True(home.homePartyMenu == null);		// FinishParty closed the screen, with no reload
+		Assert.Null(Object.FindObjectOfType(typeof(BMFadeLevelLoader)));
+		Assert.Same(root, HomeRoot.instance);
+		IntroSequence.SetSequenceNo(intro);
 	}
 
 	// The step table: each execute point moves only the steps it lists; any other step stays.

@@ -91,7 +91,8 @@ public class QuestBattleJobTests
 	}
 
 	// J15: the stamina check against what the server has left after a start; each yell sent lowers the
-	// cost, on both sides.
+	// cost, on both sides. A start the server refuses (not enough stamina) leaves the held adventure as it was:
+	// the resume data the home reads still holds the first start's difficulty.
 	[Fact]
 	public void StaminaCheckCountsYellsAgainstTheQuestCost()
 	{
@@ -103,6 +104,11 @@ public class QuestBattleJobTests
 		Assert.Equal(10, UserStatus.gameInfo.ActPoint);
 		Assert.True((bool)Call(quest, "CheckStamina", 1, 1));
 		Assert.False((bool)Call(quest, "CheckStamina", 1, 2));
+		QuestMapManage.QuestDifficulty = 2;
+		Call(quest, "JoinQuest");
+		Wait(quest, "m_NetworkProcess");
+		Run(new GameObject("Resume").AddComponent<AppWebQuestResumeData>(), w => w.UpdateLocalData(uid), 300);
+		Assert.Equal(1, QuestResumeData.GetQuestDifficulty());
 
 		for (int i = 0; i < 5; i++)
 		{
@@ -197,12 +203,13 @@ public class QuestBattleJobTests
 
 		// The game over's end leads to Exit (no log was collected: each log entry saves the fighters'
 		// inputs, which come with their models). Its update, held while the start waits, is called as its
-		// FixedUpdate would.
+		// FixedUpdate would. HomeMain holds the loading object until HomeRoot lets it go (it stops first): let go here.
 		Set(typeof(BMApplication), "s_next_lv", "");
 		ChangeState(battle, (int)BattleMain.eState.Exit);
 		EngineLoop.Frame();
 		Call(battle, "UpdateExit");
-		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeMain", 600));
+		try { Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeMain", 600)); }
+		finally { BMLoadingObj.SetEnableDestroy(true); }
 	}
 
 	// A terrain passive of the player's monster raises its attack on its own map only.
@@ -253,13 +260,14 @@ public class QuestBattleJobTests
 	}
 
 	// The store review page as the area-open exit adds it while the init reply asks for a review (open_review).
-	// The home button is the one Awake makes from its prefab, here with no button art.
+	// The home button is the one Awake makes from its prefab (an inspector reference, here with no button art);
+	// Awake runs in a frame: it stops later on the quest UI prefabs.
 	static StoreReviewPage AddReviewPage(QuestMapManage quest)
 	{
-		CommonHomeButton home = new GameObject("HomeBtn").AddComponent<CommonHomeButton>();
-		home.HomeButtonPrefab = EngineLoop.NewPrefab("MenuBtn");
-		home.Create(CommonHomeButton.eType.HomeAndBackButton, null);
-		Set(quest, "m_HomeBtn", home);
+		quest.Prefab_HomeBtn = EngineLoop.NewPrefab("HomeBtn").AddComponent<CommonHomeButton>();
+		quest.Prefab_HomeBtn.HomeButtonPrefab = EngineLoop.NewPrefab("MenuBtn");
+		EngineLoop.NextFrame(() => Call(quest, "Awake"));
+		EngineLoop.Frame();
 		Call(quest, "Exit_AreaOpen");
 		return quest.GetComponent<StoreReviewPage>();
 	}

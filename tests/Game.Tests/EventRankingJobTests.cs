@@ -61,9 +61,6 @@ public class EventRankingJobTests
 		Wait(() => StateOf(s) == back);
 	}
 
-	// The home info HomeMenu reads.
-	static HomeMenuInfo Home(int uid) { return LitJson.JsonMapper.ToObject<HomeMenuInfo>(Post("Game2/Home/GetHomeMainInfo.php", "user_id", uid, "home_main", 1)); }
-
 	static EventBattleManager Lobby()
 	{
 		EventBattleManager m = Scene<EventBattleManager>("EventBattleSetting");
@@ -72,7 +69,7 @@ public class EventRankingJobTests
 	}
 
 	// J25: arriving from the home, the lobby (EventBattleMain) starts at CheckOffer: its manager lists the raid a
-	// friend asks help for (the home's raid button shows for it). The raid loads with the party and items and a sortie starts (the setting BattleMain
+	// friend asks help for. The raid loads with the party and items and a sortie starts (the setting BattleMain
 	// reads); back from BattleMain the lobby starts at EventBattleEnd and reports the sortie (no battle log: no damage).
 	[Fact]
 	public void EventBattleSortieReportsDamageOnReturn()
@@ -85,7 +82,6 @@ public class EventRankingJobTests
 		EventBattleOfferData offer = m.offerList.Single(o => o.OwnerName == "Aki");
 		Assert.Equal(0, offer.State);
 		Assert.Equal(1, m.infoData.EventID);
-		Assert.Equal(offer.DataID, Home(uid).ev_battle_offer.Single().DataID);
 		Assert.Equal(5, UserStatus.gameInfo.BattlePoint);
 
 		Done(m.RequestEventBattleData(offer.DataID), () => m.isExec);

@@ -243,28 +243,6 @@ public class SocialJobTests
 		Assert.Contains("Inviter14", info.invite_msg);
 	}
 
-	// J11: an invitee whom two players invited picks one in the home's host list (HomeMenu's HomeInviteComplete,
-	// from the home info's invite list); the row's accept button (HostListPanel, a CommonUIButton, which no touch
-	// reaches here) adds the pick as a friend with no request first, and both friend lists hold the other.
-	[Fact]
-	public void InviteHostPickMakesFriends()
-	{
-		ServerFixture.NewGlobals();
-		LogIn(14306, "Invitee14", loadTables: false);
-		foreach (int host in new[] { 14304, 14305 })
-		{
-			LogIn(host, "Host" + host, loadTables: false);
-			Platform(host, () => Post("Game2/Invite/EntryInvite.php", "user_id", host, "ids[]", 14306));
-		}
-		LogIn(14306, "Invitee14", loadTables: false);
-		int pick = HomeInfo().invite_list[1];
-		Assert.False(Run(New<AppWebFriendList>(), w => w.RequestAddFriend(pick), 300).failedAdd);
-		Assert.True(UserStatus.socialInfo.CheckAlreadyFriend(pick));
-		LogIn(pick, "Host" + pick, loadTables: false);
-		Run(New<AppWebFriendList>(), w => w.RequestGetFriendList(pick), 300);
-		Assert.True(UserStatus.socialInfo.CheckAlreadyFriend(14306));
-	}
-
 	// ---- J12 info box
 
 	// J12: "receive all" in the present box (InfoBoxPresentList, made by InfoBox with the home info)

@@ -747,9 +747,10 @@ namespace GameServer
 			User u = r.User;
 			if (r.Path == "Quest/StartQuest2.php")
 			{
+				bool refill = r.Int("use_item") == 1;		// a stamina item fills it up first
 				int stamina = Math.Max(0, Stamina(r.Store, r.Int("quest_id"), r.Int("quest_difficulty")) - u.Yells.Count);	// each yell sent lowers the cost
-				if ((r.Int("use_item") == 1 ? u.ActPointMax : u.ActPoint) < stamina) return "err not enough stamina";
-				if (r.Int("use_item") == 1) { UseFirst(r, 2, 3); u.ActPoint = u.ActPointMax; }
+				if ((refill ? u.ActPointMax : u.ActPoint) < stamina) return "err not enough stamina";
+				if (refill) { UseFirst(r, 2, 3); u.ActPoint = u.ActPointMax; }
 				u.ActPoint -= stamina;
 				u.QuestPlace = r.Int("quest_id");
 				u.QuestItems.Clear();

@@ -77,6 +77,31 @@ public static class GameTestKit
 		}
 	}
 
+	// A layout prefab (an inspector reference, set in the editor): the parts at the given paths, each with a text
+	// mesh and a sprite.
+	public static GameObject Layout(params string[] paths)
+	{
+		GameObject prefab = EngineLoop.NewPrefab("Layout");
+		foreach (string path in paths)
+		{
+			Transform parent = prefab.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform part = parent.Find(name);
+				if (part == null)
+				{
+					GameObject o = new GameObject(name);
+					o.AddComponent<tk2dTextMesh>();
+					o.AddComponent<tk2dSprite>();
+					o.transform.parent = parent;
+					part = o.transform;
+				}
+				parent = part;
+			}
+		}
+		return prefab;
+	}
+
 	// Reflection on a member of the object's class or a base class; a Type stands for its static members.
 	static FieldInfo FindField(object o, string name)
 	{

@@ -87,7 +87,7 @@ public class LoginHomeJobTests
 		Assert.NotNull(Object.FindObjectOfType(typeof(HomeIntroRoot)));
 		Assert.Equal(16901, UserStatus.systemInfo.UserID);
 		Assert.Equal("player", UserStatus.systemInfo.UserName);
-		Assert.Equal(2, ParamDataVersion.GetLocalVer());
+		Assert.Equal(3, ParamDataVersion.GetLocalVer());
 		Assert.Equal(1000, UserStatus.gameInfo.Gold);
 		Assert.Equal("Bite", SkillTbl.Instance.GetData(1).Name);
 		Assert.Equal(100f, MobageLogin.GetProgressRate());		// and the 21 table steps and the status
@@ -112,7 +112,8 @@ public class LoginHomeJobTests
 
 	// J3: first launch. The starter pick (HomeIntroSelectMonster's request, select_idx 1) makes that slot's monster
 	// (monster table row 54, shown by the intro as type 55) the user's home monster and party leader, and the next
-	// start leads to HomeMain, whose root the loader makes.
+	// start leads to HomeMain, whose root the loader makes. The picker (HomeSelectMonster, inited with the intro's list
+	// at a slot) shows, for each slot, the name and icon of the monster that slot's pick grants.
 	[Fact]
 	public void StarterPickLeadsTheNextStartToHomeMain()
 	{
@@ -126,6 +127,27 @@ public class LoginHomeJobTests
 			Assert.Single(home);
 			Assert.Equal(55, home[0].type);
 			Assert.Equal(home[0].own_id, QuestMonsterOwnID.Data.Main);
+
+			int[] slots = Get<int[]>(typeof(HomeIntroSelectMonster), "MONSTER_TYPE");
+			Camera camera = new GameObject("Camera").AddComponent<Camera>();
+			tk2dSpriteCollectionData icons = new GameObject("Icons").AddComponent<tk2dSpriteCollectionData>();
+			icons.spriteDefinitions = Array.ConvertAll(new[] { "MonsterBtnB", "MonsterBtnF", "MonsterBtnE", "MonsterBtnC", "MonsterBtnD", "MonsterBtnA" },
+				name => new tk2dSpriteDefinition { name = name });
+			for (int slot = 0; slot < slots.Length; slot++)
+			{
+				LogIn(16930 + slot, "player", slot, loadTables: false);
+				Run(new GameObject("Own").AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterList(true));
+				MonsterData granted = MonsterTbl.Instance.GetData(Assert.Single(UserStatus.gameInfo.MonsterTbl).type);
+				HomeSelectMonster picker = new GameObject("HomeSelectMonster").AddComponent<HomeSelectMonster>();
+				picker.MonsterSelectPrefab = Layout("Btn_01/Btn_Push", "Btn_02/Btn_Push", "Main_arrowL01/Btn_Push", "Main_arrowR01/Btn_Push",
+					"Text_01", "Icon_Monster");
+				picker.MonsterSelectPrefab.transform.Find("Icon_Monster").GetComponent<tk2dSprite>().Collection = icons;
+				picker.Init(camera, camera, camera, slot, slots);
+				GameObject ui = picker.transform.GetChild(0).gameObject;
+				Assert.Equal(granted.Name, CommonFunc.SearchChild(ui, "Text_01").GetComponent<tk2dTextMesh>().text);
+				Assert.Equal(granted.BaseType, CommonFunc.SearchChild(ui, "Icon_Monster").GetComponent<tk2dSprite>().spriteId);
+				Object.DestroyImmediate(picker.gameObject);
+			}
 		}
 		finally { BMLoadingObj.SetEnableDestroy(true); }
 	}

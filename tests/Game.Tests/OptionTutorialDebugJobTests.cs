@@ -11,31 +11,6 @@ public class OptionTutorialDebugJobTests
 {
 	static bool Reaches(string scene) { return EngineLoop.RunUntil(() => Application.loadedLevelName == scene, 300); }
 
-	// A layout prefab (an inspector reference, set in the editor): the parts at the given paths, each with a text
-	// mesh and a sprite.
-	static GameObject Layout(params string[] paths)
-	{
-		GameObject prefab = EngineLoop.NewPrefab("Layout");
-		foreach (string path in paths)
-		{
-			Transform parent = prefab.transform;
-			foreach (string name in path.Split('/'))
-			{
-				Transform part = parent.Find(name);
-				if (part == null)
-				{
-					GameObject o = new GameObject(name);
-					o.AddComponent<tk2dTextMesh>();
-					o.AddComponent<tk2dSprite>();
-					o.transform.parent = parent;
-					part = o.transform;
-				}
-				parent = part;
-			}
-		}
-		return prefab;
-	}
-
 	// ---- J31 options
 
 	// The Option scene's root comes from the loader; the volumes OptionSettings keeps are the sound manager's (one

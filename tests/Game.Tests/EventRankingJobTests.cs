@@ -45,8 +45,6 @@ public class EventRankingJobTests
 		return prefab;
 	}
 
-	static string Text(GameObject layout, string name) { return CommonFunc.SearchChild(layout, name).GetComponent<tk2dTextMesh>().text; }
-
 	static void Done(bool started, Func<bool> busy)
 	{
 		Assert.True(started);

@@ -102,6 +102,9 @@ public static class GameTestKit
 		return prefab;
 	}
 
+	/// <summary>The text that the named part of a layout shows.</summary>
+	public static string Text(GameObject layout, string name) { return CommonFunc.SearchChild(layout, name).GetComponent<tk2dTextMesh>().text; }
+
 	// Reflection on a member of the object's class or a base class; a Type stands for its static members.
 	static FieldInfo FindField(object o, string name)
 	{

@@ -144,7 +144,7 @@ public class LoginHomeJobTests
 				picker.MonsterSelectPrefab.transform.Find("Icon_Monster").GetComponent<tk2dSprite>().Collection = icons;
 				picker.Init(camera, camera, camera, slot, slots);
 				GameObject ui = picker.transform.GetChild(0).gameObject;
-				Assert.Equal(granted.Name, CommonFunc.SearchChild(ui, "Text_01").GetComponent<tk2dTextMesh>().text);
+				Assert.Equal(granted.Name, Text(ui, "Text_01"));
 				Assert.Equal(granted.BaseType, CommonFunc.SearchChild(ui, "Icon_Monster").GetComponent<tk2dSprite>().spriteId);
 				Object.DestroyImmediate(picker.gameObject);
 			}

@@ -225,7 +225,7 @@ public class ActionPointGage : MonoBehaviour
 		// animate.
 		set
 		{
-			m_ValNow = value;
+			m_ValNow = Mathf.Max( value, 0.0f );
 			m_ValStart = m_ValNow;
 			m_ValTgt = m_ValNow;
 			m_ValSubCorrect = 0;
@@ -425,8 +425,16 @@ public class ActionPointGage : MonoBehaviour
 				CommonFunc.SetActive( m_BarSub.gameObject, false );
 			}
 			
-			ret = Exec_BarUpdate( m_BarAdd, m_Bar, m_PosBaseAdd, m_PosBase,
-								  m_AbsPosBaseAdd, m_AbsPosBase, timeRate );
+			if( m_BarAdd != null )
+			{
+				ret = Exec_BarUpdate( m_BarAdd, m_Bar, m_PosBaseAdd, m_PosBase,
+									  m_AbsPosBaseAdd, m_AbsPosBase, timeRate );
+			}
+			else
+			{
+				ret = Exec_BarUpdate( m_Bar, null, m_PosBase, m_PosBaseAdd,
+									  m_AbsPosBase, m_AbsPosBaseAdd, timeRate );
+			}
 		}
 		else
 		{
@@ -495,6 +503,10 @@ public class ActionPointGage : MonoBehaviour
 					CommonFunc.SetActive( m_Light, true );
 				}
 				m_UpdateState++;
+				if( timeRate >= 1.0f )
+				{
+					goto case 1;
+				}
 				break;
 			
 			// 本ゲージ増減

@@ -42,7 +42,7 @@ public class AdvPassiveSkillCalc
             return;
         }
 
-        // This only logs. The new-entry write below still runs when the arrays are full.
+        // This only logs. An existing ID can still stack when the arrays are full.
         if( c_SkillMax <= m_Num )
         {
             Util.Log("PassiveSkillCalc Memory Over!!");
@@ -63,6 +63,11 @@ public class AdvPassiveSkillCalc
                 }
                 return;
             }
+        }
+
+        if( c_SkillMax <= m_Num )
+        {
+            return;
         }
 
         // 新規追加

@@ -336,7 +336,7 @@ public class AnimCharacter : MonoBehaviour
 	
 	public bool IsAnimPlaying()
 	{
-		if( AnimList == null)
+		if( AnimList == null || null == m_Anim)
 		{
 			return false;
 		}

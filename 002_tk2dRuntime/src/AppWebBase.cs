@@ -227,7 +227,7 @@ public abstract class AppWebBase : MonoBehaviour
 		}
 		else if( www.text.StartsWith("game_server_error") )
 		{
-			string[] data = www.text.Split('/');
+			string[] data = www.text.Split( new char[] { '/' }, 3 );
 
 			if( 2 <= data.Length )
 			{
@@ -238,8 +238,8 @@ public abstract class AppWebBase : MonoBehaviour
 				}
 				else if( err_type.Equals( "maintenance" ) )
 				{
-					Util.Log( data[2] );
-					MaintenanceObj obj = JsonMapper.ToObject<MaintenanceObj>( data[2] );
+					Util.Log( www.text );
+					MaintenanceObj obj = ( 3 <= data.Length ) ? JsonMapper.ToObject<MaintenanceObj>( data[2] ) : new MaintenanceObj();
 					ServerErrorScene.SetErrorMaintenance( obj.start_t, obj.end_t );
 					return ErrorType.Maintenance;
 				}

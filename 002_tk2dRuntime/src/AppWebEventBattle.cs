@@ -191,7 +191,7 @@ public class AppWebEventBattle : AppWeb
 		}else{
 			// In select mode this reads m_AddGuestData directly, so the guest list must be loaded
 			// before the call.
-			int dataLength = m_AddGuestData.Length;
+			int dataLength = ( m_AddGuestData == null ) ? 0 : m_AddGuestData.Length;
 			for( int i = 0; i < dataLength; i++ )
 			{
 				if( m_AddGuestData[i].IsSelect == false )

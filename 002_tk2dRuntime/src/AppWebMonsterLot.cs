@@ -528,7 +528,7 @@ public class AppWebMonsterLot : AppWeb
 		FormInfo = form;
 		// Success and error both call Done because the request is issued with the completion flag
 		// left to the callbacks.
-		ExecRequest( new CallbackSuccessBase( GetStorageDataSuccess ), new CallbackErrorBase( CommonCallbackErrorToReturnHome ), false  );
+		ExecRequest( new CallbackSuccessBase( GetStorageDataSuccess ), new CallbackErrorBase( GetStorageDataError ), false  );
 	}
 
 

@@ -333,8 +333,12 @@ Debug.Log( "AddUseCount No:" + w_count.ToString() + " Value:" + ((int)m_UseCount
 		if( m_Exec == true && null != m_LoadObj && m_LoadObj.IsEnd() ){
 			// Only one loader exists, so its result is stored in the slot it was started for.
 			int	dataNo = m_LoadObj.GetDataIndex();
+			// A slot freed by Dispose while it loaded takes no result, and the download is released.
+			if( !(bool)m_LoadStart[dataNo] ){
+				m_LoadObj.UnloadWWW();
+			}
 			//	エラーしているならDispose 
-			if( m_LoadObj.IsError() ){
+			else if( m_LoadObj.IsError() ){
 				m_PrefabList[dataNo] = null;
 			}
 			//	エラーしなかった
@@ -359,7 +363,9 @@ Debug.Log( "AddUseCount No:" + w_count.ToString() + " Value:" + ((int)m_UseCount
 
 			//	ダウンロード中か
 			if( (bool)m_LoadStart[i] ){
-				m_Exec = true;	//	ロード処理でない場合はm_Execはfalseにしておく 
+				if( null != m_LoadObj ){
+					m_Exec = true;	//	ロード処理でない場合はm_Execはfalseにしておく 
+				}
 			}
 			//	ダウンロードしていない
 			else {

@@ -95,7 +95,7 @@ public class AssetBundleManager_Local : MonoBehaviour
 	public bool isExec
     {
 		get {
-			for(int i = 0; i < MultiLoad; i++) {
+			for(int i = 0; i < m_Exec.Length; i++) {
 				if (m_Exec[i]) return true;
 			}
 			return false;
@@ -211,7 +211,7 @@ public class AssetBundleManager_Local : MonoBehaviour
 		m_UseCounter = null;
 		m_ForceUnload = null;
 		// Loaders still in flight are stopped and their results discarded.
-		for (int i = 0;  i < MultiLoad;  i++) {
+		for (int i = 0;  i < m_Exec.Length;  i++) {
 			m_Exec[i] = false;
 			if( m_LoadObj[i] != null ) {
 				m_LoadObj[i].UnloadWWW();
@@ -349,6 +349,14 @@ public class AssetBundleManager_Local : MonoBehaviour
 		}
 		m_PrefabList[No] = null;
 		m_UseCounter[No] = 0;
+		for (int i = 0;  i < m_Exec.Length;  i++) {
+			if( m_LoadObj[i] != null && m_LoadObj[i].GetDataIndex() == No ) {
+				m_Exec[i] = false;
+				m_LoadObj[i].UnloadWWW();
+				Destroy( m_LoadObj[i] );
+				m_LoadObj[i] = null;
+			}
+		}
 		WWW	www = (WWW)m_WWW[No];
 		if( www != null ) {
 			//	ダウンロードが終わっていたらAssetBundleを解放 

@@ -153,6 +153,9 @@ public class BattleEffectManager : MonoBehaviour
 			
 		// 火球生成だす位置でかす
 		GameObject Ball = instance.CreateEffect( st.position, st.eulerAngles, Label);
+		if( Ball == null ){
+			return null;
+		}
 		// A ball starts as a child of the mouth transform, and BattleEffectFireBall detaches it
 		// after the wait.
 		Ball.transform.parent = st;
@@ -188,6 +191,9 @@ public class BattleEffectManager : MonoBehaviour
 			Pos.y = EffectPrefab[(int)Label].transform.position.y;
 		}
 		GameObject Ball = instance.CreateEffect( Pos, Vector3.zero, Label);
+		if( Ball == null ){
+			return null;
+		}
 		
 		BattleEffectThunder Comp = Ball.AddComponent<BattleEffectThunder>();
 		
@@ -213,6 +219,9 @@ public class BattleEffectManager : MonoBehaviour
 		}
 		PlaySE( Label );
 		GameObject Breath = instance.CreateEffect( st.position, Rot, Label );
+		if( Breath == null ){
+			return null;
+		}
 		BattleEffectBreath X = Breath.AddComponent<BattleEffectBreath>();
 		// The breath owner is given as Fgt.side, which is used as a fighter index.
 		X.Setting( Fgt.side );
@@ -248,6 +257,9 @@ public class BattleEffectManager : MonoBehaviour
 		pos.y = st.position.y;
 		
 		GameObject Shild = instance.CreateEffect( pos, Rot, Label);
+		if( Shild == null ){
+			return null;
+		}
 		BattleEffectShield X = Shild.AddComponent<BattleEffectShield>();
 		X.Setting( Fgt.side );
 		// 角度だけヘンなことになるから補正

@@ -8,8 +8,8 @@ using System.Collections;
 public class BattlePassiveSkillCalc
 {
     /// <summary>
-    /// Fixed capacity. AddSkill only logs when it is full, so a new ID added past 90 still writes
-    /// past the arrays.
+    /// Fixed capacity. AddSkill logs when it is full, and a new ID added past 90 is dropped while
+    /// an existing ID still stacks.
     /// </summary>
     const int c_SkillMax = 90;
 
@@ -81,7 +81,7 @@ public class BattlePassiveSkillCalc
             return;
         }
 
-        // This only logs. It does not stop the new-entry write below.
+        // This only logs. The new-entry write below is skipped when full.
         if( c_SkillMax <= m_Num )
         {
             Util.Log("PassiveSkillCalc Memory Over!!");
@@ -106,6 +106,10 @@ public class BattlePassiveSkillCalc
         }
 
         // 新規追加
+        if( c_SkillMax <= m_Num )
+        {
+            return;
+        }
         m_SkillID[m_Num] = SkillID;
         m_Level[m_Num] = Level;
 

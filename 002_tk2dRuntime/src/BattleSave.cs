@@ -81,6 +81,7 @@ public class BattleSave : MonoBehaviour
 		{
 			BattleChara Fgt = BattleCommon.Instance.GetFgt(0);
 			s_SaveData.m_SubChara[i] = new CharaBaseSaveData();
+			if(Fgt.GetStatus().GetSubCharaData(i) == null) continue;
 			s_SaveData.m_SubChara[i].m_Base = new LogStatusData( Fgt.GetStatus().GetSubCharaData(i).BaseStatusData );
 			s_SaveData.m_SubChara[i].m_Now = new LogStatusData( Fgt.GetStatus().GetSubCharaData(i).NowStatusData );
 		}
@@ -92,7 +93,7 @@ public class BattleSave : MonoBehaviour
 		//---------------------------------------------------------------------
 		// セーブ
 		//---------------------------------------------------------------------
-		string str = System.Text.Encoding.ASCII.GetString(ms.GetBuffer());
+		string str = System.Text.Encoding.ASCII.GetString(ms.GetBuffer(), 0, (int)ms.Length);
 		// The UI copy uses the settable save key and is the one Load reads. The prefs copy is
 		// encoded twice with CommonRand.
 		string CryptedStr_UI = Encode(str , s_SaveKey);
@@ -135,7 +136,7 @@ public class BattleSave : MonoBehaviour
 			return eLoadState.NotSaveFile;
 		}
 		// Decode runs outside the try, so bad Base64 throws FormatException to the caller. Only
-		// XmlException becomes SaveFileReadError.
+		// XmlException and InvalidOperationException become SaveFileReadError.
 		string Dec = Decode(Enc , s_LoadKey);
 		try
 		{
@@ -151,6 +152,11 @@ public class BattleSave : MonoBehaviour
 			s_SaveData = xs.Deserialize(XmlReader.Create(ms, settings)) as BattleSaveData;
 		}
 		catch(XmlException e)
+		{
+			Util.Log("Battle SaveData Error:"+e.Message);
+			return eLoadState.SaveFileReadError;
+		}
+		catch(System.InvalidOperationException e)
 		{
 			Util.Log("Battle SaveData Error:"+e.Message);
 			return eLoadState.SaveFileReadError;

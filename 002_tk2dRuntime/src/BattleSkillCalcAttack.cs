@@ -296,6 +296,7 @@ public class BattleSkillCalcAttack : BattleSkillCalcBase
 		}
 		else
 		{//外れ
+			Data.isMiss = true;
 			s_Fgt[Data.Passive].EffectMgr.CreateDmgDispSpl(eDmgDispStateType.Miss, false);
 		}
 
@@ -304,7 +305,7 @@ public class BattleSkillCalcAttack : BattleSkillCalcBase
 			BattleCharaStatus defFgtStatus = s_Fgt[Data.Passive].GetStatus();	// ダメージを受けた側のステータスを取得
 
 			// ダメージを受けている(回避無し)ならカウンターチェック
-			if (!isDoged && 0 < defFgtStatus.HP)
+			if (!Data.isMiss && 0 < defFgtStatus.HP)
 			{//死亡してる場合は自動カウンターを持っててもチェックしない
 				// The timed counter and the passive counter are both checked, so both can fire on
 				// a single hit.

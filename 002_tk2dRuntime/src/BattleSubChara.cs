@@ -248,7 +248,7 @@ public class BattleCharaTimer
 		// otherwise the effect ends.
 		if(this.m_SkillEffectData.CheckLoop(this.m_LoopCount, (this.m_Type == eStateTimerType.ComboHit ? true : false)) == true)
 		{
-			this.SetTimer(this.m_SkillEffectData, false, false);
+			this.SetTimer(this.m_SkillEffectData, false, true);
 			this.m_LoopCount++;
 		}
 		else

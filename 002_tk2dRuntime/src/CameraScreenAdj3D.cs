@@ -60,7 +60,7 @@ public class CameraScreenAdj3D : MonoBehaviour
 			Rect rect = Blind.CalcAspect();
 			rect.width *= mBaseRect.width;
 			rect.height *= mBaseRect.height;
-			m_Camera.rect = mBaseRect;
+			m_Camera.rect = rect;
 		}
 		else
 		{

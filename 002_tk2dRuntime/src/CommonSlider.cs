@@ -119,8 +119,8 @@ public class CommonSlider : MonoBehaviour {
 				Refresh();
 			}
 			// This runs on every frame while dragging, including the release frame. The callback
-			// is not null-checked, and the confirm sound plays only on release.
-			m_Func_ChangeRatio( m_Ratio );
+			// is skipped when unset, and the confirm sound plays only on release.
+			if( m_Func_ChangeRatio != null ){ m_Func_ChangeRatio( m_Ratio ); }
 			if( !m_OperatingFlag )
 			{
 				GameGlobalObj.PlayCommonSE( eCommonSE.MainOK );

@@ -229,6 +229,9 @@ public class CommonWindow : UnityEngine.MonoBehaviour {
 		// until the next Initialize.
 		m_NowPushedBtn = -1;
 		for (int i = 0; i < m_Btn.Length; ++i) {
+			if (null == m_Btn[i]) {
+				continue;
+			}
 			m_Btn[i].Exec( UnityEngine.Time.deltaTime );
 			if (m_Btn[i].HitCheck(true)) {
 				m_NowPushedBtn    = i;

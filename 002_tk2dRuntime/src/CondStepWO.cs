@@ -19,6 +19,7 @@ public class CondStepWO
                 // divided by the rate.
                 return Fgt.GetCond().Wait(40.0f / CondStepCommon.GetMoveSpeedRate(Fgt));
             case 2:
+                Fgt.GetMove().SetMoveRotZ(0.0f);
                 return Fgt.GetCond().ChangeCond(eStepCond.Wait);
             default:
                 return false;

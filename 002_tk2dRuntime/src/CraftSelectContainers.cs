@@ -315,7 +315,7 @@ public class CraftSelectContainers : MonoBehaviour
 				Destroy( m_Container[i].gameObject );
 			}
 			
-			CreateContainer( i, i, Data );
+			CreateContainer( i, m_Ofs + i, Data );
 		}
 		
 		m_ContainerData = Data;

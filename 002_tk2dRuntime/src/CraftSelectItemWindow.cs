@@ -70,6 +70,12 @@ public class CraftItemList {
 				if( (int)m_Type != itemList.GetItemData( i ).Equip.Base.EquipArea ){
 					continue;
 				}				
+			} else {
+				switch( itemList.GetItemData( i ).Equip.Base.EquipArea ){
+				case 5 :
+				case 6 :
+					continue;
+				}
 			}
 
 			//材料が出来たアイテムを省く
@@ -98,6 +104,7 @@ public class CraftItemList {
 				AddItem( itemList.GetItemData( i ), 0 );
 			}
 		}
+		System.Array.Resize( ref m_Data, m_Head );
 		
 	}
 
@@ -121,11 +128,14 @@ public class CraftItemList {
 
 	/// <summary>
 	/// Recursive. Writes this item, then every filtered item whose DoneItem names it, one level
-	/// deeper. An item reachable through several paths is written again, so the array size from the
-	/// count can be exceeded.
+	/// deeper. An item reachable through several paths is written again, so the array grows when the
+	/// size from the count is exceeded.
 	/// </summary>
 	public void AddItem( ItemData Item, int Hierarchy ){
 		
+		if( m_Head >= m_Data.Length ){
+			System.Array.Resize( ref m_Data, m_Head + 1 );
+		}
 		m_Data[m_Head] = new CraftItemListData( Item.Base.ItemID, Hierarchy );
 		m_Head++;
 

@@ -131,6 +131,8 @@ public class CraftSkillListWindow : MonoBehaviour
 			// 装備・アイテム選択画面からのみ
 			for (int i=0; i<item.Equip.BtlSkill.Length; i++) {
 				battle.AddSkill( item.Equip.BtlSkill[i].SkillID, item.Equip.BtlSkill[i].LV, false );
+			}
+			for (int i=0; i<item.Equip.AdvSkill.Length; i++) {
 				adv.AddSkill( item.Equip.AdvSkill[i].SkillID, item.Equip.AdvSkill[i].LV, false );
 			}
 		}

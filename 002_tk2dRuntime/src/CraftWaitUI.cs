@@ -143,6 +143,7 @@ public class CraftWaitUI : MonoBehaviour
 	public void InputCheck()
 	{
 		//ボタンが押されているか
+		System.Array.Clear(m_ButtonDown, 0, m_ButtonDown.Length);
 		for (int i = 0; i < (int)eButton.Max; ++i)
 		{
 			// Flags from an earlier check are cleared for every button before it is tested, so

@@ -485,12 +485,13 @@ public class DebugMonsterThumnail : MonoBehaviour
     private Vector3 MakeMonsterObjPos()
     {
     	Vector3	obj_pos	= s_ObjPos;
-    	// The counter wraps to 0 after passing 1000; the returned position is always s_ObjPos
-    	// whatever the count.
+    	// The counter wraps to 0 after passing 1000; each count moves the returned position 100
+    	// units along x from s_ObjPos, so models set up at the same time stay apart.
     	if ( 1000 < ++ s_OffsetCnt )
     	{
     		s_OffsetCnt	= 0;
     	}
+    	obj_pos.x	+= s_OffsetCnt * 100.0f;
     	return	obj_pos;
     }
 }

@@ -265,6 +265,7 @@ public class EquipChangeEquipList : MonoBehaviour
 	//----------------------------------------------------------------------------
 	public void InputCheck()
 	{
+		System.Array.Clear( m_ButtonDown, 0, m_ButtonDown.Length );
 		for(int i=0; i<(int)eButton.Max; i++){
 			m_ButtonDown[i] = false;
 			if( m_Button[i] == null)

@@ -425,7 +425,7 @@ public class EquipChangeMain : StateBehaviour
 		{
 			CreateMonster();
 		}
-		else
+		else if (!m_LoadMonster)
 		{
 			// For the same monster type, the old model stays visible in m_MonsterBuf until the new
 			// one has finished loading equipment. This avoids an empty view. A different type is

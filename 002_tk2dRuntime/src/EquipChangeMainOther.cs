@@ -215,13 +215,13 @@ public class EquipChangeMainOther : StateBehaviour
 		{
 			CreateMonster();
         }
-        else
+        else if (!m_LoadMonster)
         {
             // モンスター再製
             Destroy(m_Monster.gameObject);
             m_Monster = null;
-            // The monster is always rebuilt, so entering this state again reloads the model and
-            // its equipment.
+            // The monster is rebuilt unless a load is already running, so entering this state
+            // again reloads the model and its equipment.
             CreateMonster();
         }
 
@@ -263,8 +263,8 @@ public class EquipChangeMainOther : StateBehaviour
 	{
 		GameObject obj = Instantiate(EquipBottomWindowPrefab) as GameObject;
 		m_Bottom = obj.GetComponent<EquipChangeBottomWindow>();
-		// m_Selectmonster indexes the other player's monster list. Paging changes it without
-		// checking bounds.
+		// m_Selectmonster indexes the other player's monster list. Paging keeps it within the
+		// list.
 		MonsterInfo info = HomeOtherRoot.instance.otherHomeMonsterInfo[m_Selectmonster]; // 他人モンスターリスト
 		m_Bottom.Create(info.own_id, null);
 	}
@@ -652,12 +652,14 @@ public class EquipChangeMainOther : StateBehaviour
 	void InitPageChangeBack()
 	{
 		// Only the index moves here. UpdatePageChange rebuilds the display through Refresh.
-		m_Selectmonster--;
+		if (0 < m_Selectmonster)
+			m_Selectmonster--;
 	}
 
 	void InitPageChangeNext()
 	{
-		m_Selectmonster++;
+		if (m_Selectmonster + 1 < HomeOtherRoot.instance.otherHomeMonsterInfo.Length)
+			m_Selectmonster++;
 	}
 
 	void UpdatePageChange()

@@ -291,6 +291,7 @@ public class EquipChangeStatusWindow : MonoBehaviour
 	{	
 		//	ボタン***************************************************************************************************************
 		//	初期化
+		Array.Clear( m_ButtonDown, 0, m_ButtonDown.Length );
 		for( int i=0; i<(int)eButton.Max; i++ )
 		{
 			// Every flag is cleared first, so IsButtonDown reports only a press from this call.

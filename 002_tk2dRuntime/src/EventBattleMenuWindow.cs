@@ -229,6 +229,8 @@ public class EventBattleMenuWindow : MonoBehaviour
 	void CreateGauge()
 	{
 		EventBattleData I = EventBattleMain.eventBattleManager.eventBattleData;
+		if( I == null )
+			return;
 		MonsterBaseState MBSData = MonsterTbl.Instance.GetBaseStateData( I.Base.BossID, I.Unique.BossLevel );
 
 		GameObject obj				= Instantiate( GaugePrefab ) as GameObject;
@@ -367,6 +369,8 @@ public class EventBattleMenuWindow : MonoBehaviour
 
 	void FlickUpdate()
 	{
+		if( m_Flick == null )
+			return;
 		m_Flick.InputCheck();
 		
 		EventBattleData I = EventBattleMain.eventBattleManager.eventBattleData;

@@ -660,7 +660,7 @@ public class EventBattleOfferList : MonoBehaviour {
 		}
 
 		// プレゼント配り人情報用
-		if (m_EventInfoButton.HitCheck(true)) {
+		if (m_EventInfoButton != null && m_EventInfoButton.HitCheck(true)) {
 			//Webページを開く場合しかできないよ
 			if( EventBattleMain.eventBattleManager.eventBaseData.ranking_info_img_ver == -2
 				 && EventBattleMain.eventBattleManager.eventBaseData.ranking_info_img.StartsWith("http://")){

@@ -227,7 +227,10 @@ public class EventBattleParty : StateBehaviour
 		Destroy(m_AppWeb);
 		m_AppWeb = null;
 
-		m_ExecApp = false;
+		// No reply data: stay waiting so the state does not continue, and leave the screen.
+		m_ExecApp = true;
+		CircleIndicator.SetEnable(false);
+		BMApplication.FadeoutLoadLevel("HomeMain",GUICamera);
 	}
 
 	void UpdateDownloadData()

@@ -258,7 +258,7 @@ public class FusionSelectContainers : MonoBehaviour
 		for( int i = 0; i < s_ViewNum; i++ )
 		{
 			if( m_Container[i] != null ) Destroy( m_Container[i].gameObject );
-			CreateContainer( i, i, Data );
+			CreateContainer( i, i + m_Ofs, Data );
 		}
 		
 		m_ContainerData = Data;

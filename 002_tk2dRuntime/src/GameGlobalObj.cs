@@ -446,12 +446,14 @@ public class GameGlobalObj : MonoBehaviour
 		// ロード要求
 		if(null != g_LevelName)
 		{
-      // The return value is ignored, so a request refused while an old loading object is still
-      // closing is lost, not retried.
-      g_inst.LoadLevelCore(g_LevelName);
-      // ロード要求を空にする
-      CancelLoadRequest();
-      g_start_change_scene = false;
+      // A request refused while an old loading object is still closing stays pending and is
+      // tried again on a later frame.
+      if( g_inst.LoadLevelCore(g_LevelName) )
+      {
+        // ロード要求を空にする
+        CancelLoadRequest();
+        g_start_change_scene = false;
+      }
 		}
 			
 		// 定期的にメモリを開放する
@@ -500,9 +502,8 @@ public class GameGlobalObj : MonoBehaviour
 
     foreach (Camera camera in Camera.allCameras)
     {
-      // This compares the whole mask with a layer index, not a bit, so it only matches a camera
-      // whose mask equals that number.
-      if( loadingLayer == camera.cullingMask ) // Loading用のカメラは除外
+      // A camera whose mask is exactly the loading layer bit is the loading camera.
+      if( (1 << loadingLayer) == camera.cullingMask ) // Loading用のカメラは除外
       {
         continue;
       }

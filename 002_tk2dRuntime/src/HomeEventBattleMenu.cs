@@ -504,6 +504,7 @@ public class HomeEventBattleMenu : StateBehaviour {
 
 		if ( false == b_banner ) {
 			// バナーが無ければ無効にする.
+			m_EnableBanner = false;
 			CommonFunc.SetActiveRecursively( move02_obj, false );
 			return;
 		}
@@ -520,10 +521,10 @@ public class HomeEventBattleMenu : StateBehaviour {
 		}
 
 		m_BannerData = info.banner_data;
-		// Allocated only once and sized from the first banner list. A later, longer list would
-		// index past its end.
-		if ( null == m_ButtonEventInfoObj ) {
-			m_ButtonEventInfoObj = new GameObject[ m_BannerData.Length ];
+		// Allocated from the first banner list and grown, keeping existing objects, when a later
+		// list is longer.
+		if ( null == m_ButtonEventInfoObj || m_ButtonEventInfoObj.Length < m_BannerData.Length ) {
+			System.Array.Resize( ref m_ButtonEventInfoObj, m_BannerData.Length );
 		}
 
 		if ( null == m_BannerDown ) {	// バナーのボタンだけ作っておく.

@@ -68,13 +68,14 @@ public class HomeFeedMenu : MonoBehaviour
 		
 		float h_max = Screen.height * 0.05f;
 		GUILayout.BeginArea( new Rect( Screen.width * 0.1f, Screen.height * 0.7f, Screen.width * 0.8f, Screen.height * 0.2f ) );
-		GUILayout.EndHorizontal();
+		GUILayout.BeginHorizontal();
 		GUILayout.FlexibleSpace();
 		if( GUILayout.Button( "Back", GUILayout.Height( h_max ), GUILayout.Width( Screen.width * 0.2f ) ) ) {
 			Destroy( gameObject );
 			return;
 		}
 
+		GUILayout.EndHorizontal();
 		GUILayout.EndArea();
 	}
 	

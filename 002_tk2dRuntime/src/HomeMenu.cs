@@ -788,6 +788,10 @@ public class HomeMenu : StateBehaviour
 	void DeleteResumeDataError( int err_no )
 	{
 		Util.Log( err_no );
+		
+		CircleIndicator.SetEnable( false );
+		SetMenuInputEnable( true );
+		ChangeState( (int)State.DispLoop );
 	}
 	#endregion
 
@@ -1225,6 +1229,15 @@ public class HomeMenu : StateBehaviour
 	public void ErrGetURLJumpCode( int err_no )
 	{
 		CircleIndicator.SetEnable( false );
+		
+		if ( m_State == (int)State.HomeStartNews )
+		{
+			ChangeState( (int)State.DispLoop );
+		}
+		else
+		{
+			SetMenuInputEnable( true );
+		}
 	}
 	#endregion
 
@@ -1544,8 +1557,8 @@ public class HomeMenu : StateBehaviour
 	
 	void ExecState_DeleteResumeData()
 	{
-		// On a request error the done flag is never set, so this state waits here. The AppWeb
-		// request was started with a retry argument.
+		// On a request error the done flag is never set, and the error callback returns to
+		// DispLoop instead. The AppWeb request was started with a retry argument.
 		if ( m_DeleteResumeDataDone == false )
 		{
 			return;

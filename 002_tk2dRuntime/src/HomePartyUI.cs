@@ -1245,8 +1245,8 @@ public class HomePartyUI : MonoBehaviour
         m_AppWeb.ExecRequest(SuccessUploadPartyData, ErrorUploadPartyData, true);
 
         // m_AppWeb becomes null only when SuccessUploadPartyData or ErrorUploadPartyData clears
-        // it. On a result other than 1 the success path returns before clearing it, so this loop
-        // keeps waiting and m_NetworkProcess stays true.
+        // it. On a result other than 1 the success path also clears it before returning, so this
+        // loop ends there as well.
         while (m_AppWeb != null)
         {
             yield return 0;
@@ -1286,6 +1286,8 @@ public class HomePartyUI : MonoBehaviour
         if (result.result != 1)
         {
             Util.Log("PartySetting Error!! CostOver?");
+            Destroy(m_AppWeb);
+            m_AppWeb = null;
             return;
         }
         if (!m_Tutorial_finish)

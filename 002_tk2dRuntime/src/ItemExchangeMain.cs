@@ -74,8 +74,7 @@ public class ItemExchangeMain : StateBehaviour
 		if( m_AppWebGameStatus.IsExecRequest() ){
 			return;
 		}
-		// m_Info stays null when the info request fails with an error code, so this state then
-		// waits with no timeout.
+		// m_Info stays null until the info reply is parsed; a failed request sets m_NG instead.
 		if( m_Info == null ){
 			return;
 		}
@@ -312,6 +311,8 @@ public class ItemExchangeMain : StateBehaviour
 	void UpdateError( int error_no )
 	{
 		Util.Log( error_no );
+		m_NG = true;
+		m_NGText = string.Format( AllText.GetString( AllText.CommonServerErrorMsg ), error_no );
 		Destroy( gameObject.GetComponent< AppWeb >() );
 	}
 

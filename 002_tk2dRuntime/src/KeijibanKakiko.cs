@@ -369,6 +369,7 @@ public class KeijibanKakiko : MonoBehaviour {
 					if( 12 < len ){
 						string buf = string.Format( AllText.GetString( AllText.KeijibanGradeError), m_ErrorStr );
 						WindowManage.SetText_OK( buf, mWindowCam, false);
+						WindowManage.ReqOpen();
 						KeyDisable();
 						ChangeWindowLayer( m_KeijibanLayer );
 						m_state = EKeijibanState.EKeijiban_DialogGradeError;

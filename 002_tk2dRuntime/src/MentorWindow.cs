@@ -85,6 +85,10 @@ public class MentorWindow : MonoBehaviour
 		
 		// フラグ
 		m_ReadLast = false;
+		if (m_StopOtherInput)
+		{
+			GameInput.ClearDisableLayer();
+		}
 		m_StopOtherInput = false;
 		m_LastPageHide = false;
 		m_LastPageClose = false;

@@ -36,9 +36,9 @@ public class MobageBucketTestLoginAny : StateBehaviour
 			return true;
 		}
 
-		// A prompt already open returns false, so the caller goes on.
+		// A prompt already open returns true, so the caller stops.
 		if( null != s_Instance ) {
-			return false;
+			return true;
 		}
 
 		Util.Log("RequestAny");

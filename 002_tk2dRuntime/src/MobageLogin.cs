@@ -646,8 +646,8 @@ public class MobageLogin : StateBehaviour
 			return;
 		}
 		
-		// バージョンデータ取得もエラーになった場合
-		if (true == m_AppWebAssetBundleVersionData.IsError( )) {
+		// リソース情報取得がエラーになった場合
+		if (true == m_AppWebAssetBundleResourceInfo.IsError( )) {
 			ChangeState( (int)State.DownloadReady );
 			return;
 		}

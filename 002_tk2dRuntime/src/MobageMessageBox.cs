@@ -153,10 +153,11 @@ public class MobageMessageBox : MonoBehaviour {
         for (int i = 0; i < _dldata.Length; i++){
             data.msg[i] = ConvDLData(_dldata[i]);
         }
-        // The request is cleared only after the callback runs, so a GetEntries call made inside
-        // the callback is still treated as pending and gets cancelled.
-        req_get_entries.onGetEntriesEnd(data);
+        // The request is cleared before the callback runs, so a GetEntries call made inside
+        // the callback starts a new request of its own.
+        RequestGetEntries req = req_get_entries;
         req_get_entries = null;
+        req.onGetEntriesEnd(data);
 	}
 
     // DLData to Message
@@ -187,9 +188,9 @@ public class MobageMessageBox : MonoBehaviour {
 			Data data = new Data();
 			data.owner_id = req_get_entries.owner_id;
 			data.msg = new Message[0];
-			req_get_entries.onGetEntriesEnd(data);
-			
+			RequestGetEntries req = req_get_entries;
 			req_get_entries = null;
+			req.onGetEntriesEnd(data);
 		}
 	}
 

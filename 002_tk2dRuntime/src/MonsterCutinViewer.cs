@@ -20,6 +20,7 @@ public class MonsterCutinViewer : MonoBehaviour
     {
         if (DebugAutoLogin.CheckDebugAutoLogin())
         {
+            enabled = false;
             return;
         }
 

@@ -269,9 +269,9 @@ public class MonsterLotManager : MonoBehaviour
 		get
 		{
 			int selIndex = -1;
-			// Starts at 1: slot 0 is the fallback when no later entry is a monster, so it is never
-			// compared by rarity.
-			for (int i = 1; i < s_MonsterLotData.Length; ++i)
+			// Starts at 0: every entry, slot 0 included, is compared by rarity; slot 0 is also the
+			// fallback when no entry is a monster.
+			for (int i = 0; i < s_MonsterLotData.Length; ++i)
 			{
 				if (s_MonsterLotData[i].isMonster == false) continue;
 				if(selIndex == -1)
@@ -290,7 +290,7 @@ public class MonsterLotManager : MonoBehaviour
 					}
 				}
 			}
-			// With no monster from index 1 on, slot 0 is returned even if it is not a monster. An
+			// With no monster in the array, slot 0 is returned even if it is not a monster. An
 			// empty array throws here.
 			if (selIndex == -1) selIndex = 0;
 			return s_MonsterLotData[selIndex];

@@ -500,6 +500,8 @@ public class MonsterSelect : MonoBehaviour
 		if( Prefab_UI == null )		return false;
 		
 		// UIPrefab作成
+		if( m_UI != null )
+			Destroy( m_UI );
 		m_UI = Instantiate( Prefab_UI ) as GameObject;
 		if( m_UI == null )		return false;
 		
@@ -867,6 +869,16 @@ public class MonsterSelect : MonoBehaviour
 		for( int i=0; i<m_PlateNum ;i++ ){
 			if( m_InfoPlate[i] != null )
 				Destroy(m_InfoPlate[i].gameObject);
+		}
+		if( m_PlateInst != null ){
+			for( int i=0; i<m_PlateInst.Length; i++ ){
+				if( m_PlateInst[i] != null )	Destroy(m_PlateInst[i]);
+			}
+		}
+		if( m_CardInst != null ){
+			for( int i=0; i<m_CardInst.Length; i++ ){
+				if( m_CardInst[i] != null )	Destroy(m_CardInst[i]);
+			}
 		}
 		m_InfoPlate		= null;
 		m_PlateNum		= 0;

@@ -1200,7 +1200,10 @@ public class MonsterSlotMain : MonoBehaviour
 		switch(this.m_Step)
 		{
 		case 0:
-			this.Summon1EffObj.PlayAnim(2,false,false);
+			if(this.Summon1EffObj != null)
+			{
+				this.Summon1EffObj.PlayAnim(2,false,false);
+			}
 
 			m_Time = 0.0f;
 			this.m_InitFader.FadeColor = Color.white;

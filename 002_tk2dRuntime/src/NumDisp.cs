@@ -20,8 +20,8 @@ public class NumDisp : MonoBehaviour {
 	protected int			m_PrefabNo;				// 番号にあったプレハブを使用する
 	protected bool			m_CodeDisp;				// 符号を見れるようにする
 	/// <summary>
-	/// Never reset to -1 when the number changes and no leading zero is found, so an old sign
-	/// position can stay.
+	/// Reset to -1 before each sign search, so only the current number's sign position is
+	/// kept.
 	/// </summary>
 	protected int			m_FlagDigit = -1;		// 見れるようにする桁数
 
@@ -63,6 +63,7 @@ public class NumDisp : MonoBehaviour {
 		// 符号表示が有効なら
 		if ((m_Type != 2) && (m_CodeDisp == true))
 		{
+			m_FlagDigit = -1;
 			// ゼロ以外の初めての場所を記録してそこから＋か－をつける
 			for (int i = 0; (i < m_Digit); i++)
 			{

@@ -1636,6 +1636,10 @@ public class QuestMapManage : StateBehaviour {
 
 			++main_num;
 		}
+
+		if( main_num == 0 ) {
+			return	false;
+		}
 			
 		// Integer averages over the party members that were found. Example: HP 300, 200 and 101
 		// give 601 / 3 = 200.

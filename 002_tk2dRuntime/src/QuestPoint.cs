@@ -61,7 +61,7 @@ public class QuestPoint : MonoBehaviour {
 			return false;
 		}
 		
-		if(!CreateLayout(placeId, questId)) {
+		if(!CreateLayout(m_PlaceId, questId)) {
 			return false;
 		}
 		

@@ -83,6 +83,7 @@ public class QuestSelect_StaminaGage : MonoBehaviour
 		m_TextVal = TansakuUtil.SearchChildTextMesh(gameObject, "Text_01");
 		
 		m_ValNow = UserStatus.gameInfo.ActPoint;
+		m_ValTgt = m_ValNow;
 		m_ValMax = UserStatus.gameInfo.ActPointMax;
 
 		if (m_TimerActPoint == null)

@@ -365,7 +365,7 @@ public class QuestSelect_UserList : MonoBehaviour {
 		for( int i = 0; i < m_DataNum; ++i ) {
 			// Entries that are null get a plate that is created but left blank.
 			InitPlate(m_Plate[i], i, ref m_Plate[i], ref m_YellBtn[i], list[i]);
-			m_UserIDTbl[i] = list[i].user_id;
+			m_UserIDTbl[i] = (null != list[i]) ? list[i].user_id : 0;
 		}
 		
 		// エール回数表示を反映
@@ -467,6 +467,9 @@ public class QuestSelect_UserList : MonoBehaviour {
 				}
 
 				// Reads list_data in plate order, which CreateUserList keeps the same.
+				if (null == m_UserList.list_data[i]) {
+					return;
+				}
 				int user_id=m_UserList.list_data[i].user_id;
 				if(FriendListUtil.CraeteOtherUserIdObj(user_id))
 				{
@@ -626,12 +629,12 @@ public class QuestSelect_UserList : MonoBehaviour {
 	{
 		// Guards against m_ThumnailIter running past the list when there are more plates than
 		// entries.
-		if (m_UserList.list_data.Length <= m_ThumnailIter) {
+		if (m_UserList == null || m_UserList.list_data.Length <= m_ThumnailIter) {
 			return;
 		}
 
 		// サムネイルの生成
-		MonsterInfo mon = m_UserList.list_data[m_ThumnailIter].monster_info;
+		MonsterInfo mon = (null != m_UserList.list_data[m_ThumnailIter]) ? m_UserList.list_data[m_ThumnailIter].monster_info : null;
 		// Sized on first use to the list length, so it matches m_Plate for this list.
 		if (m_Portrait == null) {
 			m_Portrait = new MonsterPortrait[m_UserList.list_data.Length];

@@ -299,10 +299,10 @@ public class Quest_ItemUse : MonoBehaviour
 			Util.Log( "window instance cant create" );
 			return false;
 		}
-		// Local position is copied from the prefab before parenting, so the layout keeps its
+		// Local position is copied from the prefab after parenting, so the layout keeps its
 		// designed offset under this object.
-		m_LayoutInst[ (int)eLayout.Window ].transform.localPosition = PrefabUI_WindowA.transform.localPosition;
 		m_LayoutInst[ (int)eLayout.Window ].transform.parent = transform;
+		m_LayoutInst[ (int)eLayout.Window ].transform.localPosition = PrefabUI_WindowA.transform.localPosition;
 
 		m_LayoutInst[ (int)eLayout.UI ] = Instantiate( PrefabUI_WindowAplus03 ) as GameObject;
 		if( m_LayoutInst[ (int)eLayout.UI ] == null )
@@ -313,8 +313,8 @@ public class Quest_ItemUse : MonoBehaviour
 		Tk2dUtil.SetText( m_LayoutInst[ (int)eLayout.UI ], "Text_Btn02", AllText.GetString( AllText.CommonCancel ) );
 		Tk2dUtil.SetText( m_LayoutInst[ (int)eLayout.UI ], "Text_03", AllText.GetString( AllText.EventBattleHaveNoItem ) );
 		
-		m_LayoutInst[ (int)eLayout.UI ].transform.localPosition = PrefabUI_WindowAplus03.transform.localPosition;
 		m_LayoutInst[ (int)eLayout.UI ].transform.parent = transform;
+		m_LayoutInst[ (int)eLayout.UI ].transform.localPosition = PrefabUI_WindowAplus03.transform.localPosition;
 
 		switch( type )
 		{
@@ -458,7 +458,7 @@ public class Quest_ItemUse : MonoBehaviour
 				m_AppWeb.SetWWWForm( form );
 				m_AppWeb.ExecRequest( UseItemHP_Success, UseItemError, true );
 
-				// Blocks Update until a success callback clears it.
+				// Blocks Update until a success or error callback clears it.
 				m_NetworkProcess = true;
 			}break;
 		}
@@ -520,6 +520,7 @@ public class Quest_ItemUse : MonoBehaviour
     {
         Util.Log( error_no );
 		// 通信空間を破棄
-		Destroy( m_AppWeb.gameObject );
+		Destroy( m_AppWeb );
+		m_NetworkProcess = false;
     }
 }

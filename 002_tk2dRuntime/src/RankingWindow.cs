@@ -281,7 +281,7 @@ public class RankingWindow : MonoBehaviour
 			if ( m_ListButton[i].HitCheck(true))
 			{
 				//押されたリストの処理
-				RankingData Data = RankingMain.manager.rankingData[(m_DataHead) + i];
+				RankingData Data = RankingMain.manager.rankingData[(m_DataHead) + m_Ofs + i];
 				int UserID = Data.UserID;
 				// Tapping your own row opens no profile.
 				if (UserID == UserStatus.systemInfo.UserID)
@@ -351,8 +351,15 @@ public class RankingWindow : MonoBehaviour
 				return false;
 				case (int)eButton.MyRank:
 				{
-					// MyRank goes to page 0, not to the page of my own rank.
-					m_Page = 0;		//ページを0にして
+					// MyRank goes to the page of my own rank, or page 0 when there is no rank.
+					if ( 0 < RankingMain.manager.rankingMyRank)
+					{
+						m_Page = (RankingMain.manager.rankingMyRank - 1) / s_ListNum;	//自分のランクのページにして
+					}
+					else
+					{
+						m_Page = 0;
+					}
 					//ランキングデータロード
 					if(RankingMain.manager.CheckDownLoad(m_Page * c_DataNum))
 					{

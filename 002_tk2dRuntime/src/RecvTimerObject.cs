@@ -114,7 +114,7 @@ public class RecvTimerObject : MonoBehaviour
 		RecvHP( passedTimes );
 
 		// タイマー再セット
-		long nextCountTime = remainTime - (m_IntervalTime * loop);
+		long nextCountTime = m_IntervalTime - (remainTime - (m_IntervalTime * loop));
 
 		// 次の回復までの時間。ちょうど回復した場合は回復間隔時間分
 		if ( nextCountTime == 0 )

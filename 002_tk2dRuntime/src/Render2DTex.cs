@@ -274,6 +274,7 @@ public class Render2DTex : MonoBehaviour
 		{
 			this.gameObject.AddComponent<MeshRenderer>();
 		}
+		m_Renderer = GetComponent<MeshRenderer>();
 
 		GetComponent<MeshFilter>().mesh = mesh;
 		GetComponent<MeshRenderer>().material = m_MeshMat;

@@ -122,6 +122,7 @@ public class ResidentManager : MonoBehaviour
     private int Reload() {
         // 新規リスト作成
         ArrayList add_list = m_ResidentList;
+        string load_url = ( m_LoadIdx != -1 ) ? ((ResidentItem)add_list[m_LoadIdx]).URL : null;
         m_ResidentList = new ArrayList();
 
         MonsterInfo[] mis = HomeUtil.GetHomeMonsterInfo();
@@ -190,6 +191,12 @@ public class ResidentManager : MonoBehaviour
             }
             add_list.Clear();
             add_list = null;
+        }
+        if( load_url != null ) {
+            m_LoadIdx = GetItemIdx( load_url );
+            if( m_LoadIdx == -1 ) {
+                m_LoadID = -1;
+            }
         }
         m_LoadRequest = true;
         return m_ResidentList.Count;

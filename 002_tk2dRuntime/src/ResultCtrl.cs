@@ -682,8 +682,8 @@ public class ResultCtrl : StateBehaviour
 				move.SetMoveOK (false);
 			}
 
-			// Unlike the lookup above, this one has no null check on the monster info.
-			int monster_id = UserStatus.gameInfo.GetOwnMonsterInfoByID( QuestMonsterOwnID.Data.Main ).type;
+			// The base type comes from the same type chosen above.
+			int monster_id = type;
 			m_MonsterBaseType = (eMonsterBaseType)MonsterTbl.Instance.GetData( monster_id ).BaseType;
 		}
 		// The model is kept hidden until Exit_Wait shows the layout.
@@ -954,7 +954,9 @@ public class ResultCtrl : StateBehaviour
 		}
 
 		// 所持ゴールド更新
-		QuestResumeData.SetGold( m_LvUpInfo.Gold );
+		if( m_LvUpInfo != null ) {
+			QuestResumeData.SetGold( m_LvUpInfo.Gold );
+		}
 
 		// HP/EXPゲージ更新
 		if( LayoutCtrl != null ) {

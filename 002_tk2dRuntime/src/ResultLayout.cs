@@ -462,6 +462,7 @@ public class ResultLayout : MonoBehaviour
 		{
 			// 有効化
 			SetActiveFlag(true);
+			m_State = eState.On;
 		}
 		else
 		{

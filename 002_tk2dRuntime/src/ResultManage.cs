@@ -88,8 +88,8 @@ public class ResultManage : MonoBehaviour {
 	/// </summary>
 	public static bool isOpenFoodSelect
 	{
-		// Unlike the other accessors there is no null check; this throws when no instance exists.
-		get { return g_ResultCtrl.isOpenFoodSelect; }
+		// Returns false when no instance exists.
+		get { return g_ResultCtrl != null && g_ResultCtrl.isOpenFoodSelect; }
 	}
 
 	//プレイズ表示の更新

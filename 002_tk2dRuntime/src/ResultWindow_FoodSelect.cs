@@ -126,7 +126,10 @@ public class ResultWindow_FoodSelect : MonoBehaviour {
         if (!m_Initialize || itemList == null) { return; }
 
         //disp layout
-        InitializePlate(itemList);
+        if (!InitializePlate(itemList)) {
+            if (m_ObjPlate != null) { DeletePlate(); }
+            return;
+        }
         CommonFunc.SetActive(m_LayoutWindow, true);
         m_Open = true;
 

@@ -369,9 +369,9 @@ public class ResultWindow_Praise : MonoBehaviour
 		//HP回復量
 		else if( level_max )
 		{
-			// This branch replaces the whole message, so the comment and experience lines are not
-			// shown when only HP recovers at the level cap.
-			message = string.Format( AllText.GetString(AllText.QuestFoodRecoverHp), recv_per );
+			// This branch adds the HP recovery line after the comment and experience lines when
+			// only HP recovers at the level cap.
+			message = message + "\n" + string.Format( AllText.GetString(AllText.QuestFoodRecoverHp), recv_per );
 		}
 		
 		TansakuUtil.ChangeTextMeshText(m_TextMesh, message);

@@ -160,6 +160,9 @@ public class SkillButtonUI : tk2dBaseSprite
 			mesh.triangles = def.indices;
 			mesh.bounds = GetBounds();
 		}
+		meshVertices = new Vector3[MaxVertexCount];
+		meshColors = new Color[MaxVertexCount];
+		UpdateMesh();
 	}
 
 	/// <summary>
@@ -184,7 +187,7 @@ public class SkillButtonUI : tk2dBaseSprite
 		}
 		if (m_Charge <= 0.0f)
 		{
-			return;
+			m_Charge = 0.0f;
 		}
 		
 		// Triangle i is (0, i+1, i+2). All 8 are always built, and the unused ones collapse onto
@@ -215,10 +218,10 @@ public class SkillButtonUI : tk2dBaseSprite
 		{
 			m_Charge = 1.0f;
 		}
-		// At zero or below, the mesh is left as it is.
+		// At zero or below, the charge is held at zero and every triangle collapses onto the centre.
 		if (m_Charge <= 0.0f)
 		{
-			return;
+			m_Charge = 0.0f;
 		}
 		
 		// Example: charge 0.3 gives ceil(2.4) = 3 triangles and 5 vertices. The remainder 0.05

@@ -103,8 +103,8 @@ public class SoundManager : MonoBehaviour
 			return;
 		}
 		
-		// Destroys only the SoundBank component, not its GameObject.
-		Destroy(m_SoundBank[bankNo]);
+		// Destroys the SoundBank's whole GameObject.
+		Destroy(m_SoundBank[bankNo].gameObject);
 		m_SoundBank[bankNo] = null;
 	}
 	

@@ -272,7 +272,7 @@ public class SpotRanking : StateBehaviour {
 		}
 		
 		//	ページが変更されたら
-		if(m_PageUICtrl != null && m_PageUICtrl.CheckPageChange()) {
+		if(m_Info != null && m_PageUICtrl != null && m_PageUICtrl.CheckPageChange()) {
 			// Page changes only redraw the plates from the cached info; no new request is made.
 			PlateInfoUpdate(m_Info.info , s_Type , m_PageUICtrl.GetPageNo()) ;
 			return ;
@@ -670,11 +670,12 @@ public class SpotRanking : StateBehaviour {
 	}
 	
 	/// <summary>
-	/// Only clears the busy flag; the screen stays without data and takes no input.
+	/// Clears the busy flag and goes to Wait; the screen stays without data, but home and back still work.
 	/// </summary>
 	void UpdateError(int err_no) {
 		CircleIndicator.SetEnable(false) ;
 		m_NetworkProcess = false ;
+		ChangeState((int)eState.Wait) ;
 		
 		Util.Log(err_no) ;
 	}

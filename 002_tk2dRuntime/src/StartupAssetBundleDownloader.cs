@@ -95,7 +95,7 @@ public class StartupAssetBundleDownloader : MonoBehaviour {
 	public static string GetActiveFileList() {
 		string buffer = string.Empty;
 		
-		if( null == s_Instance ) {
+		if( null == s_Instance || null == s_Instance.m_LoadObjArray ) {
 			return buffer;
 		}
 		

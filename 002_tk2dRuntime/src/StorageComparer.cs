@@ -13,7 +13,7 @@ public class MonsterComparer : IComparer {
 
 		// Entries carrying item data go before monster entries.
 		if(b.m_ItemData != null){
-			return 1;
+			return a.m_ItemData != null ? 0 : 1;
 		}
 		if(a.m_ItemData != null){
 			return -1;
@@ -55,7 +55,7 @@ public class ItemIDComparer : IComparer {
 		StorageItemContainer.Data b = (StorageItemContainer.Data)y;
 
 		if(b.m_ItemData == null){
-			return 1;
+			return a.m_ItemData == null ? 0 : 1;
 		}
 		if(a.m_ItemData == null){
 			return -1;
@@ -89,7 +89,8 @@ public class FoodComparer : IComparer {
 
 		if(b.m_ItemData == null ||
 			b.m_ItemData.Base.ItemType != ItemList.ITEM_TYPE_STACK){
-			return 1;
+			return (a.m_ItemData == null ||
+				a.m_ItemData.Base.ItemType != ItemList.ITEM_TYPE_STACK) ? 0 : 1;
 		}
 		if(a.m_ItemData == null ||
 			a.m_ItemData.Base.ItemType != ItemList.ITEM_TYPE_STACK){

@@ -84,6 +84,9 @@ public class StorageMonsterStatus : StateBehaviour {
 		// モンスター詳細を表示
 		CreateEquipWindow();
 		
+		CreateSelectButton();
+		CreateArrow();
+		
 	}
 	
 	// 削除
@@ -357,7 +360,7 @@ public class StorageMonsterStatus : StateBehaviour {
 	}
 	
 	/// <summary>
-	/// CreateSelectButton and CreateArrow are not called from Create. Until they have run,
+	/// CreateSelectButton and CreateArrow are called from Create. Until they have run,
 	/// m_ButtonObj and the buttons stay null.
 	/// </summary>
 	void CreateSelectButton() {

@@ -1450,6 +1450,11 @@ public class StorageRoot : StateBehaviour {
 		}
 		GameObject.Destroy(item);
 		
+		//一度消さないと二重に適応されちゃう
+		if (null != m_CraftDataMgr) {
+			UnityEngine.Object.Destroy(m_CraftDataMgr);
+		}
+		
 		//ユーザーアイテムリストを取る
 		m_CraftDataMgr = this.gameObject.AddComponent<CraftDataManager>();
 		m_CraftDataMgr.StartUserItemDL();

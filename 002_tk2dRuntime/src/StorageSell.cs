@@ -197,8 +197,7 @@ public class StorageSell : StateBehaviour
 			m_AppWebOwnMonster.RequestMonsterList(true);
 		}
 
-		// m_AppWebHome is only destroyed on success, and the wait below blocks until it is null,
-		// so a failed item-count request keeps this state waiting.
+		// m_AppWebHome is destroyed on success or error, and the wait below blocks until it is null.
 		m_AppWebHome = gameObject.AddComponent<AppWeb>();
 		m_AppWebHome.CodePath = "Game2/Storage/GetItemNum.php";
 		WWWForm form = new WWWForm();
@@ -228,6 +227,7 @@ public class StorageSell : StateBehaviour
 
 	private void HomeInformationError(int err_no)
 	{
+		Destroy(m_AppWebHome);
 	}
 
 	private void ExecState_WaitSell()

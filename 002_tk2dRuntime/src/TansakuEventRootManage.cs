@@ -236,7 +236,7 @@ public class TansakuEventRootManage : StateBehaviour
         m_PushBtn = CheckBtnOn();
         switch(m_PushBtn) {
             case eBtn.RankingAward:
-                if (m_Path_RankingAward.StartsWith("http://") &&
+                if (m_Path_RankingAward != null && m_Path_RankingAward.StartsWith("http://") &&
                     m_Ver_RankingAward == -2) {
                     m_WebViewURL = m_Path_RankingAward;
                     ChangeState((int)eState.OpenWebView);

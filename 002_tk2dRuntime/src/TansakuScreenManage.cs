@@ -657,7 +657,7 @@ public class TansakuScreenManage : MonoBehaviour {
 		// 設置物のモデルの描画幅比
 		const float KD_BASE_X_Y_RATIO = 1.5f;
 
-		float camRatio = Screen.height / Screen.width;
+		float camRatio = (float)Screen.height / Screen.width;
 		// The viewport is stretched downward on tall screens. With camRatio 2.0, invAspct is 1 -
 		// 1.5/2.0 = 0.25 and amount is 0.125, so rect.y drops by 0.125 and the height grows by
 		// 0.125. Wider screens give a negative amount, which is clamped to 0.
@@ -731,11 +731,11 @@ public class TansakuScreenManage : MonoBehaviour {
 	void DestroyAll() {
 		// Some of these may still be null here, for example on the first Init or after a partial
 		// build.
-		Destroy(m_Fader);
-		Destroy(m_Camera);
-		Destroy(m_Chara);
-		Destroy(m_Enmy);
-		Destroy(m_MapModel);
+		if (m_Fader != null) Destroy(m_Fader.gameObject);
+		if (m_Camera != null) Destroy(m_Camera.gameObject);
+		if (m_Chara != null) Destroy(m_Chara.gameObject);
+		if (m_Enmy != null) Destroy(m_Enmy.gameObject);
+		if (m_MapModel != null) Destroy(m_MapModel.gameObject);
 	}
 
 	bool m_CreateModelEnd = false;
@@ -774,6 +774,7 @@ public class TansakuScreenManage : MonoBehaviour {
 			pathMoveSpd = 3.0f;
 			heightCorrect = FLYING_MONSTER_OFFSET;
 			
+			pathList = (Vector3[])pathList.Clone();
 			for (int i = 0; i < pathList.Length; i++) {
 				Vector3 pos = pathList[i];
 				pos.y += heightCorrect;

@@ -34,7 +34,7 @@ public class TansakuScreen_EnemyChara : MonoBehaviour {
     /// model is only ready once isCreate turns true.
     /// </summary>
     public bool Initialize(BuddyChara prefab, Vector3 pos, Vector3 tgtPos, int monsterId, GameObject shadow) {
-        Destroy(m_BuddyChara);
+        DeleteModel();
 
         return InitializeModel(prefab, pos, tgtPos, monsterId, shadow);
     }

@@ -29,10 +29,10 @@ public class TansakuScreen_MobManage : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts On so that, while the flag is false, the first Update goes to Off without restarting
-    /// the mobs. Start has already hidden them.
+    /// Starts Off because Start has already hidden the mobs; the first Update with the flag on
+    /// shows and starts them.
     /// </summary>
-    eState m_State = eState.On;
+    eState m_State = eState.Off;
 
     void Start()
     {

@@ -264,14 +264,19 @@ public class TansakuSound : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// No null check on m_Snd here, unlike PlayCore, so this must not run before Update has created
-	/// the global manager.
+	/// Like PlayCore, this does nothing until Update has created the global manager.
 	/// </summary>
 	private void PlayBattleVo_Player(VoMonsBattle seIdx) {
+		if (null == m_Snd) {
+			return;
+		}
 		m_Snd.PlaySE(m_BattleVoBankNo_Player, (int)seIdx);
 	}
 
 	private void PlayBattleVo_Enemy(VoMonsBattle seIdx) {
+		if (null == m_Snd) {
+			return;
+		}
 		m_Snd.PlaySE(m_BattleVoBankNo_Enemy, (int)seIdx);
 	}
 

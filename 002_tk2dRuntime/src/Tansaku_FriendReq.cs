@@ -43,9 +43,9 @@ public class Tansaku_FriendReq : StateBehaviour
 	public bool Initialize(Camera guiCam, string[] name, int[] guestId )
 	{
 		// 初期化に失敗してた
-		if( !IsEnd() ) {
-			// Initialize is accepted only while IsEnd holds, so the state machine must already be
-			// in Close with every guest consumed.
+		if( null != m_GuestId && !IsEnd() ) {
+			// Initialize is accepted on first use or while IsEnd holds, so the state machine must
+			// not be in the middle of walking the guests.
 			return false;
 		}
 		// 状態変数をセット
@@ -183,10 +183,11 @@ public class Tansaku_FriendReq : StateBehaviour
 			// フレンド申請に失敗した場合
 			else
 			{
-				// A failed send opens no window; discarding the sender still falls through to the
-				// move to Close below.
+				// A failed send opens no window; the sender is discarded and the state moves to
+				// Close.
 				Destroy( m_FriendRequestSend );
 				m_FriendRequestSend = null;
+				ChangeState((int)eState.Close);
 			}
 		}
 		// ワインドウを開いている場合はボタンが押されているか確認
@@ -198,10 +199,10 @@ public class Tansaku_FriendReq : StateBehaviour
 				WindowManage.ReqClose();
 				Destroy( m_FriendRequestSend );
 				m_FriendRequestSend = null;
+				// 次のステートに遷移
+				ChangeState((int)eState.Close);
 			}
 		}
-		// 次のステートに遷移
-		ChangeState((int)eState.Close);
 	}
 	// 終了処理
 	private void FriendReq_Exit()

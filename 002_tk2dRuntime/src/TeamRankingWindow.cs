@@ -137,7 +137,7 @@ public class TeamRankingWindow : MonoBehaviour {
 			}
 		}
 
-		for( int i=0; i<m_DataNum; i++ ) {
+		for( int i=0; i<Mathf.Min( m_DataNum, s_ListNum ); i++ ) {
 			CreateList( i, i );
 		}
 	}

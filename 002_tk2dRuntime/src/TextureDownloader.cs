@@ -235,7 +235,7 @@ public class TextureDownloader : MonoBehaviour {
 		}
 		
 		
-		// The next AddLoadData rebuilds the lists, but m_ArraySize is not reset here.
+		// The next AddLoadData rebuilds the lists, so m_ArraySize is reset with them.
 		m_UrlList		= null;
 		m_Ver			= null;
 		m_TextureNameList= null;
@@ -244,6 +244,7 @@ public class TextureDownloader : MonoBehaviour {
 		m_UseCounter	= null;
 		m_LoadStart		= null;
 		m_ServerType    = null;
+		m_ArraySize		= 0;
 
 		
 		m_Exec				= false;
@@ -305,6 +306,13 @@ public class TextureDownloader : MonoBehaviour {
 		m_UseCounter[No] = (int)m_UseCounter[No]-1;
 		if(isUseConterCheck && 0 < (int)m_UseCounter[No])
 			return;
+		
+		if( null != m_LoadObj && m_LoadObj.GetDataIndex() == No ) {
+			m_LoadObj.UnloadWWW();
+			Destroy(m_LoadObj);
+			m_LoadObj = null;
+			m_Exec = false;
+		}
 		
 		m_TextureList[No] = null;
 		m_UseCounter[No] = 0;

@@ -192,7 +192,7 @@ public class Util {
 	/// <param name="top">再帰呼び出し時にトップダウン</param>
 	public static Hashtable JSONRead(JsonReader reader, bool top) {
 		// Flat reader: a nested object is only stored when top is false, and array elements may
-		// only be scalars.
+		// be scalars or objects.
 		Hashtable data = new Hashtable();
 		string curKey = string.Empty;
 		bool conv_list = false;
@@ -201,9 +201,13 @@ public class Util {
 			/// 1. CaseMapStart
 				case JsonToken.ObjectStart:
 				// The first object start opens the top-level table itself; later ones recurse and
-				// are stored under the last key read.
+				// are stored under the last key read, or added to its list inside an array.
 				if (!top) {
-					data[curKey] = JSONRead(reader, top);
+					if (conv_list) {
+						((ArrayList) data[curKey]).Add(JSONRead(reader, top));
+					} else {
+						data[curKey] = JSONRead(reader, top);
+					}
 				}
 				top = false;
 				break;

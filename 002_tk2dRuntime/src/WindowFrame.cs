@@ -89,7 +89,7 @@ public class WindowFrame : MonoBehaviour
 		if (addHight <= 0) {return ; }
 
 		// LocalScaleを拡大する
-		float scaling_size = 1 + scale - 1;
+		float scaling_size = 1 + scale;
 		SetLocalScaleY(VerticalBar_L, scaling_size);
 		SetLocalScaleY(VerticalBar_R, scaling_size);
 		

@@ -42,7 +42,7 @@ public class iOSDeviceInfo : MonoBehaviour {
 		}
 		// An iPhone player build with a screen at least 768 by 1024 counts as an iPad, and retina
 		// is cleared for it.
-		if(iPhoneApp == 1 && Screen.width >= 768 && Screen.height >= 1024) {
+		if(iPhoneApp == 1 && Mathf.Min(Screen.width, Screen.height) >= 768 && Mathf.Max(Screen.width, Screen.height) >= 1024) {
 			Retina = 0;
 			iPad = 1;
 		}
@@ -101,7 +101,8 @@ public class iOSDeviceInfo : MonoBehaviour {
 	}
 	
 	void OnDestroy() {
-		instance = null;
+		if (instance == this)
+			instance = null;
 	}
 	
 }

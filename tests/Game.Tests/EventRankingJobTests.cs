@@ -135,6 +135,30 @@ public class EventRankingJobTests
 		Assert.Equal(3, m.eventBattleData.Unique.Plan);
 	}
 
+	// The first select request (no row ticked) clears the guest list; a second one, still in select mode, asks no
+	// one and ends.
+	[Fact]
+	public void SecondSelectAddGuestAsksNoOne()
+	{
+		ServerFixture.NewGlobals();
+		LogIn(17150, "Helper", 1);
+		LogIn(9001, "Aki");
+		EventBattleManager m = Scene<EventBattleManager>("EventBattleSetting");
+		Done(m.RequestNowEventBattleID(), () => m.isExec);
+		int raid = m.nowEventBattleID;
+		Done(m.RequestEventBattleData(raid), () => m.isExec);
+		int guests = m.eventBattleData.Unique.GuestNow;
+
+		Done(m.RequestAddGuestIDList(raid, true), () => m.isExec);
+		Assert.True(m.isAddGuestData_Select);
+		Done(m.RequestAddGuest(raid), () => m.isExec);
+		Assert.Null(m.addGuestData);
+		Done(m.RequestAddGuest(raid), () => m.isExec);
+
+		Done(m.RequestEventBattleData(raid), () => m.isExec);
+		Assert.Equal(guests, m.eventBattleData.Unique.GuestNow);
+	}
+
 	// A full-power sortie goes to its own script and sets the battle's damage rate above 1 (and takes every
 	// battle point); a petit pot (an entry award) gives one point back and is counted off the raid items.
 	[Fact]

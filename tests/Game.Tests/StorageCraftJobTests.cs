@@ -324,6 +324,17 @@ public class StorageCraftJobTests
 		Assert.Equal(-1, mgr.IsNowCraft());
 	}
 
+	// J21 skill list: the craft screen's skill list (its ShowSkill button) of the head item, which has a battle
+	// skill and no adventure skill, lists that skill, Stout Heart.
+	[Fact]
+	public void CraftSkillListShowsTheItemsBattleSkill()
+	{
+		LogIn(17250);
+		CraftSkillListWindow window = new GameObject("SkillList").AddComponent<CraftSkillListWindow>();
+		SkillDispData skill = Assert.Single((SkillDispData[])Call(window, "CalcSkillDispData", null, ItemTbl.GetData(100)));
+		Assert.Equal(new[] { 3, 1 }, new[] { skill.m_SkillID, skill.m_LV });
+	}
+
 	// The force complete of a running craft timer shows its coin cost and is a purchase: the bank answers
 	// unpaid, so the craft runs on; only the test's own paid setting completes it.
 	[Fact]

@@ -365,6 +365,26 @@ public class LoginHomeJobTests
 		finally { ServerErrorScene.ClearError(); BMLoadingObj.SetEnableDestroy(true); }
 	}
 
+	// A scene asked for while HomeMain loads (its loading object is kept until HomeRoot shows the home) is loaded once
+	// the home lets the loading object go, not dropped.
+	[Fact]
+	public void SceneAskedWhileHomeLoadsFollowsOnceHomeIsShown()
+	{
+		Fresh();
+		try
+		{
+			LogIn(17300, "Tester", 0);
+			BMApplication.LoadLevel("HomeMain");
+			Wait(() => Application.loadedLevelName == "HomeMain", 300);
+			BMApplication.LoadLevel("HomeStorage");
+			EngineLoop.RunFrames(2);
+			Assert.Equal("HomeMain", Application.loadedLevelName);
+			BMLoadingObj.SetEnableDestroy(true);		// as HomeRoot does once the home is shown
+			Wait(() => Application.loadedLevelName == "HomeStorage", 300);
+		}
+		finally { BMLoadingObj.SetEnableDestroy(true); }
+	}
+
 	// With no network AppWebBase sends nothing: DisconnectDialog tells the player, and the request is tried again
 	// every 5 s (game time) until the network is back.
 	[Fact]

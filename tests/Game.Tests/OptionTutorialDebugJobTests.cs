@@ -159,6 +159,28 @@ public class OptionTutorialDebugJobTests
 		IntroSequence.SetSequenceNo(intro);
 	}
 
+	// J7: a save the server refuses (its result 0, here for a monster sold since the list was read) lets its request
+	// go, so the party screen goes on to reload the monster list and take input again.
+	[Fact]
+	public void RefusedPartySaveLetsThePartyScreenGoOn()
+	{
+		Fresh();
+		int uid = LogIn(17401, "Party", 1);
+		Post("Game2/MonsterSlot/CallMonsterSlot.php", "user_id", uid, "SlotType", 300);		// a second monster (the free first summon)
+		Run(new GameObject("Own").AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterList(true));
+		int sold = UserStatus.gameInfo.MonsterTbl.First(m => m.home_flag == 0).id;
+		Post("Game2/Storage/SellMonster.php", "user_id", uid, "own_id", sold);
+		HomePartyUI prefab = EngineLoop.NewPrefab("Party").AddComponent<HomePartyUI>();
+		prefab.MonsterThumnailManagerPrefab = EngineLoop.NewPrefab("Thumbnails").AddComponent<MonsterThumnailManager>();
+		HomePartyUI party = (HomePartyUI)Object.Instantiate(prefab);
+		party.Init(null, HomePartyUI.eCallScene.Home);		// as the home's party button opens it
+		QuestMonsterOwnID.Clear();
+		Wait(() => QuestMonsterOwnID.Data.Main >= 0);		// the screen has read the party
+		QuestMonsterOwnID.Data.Sub_A = sold;
+		party.SendMessage("UploadPartyData");		// as its list does on a pick
+		Wait(() => Get<AppWebUserOwnMonster>(party, "m_AppWebUserOwnMonster").IsDone());		// the list reloaded
+	}
+
 	// The step table: each execute point moves only the steps it lists; any other step stays.
 	[Theory]
 	[InlineData(IntroSequence.Nursery_01_01, IntroSequence.ExecutePoint.TutorialDetail, IntroSequence.PartySet_00)]

@@ -397,6 +397,22 @@ public class SocialJobTests
 		}
 	}
 
+	// J32: a guest who presses the board button again while the prompt is still open gets no board either.
+	[Fact]
+	public void GuestPressingAgainWhileAskedGetsNoBoard()
+	{
+		ServerFixture.NewGlobals();
+		LogIn(17402, "Guest17", loadTables: false);
+		Platform(0, () => {
+			HomeUserStatusMenu status = New<HomeUserStatusMenu>();
+			status.OnBbsButton();
+			status.OnBbsButton();		// the first press's prompt still open
+			Assert.Null(Get(status, "m_Keijiban"));
+			UnityEngine.Object.Destroy(((MobageBucketTestLoginAny)UnityEngine.Object.FindObjectOfType(typeof(MobageBucketTestLoginAny))).gameObject);
+			EngineLoop.Frame();
+		});
+	}
+
 	// J32: a signed-in player passes straight on: no prompt.
 	[Fact]
 	public void SignedInPlayerIsNotPrompted()

@@ -53,7 +53,8 @@ public class ResultSound : MonoBehaviour {
     public static void SetStart() {
         // Reads the main quest monster's data before the instance check, so this lookup runs even
         // when no instance exists.
-        int monsType = UserStatus.gameInfo.GetOwnMonsterInfoByID(QuestMonsterOwnID.Data.Main).type;
+        MonsterInfo info = UserStatus.gameInfo.GetOwnMonsterInfoByID(QuestMonsterOwnID.Data.Main);
+        int monsType = (info != null) ? info.type : BattleSetting.GetBattleData(0).m_MonsterID;
         eMonsterBaseType monsBaseType = (eMonsterBaseType)MonsterTbl.Instance.GetData(monsType).BaseType;
         // If the prefab has not finished loading, StartResult still records the bank number but
         // loads nothing, and later plays are skipped.

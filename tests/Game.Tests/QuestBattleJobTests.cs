@@ -81,6 +81,17 @@ public class QuestBattleJobTests
 		Assert.Equal(77, BattleSetting.GetBattleData(1).m_MonsterID);
 	}
 
+	// Leaving the supporter choice while no own party member is set: the guest check has no party average to hold a
+	// guest to, and warns of none.
+	[Fact]
+	public void GuestCheckWithNoOwnPartyMemberWarnsOfNone()
+	{
+		LogIn(17501);
+		QuestMapManage quest = QuestSelect();
+		QuestMonsterOwnID.Data.SetData(-1, -1, -1, -1, -1);
+		Assert.False((bool)Call(quest, "CheckGuestCapDone"));
+	}
+
 	// The participant list of the accept screen, as Init_AcceptQuest loads it (its plates are prefabs).
 	static void LoadUserList(QuestMapManage quest)
 	{
@@ -120,6 +131,24 @@ public class QuestBattleJobTests
 		LoadUserList(quest);
 		Assert.True((bool)Call(quest, "CheckStamina", 1, 2));
 		Join(quest, 2);
+	}
+
+	// The quest select's stamina gauge (its layout an inspector prefab) shows the points left after a start from its
+	// first frame, not an empty bar.
+	[Fact]
+	public void StaminaGaugeShowsThePointsLeft()
+	{
+		LogIn(17504);
+		Join(QuestSelect(), 1);
+		QuestSelect();
+		GameObject prefab = Layout("walk_bar", "Text_01");
+		tk2dSprite bar = prefab.transform.Find("walk_bar").GetComponent<tk2dSprite>();
+		bar.Collection = new GameObject("Bar").AddComponent<tk2dSpriteCollectionData>();
+		bar.Collection.spriteDefinitions = new[] { new tk2dSpriteDefinition { positions = new[] { Vector3.zero, Vector3.one } } };
+		GameObject gauge = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		gauge.AddComponent<QuestSelect_StaminaGage>();
+		EngineLoop.RunFrames(3);
+		Assert.Equal("10/20", Text(gauge, "Text_01"));
 	}
 
 	// J16: the map's start, its steps (each point's event as the server names it, the boss last) and a
@@ -163,6 +192,21 @@ public class QuestBattleJobTests
 		Assert.True(EngineLoop.RunUntil(() => QuestResumeData.CheckValid(), 300));
 		Assert.Equal(1, QuestResumeData.GetPlaceID());
 		Assert.True((bool)Call(map, "CheckHP_Full"));
+	}
+
+	// The heal item's use that the server refuses (the one held was spent already): the dialog stays, its input
+	// unlocked, for a cancel or the shop.
+	[Fact]
+	public void RefusedHealItemUseLeavesTheDialogOpen()
+	{
+		LogIn(17503);
+		Quest_ItemUse dialog = new GameObject("ItemUse").AddComponent<Quest_ItemUse>();
+		for (int use = 0; use < 2; use++)
+		{
+			Call(dialog, "RequestUseItem");
+			Wait(dialog, "m_NetworkProcess");
+		}
+		Assert.False(dialog == null);
 	}
 
 	// A quest with no supporter (on its own map, or another), then the battle scene as the start's scene
@@ -257,6 +301,18 @@ public class QuestBattleJobTests
 		Call(ctrl, "StartPraise", 4001);
 		Wait(ctrl, "m_NetworkProcess");
 		Assert.Equal(10, UserStatus.gameInfo.PartyStatus.buddy_exp);
+	}
+
+	// A result opened with no level-up info (the battle's reply held none): its info update still ends, so the
+	// result goes on to the praise buttons.
+	[Fact]
+	public void ResultWithNoLevelUpInfoEndsItsInfoUpdate()
+	{
+		LogIn(17502);
+		ResultCtrl ctrl = new GameObject("ResultCtrl").AddComponent<ResultCtrl>();
+		ctrl.Open(false, null, 0);
+		ctrl.StartCoroutine((System.Collections.IEnumerator)Call(ctrl, "Update_Info"));
+		Wait(ctrl, "m_NetworkProcess");
 	}
 
 	// The store review page as the area-open exit adds it while the init reply asks for a review (open_review).

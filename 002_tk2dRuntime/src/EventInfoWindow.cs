@@ -20,7 +20,7 @@ public class EventInfoWindow : MonoBehaviour {
 		m_Window.transform.parent = this.transform;
 
 		// 更新画像
-		if(ImgURL != string.Empty)
+		if(!string.IsNullOrEmpty(ImgURL))
 		{
 			//今までのバーナーを消す
 			CommonFunc.SearchChildAndRenderEnabled( m_Window, "SammonEvent_Shousai", false );

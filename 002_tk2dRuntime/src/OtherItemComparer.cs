@@ -13,7 +13,7 @@ public class OtherItemComparer : IComparer
 
 		//item_dataがnullなら最後に並んでもらう
 		if(data_y.m_ItemData == null || data_y.m_ItemData.Base.ItemType != (int)eItemType.Other){
-			return 1;
+			return (data_x.m_ItemData == null || data_x.m_ItemData.Base.ItemType != (int)eItemType.Other) ? 0 : 1;
 		}
 		if(data_x.m_ItemData == null || data_x.m_ItemData.Base.ItemType != (int)eItemType.Other){
 			return -1;

@@ -315,6 +315,23 @@ public class QuestBattleJobTests
 		Wait(ctrl, "m_NetworkProcess");
 	}
 
+	// J18: praise for a buddy at its level cap (no experience gained, cost unchanged), shown as ResultCtrl shows
+	// it (SetVal, SetOpen): the window keeps the food's comment and adds the HP the buddy recovered.
+	[Fact]
+	public void PraiseAtTheLevelCapKeepsTheCommentAndAddsTheRecoveredHp()
+	{
+		ServerFixture.NewGlobals();
+		GameObject layout = Layout("Text_01");
+		layout.AddComponent<Animation>();
+		ResultWindow_Praise praise = new GameObject("Praise").AddComponent<ResultWindow_Praise>();
+		Assert.True(praise.Initialize(layout));
+		praise.SetVal(new PraiseResult { level_max = true, exp_old = 500, exp_new = 500, cost_old = 3, cost_new = 3, recv_per = 10, favorite_rank = 3 }, null, null);
+		Assert.True(praise.SetOpen(false));
+		EngineLoop.Frame();
+		Assert.Equal(AllText.GetString(AllText.QuestFoodResultPlus) + "\n" + string.Format(AllText.GetString(AllText.QuestFoodRecoverHp), 10),
+			Text(Get<GameObject>(praise, "m_Layout"), "Text_01"));
+	}
+
 	// The store review page as the area-open exit adds it while the init reply asks for a review (open_review).
 	// The home button is the one Awake makes from its prefab (an inspector reference, here with no button art);
 	// Awake runs in a frame: it stops later on the quest UI prefabs.

@@ -213,6 +213,24 @@ public class StorageCraftJobTests
 		Assert.Equal(1, Own(spare[3].id).home_flag);
 	}
 
+	// J19 monster status: opened from the storage list on its third monster (given the equip screen, a scene
+	// object, and its button prefabs, inspector references), it shows the sell button and the page arrows with
+	// that monster's place in the list.
+	[Fact]
+	public void MonsterStatusShowsTheSellButtonAndThePage()
+	{
+		LogIn(17610, true);
+		EquipChangeMain equip = new GameObject("EquipChangeMain").AddComponent<EquipChangeMain>();
+		equip.Manager = equip.gameObject.AddComponent<EquipChangeManager>();
+		StorageMonsterStatus status = new GameObject("MonsterStatus").AddComponent<StorageMonsterStatus>();
+		status.ButtonPrefab = Layout("Btn02/Btn_Push", "Btn02/Text_Btn");
+		status.ArrowPrefab = Layout("Text_Page", "Main_arrowL01/Btn_Push", "Main_arrowR01/Btn_Push");
+		MonsterInfo[] list = UserStatus.gameInfo.MonsterTbl.ToArray();
+		status.Create(new GameObject("GUICamera").AddComponent<Camera>(), list[2].id, list, sell => { });
+		Assert.Equal("3/" + list.Length, Text(Get<GameObject>(status, "m_ArrowObj"), "Text_Page"));
+		Assert.Equal(AllText.GetString(AllText.CommonSell), Text(Get<GameObject>(status, "m_ButtonObj"), "Text_Btn"));
+	}
+
 	// J20: the fusion manager reads the fusion parameters, feeds two commons (as the rarity-C tab lists
 	// them) into the main monster, then one more into its level cap; the results show the level (and the
 	// added cap) before and after, the gold FusionMain reckons (100 a common) is paid, the server keeps them.

@@ -296,6 +296,37 @@ public class EventRankingJobTests
 		Assert.True(r.CheckDownLoad(100));
 	}
 
+	// J27: a team ranking of more teams than the window's ten rows (its window prefab, as RankingMain's
+	// InitTeamRankingMain makes it) shows the first ten; the rest come in as the list scrolls.
+	[Fact]
+	public void TeamRankingOfTwentyTeamsShowsTheFirstTenRows()
+	{
+		ServerFixture.NewGlobals();
+		LogIn(17701, "Raider");
+		RankingManager.eventID = 1;
+		RankingMain.isTeamRanking = true;
+		RankingMain ranking = Wired<RankingMain>("Ranking");
+		Wait(() => StateOf(ranking) == 4);				// TeamDownloadData, then TeamRankingMain
+		RankingMain.isTeamRanking = false;
+		ranking.Manager.teamRankingInfo.RankingData = Enumerable.Range(1, 20)
+			.Select(i => new TeamRankingData { TeamName = "Team" + i, Score = 3000 - i, Rank = i, Team = i % 10 }).ToArray();
+
+		TeamRankingWindow prefab = EngineLoop.NewPrefab("TeamRankingWindow").AddComponent<TeamRankingWindow>();
+		prefab.WindowBasePrefab = Layout("scroll_barB /scroll_A");
+		prefab.BottomMaskPrefab = Layout("Btn_01 ", "Btn_02 ", "Base_Page");
+		prefab.ListPrefab = Layout("Text_PCName ", "OnOff", "Icon_Team ", "Btn_List", "Base_Color", "Icon_MyTeam", "Icon_Medal");
+		tk2dSpriteCollectionData icons = new GameObject("Icons").AddComponent<tk2dSpriteCollectionData>();
+		icons.spriteDefinitions = new tk2dSpriteDefinition[0];
+		prefab.ListPrefab.transform.Find("Icon_Team ").GetComponent<tk2dSprite>().Collection = icons;
+		prefab.ListPrefab.transform.Find("Icon_Medal").GetComponent<tk2dSprite>().Collection = icons;
+		TeamRankingWindow window = (TeamRankingWindow)UnityEngine.Object.Instantiate(prefab);
+		window.Create();
+		GameObject[] rows = Get<GameObject[]>(window, "m_List");
+		Assert.Equal(10, rows.Length);
+		Assert.Equal("Team1", Text(rows[0], "Text_PCName "));
+		Assert.Equal("Team10", Text(rows[9], "Text_PCName "));
+	}
+
 	// The award scene (TargetAwardMain with the manager its scene holds, and the message window prefab) downloads the
 	// awards; its list stops on AwardWindowPrefab.
 	static TargetAwardMain AwardScene()

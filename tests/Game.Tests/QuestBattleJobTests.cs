@@ -209,6 +209,25 @@ public class QuestBattleJobTests
 		Assert.False(dialog == null);
 	}
 
+	// J16: while the map's sound (its prefab, as the map's start instantiates it) still loads its sound bundle, a
+	// fight's voices are skipped like its sound effects, and the blows go ahead.
+	[Fact]
+	public void ExplorationFightVoicesWaitForTheSoundBundle()
+	{
+		GameObject prefab = EngineLoop.NewPrefab("TansakuSound");
+		prefab.AddComponent<TansakuSound>();
+		GameObject sound = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		EngineLoop.Frame();
+		TansakuScreen_SeqBattle fight = new TansakuScreen_SeqBattle();
+		Set(fight, "m_BattleInit", true);		// as BattleInitialize leaves it, once the models stand
+		try
+		{
+			Assert.True(fight.SetAct_PlyrAtck(10, true, false));
+			Assert.True(fight.SetAct_EnmyAtck(10, false, false));
+		}
+		finally { UnityEngine.Object.DestroyImmediate(sound); }
+	}
+
 	// A quest with no supporter (on its own map, or another), then the battle scene as the start's scene
 	// index builds it, with the inspector prefabs its Start and InitConnection instantiate set before its Start
 	// (its fighter's model prefab is not: the models come from asset bundles that are not in the tree). Its own

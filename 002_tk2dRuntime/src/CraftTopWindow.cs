@@ -513,6 +513,7 @@ public class CraftTopWindow : MonoBehaviour
 	{
 		// Only one button is reported per check. When several are hit, the lowest eButton index
 		// wins and the later flags stay false.
+		System.Array.Clear( m_ButtonDown, 0, m_ButtonDown.Length );
 		for( int i=0; i<(int)eButton.Max; i++ ){
 			m_ButtonDown[i] = false;
 			if( m_Button[i] == null ){

@@ -1,5 +1,5 @@
 // The engine stand-in's player loop, through the game's own components as the loop runs them: the company
-// logo (J1), and two effect scripts that scene objects hold (README, "Where each job's screen stops").
+// logo, and two effect scripts that scene objects hold (README, "Where each job's screen stops").
 using System;
 using System.Collections.Generic;
 using System.Reflection;

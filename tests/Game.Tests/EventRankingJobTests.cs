@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Jobs J25-J30: the event battle (raid), its party, the rankings, the target awards, the spot ranking and the
+// Jobs: the event battle (raid), its party, the rankings, the target awards, the spot ranking and the
 // quest event top, each from the root the host's scene index builds. The screens stop on inspector references
 // (README, "Where each job's screen stops"); their managers, AppWeb* calls and state machines run here.
 [Collection("Game")]
@@ -66,7 +66,7 @@ public class EventRankingJobTests
 		return m;
 	}
 
-	// J25: arriving from the home, the lobby (EventBattleMain) starts at CheckOffer: its manager lists the raid a
+	// Arriving from the home, the lobby (EventBattleMain) starts at CheckOffer: its manager lists the raid a
 	// friend asks help for. The raid loads with the party and items and a sortie starts (the setting BattleMain
 	// reads); back from BattleMain the lobby starts at EventBattleEnd and reports the sortie (no battle log: no damage).
 	[Fact]
@@ -205,7 +205,7 @@ public class EventRankingJobTests
 		Assert.Equal(0, items.CountItemID(1));
 	}
 
-	// J26: the event party scene's state machine (from where its Start stops): the party is downloaded, Auto
+	// The event party scene's state machine (from where its Start stops): the party is downloaded, Auto
 	// fills the chosen party's slots, a changed slot is saved by SetParty and comes back in the next download.
 	[Fact]
 	public void EventPartyAutoCreateThenSetPartySaves()
@@ -253,7 +253,7 @@ public class EventRankingJobTests
 		Assert.All(EventBattleParty.partyData.PartyList, p => Assert.Equal(QuestMonsterOwnID.Data.Main, p.Member[0]));
 	}
 
-	// J27: the ranking scene (RankingMain with the manager its scene holds) asks for its info, then for the page
+	// The ranking scene (RankingMain with the manager its scene holds) asks for its info, then for the page
 	// holding the user's own rank.
 	[Fact]
 	public void RankingManagerRequestsThePageOfOwnRank()
@@ -296,7 +296,7 @@ public class EventRankingJobTests
 		Assert.True(r.CheckDownLoad(100));
 	}
 
-	// J27: a team ranking of more teams than the window's ten rows (its window prefab, as RankingMain's
+	// A team ranking of more teams than the window's ten rows (its window prefab, as RankingMain's
 	// InitTeamRankingMain makes it) shows the first ten; the rest come in as the list scrolls.
 	[Fact]
 	public void TeamRankingOfTwentyTeamsShowsTheFirstTenRows()
@@ -350,7 +350,7 @@ public class EventRankingJobTests
 		return Text(award.gameObject.GetComponentInChildren<EventBattleCommonWindow>().gameObject, "Text_01");
 	}
 
-	// J28: the award scene lists the awards, claims a reached one (the message names the award) and refreshes the
+	// The award scene lists the awards, claims a reached one (the message names the award) and refreshes the
 	// list with it taken.
 	[Fact]
 	public void TargetAwardClaimMarksAwardTaken()
@@ -383,7 +383,7 @@ public class EventRankingJobTests
 		Assert.Equal(AllText.GetString(state == 2 ? AllText.RankingAwardGetDone : AllText.RankingAwardGetNG), Claim(award, id));
 	}
 
-	// J29: the spot ranking, given its layouts (inspector references), asks for the events once its layout is up:
+	// The spot ranking, given its layouts (inspector references), asks for the events once its layout is up:
 	// five events make two pages, four plates on the first and one on the second ("1/2"). The fifth event's Ranking
 	// button (page 1, plate 0) loads the Ranking scene for that event.
 	[Fact]
@@ -415,7 +415,7 @@ public class EventRankingJobTests
 		Assert.False(RankingMain.isTeamRanking);
 	}
 
-	// J30: the quest event top, given its layout (an inspector reference), asks for the event's data and shows the
+	// The quest event top, given its layout (an inspector reference), asks for the event's data and shows the
 	// dig count and the event's period (from the server's dates), then waits for input.
 	[Fact]
 	public void QuestEventTopLoadsEventData()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// A server error on any job's request (J33): the maintenance reply (README, "Where each job's screen stops").
+// A server error on any job's request: the maintenance reply (README, "Where each job's screen stops").
 [Collection("Game")]
 public class GameServerTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The start itself: its boot, scene index and commands, on the debug login (J1, debug scenes; README,
+// The start itself: its boot, scene index and commands, on the debug login (debug scenes; README,
 // "Where each job's screen stops").
 [Collection("Game")]
 public class HostTests

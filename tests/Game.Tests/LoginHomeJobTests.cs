@@ -4,8 +4,8 @@ using Xunit;
 using static GameTestKit;
 using Object = UnityEngine.Object;
 
-// Jobs: login and start (J1), the startup data update (J2), the first launch (J3), the home screen (J4), the login
-// bonus (J5), resuming or discarding an adventure (J6), server errors, offline and the back key (J33). Their screens
+// Jobs: login and start, the startup data update, the first launch, the home screen, the login
+// bonus, resuming or discarding an adventure, server errors, offline and the back key. Their screens
 // stop on prefabs only the editor sets (README, "Where each job's screen stops"); where a test passes such a stop it
 // does what the missing piece would (the logo ending, the Start or a menu button) through the state machine's own calls.
 [Collection("Game")]
@@ -74,7 +74,7 @@ public class LoginHomeJobTests
 		return menu;
 	}
 
-	// J1: the login scene from sign-in on: GetParamVersion, the nickname, the startup data check, login.php and the
+	// The login scene from sign-in on: GetParamVersion, the nickname, the startup data check, login.php and the
 	// master tables, GetGameStatus; a new user goes on to HomeIntro, whose root the loader makes.
 	[Fact]
 	public void LoginSceneTakesANewUserToHomeIntro()
@@ -93,9 +93,9 @@ public class LoginHomeJobTests
 		Assert.Equal(100f, MobageLogin.GetProgressRate());		// and the 21 table steps and the status
 	}
 
-	// J2: the first start on a device fetches both version lists and the resource info, finds its data older than
+	// The first start on a device fetches both version lists and the resource info, finds its data older than
 	// the server's and downloads the listed bundles but the skipped ones (saving the version then stops on
-	// HelpTextPrefab; a device with the version saved goes straight to login, as in J1).
+	// HelpTextPrefab; a device with the version saved goes straight to login).
 	[Fact]
 	public void FirstStartDownloadsTheStartupData()
 	{
@@ -110,7 +110,7 @@ public class LoginHomeJobTests
 		Assert.False(AssetBundleManager.IsExistCache("SRC.asb", 1));
 	}
 
-	// J3: first launch. The starter pick (HomeIntroSelectMonster's request, select_idx 1) makes that slot's monster
+	// First launch. The starter pick (HomeIntroSelectMonster's request, select_idx 1) makes that slot's monster
 	// (monster table row 54, shown by the intro as type 55) the user's home monster and party leader, and the next
 	// start leads to HomeMain, whose root the loader makes. The picker (HomeSelectMonster, inited with the intro's list
 	// at a slot) shows, for each slot, the name and icon of the monster that slot's pick grants.
@@ -152,7 +152,7 @@ public class LoginHomeJobTests
 		finally { BMLoadingObj.SetEnableDestroy(true); }
 	}
 
-	// J4: the home screen. Loading HomeMain pre-sent the own-monster list and GetHomeMainInfo (HomeLoadingProcess);
+	// The home screen. Loading HomeMain pre-sent the own-monster list and GetHomeMainInfo (HomeLoadingProcess);
 	// HomeMenu takes that reply instead of asking again, sets the home capacity, the tutorial step, the stamina timer
 	// and the party, and waits in its display loop.
 	[Fact]
@@ -223,7 +223,7 @@ public class LoginHomeJobTests
 		Assert.Equal(mmss, timer.GetRemainingTime_MMSS());
 	}
 
-	// J5: the first home of a new day brings the login bonus (the server's calendar moved on a day): HomeMenu's
+	// The first home of a new day brings the login bonus (the server's calendar moved on a day): HomeMenu's
 	// display loop opens the daily bonus first (its overlay stops on HomeLoginInfoUiPrefab), the gift and the day's
 	// stamp are in the present box; the same day again brings the stamp sheet as seen and no bonus.
 	[Fact]
@@ -262,7 +262,7 @@ public class LoginHomeJobTests
 		}
 	}
 
-	// J6: an adventure left in the middle. The home info's quest_resume_data reaches QuestResumeData with the point
+	// An adventure left in the middle. The home info's quest_resume_data reaches QuestResumeData with the point
 	// the map stopped at and the points passed (where the resumed map starts and what it draws as passed); Fusion then
 	// warns first (FusionWarn, whose dialog stops on the window no code makes); "Continue" restarts the quest into the
 	// exploration map while its target is not reached, and into the boss battle once it is (clear condition 0);
@@ -331,7 +331,7 @@ public class LoginHomeJobTests
 		finally { BMLoadingObj.SetEnableDestroy(true); }
 	}
 
-	// J33: the account logged in on another device, so the server refuses this device's login key: AppWebBase hands
+	// The account logged in on another device, so the server refuses this device's login key: AppWebBase hands
 	// the error to ServerErrorScene, GameGlobalObj loads that scene (the loader makes its root), and its dialog's OK
 	// clears the error and leads back to the login scene, even when the error comes as HomeMain loads, whose loading
 	// object is kept until the home is shown.

@@ -4,14 +4,14 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Jobs: options (J31), tutorial (J14) and the debug scenes, each from the start's scene index and commands. Where a
+// Jobs: options, tutorial and the debug scenes, each from the start's scene index and commands. Where a
 // screen stops on an inspector reference: README, "Where each job's screen stops".
 [Collection("Game")]
 public class OptionTutorialDebugJobTests
 {
 	static bool Reaches(string scene) { return EngineLoop.RunUntil(() => Application.loadedLevelName == scene, 300); }
 
-	// ---- J31 options
+	// ---- Options
 
 	// The Option scene's root comes from the loader; the volumes OptionSettings keeps are the sound manager's (one
 	// turned off is silent); the option screen's logout ends in the login scene, signed out.
@@ -69,7 +69,7 @@ public class OptionTutorialDebugJobTests
 		Assert.Equal("Tip 2 Text 2.", title + " " + text);
 	}
 
-	// ---- J14 tutorial
+	// ---- Tutorial
 
 	// The login's last table step reads the lessons from Tutorial/TutorialData.php; the guided intro steps on from
 	// the starter choice at the home menu. The bonus of a lesson done (a party set does the first) is taken from
@@ -111,7 +111,7 @@ public class OptionTutorialDebugJobTests
 		Assert.Equal(TutorialAchieve.State.None, achieve.StateTbl[1]);
 	}
 
-	// J7/J14: the party screen's save (Quest/SetPartyDataFromQuestSetting.php) finishes a new user's first lesson: the
+	// The party screen's save (Quest/SetPartyDataFromQuestSetting.php) finishes a new user's first lesson: the
 	// screen keeps the reply's word, and on leaving it HomeMenu reloads the home (so that the lesson and its bonus
 	// show). A later save leaves the home as it is. The home menu is made as HomeRoot makes it from its prefab, with
 	// the prefabs of the parts that FinishParty touches; its display loop, which opens the party screen the party
@@ -159,7 +159,7 @@ public class OptionTutorialDebugJobTests
 		IntroSequence.SetSequenceNo(intro);
 	}
 
-	// J7: a save the server refuses (its result 0, here for a monster sold since the list was read) lets its request
+	// A save the server refuses (its result 0, here for a monster sold since the list was read) lets its request
 	// go, so the party screen goes on to reload the monster list and take input again.
 	[Fact]
 	public void RefusedPartySaveLetsThePartyScreenGoOn()

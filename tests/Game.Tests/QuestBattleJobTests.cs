@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Quest select, exploration, battle and result (J15-J18). Each screen's root comes from the start's scene
+// Quest select, exploration, battle and result. Each screen's root comes from the start's scene
 // index; where it stops on an inspector reference (README, "Where each job's screen stops"), its own
 // requests, replies and rules are driven from the program's own members.
 [Collection("Game")]
@@ -61,7 +61,7 @@ public class QuestBattleJobTests
 		EngineLoop.RunFrames(2);
 	}
 
-	// J15: the init data sets stamina and status; the supporters come friends first; StartQuest2 hands the
+	// The init data sets stamina and status; the supporters come friends first; StartQuest2 hands the
 	// boss to the battle settings and loads the exploration map, whose root the scene index creates.
 	[Fact]
 	public void QuestSelectJoinsTheQuestWithASupporterAndLoadsTheMap()
@@ -101,7 +101,7 @@ public class QuestBattleJobTests
 		Assert.True(EngineLoop.RunUntil(() => Get(list, "m_UserList") != null, 300));
 	}
 
-	// J15: the stamina check against what the server has left after a start; each yell sent lowers the
+	// The stamina check against what the server has left after a start; each yell sent lowers the
 	// cost, on both sides. A start the server refuses (not enough stamina) leaves the held adventure as it was:
 	// the resume data the home reads still holds the first start's difficulty.
 	[Fact]
@@ -151,7 +151,7 @@ public class QuestBattleJobTests
 		Assert.Equal("10/20", Text(gauge, "Text_01"));
 	}
 
-	// J16: the map's start, its steps (each point's event as the server names it, the boss last) and a
+	// The map's start, its steps (each point's event as the server names it, the boss last) and a
 	// continue that brings the resume data back. The first fight is won (Tansaku_SeqBattle takes the last of its
 	// records, side, damage, critical, as the killing blow: the party's, side 0), and the enemy's blow leaves the party
 	// hurt, not dead, so the heal item is offered (CheckHP_Full); the trap's damage and the spring's heal come off and
@@ -209,7 +209,7 @@ public class QuestBattleJobTests
 		Assert.False(dialog == null);
 	}
 
-	// J16: while the map's sound (its prefab, as the map's start instantiates it) still loads its sound bundle, a
+	// While the map's sound (its prefab, as the map's start instantiates it) still loads its sound bundle, a
 	// fight's voices are skipped like its sound effects, and the blows go ahead.
 	[Fact]
 	public void ExplorationFightVoicesWaitForTheSoundBundle()
@@ -253,7 +253,7 @@ public class QuestBattleJobTests
 		return battle;
 	}
 
-	// J17: BattleMain's own start loads the battle's data (party, calc version) and makes the player from the
+	// BattleMain's own start loads the battle's data (party, calc version) and makes the player from the
 	// quest's party (its size from MonsterTbl's MonsterBaseTbl.csv); a loss goes through BattleMain's exit home.
 	[Fact]
 	public void BattleLoadsItsDataAndPlayerAndALossGoesHome()
@@ -285,7 +285,7 @@ public class QuestBattleJobTests
 		Assert.Equal(atk, BattleCommon.Instance.GetFgt(0).GetStatus().AtkBase);
 	}
 
-	// J18: the quest's end as the exploration map calls it. SetQuestComplete's reply names the guest
+	// The quest's end as the exploration map calls it. SetQuestComplete's reply names the guest
 	// supporter (the sequence then waits for its sound bank, a scene object); the friend request goes to
 	// that guest, and a fed food's power becomes the buddy's experience.
 	[Fact]
@@ -334,7 +334,7 @@ public class QuestBattleJobTests
 		Wait(ctrl, "m_NetworkProcess");
 	}
 
-	// J18: praise for a buddy at its level cap (no experience gained, cost unchanged), shown as ResultCtrl shows
+	// Praise for a buddy at its level cap (no experience gained, cost unchanged), shown as ResultCtrl shows
 	// it (SetVal, SetOpen): the window keeps the food's comment and adds the HP the buddy recovered.
 	[Fact]
 	public void PraiseAtTheLevelCapKeepsTheCommentAndAddsTheRecoveredHp()
@@ -364,7 +364,7 @@ public class QuestBattleJobTests
 		return quest.GetComponent<StoreReviewPage>();
 	}
 
-	// J34: on the platform's own market the review page removes itself; on the Google Play market its dialog's
+	// On the platform's own market the review page removes itself; on the Google Play market its dialog's
 	// OK posts the review bonus, whose reply opens the store page and ends it with no retry.
 	[Fact]
 	public void StoreReviewRemovesItselfOnThePlatformsMarketAndSendsTheBonusOnGooglePlay()

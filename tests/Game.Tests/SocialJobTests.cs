@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Jobs: friends (J9), another player's home (J10), invite (J11), info box (J12), bulletin board (J13) and the
-// guest sign-in prompt (J32), through the game's own classes against the server stand-in. The screens stop on
+// Jobs: friends, another player's home, invite, info box, bulletin board and the
+// guest sign-in prompt, through the game's own classes against the server stand-in. The screens stop on
 // inspector prefabs (README, "Where each job's screen stops"); their senders, lists and state machines are
 // driven here as the screens drive them.
 [Collection("Game")]
@@ -56,9 +56,9 @@ public class SocialJobTests
 		}
 	}
 
-	// ---- J9 friend list
+	// ---- Friend list
 
-	// J9: a name search finds the player; the friend request goes out after the blacklist check; the
+	// A name search finds the player; the friend request goes out after the blacklist check; the
 	// other side sees it in its home info and accepts it as FriendList does; both friend lists hold it.
 	[Fact]
 	public void FriendSearchRequestAndAccept()
@@ -86,7 +86,7 @@ public class SocialJobTests
 		Assert.True(UserStatus.socialInfo.CheckAlreadyFriend(14102));
 	}
 
-	// J9: a denied request (DeleteFriendRequest) leaves the home info; accepting a player who is gone fails
+	// A denied request (DeleteFriendRequest) leaves the home info; accepting a player who is gone fails
 	// (FriendList's AcceptFailed) and the friend list stays as it was.
 	[Fact]
 	public void DeniedRequestIsGoneAndAcceptingAVanishedPlayerFails()
@@ -102,7 +102,7 @@ public class SocialJobTests
 		Assert.Equal(1, UserStatus.socialInfo.GetFriendNum());
 	}
 
-	// J9/J10/J11: a player the other side has blocked (Ren blocks Mio) gets the blacklist error and
+	// A player the other side has blocked (Ren blocks Mio) gets the blacklist error and
 	// nothing is sent: no friend request, no bell, no invite.
 	[Theory]
 	[InlineData("request")]
@@ -139,9 +139,9 @@ public class SocialJobTests
 		Assert.Equal(before, OtherHomeText(9002));
 	}
 
-	// ---- J10 another player's home
+	// ---- Another player's home
 
-	// J10: FriendListUtil hands the visited id over the load of HomeOther, whose root the scene index
+	// FriendListUtil hands the visited id over the load of HomeOther, whose root the scene index
 	// makes (it stops on its HomeMonsterPrefab); the bell rung from the visit (HappyBellSend) reaches the
 	// other home's menu: the owner's bell count, gold and recent ringers.
 	[Fact]
@@ -171,7 +171,7 @@ public class SocialJobTests
 		Assert.Equal(1, shown.bell_info.recent_list[0].total_cnt);
 	}
 
-	// J10: the visited friend's list (FriendList with its UserID, as HomeOtherMenu sets it) is that player's;
+	// The visited friend's list (FriendList with its UserID, as HomeOtherMenu sets it) is that player's;
 	// removing the friend from their home (FriendRemove) ends the friendship on both sides.
 	[Fact]
 	public void FriendRemovalEndsBothSides()
@@ -191,9 +191,9 @@ public class SocialJobTests
 		Assert.False(UserStatus.socialInfo.CheckAlreadyFriend(14202));
 	}
 
-	// ---- J11 invite
+	// ---- Invite
 
-	// J11: the invite menu's bonus list loads (InviteBonusList, as InviteRoot instantiates it); an entered
+	// The invite menu's bonus list loads (InviteBonusList, as InviteRoot instantiates it); an entered
 	// inviter id goes out after the blacklist check (InviteIDSend); an id nobody has is refused with a message.
 	[Fact]
 	public void InviteBonusListAndInviteById()
@@ -214,7 +214,7 @@ public class SocialJobTests
 		Assert.False(unknown.isSuccess);
 	}
 
-	// J11: a platform invite that fails (EntryInvite needs the platform sign-in) keeps its ids on the
+	// A platform invite that fails (EntryInvite needs the platform sign-in) keeps its ids on the
 	// device (InvitePlatform); the next home load (HomeMenu's info) sends them again, and the invited
 	// player's home info names the inviter.
 	[Fact]
@@ -243,9 +243,9 @@ public class SocialJobTests
 		Assert.Contains("Inviter14", info.invite_msg);
 	}
 
-	// ---- J12 info box
+	// ---- Info box
 
-	// J12: "receive all" in the present box (InfoBoxPresentList, made by InfoBox with the home info)
+	// "Receive all" in the present box (InfoBoxPresentList, made by InfoBox with the home info)
 	// empties the list and adds the gold; the server's box is empty too.
 	[Fact]
 	public void ReceiveAllEmptiesThePresentList()
@@ -265,7 +265,7 @@ public class SocialJobTests
 		Assert.Equal(0, HomeInfo().present_num);
 	}
 
-	// J12: receiving one present (ReceivePresentPage) adds a gold present to the shown gold and leaves the
+	// Receiving one present (ReceivePresentPage) adds a gold present to the shown gold and leaves the
 	// rest of the page in the list.
 	[Fact]
 	public void ReceivingOnePresentLeavesTheRest()
@@ -283,7 +283,7 @@ public class SocialJobTests
 		Assert.Equal(3330, Assert.Single(info.present).item_id);
 	}
 
-	// J12: the community history tab (InfoBoxCommunityHistory) downloads the history when the home info has
+	// The community history tab (InfoBoxCommunityHistory) downloads the history when the home info has
 	// none and lists it newest first: the friendship made after the bell was rung heads the list.
 	[Fact]
 	public void CommunityHistoryListsFriendshipsAndBells()
@@ -307,9 +307,9 @@ public class SocialJobTests
 		Assert.Contains("Ringer14", rows[1].text);
 	}
 
-	// ---- J13 bulletin board
+	// ---- Bulletin board
 
-	// J13: a post to another player's board goes as KeijibanKakiko sends it (blacklist check, profanity
+	// A post to another player's board goes as KeijibanKakiko sends it (blacklist check, profanity
 	// check, the platform's text data) and the board's list (GetEntries, as Kejiban.Req) gives it back first.
 	[Fact]
 	public void BoardPostIsKeptAndListedBack()
@@ -337,7 +337,7 @@ public class SocialJobTests
 		});
 	}
 
-	// J13: a post holding an emoji, or a word the platform refuses, fails the profanity check.
+	// A post holding an emoji, or a word the platform refuses, fails the profanity check.
 	[Theory]
 	[InlineData("hi \U0001F600", true)]
 	[InlineData("hi \u263A", true)]
@@ -367,9 +367,9 @@ public class SocialJobTests
 		Assert.Equal(expected, Util.MakeInsertedNewLineText(src, per_line, true));
 	}
 
-	// ---- J32 guest sign-in prompt
+	// ---- Guest sign-in prompt
 
-	// J32: a guest who presses the board button (HomeUserStatusMenu.OnBbsButton) gets no board but the
+	// A guest who presses the board button (HomeUserStatusMenu.OnBbsButton) gets no board but the
 	// sign-in prompt (MobageBucketTestLoginAny); once its info window is gone the platform's login window
 	// (PlatformAccountManager.RequestLoginWindow) signs in and the game returns to the login scene.
 	[Fact]
@@ -397,7 +397,7 @@ public class SocialJobTests
 		}
 	}
 
-	// J32: a guest who presses the board button again while the prompt is still open gets no board either.
+	// A guest who presses the board button again while the prompt is still open gets no board either.
 	[Fact]
 	public void GuestPressingAgainWhileAskedGetsNoBoard()
 	{
@@ -413,7 +413,7 @@ public class SocialJobTests
 		});
 	}
 
-	// J32: a signed-in player passes straight on: no prompt.
+	// A signed-in player passes straight on: no prompt.
 	[Fact]
 	public void SignedInPlayerIsNotPrompted()
 	{

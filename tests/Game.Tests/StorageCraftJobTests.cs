@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Jobs: party (J7), equip change (J8), storage (J19), fusion (J20) and craft (J21) through the classes their
+// Jobs: party, equip change, storage, fusion and craft through the classes their
 // screens join (the screens themselves stop on inspector references: README, "Where each job's screen stops"),
 // then the rules they rest on.
 [Collection("Game")]
@@ -48,7 +48,7 @@ public class StorageCraftJobTests
 		return Enumerable.Range(0, list.GetListMax()).Select(list.GetItemData).Where(d => d.Base.ItemID == item_id).Select(d => d.UserData.id).ToArray();
 	}
 
-	// J7: the party panel reads the party (AppWebQuest); with a second monster picked into the second slot, the
+	// The party panel reads the party (AppWebQuest); with a second monster picked into the second slot, the
 	// main slot's list (given its inspector prefabs) swaps the two on its dialog's Yes (CheckAndExchangeMonster)
 	// and posts the party (SetPartyDataFromQuestSetting); a friend supporter is set (FriendSupporterSetter); the
 	// server keeps both.
@@ -98,7 +98,7 @@ public class StorageCraftJobTests
 		Assert.Equal(others[1], UserStatus.gameInfo.GetFriendSupporterID());
 	}
 
-	// J8: the equip manager downloads the main monster, shows the totals with a head item (its +10 HP and
+	// The equip manager downloads the main monster, shows the totals with a head item (its +10 HP and
 	// +3 guard, and its Stout Heart skill: +10 HP and 10% of the base), and the server keeps the equip
 	// until it is removed.
 	[Fact]
@@ -134,7 +134,7 @@ public class StorageCraftJobTests
 		Assert.Equal(bare.HP, mgr.GetSelectMonsterState(false).HP);
 	}
 
-	// J19: the storage scene's root runs from the loader (given its thumbnail manager prefab, an inspector
+	// The storage scene's root runs from the loader (given its thumbnail manager prefab, an inspector
 	// reference) and downloads the item list (CraftDataManager); then a lock (AppWebUserItem), a stack sale of
 	// two leaves and the cap (the ids the stack sale picks, sold by StorageSell) and an item use
 	// (AppWebStorageItem): the locked leaf stays, the gold rises by the sold items' prices, the storage count drops.
@@ -173,7 +173,7 @@ public class StorageCraftJobTests
 		Assert.Equal("Stamina Drink was used.", use.UseMessage);
 	}
 
-	// J19 skill book: the forget book, sent as StorageRoot sends it with the skill chosen to forget, takes that
+	// Storage skill book: the forget book, sent as StorageRoot sends it with the skill chosen to forget, takes that
 	// skill from the monster.
 	[Fact]
 	public void ForgetBookTakesTheChosenSkill()
@@ -188,7 +188,7 @@ public class StorageCraftJobTests
 		Assert.DoesNotContain(Own(main).passive_btl, s => s.SkillID == skill);
 	}
 
-	// J19 monsters: a sale of three monsters keeps the locked one and pays the table price of the others;
+	// Storage monsters: a sale of three monsters keeps the locked one and pays the table price of the others;
 	// a monster the storage assigns to the home (StorageHomeAsign) comes back with its home flag.
 	[Fact]
 	public void StorageSellsUnlockedMonstersAndAssignsOneHome()
@@ -213,7 +213,7 @@ public class StorageCraftJobTests
 		Assert.Equal(1, Own(spare[3].id).home_flag);
 	}
 
-	// J19 monster status: opened from the storage list on its third monster (given the equip screen, a scene
+	// Storage monster status: opened from the storage list on its third monster (given the equip screen, a scene
 	// object, and its button prefabs, inspector references), it shows the sell button and the page arrows with
 	// that monster's place in the list.
 	[Fact]
@@ -231,7 +231,7 @@ public class StorageCraftJobTests
 		Assert.Equal(AllText.GetString(AllText.CommonSell), Text(Get<GameObject>(status, "m_ButtonObj"), "Text_Btn"));
 	}
 
-	// J20: the fusion manager reads the fusion parameters, feeds two commons (as the rarity-C tab lists
+	// The fusion manager reads the fusion parameters, feeds two commons (as the rarity-C tab lists
 	// them) into the main monster, then one more into its level cap; the results show the level (and the
 	// added cap) before and after, the gold FusionMain reckons (100 a common) is paid, the server keeps them.
 	[Fact]
@@ -262,7 +262,7 @@ public class StorageCraftJobTests
 		Assert.All(feeds.Take(3), id => Assert.Null(Own(id)));
 	}
 
-	// J20 limit break: the fusion scene's root, given its inspector references up to its top menu, stops in its
+	// Fusion limit break: the fusion scene's root, given its inspector references up to its top menu, stops in its
 	// download on the blank sound bundle; with the fusion parameters its manager reads, the top menu's limit
 	// break lists as bases the fresh monsters that have a feed of their base type and model (all but type 35):
 	// the ceiling each comes with (FusionMaxLV, the table's MaxLV plus MaxLevelUpCap) is above its max level.
@@ -295,7 +295,7 @@ public class StorageCraftJobTests
 		Assert.Equal(UserStatus.gameInfo.MonsterTbl.Where(m => m.type != 35).Select(m => m.id), bases.Select(m => m.id));
 	}
 
-	// J21: the craft scene's manager (NewCraftMain.manager) reads the craft list, starts the claw (its gold
+	// The craft scene's manager (NewCraftMain.manager) reads the craft list, starts the claw (its gold
 	// is paid; no timer yet), adds three materials the material list checks: their points make the base at
 	// the second (Result 1), each costs MatAddGold, and the timer runs; then it cancels.
 	[Fact]
@@ -342,7 +342,7 @@ public class StorageCraftJobTests
 		Assert.Equal(-1, mgr.IsNowCraft());
 	}
 
-	// J21 skill list: the craft screen's skill list (its ShowSkill button) of the head item, which has a battle
+	// Craft skill list: the craft screen's skill list (its ShowSkill button) of the head item, which has a battle
 	// skill and no adventure skill, lists that skill, Stout Heart.
 	[Fact]
 	public void CraftSkillListShowsTheItemsBattleSkill()

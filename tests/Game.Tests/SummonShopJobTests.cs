@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
-// Jobs: monster summon (J22), item shop (J23) and item exchange (J24). Each screen's root is made by the host's
+// Jobs: monster summon, item shop and item exchange. Each screen's root is made by the host's
 // loader and stops on an inspector reference (README, "Where each job's screen stops"); the tests go on through
 // the screen's own state functions and managers against the server stand-in.
 [Collection("Game")]
@@ -60,7 +60,7 @@ public class SummonShopJobTests
 		return sel;
 	}
 
-	// J22: the summon select screen downloads the summons, the normal summon (10 summon points) is drawn, and
+	// The summon select screen downloads the summons, the normal summon (10 summon points) is drawn, and
 	// the select screen opens MonsterSlotMain, whose reload shows the monster in storage and "one more" possible.
 	[Fact]
 	public void FreeSummonPutsAMonsterIntoStorage()
@@ -199,7 +199,7 @@ public class SummonShopJobTests
 		Assert.Equal("Use Summon Ticket x3?", tbl.SearchData(1101).GetMes());
 	}
 
-	// J23: the shop's root downloads the catalogue (the Special tab asked for is taken once); a purchase from it
+	// The shop's root downloads the catalogue (the Special tab asked for is taken once); a purchase from it
 	// goes through MobagePurchase to the bank, which does not pay: the screen goes back to the list and the
 	// user's item list holds none of the bought items.
 	[Fact]
@@ -282,7 +282,7 @@ public class SummonShopJobTests
 		return ex;
 	}
 
-	// J24: an exchange (two Green Leaves for a Stamina Drink) ends in FinishExchange with the holdings downloaded
+	// An exchange (two Green Leaves for a Stamina Drink) ends in FinishExchange with the holdings downloaded
 	// again; an exchange the running event does not hold is answered "NG": the NG state, nothing exchanged.
 	[Fact]
 	public void ItemExchangeAndItsNGReply()

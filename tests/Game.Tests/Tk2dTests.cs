@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The quest select's stamina gauge (J15) through the tk2d stand-in (README, "Where each job's screen stops").
+// The quest select's stamina gauge through the tk2d stand-in (README, "Where each job's screen stops").
 public class Tk2dTests
 {
 	static Vector3[] Quad(float w, float h)

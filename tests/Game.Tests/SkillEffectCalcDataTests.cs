@@ -1,12 +1,12 @@
-// The battle's rules (J17) on the skill effect types its calculation switches on, where two names of one
-// thing were joined (README, "Where each job's screen stops").
+// The battle's rules on the skill effect types its calculation switches on (README, "Where each job's
+// screen stops").
 using System;
 using UnityEngine;
 using Xunit;
 
-public class EnumJoinTests : IDisposable
+public class SkillEffectCalcDataTests : IDisposable
 {
-	public EnumJoinTests() { EngineLoop.Reset(); }
+	public SkillEffectCalcDataTests() { EngineLoop.Reset(); }
 	public void Dispose() { EngineLoop.Reset(); }
 
 	static SkillEffectCalcData Effect(eSkillEffect type, int[] opt)

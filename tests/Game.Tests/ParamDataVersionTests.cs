@@ -1,10 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-// The first start's download (J2): its parameter data check, as the login runs it from the start's own boot
+// The first start's download: its parameter data check, as the login runs it from the start's own boot
 // and scene index (README, "Where each job's screen stops").
 [Collection("Game")]
-public class ProjectClassesTests
+public class ParamDataVersionTests
 {
 	// Newer parameter data (ParamDataVersion.ExecCheck) shows ParamUpdateDialog, which leads back to login.
 	[Fact]

@@ -50,10 +50,10 @@ public class CraftItemList {
 					continue;
 				}				
 			} else {
-				// With the All filter, areas 5 and 6 are left out of the count.
+				// With the All filter, the special areas Spl_0 and Spl_1 are left out of the count.
 				switch( itemList.GetItemData( i ).Equip.Base.EquipArea ){
-				case 5 :
-				case 6 :
+				case (int)eEquipArea.Spl_0 :
+				case (int)eEquipArea.Spl_1 :
 					continue;
 				}
 			}
@@ -72,8 +72,8 @@ public class CraftItemList {
 				}				
 			} else {
 				switch( itemList.GetItemData( i ).Equip.Base.EquipArea ){
-				case 5 :
-				case 6 :
+				case (int)eEquipArea.Spl_0 :
+				case (int)eEquipArea.Spl_1 :
 					continue;
 				}
 			}
@@ -149,8 +149,8 @@ public class CraftItemList {
 				}	
 			} else {
 				switch( itemList.GetItemData( i ).Equip.Base.EquipArea ){
-				case 5 :
-				case 6 :
+				case (int)eEquipArea.Spl_0 :
+				case (int)eEquipArea.Spl_1 :
 					continue;
 				}
 			}			

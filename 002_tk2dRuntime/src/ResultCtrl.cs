@@ -683,8 +683,7 @@ public class ResultCtrl : StateBehaviour
 			}
 
 			// The base type comes from the same type chosen above.
-			int monster_id = type;
-			m_MonsterBaseType = (eMonsterBaseType)MonsterTbl.Instance.GetData( monster_id ).BaseType;
+			m_MonsterBaseType = (eMonsterBaseType)MonsterTbl.Instance.GetData( type ).BaseType;
 		}
 		// The model is kept hidden until Exit_Wait shows the layout.
 		m_Monster.PlayAnim( 0, true );

@@ -109,7 +109,8 @@ public class EventRankingJobTests
 	}
 
 	// The raid's owner asks friends for help: the guest list comes back as the select list, the ticked row is
-	// sent as its index and that friend is kept as the raid's guest; the owner's plan is kept too.
+	// sent as its index and that friend is kept as the raid's guest; the request clears the list, so a second one,
+	// still in select mode, asks no one and ends. The owner's plan is kept too.
 	[Fact]
 	public void OwnerAsksTickedFriendAndKeepsPlan()
 	{
@@ -127,36 +128,14 @@ public class EventRankingJobTests
 		Assert.All(m.addGuestData, g => Assert.False(g.IsSelect));
 		m.addGuestData.Single(g => g.UserID == friend).IsSelect = true;
 		Done(m.RequestAddGuest(raid), () => m.isExec);
+		Assert.Null(m.addGuestData);
+		Done(m.RequestAddGuest(raid), () => m.isExec);
 		Done(m.RequestChangeOwnerPlan(raid, 3), () => m.isExec);
 
 		Done(m.RequestEventBattleData(raid), () => m.isExec);
 		Assert.Equal(guests + 1, m.eventBattleData.Unique.GuestNow);
 		Assert.Equal("Helper", m.eventBattleData.Entry.Single(e => e.GuestID == friend).GuestName);
 		Assert.Equal(3, m.eventBattleData.Unique.Plan);
-	}
-
-	// The first select request (no row ticked) clears the guest list; a second one, still in select mode, asks no
-	// one and ends.
-	[Fact]
-	public void SecondSelectAddGuestAsksNoOne()
-	{
-		ServerFixture.NewGlobals();
-		LogIn(17150, "Helper", 1);
-		LogIn(9001, "Aki");
-		EventBattleManager m = Scene<EventBattleManager>("EventBattleSetting");
-		Done(m.RequestNowEventBattleID(), () => m.isExec);
-		int raid = m.nowEventBattleID;
-		Done(m.RequestEventBattleData(raid), () => m.isExec);
-		int guests = m.eventBattleData.Unique.GuestNow;
-
-		Done(m.RequestAddGuestIDList(raid, true), () => m.isExec);
-		Assert.True(m.isAddGuestData_Select);
-		Done(m.RequestAddGuest(raid), () => m.isExec);
-		Assert.Null(m.addGuestData);
-		Done(m.RequestAddGuest(raid), () => m.isExec);
-
-		Done(m.RequestEventBattleData(raid), () => m.isExec);
-		Assert.Equal(guests, m.eventBattleData.Unique.GuestNow);
 	}
 
 	// A full-power sortie goes to its own script and sets the battle's damage rate above 1 (and takes every

@@ -143,12 +143,11 @@ public class CraftWaitUI : MonoBehaviour
 	public void InputCheck()
 	{
 		//ボタンが押されているか
-		System.Array.Clear(m_ButtonDown, 0, m_ButtonDown.Length);
+		// Flags from an earlier check are cleared for every button first, so IsButtonDown
+		// reports only the current check.
+		System.Array.Clear(m_ButtonDown, 0, m_ButtonDown.Length);	//ボタン初期化
 		for (int i = 0; i < (int)eButton.Max; ++i)
 		{
-			// Flags from an earlier check are cleared for every button before it is tested, so
-			// IsButtonDown reports only the current check.
-			m_ButtonDown[i] = false;	//ボタン初期化
 			if (m_Button[i] == null)
 			{
 				continue;

@@ -267,7 +267,6 @@ public class EquipChangeEquipList : MonoBehaviour
 	{
 		System.Array.Clear( m_ButtonDown, 0, m_ButtonDown.Length );
 		for(int i=0; i<(int)eButton.Max; i++){
-			m_ButtonDown[i] = false;
 			if( m_Button[i] == null)
 				continue;
 			

@@ -291,12 +291,10 @@ public class EquipChangeStatusWindow : MonoBehaviour
 	{	
 		//	ボタン***************************************************************************************************************
 		//	初期化
+		// Every flag is cleared first, so IsButtonDown reports only a press from this call.
 		Array.Clear( m_ButtonDown, 0, m_ButtonDown.Length );
 		for( int i=0; i<(int)eButton.Max; i++ )
 		{
-			// Every flag is cleared first, so IsButtonDown reports only a press from this call.
-			m_ButtonDown[i]	= false;
-
 			if( m_Button[i] == null )	continue;
 
 			//	InputChecker.cs用の入力取得

@@ -56,6 +56,19 @@ public class RankingWindow : MonoBehaviour
 	private MobageThumnailManager m_MobageThumnailManager;
 
 
+	/// <summary>
+	/// Zero-based page holding my rank, e.g. rank 25 with 10 rows per page gives page 2; a rank of 0
+	/// or below gives page 0.
+	/// </summary>
+	int GetMyRankPage()
+	{
+		if ( 0 < RankingMain.manager.rankingMyRank)
+		{
+			return (RankingMain.manager.rankingMyRank - 1) / s_ListNum;
+		}
+		return 0;
+	}
+
 	//生成
 	public void Create()
 	{
@@ -69,16 +82,7 @@ public class RankingWindow : MonoBehaviour
 		m_DataMax = RankingMain.manager.rankingDataLength;
 
 		//ページ数
-		if ( 0 < RankingMain.manager.rankingMyRank)
-		{
-			// Zero-based page holding my rank, e.g. rank 25 with 10 rows per page gives page 2; a
-			// rank of 0 or below opens page 0.
-			m_Page = (RankingMain.manager.rankingMyRank - 1) / s_ListNum;
-		}
-		else
-		{
-			m_Page = 0;
-		}
+		m_Page = GetMyRankPage();
 		// Last zero-based page index, e.g. 25 entries give (25-1)/10 = 2, so three pages; 0
 		// entries also give page 0.
 		m_PageMax = (m_DataMax - 1) / s_ListNum;
@@ -351,15 +355,7 @@ public class RankingWindow : MonoBehaviour
 				return false;
 				case (int)eButton.MyRank:
 				{
-					// MyRank goes to the page of my own rank, or page 0 when there is no rank.
-					if ( 0 < RankingMain.manager.rankingMyRank)
-					{
-						m_Page = (RankingMain.manager.rankingMyRank - 1) / s_ListNum;	//自分のランクのページにして
-					}
-					else
-					{
-						m_Page = 0;
-					}
+					m_Page = GetMyRankPage();	//自分のランクのページにして
 					//ランキングデータロード
 					if(RankingMain.manager.CheckDownLoad(m_Page * c_DataNum))
 					{

@@ -45,17 +45,8 @@ public class CraftItemList {
 		
 		for( int i = 0; i < itemList.GetListMax(); i++ ){
 			
-			if( m_Type != CraftSelectItemWindow.eFilterButton.All ){
-				if( (int)m_Type != itemList.GetItemData( i ).Equip.Base.EquipArea ){
-					continue;
-				}				
-			} else {
-				// With the All filter, the special areas Spl_0 and Spl_1 are left out of the count.
-				switch( itemList.GetItemData( i ).Equip.Base.EquipArea ){
-				case (int)eEquipArea.Spl_0 :
-				case (int)eEquipArea.Spl_1 :
-					continue;
-				}
+			if( IsFilteredOut( itemList.GetItemData( i ) ) ){
+				continue;
 			}
 			
 			num++;
@@ -66,16 +57,8 @@ public class CraftItemList {
 		for( int i = 0; i < itemList.GetListMax(); i++ ){
 
 			//タイプ別ソート
-			if( m_Type != CraftSelectItemWindow.eFilterButton.All ){
-				if( (int)m_Type != itemList.GetItemData( i ).Equip.Base.EquipArea ){
-					continue;
-				}				
-			} else {
-				switch( itemList.GetItemData( i ).Equip.Base.EquipArea ){
-				case (int)eEquipArea.Spl_0 :
-				case (int)eEquipArea.Spl_1 :
-					continue;
-				}
+			if( IsFilteredOut( itemList.GetItemData( i ) ) ){
+				continue;
 			}
 
 			//材料が出来たアイテムを省く
@@ -127,6 +110,22 @@ public class CraftItemList {
 
 
 	/// <summary>
+	/// The type filter: an item outside the chosen equip area is left out, and with the All filter
+	/// the special areas Spl_0 and Spl_1 are.
+	/// </summary>
+	bool IsFilteredOut( ItemData Item ){
+		if( m_Type != CraftSelectItemWindow.eFilterButton.All ){
+			return (int)m_Type != Item.Equip.Base.EquipArea;
+		}
+		switch( Item.Equip.Base.EquipArea ){
+		case (int)eEquipArea.Spl_0 :
+		case (int)eEquipArea.Spl_1 :
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
 	/// Recursive. Writes this item, then every filtered item whose DoneItem names it, one level
 	/// deeper. An item reachable through several paths is written again, so the array grows when the
 	/// size from the count is exceeded.
@@ -143,17 +142,9 @@ public class CraftItemList {
 
 		for( int i = 0; i < itemList.GetListMax(); i++ ){
 
-			if( m_Type != CraftSelectItemWindow.eFilterButton.All ){
-				if( (int)m_Type != itemList.GetItemData( i ).Equip.Base.EquipArea ){
-					continue;
-				}	
-			} else {
-				switch( itemList.GetItemData( i ).Equip.Base.EquipArea ){
-				case (int)eEquipArea.Spl_0 :
-				case (int)eEquipArea.Spl_1 :
-					continue;
-				}
-			}			
+			if( IsFilteredOut( itemList.GetItemData( i ) ) ){
+				continue;
+			}
 				
 			if( itemList.GetItemData( i ).Equip.DoneItem == null ){
 				continue;

@@ -255,19 +255,26 @@ public class EventRankingJobTests
 		Assert.Equal(2, r.myRankData.Rank);
 	}
 
+	// The ranking scene on the team ranking, run until its state machine reaches TeamRankingMain (after
+	// TeamDownloadData).
+	static RankingMain TeamRanking(int uid)
+	{
+		ServerFixture.NewGlobals();
+		LogIn(uid, "Raider");
+		RankingManager.eventID = 1;
+		RankingMain.isTeamRanking = true;
+		RankingMain ranking = Wired<RankingMain>("Ranking");
+		Wait(() => StateOf(ranking) == 4);
+		RankingMain.isTeamRanking = false;
+		return ranking;
+	}
+
 	// The team ranking downloads the team rows, not the personal ranking; rows outside the loaded page
 	// [head, head+100) need a download.
 	[Fact]
 	public void RankingPageBoundsAndTeamRows()
 	{
-		ServerFixture.NewGlobals();
-		LogIn(17107, "Raider");
-		RankingManager.eventID = 1;
-		RankingMain.isTeamRanking = true;
-		RankingMain ranking = Wired<RankingMain>("Ranking");
-		RankingManager r = ranking.Manager;
-		Wait(() => StateOf(ranking) == 4);				// TeamDownloadData, then TeamRankingMain
-		RankingMain.isTeamRanking = false;
+		RankingManager r = TeamRanking(17107).Manager;
 		Assert.NotEmpty(r.teamRankingInfo.RankingData);
 		Assert.Null(r.rankingInfo);
 		Done(r.RequestRanking(0), () => r.isExec);
@@ -280,13 +287,7 @@ public class EventRankingJobTests
 	[Fact]
 	public void TeamRankingOfTwentyTeamsShowsTheFirstTenRows()
 	{
-		ServerFixture.NewGlobals();
-		LogIn(17701, "Raider");
-		RankingManager.eventID = 1;
-		RankingMain.isTeamRanking = true;
-		RankingMain ranking = Wired<RankingMain>("Ranking");
-		Wait(() => StateOf(ranking) == 4);				// TeamDownloadData, then TeamRankingMain
-		RankingMain.isTeamRanking = false;
+		RankingMain ranking = TeamRanking(17701);
 		ranking.Manager.teamRankingInfo.RankingData = Enumerable.Range(1, 20)
 			.Select(i => new TeamRankingData { TeamName = "Team" + i, Score = 3000 - i, Rank = i, Team = i % 10 }).ToArray();
 

@@ -117,13 +117,11 @@ public class BattleInputAI : BattleInput
         }
 
         float dbgsk = 1;
+        // The think delay counts down once per update, as the global cooldown does.
+        m_AtkCoolTime -= GameDefine.ElapsedFrame * dbgsk;
+        m_AtkCoolTime = CommonFunc.ReturnBig( m_AtkCoolTime, 0.0f );
         for( int i=0; i<m_BaseCoolTime.Length; i++ )
         {
-            // This sits inside the seven-slot loop, so the think delay drops seven times faster
-            // than the skill cooldowns.
-            m_AtkCoolTime -= GameDefine.ElapsedFrame * dbgsk;
-            m_AtkCoolTime = CommonFunc.ReturnBig( m_AtkCoolTime, 0.0f );
-
             m_BaseCoolTime[i] -= GameDefine.ElapsedFrame;
             m_BaseCoolTime[i] = CommonFunc.ReturnBig( m_BaseCoolTime[i], 0.0f );
             // A slot's own cooldown only starts counting once its base cooldown has reached zero.

@@ -285,6 +285,24 @@ public class QuestBattleJobTests
 		Assert.Equal(atk, BattleCommon.Instance.GetFgt(0).GetStatus().AtkBase);
 	}
 
+	// The enemy AI's think delay (one second of frames before its first skill) counts down once per cooldown update,
+	// like the skill cooldowns: half a second in, half of it is left. The AI is added to the fighter and made as
+	// BattleChara.Create makes an enemy's (the enemy itself waits for the player's model); its updates run once the
+	// friend attacks have ended, each a frame's step as the battle's FixedUpdate takes it.
+	[Fact]
+	public void EnemyThinkDelayCountsDownOncePerUpdate()
+	{
+		Battle(19001);
+		BattleChara fgt = BattleCommon.Instance.GetFgt(0);
+		BattleInputAI ai = fgt.gameObject.AddComponent<BattleInputAI>();
+		ai.Create(fgt);
+		BattleCommon.Instance.isEndFriendAttack = true;
+		EngineLoop.Frame();
+		GameDefine.Instance.TimeUpdate();
+		for (int i = 0; i < GameDefine.FPS / 2; i++) ai.CoolTimeUpdate();
+		Assert.InRange(Get<float>(ai, "m_AtkCoolTime"), GameDefine.FPS / 2 - 1, GameDefine.FPS / 2 + 1);
+	}
+
 	// The quest's end as the exploration map calls it. SetQuestComplete's reply names the guest
 	// supporter (the sequence then waits for its sound bank, a scene object); the friend request goes to
 	// that guest, and a fed food's power becomes the buddy's experience.

@@ -926,7 +926,7 @@ public class TansakuGui : MonoBehaviour
 				if (null == m_Status) {
 						return 0;
 				}
-				return m_Status.GetDispHP ();
+				return m_Status.GetDispHPMax ();
 		}
 		
 		public void SetEnemyName (string name)

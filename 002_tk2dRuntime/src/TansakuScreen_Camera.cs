@@ -106,9 +106,12 @@ const float CAM_LEN_BATTLE_DR = 6.5f;			// バトルカメラの長さ(DR)
 		{
 		case eMonsterBaseType.WO:
 		case eMonsterBaseType.HR:
-		case eMonsterBaseType.BD:
 			m_Len = CAM_LEN_NORMAL;
 			m_LenBattle = CAM_LEN_BATTLE_NORMAL;
+			break;
+		case eMonsterBaseType.BD:
+			m_Len = CAM_LEN_NORMAL;
+			m_LenBattle = CAM_LEN_BATTLE_BD;
 			break;
 		case eMonsterBaseType.BF:
 			m_Len = CAM_LEN_LARGE;

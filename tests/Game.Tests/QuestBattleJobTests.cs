@@ -228,6 +228,27 @@ public class QuestBattleJobTests
 		finally { UnityEngine.Object.DestroyImmediate(sound); }
 	}
 
+	// The map's camera, made as the map's screen makes it, for a party whose main is a BD monster (the free first
+	// summon, a Blue Ooze): its battle view stands back the BD battle length from the fighter.
+	[Fact]
+	public void ExplorationBattleCameraStandsBackTheBdLength()
+	{
+		int uid = LogIn(19002);
+		Post("Game2/MonsterSlot/CallMonsterSlot.php", "user_id", uid, "SlotType", 300);
+		Run(new GameObject("Own").AddComponent<AppWebUserOwnMonster>(), w => w.RequestMonsterList(true));
+		MonsterInfo ooze = Array.Find(UserStatus.gameInfo.MonsterTbl, m => m.type == 12);
+		Assert.Equal((int)eMonsterBaseType.BD, MonsterTbl.Instance.GetData(ooze.type).BaseType);
+		QuestMonsterOwnID.Data.SetData(ooze.id, -1, -1, -1, -1);
+
+		GameObject camObj = new GameObject("TansakuCamera");
+		camObj.AddComponent<Camera>();
+		TansakuScreen_Camera cam = camObj.AddComponent<TansakuScreen_Camera>();
+		Assert.True(cam.Initialize(new[] { new AnimationClip() }, new AnimationClip[0], new AnimationClip(), new GameObject("Chara").transform));
+		cam.SetBattleMode(Vector3.zero);
+		EngineLoop.Frame();
+		Assert.Equal(-0.7f * 6.5f, camObj.transform.position.x, 3);
+	}
+
 	// A quest with no supporter (on its own map, or another), then the battle scene as the start's scene
 	// index builds it, with the inspector prefabs its Start and InitConnection instantiate set before its Start
 	// (its fighter's model prefab is not: the models come from asset bundles that are not in the tree). Its own

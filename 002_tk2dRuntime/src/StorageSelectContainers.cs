@@ -113,6 +113,8 @@ public class StorageSelectContainers : MonoBehaviour
 
 		if( 0 == category ) {
 			// モンスター
+			// Ticks from another category are not monster ticks, so they are dropped here.
+			if( 0 != old_category ) { m_Select = null; }
 			CreateMonsterList();
 			SetMonsterSubCategory( sub_category );
 		} else {
@@ -342,8 +344,8 @@ public class StorageSelectContainers : MonoBehaviour
 	/// <summary>モンスターリスト生成</summary>
 	private void CreateMonsterList()
 	{
-		// Ticks are kept when the monster count is unchanged, and the sort order is fixed, so each
-		// index should point to the same monster again.
+		// Monster ticks are kept when the monster count is unchanged, and the sort order is fixed,
+		// so each index should point to the same monster again.
 		m_ContainerDataList = CreateMonsterContainerDataList();
 		int num = m_ContainerDataList.Length;
 		bool first_flag = true;

@@ -173,6 +173,30 @@ public class StorageCraftJobTests
 		Assert.Equal("Stamina Drink was used.", use.UseMessage);
 	}
 
+	// Storage list (given its row prefab, an inspector reference): the kit ticked with select-all in the kit tab is
+	// not carried over to the monster tab, though the user owns as many monsters (the starter) as kits.
+	[Fact]
+	public void StorageMonsterTabStartsUntickedAfterTickedKits()
+	{
+		LogIn(19101);
+		Post("Game2/Home/SetIntroSelectMonster.php", "user_id", 19101, "select_idx", 0);
+		GameObject obj = new GameObject("Test");
+		Reload(obj);
+		CraftDataManager mgr = obj.AddComponent<CraftDataManager>();
+		Assert.True(mgr.StartUserItemDL());
+		Wait(() => !mgr.isExec);
+		StorageSelectContainers list = obj.AddComponent<StorageSelectContainers>();
+		GameObject row = Layout("Btn_Green/Btn_Push", "Btn_Green2/Btn_Push", "Check_Box/Btn_Push", "Check_Mark", "Btn_Key/Btn_Push", "Icon_Item");
+		list.Init(row, null, mgr.userItemList, new GameObject("GUICamera").AddComponent<Camera>(), 0.0f);
+
+		list.SetCategory((int)StorageRoot.eCategory.Kit);
+		list.SelectAll();
+		Assert.Equal(new[] { true }, list.SelectFlags);
+		list.SetCategory((int)StorageRoot.eCategory.Monster);
+		Assert.Equal(new[] { false }, list.SelectFlags);
+		UnityEngine.Object.Destroy(obj);
+	}
+
 	// Storage skill book: the forget book, sent as StorageRoot sends it with the skill chosen to forget, takes that
 	// skill from the monster.
 	[Fact]

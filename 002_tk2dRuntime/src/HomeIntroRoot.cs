@@ -154,7 +154,6 @@ public class HomeIntroRoot : StateBehaviour
         // Play the main BGM again, with a different second argument, as the slide show ends.
         if (m_Snd) m_Snd.PlayBGM((int)BGM_ID.Main, 1);
 
-        Destroy(m_Snd);
         Destroy(m_HomeIntro.gameObject);
     }
 
@@ -181,6 +180,7 @@ public class HomeIntroRoot : StateBehaviour
     {
         // m_Snd is used here without a null check, unlike the other states.
         m_Snd.UnLoadAll();
+        Destroy(m_Snd);
         BMApplication.FadeoutLoadLevel("HomeMain", this.MainCamera);
     }
 

@@ -11,10 +11,11 @@ using Object = UnityEngine.Object;
 [Collection("Game")]
 public class LoginHomeJobTests
 {
-	// MobageLogin's states and HomeMenu's, by number.
+	// MobageLogin's states, HomeMenu's and HomeIntroRoot's, by number.
 	const int LoginSignIn = 2, LoginCheck = 3, LoginAppLogin = 7, LoginDownload = 14;
 	const int MenuDispLoop = 2, MenuWarnStartAdv = 3, MenuLoginBonus = 4, MenuQuestSelect = 13, MenuQuestResume = 15,
 		MenuFusionWarn = 17, MenuDeleteResumeData = 18;
+	const int IntroSlideShow = 1, IntroSelectMonster = 2, IntroEnd = 3;
 
 	/// <summary>A start of the program on the login scene for this platform user (the host's loader makes MobageLogin),
 	/// passing its two stops as the logo's end and the title's Start button would.</summary>
@@ -148,6 +149,45 @@ public class LoginHomeJobTests
 				Assert.Equal(granted.BaseType, CommonFunc.SearchChild(ui, "Icon_Monster").GetComponent<tk2dSprite>().spriteId);
 				Object.DestroyImmediate(picker.gameObject);
 			}
+		}
+		finally { BMLoadingObj.SetEnableDestroy(true); }
+	}
+
+	// First launch, the intro's sound (HomeIntroRoot, as the loader makes it for HomeIntro): the title sound bundle's
+	// manager plays the main BGM in the slide show and, as the slide show ends, its second track, which goes on under
+	// the monster selection with the manager still running its bank; the end unloads the bank and fades to HomeMain.
+	// The bundle's prefab (blank here) holds the manager and its bank as the real one does; the slide show's and the
+	// selection's ends are the state machine's own changes.
+	[Fact]
+	public void IntroBgmGoesOnThroughTheMonsterSelection()
+	{
+		try
+		{
+			Fresh();
+			LogIn(19201, "player", 0);
+			Set(typeof(BMApplication), "s_next_lv", "");
+			int load_id = AssetBundleManager_Local.instance.AddLoadData("Sound/Title/SoundManagerTitle.asb", true);
+			Wait(() => AssetBundleManager_Local.instance.GetPrefab(load_id) != null, 300);
+			SoundBank bank = EngineLoop.NewPrefab("BGM").AddComponent<SoundBank>();
+			bank.SoundClips = new[] { new AudioClip(), new AudioClip() };
+			AssetBundleManager_Local.instance.GetPrefab(load_id).AddComponent<SoundManager>().SoundBankPrefab = new[] { bank.gameObject };
+			HomeIntroRoot root = new GameObject("HomeIntroRoot").AddComponent<HomeIntroRoot>();
+			root.HomeIntroPrefab = EngineLoop.NewPrefab("HomeIntro").AddComponent<HomeIntro>();
+			root.HomeIntroSelectMonsterPrefab = EngineLoop.NewPrefab("HomeIntroSelectMonster").AddComponent<HomeIntroSelectMonster>();
+			Wait(() => StateOf(root) == IntroSlideShow, 300);
+			SoundManager sound = (SoundManager)Object.FindObjectOfType(typeof(SoundManager));
+			SoundBank playing = sound.gameObject.GetComponentInChildren<SoundBank>();
+			Assert.Same(playing.SoundClips[0], playing.GetComponent<AudioSource>().clip);
+
+			ChangeState(root, IntroSelectMonster);
+			EngineLoop.RunFrames(2);
+			Assert.Same(playing.SoundClips[1], playing.GetComponent<AudioSource>().clip);
+			Assert.True(sound);						// still running the bank (its volume, its fades)
+
+			ChangeState(root, IntroEnd);
+			EngineLoop.RunFrames(1);
+			Assert.False(playing);
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeMain", 300));
 		}
 		finally { BMLoadingObj.SetEnableDestroy(true); }
 	}

@@ -376,14 +376,14 @@ public class Tansaku_EventCard : MonoBehaviour
     /// </summary>
     public bool CheckAnimEnd()
     {
-        // With no Animation component this returns true. Otherwise it returns isPlaying, so the
-        // result means "still playing" rather than "ended". IsAnimEnd returns the opposite.
+        // With no Animation component this returns true. Otherwise it returns true once the
+        // animation has stopped playing.
         if( m_Anim == null)
         {
             return true;
         }
 
-        return m_Anim.isPlaying;
+        return !m_Anim.isPlaying;
     }
 
 

@@ -249,6 +249,19 @@ public class QuestBattleJobTests
 		Assert.Equal(-0.7f * 6.5f, camObj.transform.position.x, 3);
 	}
 
+	// An exploration event card with its Animation (the engine's animations end at once): once its Start has taken
+	// the Animation, the card's animation check reports the animation as ended, as it does for a card without one.
+	[Fact]
+	public void EventCardAnimationCheckReportsTheEndOnceItStopsPlaying()
+	{
+		GameObject obj = new GameObject("EventCard");
+		obj.AddComponent<Animation>();
+		Tansaku_EventCard card = obj.AddComponent<Tansaku_EventCard>();
+		EngineLoop.Frame();
+		try { Assert.True(card.CheckAnimEnd()); }
+		finally { UnityEngine.Object.DestroyImmediate(obj); }
+	}
+
 	// A quest with no supporter (on its own map, or another), then the battle scene as the start's scene
 	// index builds it, with the inspector prefabs its Start and InitConnection instantiate set before its Start
 	// (its fighter's model prefab is not: the models come from asset bundles that are not in the tree). Its own

@@ -585,6 +585,8 @@ public class MonsterViewer : MonoBehaviour {
 	// モンスター変更処理
 	private void ChangeMonster( int idx )
 	{
+		// The coroutines still setting up the previous models stop, so none goes on with the new ones.
+		StopAllCoroutines();
 		if (m_DeformMonster) {
 			// Previous models are destroyed before the new index is built.
 			Destroy(m_DeformMonster.gameObject);

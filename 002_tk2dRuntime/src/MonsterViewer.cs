@@ -108,9 +108,9 @@ public class MonsterViewer : MonoBehaviour {
 		foreach(string filepath in files){
 			if(filepath.EndsWith("prefab")){
 
-				// Splits on '\\', so the file name is isolated only when the path uses backslashes
+				// Splits on both separators, so the file name is isolated whichever one the path uses
 				// before it.
-				string[] split_filepath = filepath.Split(new char[] { '\\' });
+				string[] split_filepath = filepath.Split(new char[] { '\\', '/' });
 				string modelstr = split_filepath[split_filepath.Length-1];
 				// Removes the 7-character ".prefab" suffix, so "WO001.prefab" becomes "WO001" for
 				// Resources.Load.

@@ -178,9 +178,8 @@ public class StorageCraftJobTests
 	[Fact]
 	public void StorageMonsterTabStartsUntickedAfterTickedKits()
 	{
-		LogIn(19101);
+		GameObject obj = LogIn(19101);
 		Post("Game2/Home/SetIntroSelectMonster.php", "user_id", 19101, "select_idx", 0);
-		GameObject obj = new GameObject("Test");
 		Reload(obj);
 		CraftDataManager mgr = obj.AddComponent<CraftDataManager>();
 		Assert.True(mgr.StartUserItemDL());
